@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+public class PKNameIcon : MonoBehaviour {
+
+    public Image icon;
+    public Text nameTxt;
+   
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class JhGmData : MonoBehaviour
+{
+    public JhGmData ()
+    {
+    }
+    
+    public void closeGm (GameObject gm)
+    {
+        AppGlobal.UM.closeGmScritp.closeGM (gm);
+    }
+
+    public void showGm (GameObject gm)
+    {
+        AppGlobal.UM.showGmScritp.showGM (gm);
+    }
+}
