@@ -1,0 +1,67 @@
+// Stand-in for the game's PHP server (not rebuilt). Each action a job posts is answered from one file
+// under actions/, named after the URL's path (index.php/Controller/action -> actions/Controller/action.json),
+// in the shape the client's handler reads. "{{field}}" in a file is replaced by that field of the request.
+// An optional action.headers file holds response headers, one "Name: value" a line.
+// An action with no file is answered as an HTTP error, so the client shows its own failure message.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace GameServer
+{
+    public class Response
+    {
+        public int Status;
+        public string Reason = "";
+        public byte[] Body = new byte[0];
+        public Dictionary<string, string> Headers = new Dictionary<string, string>();
+    }
+
+    public static class Server
+    {
+        /// <summary>Folder of the answer files: $GAME_SERVER_DATA, else actions/ beside the program.</summary>
+        public static string Root = Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? Path.Combine(AppContext.BaseDirectory, "GameServer");
+        /// <summary>Every request, for a run or a test to read: "METHOD action field=value&amp;...".</summary>
+        public static readonly List<string> Log = new List<string>();
+
+        public static Response Handle(string method, string url, byte[] body, IDictionary<string, string> headers)
+        {
+            int q = url.IndexOf('?');
+            string query = q >= 0 ? url.Substring(q + 1) : "";
+            string path = q >= 0 ? url.Substring(0, q) : url;
+            string form = body != null ? Encoding.UTF8.GetString(body) : "";
+            var fields = Parse(query).Concat(Parse(form)).GroupBy(kv => kv.Key).ToDictionary(g => g.Key, g => g.Last().Value);
+            int i = path.IndexOf("index.php/");
+            string action = i >= 0 ? path.Substring(i + "index.php/".Length) : path.Substring(path.LastIndexOf('/') + 1);
+            Log.Add(method + " " + action + " " + string.Join("&", fields.Where(kv => kv.Key != "sign" && kv.Key != "signId").Select(kv => kv.Key + "=" + kv.Value)));
+            string file = Path.Combine(Root, action + ".json");
+            if (action == "" || !File.Exists(file))
+                return new Response { Status = 404, Reason = "Not Found" };
+            string text = Regex.Replace(File.ReadAllText(file), @"\{\{(\w+)\}\}", m => fields.TryGetValue(m.Groups[1].Value, out string v) ? v.Replace("\\", "\\\\").Replace("\"", "\\\"") : "");
+            var r = new Response { Status = 200, Reason = "OK", Body = Encoding.UTF8.GetBytes(text) };
+            string hf = Path.Combine(Root, action + ".headers");
+            if (File.Exists(hf))
+                foreach (string line in File.ReadAllLines(hf))
+                {
+                    int c = line.IndexOf(':');
+                    if (c > 0) r.Headers[line.Substring(0, c).Trim()] = line.Substring(c + 1).Trim();
+                }
+            return r;
+        }
+
+        static IEnumerable<KeyValuePair<string, string>> Parse(string s)
+        {
+            foreach (string p in s.Split('&'))
+            {
+                if (p == "") continue;
+                int e = p.IndexOf('=');
+                string k = e >= 0 ? p.Substring(0, e) : p, v = e >= 0 ? p.Substring(e + 1) : "";
+                yield return new KeyValuePair<string, string>(Unescape(k), Unescape(v));
+            }
+        }
+        static string Unescape(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
+    }
+}
