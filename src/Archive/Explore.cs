@@ -641,7 +641,7 @@ public class Explore : MonoBehaviour {
         playerInfo.addMp(mp);
     }
 
-    public PropItem gainWps(string wpid, int count) {
+    public PropItem gainWps(string wpid, int count = 1) {
         return propCtrl.gainWp(wpid, count);
     }
 
@@ -790,10 +790,10 @@ public class Explore : MonoBehaviour {
         dataJd["mapData" + currentLayer] = mapJd;
 
         JsonData player = new JsonData();
-        player["Hp"] = (int)playerInfo.Hp;
-        player["Mp"] = (int)playerInfo.Mp;
-        player["MaxHp"] = (int)playerInfo.MaxHp;
-        player["MaxMp"] = (int)playerInfo.MaxMp;
+        player["Hp"] = playerMzgInfo.getValueByStr(playerInfo.Hp);
+        player["Mp"] = playerMzgInfo.getValueByStr(playerInfo.Mp);
+        player["MaxHp"] = playerMzgInfo.getValueByStr(playerInfo.MaxHp);
+        player["MaxMp"] = playerMzgInfo.getValueByStr(playerInfo.MaxMp);
         player["wps"] = propCtrl.getWpInfo();
         player["currentLayer"] = currentLayer;
 
@@ -1092,7 +1092,7 @@ public class Explore : MonoBehaviour {
         }
         currentTask.Remove(id);
     }
-    public void addTaskCount(string id, int count) {
+    public void addTaskCount(string id, int count = 1) {
         if (!currentTask.ContainsKey(id)) {
             return;
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using JH.UI;
 using LitJson;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using JH.UI;
 using UnityEngine.UI;
 
 public class MainTask : MonoBehaviour {

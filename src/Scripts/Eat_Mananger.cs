@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Encode;
 using LitJson;
 using DG.Tweening;
 using System;
@@ -301,9 +300,4 @@ public class Eat_Mananger : MonoBehaviour {
     {
         AppGlobal.UM.dialogisOK.openDialog("本次結果將不會上傳，確定要退出遊戲嗎？", "確定", "取消", GameExit, null);
     }
-}
-
-public enum GameStates
-{
-    Run, Pause, Stop
 }

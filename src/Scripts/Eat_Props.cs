@@ -73,7 +73,3 @@ public class Eat_Props : MonoBehaviour {
         Eat_Mananger.Instance.PropsUpGrade();
     }
 }
-public enum PropsType
-{
-    Accelerate, AddScore, AddSize
-}

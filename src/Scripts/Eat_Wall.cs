@@ -29,7 +29,3 @@ public class Eat_Wall : MonoBehaviour {
         }
     }
 }
-public enum WallSide
-{
-    Up, Down, Left, Right
-}

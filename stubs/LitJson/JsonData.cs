@@ -22,9 +22,10 @@ namespace LitJson
 
         public JsonData() { }
 
-        public static implicit operator JsonData(bool value) => new JsonData { type = JsonType.Boolean, boolValue = value };
-        public static implicit operator JsonData(int value) => new JsonData { type = JsonType.Int, longValue = value };
-        public static implicit operator JsonData(long value) => new JsonData { type = JsonType.Long, longValue = value };
+        internal JsonData(bool value) { type = JsonType.Boolean; boolValue = value; }
+        internal JsonData(long value, JsonType numberType) { type = numberType; longValue = value; }
+
+        public static implicit operator JsonData(int value) => new JsonData(value, JsonType.Int);
         public static implicit operator JsonData(double value) => new JsonData { type = JsonType.Double, doubleValue = value };
         public static implicit operator JsonData(string value) => new JsonData { type = JsonType.String, stringValue = value };
 
@@ -48,12 +49,6 @@ namespace LitJson
                 EnsureCollection();
                 return type == JsonType.Array ? array[index] : obj.GetAt(index).Value;
             }
-            set
-            {
-                EnsureCollection();
-                if (type == JsonType.Array) array[index] = value;
-                else obj.SetAt(index, value);
-            }
         }
 
         public int Add(object value)
@@ -62,7 +57,11 @@ namespace LitJson
             return array.Count - 1;
         }
 
-        public bool ContainsKey(string key) => EnsureDictionary().ContainsKey(key);
+        public void Clear()
+        {
+            if (type == JsonType.Object) obj.Clear();
+            else if (type == JsonType.Array) array.Clear();
+        }
 
         public JsonType GetJsonType() => type;
 
@@ -133,14 +132,14 @@ namespace LitJson
             {
                 case null: return null;
                 case JsonData d: return d;
-                case bool b: return b;
+                case bool b: return new JsonData(b);
                 case int i: return i;
-                case long l: return l;
+                case long l: return new JsonData(l, JsonType.Long);
                 case double d: return d;
                 case float f: return (double)f;
                 case string s: return s;
                 case short or ushort or byte or sbyte: return Convert.ToInt32(value);
-                case uint u: return (long)u;
+                case uint u: return new JsonData(u, JsonType.Long);
                 default: throw new ArgumentException("Unable to wrap " + value.GetType() + " with JsonData");
             }
         }
@@ -198,7 +197,6 @@ namespace LitJson
             if (key is not string s) throw new ArgumentException("The key has to be a string");
             EnsureDictionary().Add(s, Wrap(value));
         }
-        void IDictionary.Clear() => EnsureDictionary().Clear();
         bool IDictionary.Contains(object key) => key is string s && EnsureDictionary().ContainsKey(s);
         IDictionaryEnumerator IDictionary.GetEnumerator() => ((IDictionary)EnsureDictionary()).GetEnumerator();
         void IDictionary.Remove(object key)
@@ -209,11 +207,15 @@ namespace LitJson
         object IList.this[int index]
         {
             get => this[index];
-            set => this[index] = Wrap(value);
+            set
+            {
+                EnsureCollection();
+                if (type == JsonType.Array) array[index] = Wrap(value);
+                else obj.SetAt(index, Wrap(value));
+            }
         }
         bool IList.IsFixedSize => false;
         bool IList.IsReadOnly => false;
-        void IList.Clear() => EnsureList().Clear();
         bool IList.Contains(object value) => value is JsonData d && EnsureList().Contains(d);
         int IList.IndexOf(object value) => value is JsonData d ? EnsureList().IndexOf(d) : -1;
         void IList.Insert(int index, object value) => EnsureList().Insert(index, Wrap(value));

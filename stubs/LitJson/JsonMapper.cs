@@ -62,16 +62,16 @@ namespace LitJson
                     switch (reader.Value)
                     {
                         case long l when l >= int.MinValue && l <= int.MaxValue: return (int)l;
-                        case long l: return l;
+                        case long l: return new JsonData(l, JsonType.Long);
                         case BigInteger b: return (double)b;
-                        default: return System.Convert.ToInt64(reader.Value);
+                        default: return new JsonData(System.Convert.ToInt64(reader.Value), JsonType.Long);
                     }
                 case JsonToken.Float:
                     return System.Convert.ToDouble(reader.Value, System.Globalization.CultureInfo.InvariantCulture);
                 case JsonToken.String:
                     return (string)reader.Value;
                 case JsonToken.Boolean:
-                    return (bool)reader.Value;
+                    return new JsonData((bool)reader.Value);
                 case JsonToken.Null:
                 case JsonToken.Undefined:
                     return null;

@@ -82,7 +82,7 @@ namespace UnityEngine
             {
                 string name = pendingScene; pendingScene = null;
                 foreach (GameObject r in roots.ToArray()) if (!r.keep) DestroyNow(r);
-                SceneManager.active = new SceneManagement.Scene(name);
+                SceneManagement.SceneManager.active = new SceneManagement.Scene(name);
                 Debug.Log("[scene] " + name);
                 SceneLoader?.Invoke(name);
                 if (pendingSceneOp != null) { pendingSceneOp.isDone = true; pendingSceneOp.progress = 1; pendingSceneOp = null; }

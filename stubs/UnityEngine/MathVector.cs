@@ -18,19 +18,16 @@ namespace UnityEngine
         public static Vector2 left => new Vector2(-1f, 0f);
         public static Vector2 right => new Vector2(1f, 0f);
 
-        public float sqrMagnitude => x * x + y * y;
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
 
+        // Unit vector in the same direction, or zero when the vector is too short.
         public Vector2 normalized
         {
-            get { Vector2 v = this; v.Normalize(); return v; }
-        }
-
-        public void Normalize()
-        {
-            float m = magnitude;
-            if (m > 1e-5f) { x /= m; y /= m; }
-            else { x = 0f; y = 0f; }
+            get
+            {
+                float m = magnitude;
+                return m > 1e-5f ? new Vector2(x / m, y / m) : new Vector2(0f, 0f);
+            }
         }
 
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
@@ -38,7 +35,7 @@ namespace UnityEngine
         // Unsigned angle in degrees (0..180) between two vectors.
         public static float Angle(Vector2 from, Vector2 to)
         {
-            double denom = Math.Sqrt((double)from.sqrMagnitude * to.sqrMagnitude);
+            double denom = (double)from.magnitude * to.magnitude;
             if (denom < 1e-15) return 0f;
             double cos = (from.x * to.x + from.y * to.y) / denom;
             if (cos > 1.0) cos = 1.0;
@@ -48,12 +45,15 @@ namespace UnityEngine
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 
-        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
+        // Approximate equality: the vectors differ by less than 1e-5 in length.
+        public static bool operator ==(Vector2 a, Vector2 b)
+        {
+            float dx = a.x - b.x, dy = a.y - b.y;
+            return dx * dx + dy * dy < 1e-10f;
+        }
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
@@ -83,18 +83,16 @@ namespace UnityEngine
         public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
 
-        public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
-
-        public Vector3 normalized => Normalize(this);
 
         public void Normalize() => this = Normalize(this);
 
+        // Unit vector in the same direction, or zero when the vector is too short.
         public static Vector3 Normalize(Vector3 value)
         {
             float m = value.magnitude;
-            if (m > 1e-5f) return value / m;
-            return zero;
+            if (m > 1e-5f) return new Vector3(value.x / m, value.y / m, value.z / m);
+            return new Vector3(0f, 0f, 0f);
         }
 
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
@@ -105,7 +103,7 @@ namespace UnityEngine
         // Unsigned angle in degrees (0..180) between two vectors.
         public static float Angle(Vector3 from, Vector3 to)
         {
-            double denom = Math.Sqrt((double)from.sqrMagnitude * to.sqrMagnitude);
+            double denom = (double)from.magnitude * to.magnitude;
             if (denom < 1e-15) return 0f;
             double cos = (from.x * to.x + from.y * to.y + from.z * to.z) / denom;
             if (cos > 1.0) cos = 1.0;
@@ -127,18 +125,13 @@ namespace UnityEngine
             Vector3 diff = target - current;
             float dist = diff.magnitude;
             if (dist <= maxDistanceDelta || dist == 0f) return target;
-            return current + diff / dist * maxDistanceDelta;
+            return current + diff * (maxDistanceDelta / dist);
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-
-        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
-        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
         public bool Equals(Vector3 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
         public override bool Equals(object other) => other is Vector3 v && Equals(v);

@@ -145,8 +145,14 @@ namespace UnityEngine
     {
         public Material() { }
         public Material(Shader s) { shader = s; }
+        public Material(Material m) { shader = m.shader; color = m.color; }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
+        public Texture mainTexture { get; set; }
+        public int renderQueue { get; set; }
+        readonly Dictionary<string, float> values = new Dictionary<string, float>();
+        public void SetFloat(string name, float v) { values[name] = v; }
+        public void SetInt(string name, int v) { values[name] = v; }
     }
     public class RuntimeAnimatorController : Object { }
 
@@ -229,6 +235,7 @@ namespace UnityEngine
     public class AssetBundleManifest : Object
     {
         public string[] GetAllAssetBundles() { return new string[0]; }
+        public string[] GetAllAssetBundlesWithVariant() { return new string[0]; }
     }
 
     // ---------- the web ----------
@@ -306,6 +313,7 @@ namespace UnityEngine
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public float orthographicSize { get; set; } = 5;
         public Vector3 ScreenToWorldPoint(Vector3 p) { return new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, p.z); }
+        public Vector3 WorldToScreenPoint(Vector3 p) { return new Vector3(p.x + Screen.width / 2f, p.y + Screen.height / 2f, p.z); }
         public Vector3 WorldToViewportPoint(Vector3 p) { return new Vector3((p.x + Screen.width / 2f) / Screen.width, (p.y + Screen.height / 2f) / Screen.height, p.z); }
     }
 }

@@ -1,12 +1,10 @@
 using DG.Tweening;
-using OBTEVIO;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Encode;
 
 public class MonsterGameCtrl : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.Collections;
 using LitJson;
-using JHDatas;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;

@@ -1,13 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum BombGirdType
-{
-    Normal,
-    Path,
-    Wall,
-
-}
 public class BombGird : MonoBehaviour
 {
     public Image showImg;

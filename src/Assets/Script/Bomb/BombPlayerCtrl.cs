@@ -4,16 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
-public enum Bomb_State
-{
-    Idle, Walk, Skill, Dead
-}
-
-public enum Bomb_Direction
-{
-    LEFT, UP, RIGHT, DOWN
-}
-
 public class BombPlayerCtrl : MonoBehaviour
 {
     public float baseSpeed = 2;

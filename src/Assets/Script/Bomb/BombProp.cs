@@ -1,16 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum BombPropType
-{
-    LessBomb = 0,
-    LargeBomb = 1,
-    MoreBomb = 2,
-    Power = 3,
-    ExtraSpeed = 4
-
-}
-
 /// <summary>
 /// 	M1 + 炸弹爆炸范围+1
 /// 	M2 + 可以同时放更多的炸弹

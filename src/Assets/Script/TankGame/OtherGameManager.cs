@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Encode;
 using LitJson;
 
 public class OtherGameManager : MonoBehaviour

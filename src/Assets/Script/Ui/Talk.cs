@@ -31,7 +31,7 @@ public class Talk : MonoBehaviour {
     }
 
     bool canNext = true;
-    public void startTk(List<TalkContentModel> tk,mHandle tag)
+    public void startTk(List<TalkContentModel> tk,mHandle tag = null)
     {
         canNext = true;
         if (null == tk)

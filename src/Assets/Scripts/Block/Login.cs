@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using LitJson;
 using DG.Tweening;
-using SydaRel;
 
 public class Login : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using SydaRel;
 using UnityEngine.UI;
 using LitJson;
 using UnityEngine.SceneManagement;

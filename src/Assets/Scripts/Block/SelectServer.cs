@@ -2,7 +2,6 @@ using UnityEngine;
 using LitJson;
 using DG.Tweening;
 using UnityEngine.UI;
-using SydaRel;
 
 public class SelectServer : MonoBehaviour {
 

@@ -1,11 +1,5 @@
 using UnityEngine;
 
-public enum SpeacialType
-{
-    Horizontal,
-    Vertical,
-    All,
-}
 public enum BombGirdType
 {
     Wall,
@@ -56,13 +50,16 @@ public enum BulletType {
     Penetrate,//穿透
     Multiple,//多弹头
     Cut,//割裂
-    Bomb//爆破
+    Bomb,//爆破
+    Black = Normal//敌方坦克的普通子弹（EnemyTank）
 }
 public enum GameStates
 {
     Run,
     Pause,
-    Stop
+    Stop,
+    GameStart = Run,//EatPlayer、Eat_EnemyControl：游戏进行中
+    Start = Run//MapMove：游戏进行中
 }
 public enum TankDirection
 {
@@ -200,6 +197,7 @@ public enum MMoveState
     Walk,
     Idle,
     Skill,
-    Dead
+    Dead,
+    Alive = Walk//MShootEnemy：活着走动
 }
 public delegate void ResultEvent(GameObject go);

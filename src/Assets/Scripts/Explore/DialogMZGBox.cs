@@ -43,7 +43,7 @@ public class DialogMZGBox : MonoBehaviour {
     private bool canNext = true;
     private bool isFirstTalk = true;
     private float passOffTime = 0.15f;
-    public void startTk(List<TalkContentModel> tk, System.Action tag, Transform trans1, Transform trans2)
+    public void startTk(List<TalkContentModel> tk, System.Action tag, Transform trans1, Transform trans2 = null)
     {
         Explore.Instance.mapInfo.getExtouchLayer.closeTouch();
         this.CancelInvoke("setNextTrue");

@@ -1,4 +1,3 @@
-using Encode;
 using LitJson;
 using System;
 using UnityEngine;

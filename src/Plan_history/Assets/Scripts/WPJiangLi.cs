@@ -1,4 +1,3 @@
-using Encode;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;

@@ -17,6 +17,7 @@ public class JHCodeUtil  {
     /// <returns>密文字符串</returns>  
     public static string Encrypt(string toEncrypt, String key = iv) {
         byte[] keyArray = Encoding.UTF8.GetBytes(key);
+        Array.Resize(ref keyArray, keyArray.Length <= 16 ? 16 : keyArray.Length <= 24 ? 24 : 32);//key补零到16/24/32字节(AES密钥长度)，超出32截断
         byte[] ivArray = Encoding.UTF8.GetBytes(iv);
         byte[] toEncryptArray = Encoding.UTF8.GetBytes(toEncrypt);
 
@@ -41,6 +42,7 @@ public class JHCodeUtil  {
     /// <returns>明文字符串</returns>  
     public static string Decrypt(string toDecrypt, String key = iv) {
         byte[] keyArray = Encoding.UTF8.GetBytes(key);
+        Array.Resize(ref keyArray, keyArray.Length <= 16 ? 16 : keyArray.Length <= 24 ? 24 : 32);//key补零到16/24/32字节(AES密钥长度)，超出32截断
         byte[] ivArray = Encoding.UTF8.GetBytes(iv);
         byte[] toEncryptArray = Convert.FromBase64String(toDecrypt);
 

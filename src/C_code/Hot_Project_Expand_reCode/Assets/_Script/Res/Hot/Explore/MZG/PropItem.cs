@@ -209,7 +209,7 @@ public class PropItem : MonoBehaviour
     private void getKinfeCall(int dir)
     {
         int index = UsePropDir(dir);
-        MonEvent monEvent = Explore.Instance.mapInfo.getCanKillMons(index);
+        MonEvent monEvent = Explore.Instance.mapInfo.getCanKillMons(index) as MonEvent;
         PropInfo p = Explore.Instance.getPropInfo(wpid);
         if (monEvent != null && !playerMzgMove.instance.isPking)
         {

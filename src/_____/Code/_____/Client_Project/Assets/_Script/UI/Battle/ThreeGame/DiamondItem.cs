@@ -5,7 +5,7 @@ using DG.Tweening;
 
 public enum SpeacialType
 {
-    None,Horizontal,Vertical,Bomb,AdjacentCircle
+    None,Horizontal,Vertical,Bomb,AdjacentCircle,All
 }
 
 public class DiamondItem : MonoBehaviour

@@ -1,0 +1,31 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>Starts the player (stubs/Player) in its own process with a fresh data folder, types the commands, returns what it printed.</summary>
+public static class PlayerRun
+{
+    public static string Run(string commands, string dataDir = null)
+    {
+        dataDir ??= Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+        var psi = new ProcessStartInfo("dotnet", "exec \"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            StandardOutputEncoding = System.Text.Encoding.UTF8,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        psi.Environment["UNITY_DATA"] = dataDir;
+        using var p = Process.Start(psi);
+        var err = p.StandardError.ReadToEndAsync();
+        var output = p.StandardOutput.ReadToEndAsync();
+        p.StandardInput.Write(commands.Replace("\r", ""));
+        p.StandardInput.Close();
+        if (!p.WaitForExit(120_000)) { p.Kill(true); throw new TimeoutException(output.Result); }
+        return output.Result + err.Result;
+    }
+
+    /// <summary>The lines a login from the start types: the boot, then account and password, then the login button.</summary>
+    public const string Login = "wait 30\n";
+}
