@@ -27,5 +27,5 @@ public static class PlayerRun
     }
 
     /// <summary>The lines a login from the start types: the boot, then account and password, then the login button.</summary>
-    public const string Login = "wait 30\n";
+    public const string Login = "wait 60\ntype Window/login/uname tester\ntype Window/login/pwd secret\ncall Window/login Login.LoginGo\nwait 30\n";
 }

@@ -1,6 +1,7 @@
 // Stand-in for the game's PHP server (not rebuilt). Each action a job posts is answered from one file
 // under actions/, named after the URL's path (index.php/Controller/action -> actions/Controller/action.json),
 // in the shape the client's handler reads. "{{field}}" in a file is replaced by that field of the request.
+// Any other URL is a download: actions/<host>/<path>, sent as it is.
 // An optional action.headers file holds response headers, one "Name: value" a line.
 // An action with no file is answered as an HTTP error, so the client shows its own failure message.
 using System;
@@ -35,11 +36,12 @@ namespace GameServer
             string form = body != null ? Encoding.UTF8.GetString(body) : "";
             var fields = Parse(query).Concat(Parse(form)).GroupBy(kv => kv.Key).ToDictionary(g => g.Key, g => g.Last().Value);
             int i = path.IndexOf("index.php/");
-            string action = i >= 0 ? path.Substring(i + "index.php/".Length) : path.Substring(path.LastIndexOf('/') + 1);
+            string action = i >= 0 ? path.Substring(i + "index.php/".Length) : path.Substring(path.IndexOf("://") + 3);
             Log.Add(method + " " + action + " " + string.Join("&", fields.Where(kv => kv.Key != "sign" && kv.Key != "signId").Select(kv => kv.Key + "=" + kv.Value)));
-            string file = Path.Combine(Root, action + ".json");
+            string file = Path.Combine(Root, action + (i >= 0 ? ".json" : ""));
             if (action == "" || !File.Exists(file))
                 return new Response { Status = 404, Reason = "Not Found" };
+            if (i < 0) return new Response { Status = 200, Reason = "OK", Body = File.ReadAllBytes(file) };
             string text = Regex.Replace(File.ReadAllText(file), @"\{\{(\w+)\}\}", m => fields.TryGetValue(m.Groups[1].Value, out string v) ? v.Replace("\\", "\\\\").Replace("\"", "\\\"") : "");
             var r = new Response { Status = 200, Reason = "OK", Body = Encoding.UTF8.GetBytes(text) };
             string hf = Path.Combine(Root, action + ".headers");

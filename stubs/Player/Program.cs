@@ -21,6 +21,7 @@ public static class Program
         { "loading", new[] { new[] { "loading", "VersionUpdate" } } },
         { "main", new[] {
             new[] { "MainCameraUM", "UIUtilManager" },
+            new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
         } },

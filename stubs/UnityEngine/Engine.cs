@@ -248,6 +248,7 @@ namespace UnityEngine
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
                 Transform child = MakePlaceholder(name, owner.transform);
+                if (IsProject(t)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
                 return child.gameObject.GetComponent(t);
             }
             if (t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null) return null;

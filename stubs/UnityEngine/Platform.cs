@@ -54,7 +54,8 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
         public static string persistentDataPath { get { return Dir("persistent"); } }
         public static string dataPath { get { return Dir("Assets"); } }
-        public static string streamingAssetsPath { get { return Dir("StreamingAssets"); } }
+        /// <summary>The project's StreamingAssets folder, shipped under src/Assets.</summary>
+        public static string streamingAssetsPath { get { return Path.Combine(Resources.SourceDir ?? DataRoot, "Assets", "StreamingAssets"); } }
         public static string version { get { return "1.0"; } }
         public static int targetFrameRate { get; set; }
         public static void OpenURL(string url) { Debug.Log("[OpenURL] " + url); }
@@ -168,10 +169,8 @@ namespace UnityEngine
             {
                 if (files != null) return files;
                 files = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                string dir = AppContext.BaseDirectory;
-                while (dir != null && !Directory.Exists(Path.Combine(dir, "src"))) dir = Path.GetDirectoryName(dir);
-                if (dir == null) return files;
-                foreach (string res in Directory.GetDirectories(Path.Combine(dir, "src"), "Resources", SearchOption.AllDirectories))
+                if (SourceDir == null) return files;
+                foreach (string res in Directory.GetDirectories(SourceDir, "Resources", SearchOption.AllDirectories))
                     foreach (string f in Directory.GetFiles(res, "*", SearchOption.AllDirectories))
                     {
                         if (f.EndsWith(".cs")) continue;
@@ -180,6 +179,17 @@ namespace UnityEngine
                         files[dot > rel.LastIndexOf('/') ? rel.Substring(0, dot) : rel] = f;
                     }
                 return files;
+            }
+        }
+
+        /// <summary>The project's src/ folder, found above the program.</summary>
+        internal static string SourceDir
+        {
+            get
+            {
+                string dir = AppContext.BaseDirectory;
+                while (dir != null && !Directory.Exists(Path.Combine(dir, "src"))) dir = Path.GetDirectoryName(dir);
+                return dir == null ? null : Path.Combine(dir, "src");
             }
         }
 
@@ -279,7 +289,7 @@ namespace UnityEngine
         public string error { get { return response.Status >= 200 && response.Status < 300 ? null : response.Status + " " + response.Reason; } }
         public byte[] bytes { get { return response.Body; } }
         public string text { get { return Encoding.UTF8.GetString(response.Body); } }
-        public Dictionary<string, string> responseHeaders { get { return response.Headers; } }
+        public Dictionary<string, string> responseHeaders { get { return response.Headers.ToDictionary(kv => kv.Key.ToUpperInvariant(), kv => kv.Value); } }
         public Texture2D texture { get { return new Texture2D(); } }
         public AssetBundle assetBundle { get { return new AssetBundle(); } }
         public void Dispose() { }
