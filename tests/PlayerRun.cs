@@ -5,7 +5,8 @@ using System.IO;
 /// <summary>Starts the player (stubs/Player) in its own process with a fresh data folder, types the commands, returns what it printed.</summary>
 public static class PlayerRun
 {
-    public static string Run(string commands, string dataDir = null)
+    /// <summary>overlay: a folder under tests/data whose answer files the game server stand-in uses before its own.</summary>
+    public static string Run(string commands, string dataDir = null, string overlay = null)
     {
         dataDir ??= Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
         var psi = new ProcessStartInfo("dotnet", "exec \"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
@@ -17,6 +18,7 @@ public static class PlayerRun
             WorkingDirectory = AppContext.BaseDirectory,
         };
         psi.Environment["UNITY_DATA"] = dataDir;
+        if (overlay != null) psi.Environment["GAME_SERVER_OVERLAY"] = Path.Combine(AppContext.BaseDirectory, "data", overlay);
         using var p = Process.Start(psi);
         var err = p.StandardError.ReadToEndAsync();
         var output = p.StandardOutput.ReadToEndAsync();

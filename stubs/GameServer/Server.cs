@@ -25,6 +25,8 @@ namespace GameServer
     {
         /// <summary>Folder of the answer files: $GAME_SERVER_DATA, else actions/ beside the program.</summary>
         public static string Root = Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? Path.Combine(AppContext.BaseDirectory, "GameServer");
+        /// <summary>A folder searched before Root ($GAME_SERVER_OVERLAY): a run's own answers, e.g. a test's.</summary>
+        public static string Overlay = Environment.GetEnvironmentVariable("GAME_SERVER_OVERLAY");
         /// <summary>Every request, for a run or a test to read: "METHOD action field=value&amp;...".</summary>
         public static readonly List<string> Log = new List<string>();
 
@@ -38,13 +40,14 @@ namespace GameServer
             int i = path.IndexOf("index.php/");
             string action = i >= 0 ? path.Substring(i + "index.php/".Length) : path.Substring(path.IndexOf("://") + 3);
             Log.Add(method + " " + action + " " + string.Join("&", fields.Where(kv => kv.Key != "sign" && kv.Key != "signId").Select(kv => kv.Key + "=" + kv.Value)));
-            string file = Path.Combine(Root, action + (i >= 0 ? ".json" : ""));
+            string name = action + (i >= 0 ? ".json" : "");
+            string file = Overlay != null && File.Exists(Path.Combine(Overlay, name)) ? Path.Combine(Overlay, name) : Path.Combine(Root, name);
             if (action == "" || !File.Exists(file))
                 return new Response { Status = 404, Reason = "Not Found" };
             if (i < 0) return new Response { Status = 200, Reason = "OK", Body = File.ReadAllBytes(file) };
             string text = Regex.Replace(File.ReadAllText(file), @"\{\{(\w+)\}\}", m => fields.TryGetValue(m.Groups[1].Value, out string v) ? v.Replace("\\", "\\\\").Replace("\"", "\\\"") : "");
             var r = new Response { Status = 200, Reason = "OK", Body = Encoding.UTF8.GetBytes(text) };
-            string hf = Path.Combine(Root, action + ".headers");
+            string hf = Path.ChangeExtension(file, ".headers");
             if (File.Exists(hf))
                 foreach (string line in File.ReadAllLines(hf))
                 {

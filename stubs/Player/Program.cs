@@ -95,8 +95,12 @@ public static class Program
             Transform t = r.transform;
             for (int i = 1; i < parts.Length && t != null; i++)
             {
+                // "name[k]" is the k-th (from 0) of the children so named
+                string part = parts[i];
+                int k = 0, b = part.LastIndexOf('[');
+                if (b > 0 && part.EndsWith("]")) { k = int.Parse(part.Substring(b + 1, part.Length - b - 2)); part = part.Substring(0, b); }
                 Transform next = null;
-                foreach (Transform c in t) if (c.name == parts[i] && (c.gameObject.activeInHierarchy || !activeOnly)) { next = c; break; }
+                foreach (Transform c in t) if (c.name == part && (c.gameObject.activeInHierarchy || !activeOnly) && k-- == 0) { next = c; break; }
                 t = next;
             }
             if (t != null && (!activeOnly || t.gameObject.activeInHierarchy)) return t.gameObject;
