@@ -1,6 +1,8 @@
 // Stand-in for the game's PHP server (not rebuilt). Each action a job posts is answered from one file
 // under actions/, named after the URL's path (index.php/Controller/action -> actions/Controller/action.json),
 // in the shape the client's handler reads. "{{field}}" in a file is replaced by that field of the request.
+// "{{>name}}" is replaced by the members of actions/_parts/name.json (a JSON object, its outer braces dropped),
+// so one answer part serves many actions: e.g. every battle's fight record, {"state": "1", {{>fight}}, "exp": "30"}.
 // Any other URL is a download: actions/<host>/<path>, sent as it is.
 // An optional action.headers file holds response headers, one "Name: value" a line.
 // An action with no file is answered as an HTTP error, so the client shows its own failure message.
@@ -45,7 +47,8 @@ namespace GameServer
             if (action == "" || !File.Exists(file))
                 return new Response { Status = 404, Reason = "Not Found" };
             if (i < 0) return new Response { Status = 200, Reason = "OK", Body = File.ReadAllBytes(file) };
-            string text = Regex.Replace(File.ReadAllText(file), @"\{\{(\w+)\}\}", m => fields.TryGetValue(m.Groups[1].Value, out string v) ? v.Replace("\\", "\\\\").Replace("\"", "\\\"") : "");
+            string text = Regex.Replace(File.ReadAllText(file), @"\{\{>([\w/]+)\}\}", m => Part(m.Groups[1].Value));
+            text = Regex.Replace(text, @"\{\{(\w+)\}\}", m => fields.TryGetValue(m.Groups[1].Value, out string v) ? v.Replace("\\", "\\\\").Replace("\"", "\\\"") : "");
             var r = new Response { Status = 200, Reason = "OK", Body = Encoding.UTF8.GetBytes(text) };
             string hf = Path.ChangeExtension(file, ".headers");
             if (File.Exists(hf))
@@ -55,6 +58,13 @@ namespace GameServer
                     if (c > 0) r.Headers[line.Substring(0, c).Trim()] = line.Substring(c + 1).Trim();
                 }
             return r;
+        }
+
+        static string Part(string name)
+        {
+            string f = Path.Combine("_parts", name + ".json");
+            string t = File.ReadAllText(Overlay != null && File.Exists(Path.Combine(Overlay, f)) ? Path.Combine(Overlay, f) : Path.Combine(Root, f)).Trim();
+            return t.Substring(1, t.Length - 2);
         }
 
         static IEnumerable<KeyValuePair<string, string>> Parse(string s)

@@ -24,6 +24,11 @@ public static class Program
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
+            new[] { "MainCameraUM/PC" },
+            new[] { "MainCameraUM/PC/MC" },
+            new[] { "MainCameraUM/PC/monsterExpItem" },
+            new[] { "Window/Adventure!", "LevelControl" },
+            new[] { "Window/maps!", "MapControl" },
         } },
     };
 
@@ -33,11 +38,31 @@ public static class Program
         { "dialog/login", new[] { "LoginInit", "Login" } },
     };
 
+    /// <summary>Inspector lists that the scene leaves empty (the scripts fill them), by "Type.field".</summary>
+    static readonly string[] EmptyLists =
+    {
+        "MoveControl.lefts", "MoveControl.rights", "MoveControl.moveImgs", "MoveControl.leftXueTiaos", "MoveControl.leftMoTiaos", "MoveControl.rightXueTiaos", "MoveControl.rightMoTiaos",
+    };
+
+    /// <summary>The adventure panel (closed), before the header that refers to it: the level buttons of its first map,
+    /// three stars each, its difficulty bar, then its scripts (LevelControl, which refers to the main window, comes after that).</summary>
+    static IEnumerable<string[]> AdventurePanel()
+    {
+        for (int lv = 1; lv <= 10; lv++)
+            for (int s = 0; s < 3; s++) yield return new[] { "Window/Adventure/lv0/" + lv + "/Grade/star" + s, "Image" };
+        yield return new[] { "Window/Adventure/levelDifficulty" };
+        yield return new[] { "Window/Adventure!", "Adventure", "MaoXianControl" };
+    }
+
     public static int Main(string[] args)
     {
         Console.OutputEncoding = System.Text.Encoding.UTF8;
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
+        foreach (string f in EmptyLists) Engine.ArraySizes[f] = 0;
+        Engine.ArraySizes["MapControl.lands"] = 7;
+        Engine.ArrayNames["MapControl.lands"] = new[] { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };
+        Scenes["main"] = AdventurePanel().Concat(Scenes["main"]).ToArray();
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();
@@ -67,6 +92,7 @@ public static class Program
             GameObject root = g.transform.root.gameObject;
             if (!roots.Contains(root)) { roots.Add(root); root.SetActive(false); }
             if (o[0].EndsWith("!")) g.SetActive(false);
+            else if (g != root) g.SetActive(true);   // an object an inspector field made (closed) that the scene holds open
             foreach (string t in o.Skip(1)) g.AddComponent(Type(t));
         }
         foreach (GameObject r in roots) r.SetActive(true);
@@ -205,7 +231,7 @@ public static class Program
         int dot = a[0].LastIndexOf('.');
         Type type = Type(a[0].Substring(0, dot));
         string method = a[0].Substring(dot + 1);
-        GameObject g = Need(path);
+        GameObject g = Find(path) ?? Find(path, false) ?? Need(path);   // a button's handler may sit on a closed panel
         Component target = g.GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + path);
         string[] args = a.Skip(1).ToArray();
         MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
@@ -219,7 +245,7 @@ public static class Program
     static object Parse(string s, Type t)
     {
         if (t == typeof(string)) return s;
-        if (t == typeof(GameObject)) return Need(s);
+        if (t == typeof(GameObject)) return Find(s) ?? Find(s, false) ?? Need(s);   // e.g. a closed panel that a button opens
         if (t == typeof(Transform)) return Need(s).transform;
         if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
         if (t.IsEnum) return Enum.Parse(t, s);

@@ -25,6 +25,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, string[]> PrefabComponents = new Dictionary<string, string[]>();
         /// <summary>How many live objects an inspector array or list of objects holds, by "Type.field"; default 10.</summary>
         public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
+        /// <summary>The names of the objects an inspector array holds, by "Type.field", where the scripts read them; default field name + index.</summary>
+        public static readonly Dictionary<string, string[]> ArrayNames = new Dictionary<string, string[]>();
         /// <summary>Run once a frame after Update (tweens, physics hook in here).</summary>
         public static event Action OnUpdate;
         public static event Action OnFixedUpdate;
@@ -160,7 +162,7 @@ namespace UnityEngine
         {
             foreach (GameObject g in Walk(go.transform, true).ToArray())
             {
-                if (g != go && !g.activeSelfValue) continue;
+                if (g != go && !ActiveBelow(g, go)) continue;
                 foreach (Component c in g.components.ToArray())
                 {
                     if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
@@ -172,6 +174,13 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        /// <summary>Whether g and its parents up to (not including) top are active themselves: a child of a closed object stays asleep.</summary>
+        static bool ActiveBelow(GameObject g, GameObject top)
+        {
+            for (Transform t = g.transform; t != null && t.go != top; t = t.parentValue) if (!t.go.activeSelfValue) return false;
+            return true;
         }
 
         internal static void EnabledChanged(Behaviour b, bool enabled)
@@ -213,7 +222,8 @@ namespace UnityEngine
                     {
                         int n = Size(c, f);
                         Array a = Array.CreateInstance(ft.GetElementType(), n);
-                        for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), f.Name + i, c), i);
+                        ArrayNames.TryGetValue(c.GetType().Name + "." + f.Name, out string[] names);
+                        for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), names != null && i < names.Length ? names[i] : f.Name + i, c), i);
                         v = a;
                     }
                     else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
@@ -238,7 +248,9 @@ namespace UnityEngine
 
         static object Live(Type t, string name, Component owner)
         {
-            if (t == typeof(GameObject)) return MakePlaceholder(name, owner.transform).gameObject;
+            // a child so named that the scene already holds is taken, else a new one is made
+            Transform held = owner.transform.children.FirstOrDefault(x => x.go.name == name && !x.go.destroyed);
+            if (t == typeof(GameObject)) return (held ?? MakePlaceholder(name, owner.transform)).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
                 if (IsProject(t))
@@ -247,8 +259,8 @@ namespace UnityEngine
                     if (found != null) return found;
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
-                Transform child = MakePlaceholder(name, owner.transform);
-                if (IsProject(t)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
+                Transform child = held ?? MakePlaceholder(name, owner.transform);
+                if (IsProject(t) && held == null) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
                 return child.gameObject.GetComponent(t);
             }
             if (t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null) return null;
