@@ -29,4 +29,43 @@ public class BattleTests
         Assert.Contains("monsterExpItem(Clone)/lv: 9", o);
         Assert.Contains("MainCameraUM/jinBi: 5230", o);
     }
+
+    const string RewardRow = "Window/Adventure/rewardPanel/Bg/Black/GetRewardItem/content/getRewardItem(Clone)";
+
+    [Fact]
+    public void LevelsEarnStarsThatUnlockTheMapRewardAndTheHardDifficulty()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure
+            + "click Window/Adventure/RewardBt\nwait 5\n"
+            // the current level (5) opens with its guide talk, then the fight
+            + "call Window/Adventure LevelControl.goLevel 5\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\ncall MainCameraUM/TK Talk.nextTk\n"
+            + Waits(14) + "call MainCameraUM/PC PKControl.ClosePk True\nwait 10\n"
+            + "call Window/Adventure LevelControl.goLevel 4\n" + Waits(14) + "call MainCameraUM/PC PKControl.ClosePk True\nwait 10\n"
+            + "click " + RewardRow + "[0]/GetBt\nwait 10\nclick Window/Adventure/levelDifficulty/RightBt\nwait 60\nquit\n");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("[screen] Window/Adventure/rewardPanel/Bg/StarSum: 5", o);
+        Assert.Contains(RewardRow + "/TipsBlack/tips: 總星級達到30可領取", o);
+        Assert.Contains(RewardRow + "/RewardImagePanel/0/Text: ×2", o);
+        Assert.Contains("MainCameraUM/TK/leftModel/content: 你可以用智慧在這里創造出無限的可能性！", o);
+        Assert.Contains("MainCameraUM/PC/nameTxts1/left: 冒險:5", o);
+        // 5 stars from login, 3 each from levels 5 and 4
+        Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
+        Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 11", o);
+        Assert.Contains("[screen] Window/Adventure/rewardPanel/Bg/StarSum: 11", o);
+        Assert.Contains("MainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)/nm: ×1", o);
+        Assert.Contains(RewardRow + "/GetBt: 已領取", o);
+        Assert.DoesNotContain("普通難度通關后才能開啟困難難度", o);
+    }
+
+    [Fact]
+    public void LockedLevelsRewardsAndDifficultyAreRefused()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 7\n"
+            + "click Window/Adventure/levelDifficulty/RightBt\nclick Window/Adventure/RewardBt\nwait 5\nclick " + RewardRow + "[0]/GetBt\nquit\n");
+        Assert.Contains("年輕人，您前面關卡還未通過考驗噢。", o);
+        Assert.Contains("普通難度通關后才能開啟困難難度", o);
+        Assert.Contains("對不起，你的星級數不足10", o);
+        Assert.DoesNotContain("PkInfo/maoxian", o);
+        Assert.DoesNotContain("sureStarLq", o);
+    }
 }

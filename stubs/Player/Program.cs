@@ -45,12 +45,13 @@ public static class Program
     };
 
     /// <summary>The adventure panel (closed), before the header that refers to it: the level buttons of its first map,
-    /// three stars each, its difficulty bar, then its scripts (LevelControl, which refers to the main window, comes after that).</summary>
+    /// three stars each, its difficulty bar, the four reward icons of a star reward row, then its scripts (LevelControl, which refers to the main window, comes after that).</summary>
     static IEnumerable<string[]> AdventurePanel()
     {
         for (int lv = 1; lv <= 10; lv++)
             for (int s = 0; s < 3; s++) yield return new[] { "Window/Adventure/lv0/" + lv + "/Grade/star" + s, "Image" };
         yield return new[] { "Window/Adventure/levelDifficulty" };
+        for (int i = 0; i < 4; i++) yield return new[] { "Window/Adventure/getRewardItem/RewardImagePanel/" + i, "Image" };
         yield return new[] { "Window/Adventure!", "Adventure", "MaoXianControl" };
     }
 

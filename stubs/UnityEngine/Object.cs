@@ -136,7 +136,9 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            return Engine.Walk(transform, includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+            T found = Engine.Walk(transform, includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+            // a placeholder holding none: the one it would have held is put on itself, as GetComponent does
+            return found != null || !placeholder || !Engine.CanAdd(typeof(T)) ? found : (T)(object)AddComponent(typeof(T));
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
