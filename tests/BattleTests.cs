@@ -68,4 +68,28 @@ public class BattleTests
         Assert.DoesNotContain("PkInfo/maoxian", o);
         Assert.DoesNotContain("sureStarLq", o);
     }
+
+    [Fact]
+    public void EnvoyBlocksTheLevelIsFoughtWithAChosenMonsterThenTheChestOpens()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 5\n"
+            + "click Window/Adventure/ChoiceYiYu/Bg/scrollRect/content/shiZheItem(Clone)[1]/GetBt\nwait 5\n"
+            + "click Window/dialog/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\ncall Window/dialog/selectMo(Clone) CoMonSelectUI.okClick\n"
+            + Waits(14) + "call MainCameraUM/PC PKControl.ClosePk True\nwait 10\n"
+            + "call MainCameraUM/baoXiang BaoXiang.openBaoXiang 1\nwait 10\nclick MainCameraUM/baoXiang/baoxiangs1\nquit\n", overlay: "Envoy");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("你正準備挑戰冒險，異域使者突然出現擋住去路，請選擇一個擊敗他們吧！", o);
+        Assert.Contains("shiZheItem(Clone)/monFames/monImage/Text: 狼人使者", o);
+        Assert.Contains("selectMo(Clone)/titleText: 選擇要出戰的生物", o);
+        Assert.Contains("seleItem(Clone)/moName: 石巨人\\n(評分:15)", o);
+        Assert.Contains("MainCameraUM/PC/nameTxts1/left: 異域使者", o);
+        Assert.Contains("異域挑戰者接受了你單挑的申請", o);
+        Assert.Contains("MainCameraUM/PC/JL/expTxt: 經驗+40", o);
+        Assert.Contains("MainCameraUM/jinBi: 5300", o);
+        Assert.Contains("[screen] MainCameraUM/PC/huiheTxt: 第 3 回合", o);
+        // closing the won fight asks where the envoy stands now and shows the chest; the chosen chest holds item 201
+        Assert.Contains("Option2/getYiYuPos", o);
+        Assert.Contains("TongLing/openBaoXiang", o);
+        Assert.Matches("baoxiangs1\\n201\\n", o);
+    }
 }

@@ -26,7 +26,6 @@ public static class Program
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
             new[] { "MainCameraUM/PC" },
             new[] { "MainCameraUM/PC/MC" },
-            new[] { "MainCameraUM/PC/monsterExpItem" },
             new[] { "Window/Adventure!", "LevelControl" },
             new[] { "Window/maps!", "MapControl" },
         } },
@@ -37,6 +36,9 @@ public static class Program
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
     };
+
+    /// <summary>Inspector fields of a project type that hold an item template (a prefab: open), by "Type.field".</summary>
+    static readonly string[] OpenTemplates = { "PKControl.monsterExpItem", "CoMonSelectUI.seleItem" };
 
     /// <summary>Inspector lists that the scene leaves empty (the scripts fill them), by "Type.field".</summary>
     static readonly string[] EmptyLists =
@@ -61,6 +63,7 @@ public static class Program
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
         foreach (string f in EmptyLists) Engine.ArraySizes[f] = 0;
+        foreach (string f in OpenTemplates) Engine.OpenTemplates.Add(f);
         Engine.ArraySizes["MapControl.lands"] = 7;
         Engine.ArrayNames["MapControl.lands"] = new[] { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };
         Scenes["main"] = AdventurePanel().Concat(Scenes["main"]).ToArray();

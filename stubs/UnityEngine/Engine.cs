@@ -25,6 +25,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, string[]> PrefabComponents = new Dictionary<string, string[]>();
         /// <summary>How many live objects an inspector array or list of objects holds, by "Type.field"; default 10.</summary>
         public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
+        /// <summary>Inspector fields of a project component type that hold an item template (a prefab, open), not a closed panel, by "Type.field".</summary>
+        public static readonly HashSet<string> OpenTemplates = new HashSet<string>();
         /// <summary>The names of the objects an inspector array holds, by "Type.field", where the scripts read them; default field name + index.</summary>
         public static readonly Dictionary<string, string[]> ArrayNames = new Dictionary<string, string[]>();
         /// <summary>Run once a frame after Update (tweens, physics hook in here).</summary>
@@ -213,8 +215,15 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in Fields(c.GetType()))
                 {
-                    if (!Serialized(f) || f.GetValue(c) != null) continue;
+                    if (!Serialized(f)) continue;
                     Type ft = f.FieldType;
+                    // an array the script sized itself (new Image[3]) is filled in place, as the inspector would
+                    if (f.GetValue(c) is Array given && typeof(Object).IsAssignableFrom(ft.GetElementType()))
+                    {
+                        for (int i = 0; i < given.Length; i++) if (given.GetValue(i) == null) given.SetValue(Live(ft.GetElementType(), f.Name + i, c), i);
+                        continue;
+                    }
+                    if (f.GetValue(c) != null) continue;
                     object v = null;
                     if (ft == typeof(string)) v = "";
                     else if (typeof(Object).IsAssignableFrom(ft)) v = Live(ft, f.Name, c);
@@ -260,7 +269,7 @@ namespace UnityEngine
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
                 Transform child = held ?? MakePlaceholder(name, owner.transform);
-                if (IsProject(t) && held == null) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
+                if (IsProject(t) && held == null && !OpenTemplates.Contains(owner.GetType().Name + "." + name)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
                 return child.gameObject.GetComponent(t);
             }
             if (t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null) return null;
