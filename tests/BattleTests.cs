@@ -92,4 +92,26 @@ public class BattleTests
         Assert.Contains("TongLing/openBaoXiang", o);
         Assert.Matches("baoxiangs1\\n201\\n", o);
     }
+
+    [Fact]
+    public void LevelGuidesAreReadLikedAndWrittenFromTheFight()
+    {
+        const string G = "MainCameraUM/PC/pkView/maoXianGongLv(Clone)";
+        // a player past level 30 (overlay login) fights level 25, whose fight offers the guides
+        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\n"
+            + "call Window/Adventure Adventure.openLevel 3\nwait 10\ncall Window/Adventure LevelControl.goLevel 25\nwait 60\n"
+            + "call MainCameraUM/PC PKControl.openGongLv\nwait 10\nclick " + G + "/parentContent/maoXianItem(Clone)[2]\nwait 5\n"
+            + "call " + G + " MaoXianGongLv.doGood\nwait 5\ncall " + G + " MaoXianGongLv.editGongLv\n"
+            + "type " + G + "/contentTxt 太短了\ncall " + G + " MaoXianGongLv.upGongLv\n"
+            + "type " + G + "/contentTxt 第二十五關先上石巨人擋住，火龍在後排放火球。\ncall " + G + " MaoXianGongLv.upGongLv\nwait 5\nquit\n", overlay: "GuideLevel");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("MainCameraUM/PC/nameTxts1/left: 冒險:25", o);
+        Assert.Contains(G + "/parentContent/maoXianItem(Clone)/Text: 新手丙", o);
+        Assert.Contains(G + "/parentContent/maoXianItem(Clone)/good/zan: ×0", o);
+        Assert.Contains(G + "/currentTxt: 先用火龍的火球打毒蛙，再集中攻擊狼人。", o);
+        Assert.Contains("messageRect/txt: 點贊成功", o);
+        Assert.Contains("messageRect/txt: 攻略最少10個字噢", o);
+        Assert.Contains("messageRect/txt: 攻略上傳成功，審核后展示", o);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, "Option2/upGongLv"));
+    }
 }
