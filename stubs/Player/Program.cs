@@ -64,7 +64,7 @@ public static class Program
         foreach (string[] o in objs)
         {
             GameObject g = MakePath(o[0].TrimEnd('!'));
-            GameObject root = g.transform.root.gameObject;
+            GameObject root = Engine.Roots.First(r => r.name == o[0].Split('/')[0]);
             if (!roots.Contains(root)) { roots.Add(root); root.SetActive(false); }
             if (o[0].EndsWith("!")) g.SetActive(false);
             foreach (string t in o.Skip(1)) g.AddComponent(Type(t));

@@ -81,7 +81,7 @@ namespace UnityEngine
             if (pendingScene != null)
             {
                 string name = pendingScene; pendingScene = null;
-                foreach (GameObject r in roots.ToArray()) if (!r.keep) DestroyNow(r);
+                foreach (GameObject r in roots.ToArray()) DestroyNow(r);
                 SceneManagement.SceneManager.active = new SceneManagement.Scene(name);
                 Debug.Log("[scene] " + name);
                 SceneLoader?.Invoke(name);

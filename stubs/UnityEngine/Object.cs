@@ -14,7 +14,6 @@ namespace UnityEngine
         string _name = "";
         internal bool destroyed;
         public virtual string name { get { return _name; } set { _name = value ?? ""; } }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
@@ -33,14 +32,8 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.keep = true;
-        }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type t) { return Engine.FindObjectsOfType(t).FirstOrDefault(); }
-        public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null, false); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Instantiate(original, parent, false); }
@@ -64,15 +57,11 @@ namespace UnityEngine
         internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
     }
 
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
-        internal bool keep;          // DontDestroyOnLoad
         internal bool placeholder;   // made by the stand-in where a scene or prefab would have held it
         internal bool asset;         // a prefab template from Resources: never runs
         public string tag = "Untagged";
@@ -106,7 +95,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -116,8 +104,6 @@ namespace UnityEngine
             bool after = activeInHierarchy;
             if (before != after) Engine.ActiveChanged(this, after);
         }
-        public bool CompareTag(string t) { return tag == t; }
-
         public Component AddComponent(Type t) { return Engine.AddComponent(this, t, true); }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -128,10 +114,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type)
-        {
-            return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-        }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -143,36 +125,8 @@ namespace UnityEngine
         {
             return Engine.Walk(transform, includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().ToArray();
         }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.components.Where(x => !x.destroyed).OfType<T>().FirstOrDefault();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
-        public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string method, object value, SendMessageOptions options)
-        {
-            foreach (Component c in components.ToArray()) if (c is MonoBehaviour mb) Engine.CallByName(mb, method, value);
-        }
-        public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (GameObject g in Engine.Walk(transform, false).ToArray()) g.SendMessage(method, value, options);
-        }
 
         public static GameObject Find(string path) { return Engine.FindByPath(path); }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.roots.ToArray().SelectMany(r => Engine.Walk(r.transform, false)).Where(g => g.tag == tag).ToArray();
-        }
-        public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
     }
 
     public class Component : Object
@@ -182,25 +136,20 @@ namespace UnityEngine
         public Transform transform { get { return go?.transform; } }
         public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.tag == t; }
 
         public Component GetComponent(Type t) { return go.GetComponent(t); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(string type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { go.GetComponentsInChildren(includeInactive, result); }
-        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(method, value, options); }
-        public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(method, value, options); }
     }
 
     public class Behaviour : Component
     {
         internal bool enabledValue = true;
+        public bool isActiveAndEnabled { get { return enabledValue && go != null && go.activeInHierarchy; } }
         public bool enabled
         {
             get { return enabledValue; }
@@ -211,13 +160,11 @@ namespace UnityEngine
                 if (go != null && go.activeInHierarchy) Engine.EnabledChanged(this, value);
             }
         }
-        public bool isActiveAndEnabled { get { return enabledValue && go != null && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started, onEnabledCalled;
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -242,8 +189,6 @@ namespace UnityEngine
         public static void print(object message) { Debug.Log(message); }
     }
 
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform parentValue;
@@ -257,9 +202,7 @@ namespace UnityEngine
             get { return parentValue; }
             set { SetParent(value, true); }
         }
-        public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
         public int childCount { get { return children.Count; } }
-        public bool hasChanged { get; set; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -302,15 +245,13 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
-        public Vector3 localPosition { get { return localPos; } set { localPos = value; hasChanged = true; } }
+        public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
         public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get
             {
@@ -331,35 +272,23 @@ namespace UnityEngine
             get { return parentValue == null ? localPos : parentValue.TransformPoint(localPos); }
             set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
         }
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             Vector3 s = new Vector3(p.x * localScl.x, p.y * localScl.y, p.z * localScl.z);
             Vector3 local = localPos + localRot * s;
             return parentValue == null ? local : parentValue.TransformPoint(local);
         }
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 local = parentValue == null ? p : parentValue.InverseTransformPoint(p);
             Vector3 r = Quaternion.Inverse(localRot) * (local - localPos);
             return new Vector3(Div(r.x, localScl.x), Div(r.y, localScl.y), Div(r.z, localScl.z));
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 right { get { return rotation * new Vector3(1, 0, 0); } }
         public Vector3 up { get { return rotation * new Vector3(0, 1, 0); } set { rotation = Quaternion.FromToRotation(new Vector3(0, 1, 0), value); } }
-        public Vector3 forward { get { return rotation * new Vector3(0, 0, 1); } }
 
-        public void Translate(Vector3 v) { Translate(v, Space.Self); }
-        public void Translate(Vector3 v, Space space) { if (space == Space.World) position = position + v; else position = position + TransformDirection(v); }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Translate(float x, float y, float z, Space space) { Translate(new Vector3(x, y, z), space); }
-        public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-        public void Rotate(Vector3 euler, Space space)
-        {
-            Quaternion q = Quaternion.Euler(euler);
-            if (space == Space.Self) localRot = localRot * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis * angle); }
+        public void Translate(Vector3 v) { position = position + rotation * v; }
+        public void Rotate(Vector3 euler) { localRot = localRot * Quaternion.Euler(euler); }
     }
 
     public sealed class RectTransform : Transform
@@ -375,32 +304,11 @@ namespace UnityEngine
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
         public Rect rect { get { return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y); } }
-        public Vector2 offsetMin { get { return anchoredPosition - new Vector2(size.x * pivot.x, size.y * pivot.y); } set { } }
-        public Vector2 offsetMax { get { return anchoredPosition + new Vector2(size.x * (1 - pivot.x), size.y * (1 - pivot.y)); } set { } }
-        public enum Axis { Horizontal, Vertical }
-        public void SetSizeWithCurrentAnchors(Axis axis, float s) { if (axis == Axis.Horizontal) size.x = s; else size.y = s; }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
-        }
     }
 
     [AttributeUsage(AttributeTargets.All)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.All)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 }

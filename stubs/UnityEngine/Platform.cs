@@ -315,7 +315,7 @@ namespace UnityEngine
         {
             get
             {
-                GameObject g = GameObject.FindGameObjectWithTag("MainCamera");
+                GameObject g = Engine.roots.FirstOrDefault(r => r.tag == "MainCamera" && !r.destroyed);
                 if (g == null) { g = Engine.MakePlaceholder("Main Camera", null).gameObject; g.tag = "MainCamera"; }
                 return g.GetComponent<Camera>() ?? g.AddComponent<Camera>();
             }
