@@ -31,6 +31,7 @@ public static class Program
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
+        { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
     };
 
     public static int Main(string[] args)
@@ -145,7 +146,13 @@ public static class Program
             case "add":
                 {
                     GameObject g = Find(w[1], false) ?? MakePath(w[1]);
-                    g.AddComponent(Type(w[2]));
+                    string[] a = w[2].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Component c = g.AddComponent(Type(a[0]));
+                    foreach (string f in a.Skip(1))   // "field=PATH": an inspector reference the scene would set
+                    {
+                        FieldInfo fi = c.GetType().GetField(f.Substring(0, f.IndexOf('=')), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                        fi.SetValue(c, Parse(f.Substring(f.IndexOf('=') + 1), fi.FieldType));
+                    }
                     Frames(1);
                     break;
                 }

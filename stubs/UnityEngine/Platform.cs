@@ -213,6 +213,10 @@ namespace UnityEngine
                 if (Engine.PrefabComponents.TryGetValue(path, out string[] comps))
                     foreach (string c in comps)
                     {
+                        int n = c.IndexOf('#');   // "path#N": the child at path holds N children named 1..N (items the code counts)
+                        if (n > 0) { for (int k = 1; k <= int.Parse(c.Substring(n + 1)); k++) g.transform.Find(c.Substring(0, n) + "/" + k); continue; }
+                        int e = c.IndexOf('=');   // "path=Name": the object at path (e.g. a field's prefab) is named Name
+                        if (e > 0) { g.transform.Find(c.Substring(0, e)).name = c.Substring(e + 1); continue; }
                         Type ct = Engine.ProjectType(c);
                         if (ct != null) g.AddComponent(ct);
                     }

@@ -1,0 +1,57 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>Section A after login: register, create role, main window, guide, settings, small assistant.</summary>
+public class AccountTests
+{
+    const string Reg = "wait 60\nadd Window/login/register Register\n";
+
+    static string Fill(string name, string pwd1, string pwd2)
+    {
+        return "type Window/login/register/uname " + name + "\ntype Window/login/register/pwd1 " + pwd1 + "\ntype Window/login/register/pwd2 " + pwd2 + "\ncall Window/login/register Register.submit\nwait 10\n";
+    }
+
+    [Fact]
+    public void RegisterFillsTheLoginForm()
+    {
+        string o = PlayerRun.Run(Reg + Fill("newbie01", "secret1", "secret1") + "quit\n");
+        Assert.Contains("[screen] MainCameraUM/messageRect/txt: 註冊成功", o);
+        Assert.Contains("[screen] Window/login/uname: [input] newbie01", o);
+        Assert.Contains("[screen] Window/login/pwd: [input] secret1", o);
+    }
+
+    [Fact]
+    public void RegisterRefusesMismatchDirtyWordsAndATakenName()
+    {
+        string o = PlayerRun.Run(Reg + Fill("newbie01", "secret1", "secret2") + Fill("admin7", "secret1", "secret1") + "quit\n");
+        Assert.Contains("2次密碼輸入不一致", o);
+        Assert.Contains("操作失敗,含有違禁字:admin", o);
+        Assert.DoesNotContain("xingRegister", o);
+        o = PlayerRun.Run(Reg + Fill("newbie01", "secret1", "secret1") + "quit\n", overlay: "RegisterTaken");
+        Assert.Contains("[screen] MainCameraUM/messageRect/txt: 賬號已存在", o);
+        Assert.DoesNotContain("Window/login/uname: [input] newbie01", o);
+    }
+
+    const string FirstLogin = "wait 60\nadd Window/login LgoinPanelAnim\ntype Window/login/uname tester\ntype Window/login/pwd secret\ncall Window/login Login.LoginGo\nwait 100\n";
+
+    [Fact]
+    public void FirstLoginPlaysTheCutsceneThenCreatesTheRole()
+    {
+        string clicks = string.Concat(Enumerable.Repeat("click Window/login/firstAnim(Clone)/diaLogBt\nwait 200\n", 17));
+        string o = PlayerRun.Run(FirstLogin + clicks
+            + "add Window/login/selectMonsterNew FirstLogin loginGm=Window/login\nwait 30\n"
+            + "call Window/login/selectMonsterNew FirstLogin.selectMon 3\nwait 30\n"
+            + "type Window/login/selectMonsterNew/nickNameTxt 阿\ncall Window/login/selectMonsterNew FirstLogin.submitNickName\n"
+            + "call Window/login/selectMonsterNew FirstLogin.decideRandomName\ncall Window/login/selectMonsterNew FirstLogin.submitNickName\nwait 30\nquit\n", overlay: "FirstLogin");
+        Assert.Contains("diaLog/Walk: 在古老的澄海遺跡,有一片神秘群島....", o);
+        Assert.Contains("diaLog/Walk: 這里就是<size=45>【魔之谷】</size>！！", o);
+        Assert.Contains("selectMonsterNew/raceText: 娜迦", o);
+        Assert.Contains("勇士，你的名字應該大于2個字符小于6位", o);
+        Match m = Regex.Match(o, @"nickNameTxt: \[input\] ((勇敢|神秘|快樂|沉默)(獵人|法師|騎士|旅者))");
+        Assert.True(m.Success);
+        Assert.Contains("[screen] MainCameraUM/nickName: " + m.Groups[1].Value, o);
+        Assert.Contains("Window/ScenceWinowMain/huifuTiLiTxt", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+}
