@@ -54,4 +54,34 @@ public class AccountTests
         Assert.Contains("Window/ScenceWinowMain/huifuTiLiTxt", o);
         Assert.DoesNotContain("Exception", o);
     }
+
+    const string MainWindow = "wait 20\nshow Window/notify\nclick Window/notify/hongBaoBt\nwait 100\n"
+        + "show Window/ScenceWinowMain/cardLiBao\nshow Window/ScenceWinowMain/chengJiu/tipsHas(Clone)\nshow Window/ScenceWinowMain/richang/tipsHas(Clone)\n"
+        + "show Window/ScenceWinowMain/itemScroll/tiqu/tipsHas(Clone)\nquit\n";
+
+    [Fact]
+    public void MainWindowShowsChatTickerBannerRedPacketAndRedPoints()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + MainWindow);
+        Assert.Contains("Window/ScenceWinowMain/huifuTiLiTxt: 體力恢復:00<color=green>:</color>40<color=green>:</color>00", o);
+        Assert.Contains("Window/ScenceWinowMain/huifuTiLiTxt: 體力恢復:00<color=green>:</color>39<color=green>:</color>59", o);
+        Assert.Contains("scrollDialog/scrollText: <color=#00F4FFFF>小紅</color>:今天的世界首領誰要組隊？.\\n<color=#00F4FFFF>小明</color>:大家好", o);
+        Assert.Contains("openServiceActivities(Clone)/infoPanel/Info: 開服七天每天登錄都有好禮！", o);
+        Assert.Contains("[screen] Window/notify/notIfyTxt: 小紅發出了一個紅包，快來搶！", o);
+        Assert.Contains("[screen] Window/hongBao(Clone)/zuanShiTxt: ×20", o);
+        Assert.Contains("[screen] MainCameraUM/zuanShi: 140", o);
+        Assert.DoesNotContain("no active object at Window/ScenceWinowMain/cardLiBao", o);
+        Assert.DoesNotContain("no active object at Window/ScenceWinowMain/chengJiu/tipsHas(Clone)", o);
+        Assert.DoesNotContain("no active object at Window/ScenceWinowMain/richang/tipsHas(Clone)", o);
+        Assert.Contains("no active object at Window/ScenceWinowMain/itemScroll/tiqu/tipsHas(Clone)", o);
+    }
+
+    [Fact]
+    public void RedPacketGoneAndNoGiftCard()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + MainWindow, overlay: "HongBaoGone");
+        Assert.Contains("[screen] MainCameraUM/messageRect/txt: 紅包已被搶光了", o);
+        Assert.DoesNotContain("hongBao(Clone)", o);
+        Assert.Contains("no active object at Window/ScenceWinowMain/cardLiBao", o);
+    }
 }

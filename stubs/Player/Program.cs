@@ -20,9 +20,11 @@ public static class Program
     {
         { "loading", new[] { new[] { "loading", "VersionUpdate" } } },
         { "main", new[] {
+            new[] { "Window/dialog/getMsg", "HttpGetMsg" },
             new[] { "MainCameraUM", "UIUtilManager" },
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
+            new[] { "Window/ScenceWinowMain/scrollDialog", "ScrollDialog" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
         } },
     };
@@ -31,6 +33,7 @@ public static class Program
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
+        { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
         { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
     };
 

@@ -217,6 +217,8 @@ namespace UnityEngine
                         if (n > 0) { for (int k = 1; k <= int.Parse(c.Substring(n + 1)); k++) g.transform.Find(c.Substring(0, n) + "/" + k); continue; }
                         int e = c.IndexOf('=');   // "path=Name": the object at path (e.g. a field's prefab) is named Name
                         if (e > 0) { g.transform.Find(c.Substring(0, e)).name = c.Substring(e + 1); continue; }
+                        int p = c.IndexOf('>');   // "path>Panel": the object at path sits in a child Panel of the prefab
+                        if (p > 0) { g.transform.Find(c.Substring(0, p)).SetParent(g.transform.Find(c.Substring(p + 1)), false); continue; }
                         Type ct = Engine.ProjectType(c);
                         if (ct != null) g.AddComponent(ct);
                     }

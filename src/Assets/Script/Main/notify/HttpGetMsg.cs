@@ -8,7 +8,8 @@ using UnityEngine.UI;
 /// 轮询服务器的消息，挂在 "Window/dialog/getMsg"
 /// 1.私聊和系统消息 getFirendMessage：
 ///   发送 msgId(已收到的最后一条私聊id)、sysId(已收到的最后一条系统消息id)
-///   返回 msgs[{id,uid,nickName,content,headGid,level,vipLevel,createTime}]、sysMsgs[{id,msg,createTime,wpInfo}]
+///   返回 msgs[{id,uid,nickName,content,headGid,level,vipLevel,createTime}]、sysMsgs[{id,msg,createTime,wpInfo}]、
+///   notifys[{msg,wait,hongbaoId}] 横幅公告(交给 JHnotify，hongbaoId 不为"0"时可抢红包)
 /// 2.各功能的红点 getRedPointMsg：
 ///   返回 cJResult 成就、hDResult 福利活动[{key}]、lDResult 领地奖励、zlldResult 食物链领地、hSResult 护送、
 ///   xLResult 训练、jYResult 基因提取、xyxResult 小游戏、blgzResult 部落工资、blzzResult 部落之争、blbsResult 部落BOSS
@@ -43,6 +44,8 @@ public class HttpGetMsg : MonoBehaviour
     //红点获取间隔(秒)
     private int redPointTime = 30;
     private FirendsControls FC;
+    //系统横幅
+    private JHnotify notify;
     private int msgId;
     private int sysId;
     private bool isRuning;
@@ -53,6 +56,7 @@ public class HttpGetMsg : MonoBehaviour
     public void RecMsg(int n)
     {
         FC = GameObject.Find("Window").transform.Find("firents").GetComponent<FirendsControls>();
+        notify = GameObject.Find("Window").transform.Find("notify").GetComponent<JHnotify>();
         StartCoroutine(getFirendMsg(n));
         cortine = StartCoroutine(getRedPointMsg(n));
     }
@@ -103,6 +107,11 @@ public class HttpGetMsg : MonoBehaviour
         {
             addSysMsg(sysMsgs[i]);
         }
+        JsonData notifys = JHJsonUtils.optionJson(jd, "notifys");
+        for (int i = 0; notifys != null && i < notifys.Count; i++)
+        {
+            StartCoroutine(notify.addMes(notifys[i]["msg"].ToString(), notifys[i]["wait"].ToString(), notifys[i]["hongbaoId"].ToString()));
+        }
         updateNotify();
     }
 
@@ -110,10 +119,11 @@ public class HttpGetMsg : MonoBehaviour
     private void addFirendMsg(JsonData js)
     {
         int id = int.Parse(js["id"].ToString());
-        if (msgId < id)
+        if (msgId >= id)
         {
-            msgId = id;
+            return;
         }
+        msgId = id;
         string uid = js["uid"].ToString();
         if (BlackPlayerList.isInBlackList(uid) != -1)
         {
@@ -148,10 +158,11 @@ public class HttpGetMsg : MonoBehaviour
     private void addSysMsg(JsonData js)
     {
         int id = int.Parse(js["id"].ToString());
-        if (sysId < id)
+        if (sysId >= id)
         {
-            sysId = id;
+            return;
         }
+        sysId = id;
         string[] msg = new string[] { js["msg"].ToString(), js["createTime"].ToString(), js["wpInfo"].ToString(), js["id"].ToString() };
         sysMessages.Add(msg);
         if (FC.gameObject.activeInHierarchy && FC.currentFid == "-1")
