@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -83,5 +85,37 @@ public class AccountTests
         Assert.Contains("[screen] MainCameraUM/messageRect/txt: 紅包已被搶光了", o);
         Assert.DoesNotContain("hongBao(Clone)", o);
         Assert.Contains("no active object at Window/ScenceWinowMain/cardLiBao", o);
+    }
+
+    [Fact]
+    public void FirstGuideAtAdventureLevelOneLeadsToTheLab()
+    {
+        // a new player who has explored chapter 1 once (the explore screen wrote it) logs in again at adventure level 1
+        string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+        foreach (string server in new[] { "-1", "1" })
+        {
+            string dir = Path.Combine(data, "persistent", "HotResource", server, "10001", "ExploreMap");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "ExploreMap.txt"), "1");
+        }
+        string o = PlayerRun.Run(PlayerRun.Login + "show MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/createMonster(Clone)\nwait 10\nshow MainCameraUM/newPlayerView\nquit\n", data, "NewPlayer");
+        Assert.Contains("當前探索關1", o);
+        Assert.Contains("MainCameraUM/newPlayerView/createMonster(Clone) [button]", o);
+        Assert.Contains("MainCameraUM/newPlayerView/yanjiu [button]", o);
+    }
+
+    [Fact]
+    public void AdventureOverTalkSpeaksThenGuidesToTheMapsAndTheLab()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/newPlayerGuide NewPlayerGuide.maoXianOverTalk 2\nwait 10\n"
+            + "call MainCameraUM/TK Talk.nextTk\ncall MainCameraUM/TK Talk.nextTk\nshow MainCameraUM/newPlayerView\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\n"
+            + "show MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/maps(Clone)\nwait 10\nclick MainCameraUM/newPlayerView/close\nwait 10\nshow MainCameraUM/newPlayerView\nquit\n", overlay: "NewPlayer2");
+        Assert.Contains("播放配音vo_ly08", o);
+        Assert.Contains("Model/nickName: 洛怡", o);
+        Assert.Contains("Model/content: 哇噢！你獲得了3個細胞，現在就可以去組合<color=yellow>創造</color>出一只神奇的生物了", o);
+        Assert.Contains("Model/content: 如果細胞搭配得當，還可能創造出萬中無一的<color=yellow>【異形生物】</color>噢！（成長上限增加15%，額外獲得一個隨機技能）", o);
+        // the double tap went to the second line only: the guide starts after the next tap
+        Assert.True(o.IndexOf("newPlayerView/maps(Clone) [button]") > o.LastIndexOf("> call MainCameraUM/TK Talk.nextTk"));
+        Assert.Contains("MainCameraUM/newPlayerView/createMonster(Clone) [button]", o);
     }
 }

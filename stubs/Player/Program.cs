@@ -22,6 +22,7 @@ public static class Program
         { "main", new[] {
             new[] { "Window/dialog/getMsg", "HttpGetMsg" },
             new[] { "MainCameraUM", "UIUtilManager" },
+            new[] { "MainCameraUM/newPlayerGuide" },
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain/scrollDialog", "ScrollDialog" },
@@ -71,6 +72,7 @@ public static class Program
             GameObject root = g.transform.root.gameObject;
             if (!roots.Contains(root)) { roots.Add(root); root.SetActive(false); }
             if (o[0].EndsWith("!")) g.SetActive(false);
+            else if (!g.activeSelf) g.SetActive(true);   // an object the inspector made closed that the scene holds open
             foreach (string t in o.Skip(1)) g.AddComponent(Type(t));
         }
         foreach (GameObject r in roots) r.SetActive(true);
