@@ -118,4 +118,36 @@ public class AccountTests
         Assert.True(o.IndexOf("newPlayerView/maps(Clone) [button]") > o.LastIndexOf("> call MainCameraUM/TK Talk.nextTk"));
         Assert.Contains("MainCameraUM/newPlayerView/createMonster(Clone) [button]", o);
     }
+
+    const string OpenSettings = "call MainCameraUM UIUtilManager.setActiveForAnim MainCameraUM/JS true 0 true true\nwait 10\n";
+
+    [Fact]
+    public void SettingsKeepTheTogglesRedeemAGiftCodeAndLogOut()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+        string o = PlayerRun.Run(PlayerRun.Login + OpenSettings
+            + "call MainCameraUM/JS JhSetting.toggleAudio\ncall MainCameraUM/JS JhSetting.BGMSetting\ncall MainCameraUM/JS JhSetting.VoiceSetting\n"
+            + "type MainCameraUM/JS/cdInputTxt A\ncall MainCameraUM/JS JhSetting.exchangeCdKey\n"
+            + "type MainCameraUM/JS/cdInputTxt VIP2026\ncall MainCameraUM/JS JhSetting.exchangeCdKey\nwait 10\nshow MainCameraUM/wuPinJLDig\n"
+            + "call MainCameraUM/JS JhSetting.loginOut\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 30\nquit\n", data);
+        Assert.Contains("[screen] MainCameraUM/JS/audioText: 背景音效：關", o);
+        Assert.Contains("[screen] MainCameraUM/JS/voiceAudioText: 配音音效：關", o);
+        Assert.Contains("[screen] MainCameraUM/messageRect/txt: 請輸入正確的禮包碼", o);
+        Assert.Contains("wpGmItem(Clone)/name: 生命藥水\nMainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)/nm: ×2", o);
+        Assert.Contains("wpGmItem(Clone)/name: 經驗藥水\nMainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)/nm: ×1", o);
+        Assert.Contains("[screen] MainCameraUM/dialogisOK/titleTxt: 確定注銷賬/切換號?", o);
+        Assert.Contains("[screen] Window/login/uname: [input] tester", o.Substring(o.LastIndexOf("[scene] main")));
+        o = PlayerRun.Run(PlayerRun.Login + OpenSettings + "quit\n", data);
+        Assert.Contains("[screen] MainCameraUM/JS/audioText: 背景音效：關", o);
+        Assert.Contains("[screen] MainCameraUM/JS/effectAudioText: 效果音效：開", o);
+        Assert.Contains("[screen] MainCameraUM/JS/voiceAudioText: 配音音效：關", o);
+    }
+
+    [Fact]
+    public void UsedGiftCodeIsRefused()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenSettings + "type MainCameraUM/JS/cdInputTxt VIP2026\ncall MainCameraUM/JS JhSetting.exchangeCdKey\nwait 10\nquit\n", overlay: "CdKeyUsed");
+        Assert.Contains("[screen] MainCameraUM/messageRect/txt: 該禮包碼已被使用", o);
+        Assert.DoesNotContain("wpGmItem(Clone)", o);
+    }
 }

@@ -231,6 +231,7 @@ public static class Program
     static object Parse(string s, Type t)
     {
         if (t == typeof(string)) return s;
+        if (t == typeof(GameObject) && Find(s) == null && Find(s, false) != null) return Find(s, false);   // a closed panel the scene hands over
         if (t == typeof(GameObject)) return Need(s);
         if (t == typeof(Transform)) return Need(s).transform;
         if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
