@@ -150,4 +150,27 @@ public class AccountTests
         Assert.Contains("[screen] MainCameraUM/messageRect/txt: 該禮包碼已被使用", o);
         Assert.DoesNotContain("wpGmItem(Clone)", o);
     }
+
+    const string OpenAssistant = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/assistant\nwait 5\n";
+    const string A = "Window/dialog/assistant(Clone)";
+
+    [Fact]
+    public void SmallAssistantTabsListWaysAndOpenTheirPanels()
+    {
+        // a tab's toggle starts on (no scene sets it), so a tap turns it off and the next turns it on
+        string o = PlayerRun.Run(PlayerRun.Login + OpenAssistant + "show " + A + "/itemGrid\n"
+            + "click " + A + "/itemGrid/itemPre(Clone)[5]/Button\nwait 30\nshow Window/dialog/Monsters\n"
+            + OpenAssistant + "click " + A + "/togZhongZu\nclick " + A + "/togZhongZu\nwait 5\n"
+            + "click " + A + "/TogList3\nclick " + A + "/TogList3\nwait 5\nshow " + A + "/itemGrid\n"
+            + "click " + A + "/itemGrid/itemPre(Clone)[1]/Button\nwait 30\nshow Window/dialog/jiYinTiQu(Clone)\nshow " + A + "\nquit\n");
+        Assert.Contains(A + "/itemGrid/itemPre(Clone)/Name: 挑戰冒險關卡升級", o);
+        Assert.Contains(A + "/itemGrid/itemPre(Clone)/Name: 穿戴裝備", o);
+        Assert.Contains("Model/content: 在右側物品欄選擇一件裝備，為你的生物裝上合適的裝備可以極大提升生物的戰斗屬性", o);
+        Assert.DoesNotContain("no active object at Window/dialog/Monsters", o);
+        Assert.Contains(A + "/itemGrid/zhongZuItemPre(Clone)/Info: 龍族是魔之谷上強大的種族", o);
+        Assert.Contains(A + "/itemGrid/itemPre(Clone)/Name: 裝備提取", o);
+        Assert.Contains("Model/content: 使用鑽石進行裝備提取，有大概率獲得極品裝備", o);
+        Assert.DoesNotContain("no active object at Window/dialog/jiYinTiQu(Clone)", o);
+        Assert.Contains("no active object at " + A, o);
+    }
 }

@@ -35,6 +35,7 @@ public static class Program
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
         { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
+        { "dialog/assistant", new[] { "SmallAssistant" } },
         { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
     };
 
@@ -43,6 +44,8 @@ public static class Program
         Console.OutputEncoding = System.Text.Encoding.UTF8;
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
+        Engine.ArraySizes["SmallAssistant.TogList"] = 11;   // the small assistant's 11 tabs and its 14 icons
+        Engine.ArraySizes["SmallAssistant.iconOriginal"] = 14;
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();
