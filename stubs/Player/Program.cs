@@ -31,6 +31,8 @@ public static class Program
     };
 
     /// <summary>Components that a prefab carries and that no script adds or looks up itself.</summary>
+    // An entry may also shape the prefab: "path#N" (the child at path holds N children named 1..N),
+    // "path=Name" (the object at path, e.g. a field's prefab, is named Name), "path>Panel" (it sits in a child Panel).
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
