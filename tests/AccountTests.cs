@@ -64,7 +64,7 @@ public class AccountTests
     [Fact]
     public void MainWindowShowsChatTickerBannerRedPacketAndRedPoints()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + MainWindow);
+        string o = PlayerRun.Run(PlayerRun.Login + MainWindow.Replace("quit\n", "call Window/hongBao(Clone) HongBaoJh.closeHb\nwait 30\nshow Window/hongBao(Clone)\nquit\n"));
         Assert.Contains("Window/ScenceWinowMain/huifuTiLiTxt: 體力恢復:00<color=green>:</color>40<color=green>:</color>00", o);
         Assert.Contains("Window/ScenceWinowMain/huifuTiLiTxt: 體力恢復:00<color=green>:</color>39<color=green>:</color>59", o);
         Assert.Contains("scrollDialog/scrollText: <color=#00F4FFFF>小紅</color>:今天的世界首領誰要組隊？.\\n<color=#00F4FFFF>小明</color>:大家好", o);
@@ -72,6 +72,7 @@ public class AccountTests
         Assert.Contains("[screen] Window/notify/notIfyTxt: 小紅發出了一個紅包，快來搶！", o);
         Assert.Contains("[screen] Window/hongBao(Clone)/zuanShiTxt: ×20", o);
         Assert.Contains("[screen] MainCameraUM/zuanShi: 140", o);
+        Assert.Contains("no active object at Window/hongBao(Clone)", o);
         Assert.DoesNotContain("no active object at Window/ScenceWinowMain/cardLiBao", o);
         Assert.DoesNotContain("no active object at Window/ScenceWinowMain/chengJiu/tipsHas(Clone)", o);
         Assert.DoesNotContain("no active object at Window/ScenceWinowMain/richang/tipsHas(Clone)", o);
