@@ -20,17 +20,25 @@ public static class Program
     {
         { "loading", new[] { new[] { "loading", "VersionUpdate" } } },
         { "main", new[] {
+            new[] { "Window/dialog/getMsg", "HttpGetMsg" },
             new[] { "MainCameraUM", "UIUtilManager" },
+            new[] { "MainCameraUM/newPlayerGuide" },
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
+            new[] { "Window/ScenceWinowMain/scrollDialog", "ScrollDialog" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
         } },
     };
 
     /// <summary>Components that a prefab carries and that no script adds or looks up itself.</summary>
+    // An entry may also shape the prefab: "path#N" (the child at path holds N children named 1..N),
+    // "path=Name" (the object at path, e.g. a field's prefab, is named Name), "path>Panel" (it sits in a child Panel).
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
+        { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
+        { "dialog/assistant", new[] { "SmallAssistant" } },
+        { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
     };
 
     public static int Main(string[] args)
@@ -38,6 +46,8 @@ public static class Program
         Console.OutputEncoding = System.Text.Encoding.UTF8;
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
+        Engine.ArraySizes["SmallAssistant.TogList"] = 11;   // the small assistant's 11 tabs and its 14 icons
+        Engine.ArraySizes["SmallAssistant.iconOriginal"] = 14;
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();
@@ -67,6 +77,7 @@ public static class Program
             GameObject root = Engine.Roots.First(r => r.name == o[0].Split('/')[0]);
             if (!roots.Contains(root)) { roots.Add(root); root.SetActive(false); }
             if (o[0].EndsWith("!")) g.SetActive(false);
+            else if (!g.activeSelf) g.SetActive(true);   // an object the inspector made closed that the scene holds open
             foreach (string t in o.Skip(1)) g.AddComponent(Type(t));
         }
         foreach (GameObject r in roots) r.SetActive(true);
@@ -145,7 +156,13 @@ public static class Program
             case "add":
                 {
                     GameObject g = Find(w[1], false) ?? MakePath(w[1]);
-                    g.AddComponent(Type(w[2]));
+                    string[] a = w[2].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Component c = g.AddComponent(Type(a[0]));
+                    foreach (string f in a.Skip(1))   // "field=PATH": an inspector reference the scene would set
+                    {
+                        FieldInfo fi = c.GetType().GetField(f.Substring(0, f.IndexOf('=')), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                        fi.SetValue(c, Parse(f.Substring(f.IndexOf('=') + 1), fi.FieldType));
+                    }
                     Frames(1);
                     break;
                 }
@@ -219,6 +236,7 @@ public static class Program
     static object Parse(string s, Type t)
     {
         if (t == typeof(string)) return s;
+        if (t == typeof(GameObject) && Find(s) == null && Find(s, false) != null) return Find(s, false);   // a closed panel the scene hands over
         if (t == typeof(GameObject)) return Need(s);
         if (t == typeof(Transform)) return Need(s).transform;
         if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
