@@ -20,9 +20,12 @@ public static class Program
     {
         { "loading", new[] { new[] { "loading", "VersionUpdate" } } },
         { "main", new[] {
+            new[] { "Window/dialog/getMsg", "HttpGetMsg" },
             new[] { "MainCameraUM", "UIUtilManager" },
+            new[] { "MainCameraUM/newPlayerGuide" },
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
+            new[] { "Window/ScenceWinowMain/scrollDialog", "ScrollDialog" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
             new[] { "MainCameraUM/PC" },
             new[] { "MainCameraUM/PC/MC" },
@@ -32,9 +35,14 @@ public static class Program
     };
 
     /// <summary>Components that a prefab carries and that no script adds or looks up itself.</summary>
+    // An entry may also shape the prefab: "path#N" (the child at path holds N children named 1..N),
+    // "path=Name" (the object at path, e.g. a field's prefab, is named Name), "path>Panel" (it sits in a child Panel).
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
+        { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
+        { "dialog/assistant", new[] { "SmallAssistant" } },
+        { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
     };
 
     /// <summary>Inspector fields of a project type that hold an item template (a prefab: open), by "Type.field".</summary>
@@ -54,7 +62,7 @@ public static class Program
             for (int s = 0; s < 3; s++) yield return new[] { "Window/Adventure/lv0/" + lv + "/Grade/star" + s, "Image" };
         yield return new[] { "Window/Adventure/levelDifficulty" };
         for (int i = 0; i < 4; i++) yield return new[] { "Window/Adventure/getRewardItem/RewardImagePanel/" + i, "Image" };
-        yield return new[] { "Window/Adventure!", "Adventure", "MaoXianControl" };
+        yield return new[] { "Window/Adventure!", "Adventure", "maps=Window/maps", "MaoXianControl" };
     }
 
     public static int Main(string[] args)
@@ -67,6 +75,8 @@ public static class Program
         Engine.ArraySizes["MapControl.lands"] = 7;
         Engine.ArrayNames["MapControl.lands"] = new[] { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };
         Scenes["main"] = AdventurePanel().Concat(Scenes["main"]).ToArray();
+        Engine.ArraySizes["SmallAssistant.TogList"] = 11;   // the small assistant's 11 tabs and its 14 icons
+        Engine.ArraySizes["SmallAssistant.iconOriginal"] = 14;
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();
@@ -93,11 +103,19 @@ public static class Program
         foreach (string[] o in objs)
         {
             GameObject g = MakePath(o[0].TrimEnd('!'));
-            GameObject root = g.transform.root.gameObject;
+            GameObject root = Engine.Roots.First(r => r.name == o[0].Split('/')[0]);
             if (!roots.Contains(root)) { roots.Add(root); root.SetActive(false); }
             if (o[0].EndsWith("!")) g.SetActive(false);
-            else if (g != root) g.SetActive(true);   // an object an inspector field made (closed) that the scene holds open
-            foreach (string t in o.Skip(1)) g.AddComponent(Type(t));
+            else if (g != root && !g.activeSelf) g.SetActive(true);   // an object the inspector made closed that the scene holds open
+            Component last = null;
+            foreach (string t in o.Skip(1))
+            {
+                if (!t.Contains('=')) { last = g.AddComponent(Type(t)); continue; }
+                // "field=PATH": an inspector reference of the component before it to another scene object
+                FieldInfo fi = last.GetType().GetField(t.Substring(0, t.IndexOf('=')));
+                GameObject to = Find(t.Substring(t.IndexOf('=') + 1), false) ?? MakePath(t.Substring(t.IndexOf('=') + 1));
+                fi.SetValue(last, fi.FieldType == typeof(GameObject) ? to : (object)to.GetComponent(fi.FieldType));
+            }
         }
         foreach (GameObject r in roots) r.SetActive(true);
     }
@@ -175,7 +193,13 @@ public static class Program
             case "add":
                 {
                     GameObject g = Find(w[1], false) ?? MakePath(w[1]);
-                    g.AddComponent(Type(w[2]));
+                    string[] a = w[2].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Component c = g.AddComponent(Type(a[0]));
+                    foreach (string f in a.Skip(1))   // "field=PATH": an inspector reference the scene would set
+                    {
+                        FieldInfo fi = c.GetType().GetField(f.Substring(0, f.IndexOf('=')), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                        fi.SetValue(c, Parse(f.Substring(f.IndexOf('=') + 1), fi.FieldType));
+                    }
                     Frames(1);
                     break;
                 }
@@ -249,7 +273,8 @@ public static class Program
     static object Parse(string s, Type t)
     {
         if (t == typeof(string)) return s;
-        if (t == typeof(GameObject)) return Find(s) ?? Find(s, false) ?? Need(s);   // e.g. a closed panel that a button opens
+        if (t == typeof(GameObject) && Find(s) == null && Find(s, false) != null) return Find(s, false);   // a closed panel the scene hands over
+        if (t == typeof(GameObject)) return Need(s);
         if (t == typeof(Transform)) return Need(s).transform;
         if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
         if (t.IsEnum) return Enum.Parse(t, s);
