@@ -31,6 +31,7 @@ public static class Program
             new[] { "MainCameraUM/PC/MC" },
             new[] { "Window/Adventure!", "LevelControl" },
             new[] { "Window/maps!", "MapControl" },
+            new[] { "Window/dialog/shiwulian!", "ShiWuLian" },
         } },
     };
 
