@@ -32,6 +32,7 @@ public static class Program
             new[] { "Window/Adventure!", "LevelControl" },
             new[] { "Window/maps!", "MapControl" },
             new[] { "Window/dialog/shiwulian!", "ShiWuLian" },
+            new[] { "Window/dialog/chengJiu!", "ChengJiu" },
         } },
     };
 
@@ -41,6 +42,7 @@ public static class Program
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
+        { "dialog/mainTask", new[] { "MainTask" } },
         { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
         { "dialog/assistant", new[] { "SmallAssistant" } },
         { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
