@@ -44,4 +44,24 @@ public class ActivityTests
         // after claiming, no row offers a claim button any more
         Assert.DoesNotContain(Row + "/bt [button]", o.Substring(o.LastIndexOf("> show")));
     }
+
+    [Fact]
+    public void ClosingTheOpeningPopupLeadsToDailyThenOpeningSignIn()
+    {
+        const string K = "Window/dialog/KaiFuSignSystem(Clone)";
+        // a player past adventure level 18 (overlay login); the opening-activities popup comes up at login
+        string o = PlayerRun.Run(PlayerRun.Login + "call Window/dialog/openServiceActivities(Clone) openServiceActivities.DestoryGm\nwait 10\n"
+            + "call Window/dialog/SignSystem(Clone) SignSystem.sign\nwait 20\nclick " + K + "/signs2\nclick " + K + "/signs1\nwait 10\nquit\n", overlay: "GuideLevel");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("openServiceActivities(Clone)/infoPanel/Info: 開服七天每天登錄都有好禮！", o);
+        Assert.Contains("[screen] Window/dialog/SignSystem(Clone)/signItemLists6/signedText: ×7", o);
+        Assert.Contains("wpGmItem(Clone)/name: 生命藥水", o);
+        // the daily sign-in's reward closes it and opens the opening sign-in: day 1 taken, day 2 today, day 7 a rare monster
+        Assert.Contains(K + "/signs0/signs0_0: 已領取", o);
+        Assert.Contains(K + "/signs1/signs1_0: 領取", o);
+        Assert.Contains(K + "/signItemLists6/signedName: 異形火龍", o);
+        Assert.Contains("messageRect/txt: 簽到還沒有到第3天!", o);
+        Assert.Contains("FuLi/getKaiFuQianDaoJiangLi", o);
+        Assert.Contains("wpGmItem(Clone)/name: 鐵劍", o);
+    }
 }

@@ -43,6 +43,8 @@ public static class Program
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
         { "dialog/mainTask", new[] { "MainTask" } },
+        { "dialog/SignSystem", new[] { "SignSystem" } },
+        { "dialog/KaiFuSignSystem", new[] { "KaiFuSignSys" } },
         { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
         { "dialog/assistant", new[] { "SmallAssistant" } },
         { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
@@ -76,6 +78,9 @@ public static class Program
         foreach (string f in EmptyLists) Engine.ArraySizes[f] = 0;
         foreach (string f in OpenTemplates) Engine.OpenTemplates.Add(f);
         Engine.ArraySizes["MapControl.lands"] = 7;
+        Engine.ArraySizes["SignSystem.signItemLists"] = 7;   // a week of sign-in days; the opening sign-in's seven days
+        Engine.ArraySizes["KaiFuSignSys.signItemLists"] = 7;
+        Engine.ArraySizes["KaiFuSignSys.signs"] = 7;
         Engine.ArrayNames["MapControl.lands"] = new[] { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };
         Scenes["main"] = AdventurePanel().Concat(Scenes["main"]).ToArray();
         Engine.ArraySizes["SmallAssistant.TogList"] = 11;   // the small assistant's 11 tabs and its 14 icons

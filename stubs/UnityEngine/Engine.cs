@@ -220,7 +220,7 @@ namespace UnityEngine
                     // an array the script sized itself (new Image[3]) is filled in place, as the inspector would
                     if (f.GetValue(c) is Array given && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
-                        for (int i = 0; i < given.Length; i++) if (given.GetValue(i) == null) given.SetValue(Live(ft.GetElementType(), f.Name + i, c), i);
+                        for (int i = 0; i < given.Length; i++) if (given.GetValue(i) == null) given.SetValue(Live(ft.GetElementType(), f.Name + i, c, true), i);
                         continue;
                     }
                     if (f.GetValue(c) != null) continue;
@@ -232,7 +232,7 @@ namespace UnityEngine
                         int n = Size(c, f);
                         Array a = Array.CreateInstance(ft.GetElementType(), n);
                         ArrayNames.TryGetValue(c.GetType().Name + "." + f.Name, out string[] names);
-                        for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), names != null && i < names.Length ? names[i] : f.Name + i, c), i);
+                        for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), names != null && i < names.Length ? names[i] : f.Name + i, c, true), i);
                         v = a;
                     }
                     else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
@@ -241,7 +241,7 @@ namespace UnityEngine
                         var l = (IList)Activator.CreateInstance(ft);
                         Type et = ft.GetGenericArguments()[0];
                         if (typeof(Object).IsAssignableFrom(et))
-                            for (int i = 0, n = Size(c, f); i < n; i++) l.Add(Live(et, f.Name + i, c));
+                            for (int i = 0, n = Size(c, f); i < n; i++) l.Add(Live(et, f.Name + i, c, true));
                         v = l;
                     }
                     if (v != null) f.SetValue(c, v);
@@ -255,21 +255,22 @@ namespace UnityEngine
             return ArraySizes.TryGetValue(c.GetType().Name + "." + f.Name, out int n) ? n : 10;
         }
 
-        static object Live(Type t, string name, Component owner)
+        /// <summary>element: one of an array or list, which is its own object (an item view, open), never the scene's one of that type.</summary>
+        static object Live(Type t, string name, Component owner, bool element = false)
         {
             // a child so named that the scene already holds is taken, else a new one is made
             Transform held = owner.transform.children.FirstOrDefault(x => x.go.name == name && !x.go.destroyed);
             if (t == typeof(GameObject)) return (held ?? MakePlaceholder(name, owner.transform)).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
-                if (IsProject(t))
+                if (IsProject(t) && !element)
                 {
                     Object found = FindObjectsOfType(t, true).FirstOrDefault();
                     if (found != null) return found;
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
                 Transform child = held ?? MakePlaceholder(name, owner.transform);
-                if (IsProject(t) && held == null && !OpenTemplates.Contains(owner.GetType().Name + "." + name)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
+                if (IsProject(t) && held == null && !element && !OpenTemplates.Contains(owner.GetType().Name + "." + name)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
                 return child.gameObject.GetComponent(t);
             }
             if (t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null) return null;
