@@ -64,4 +64,33 @@ public class ActivityTests
         Assert.Contains("FuLi/getKaiFuQianDaoJiangLi", o);
         Assert.Contains("wpGmItem(Clone)/name: 鐵劍", o);
     }
+
+    [Fact]
+    public void DailyHubActivityRowChestAndIdleReward()
+    {
+        const string H = "Window/dialog/huoyue";
+        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/riChang\nwait 5\n"
+            + "call Window/dialog/riChang RiChang.openQianCeng " + H + "\ncall MainCameraUM/showGmScritp ShowGameObject.showGM " + H + "\nwait 10\n"
+            + "click " + H + "/itemParent/item(Clone)[0]/bt\nwait 5\n"
+            + "click " + H + "/bg/heshuo/box0\nwait 5\nclick " + H + "/bg/BoxRewardShow/bg/close\nwait 10\n"
+            + "click " + H + "/bg/heshuo/box1\nwait 5\nclick " + H + "/bg/BoxRewardShow/bg/close\nwait 10\n"
+            + "call MainCameraUM/showGmScritp ShowGameObject.showGM " + H + "/guaJi\nwait 10\ncall " + H + "/guaJi MZG_GuaJi.GetReward 1\nwait 10\nquit\n");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("開啟千層塔，需要食物鏈達到26段哦！", o);
+        // activity points: two done tasks of 20 each
+        Assert.Contains("[screen] " + H + "/titleTxt: 40", o);
+        Assert.Contains(H + "/itemParent/item(Clone)/bt/bt_0: 已領取", o);
+        Assert.Contains("messageRect/txt: 活躍獎勵領取成功", o);
+        Assert.Contains("[screen] MainCameraUM/jinBi: 5500", o);
+        // 30 points open the first chest; the second needs 60
+        Assert.Contains(H + "/bg/BoxRewardShow/bg/Tip: 30活躍度寶箱獎勵", o);
+        Assert.Contains("wpGmItem(Clone)/nm: ×5", o);
+        Assert.Contains(H + "/bg/BoxRewardShow/bg/Tip: 60活躍度寶箱獎勵", o);
+        Assert.Contains("對不起，你的活躍度不足，趕緊去完成任務吧！", o);
+        // idle reward: 95 minutes, taken at the higher rate for 20 diamonds
+        Assert.Contains(H + "/guaJi/bg/TimeTips: 距離上次掛機你一共累計1小時35分鐘收益：", o);
+        Assert.Contains("你獲得了掛機獎勵：金幣 1200 名望 30上陣怪物經驗+300", o);
+        Assert.Contains("[screen] MainCameraUM/zuanShi: 100", o);
+        Assert.Contains("[screen] MainCameraUM/jinBi: 6700", o);
+    }
 }
