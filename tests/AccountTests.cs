@@ -154,7 +154,8 @@ public class AccountTests
         Assert.DoesNotContain("wpGmItem(Clone)", o);
     }
 
-    const string OpenAssistant = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/assistant\nwait 5\n";
+    // the assistant is opened from the daily hub (riChang), which it looks up open
+    const string OpenAssistant = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/riChang\nwait 5\ncall MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/assistant\nwait 5\n";
     const string A = "Window/dialog/assistant(Clone)";
 
     [Fact]
