@@ -93,4 +93,27 @@ public class ActivityTests
         Assert.Contains("[screen] MainCameraUM/zuanShi: 100", o);
         Assert.Contains("[screen] MainCameraUM/jinBi: 6700", o);
     }
+
+    [Fact]
+    public void WelfarePanelFreeLunchAndExchange()
+    {
+        const string P = "Window/dialog/HuoDongPanel(Clone)";
+        string o = PlayerRun.Run(PlayerRun.Login + "call Window/ScenceWinowMain/fuLi ShowFuli.showFuliPanel 0\nwait 10\n"
+            + "click " + P + "/rightLunchUI/GetLunch\nwait 5\nclick " + P + "/leftParent/hd_leftButton(Clone)[1]\nwait 10\n"
+            + "click " + P + "/rightExchangeUI/Item1/Button\nwait 10\nquit\n");
+        Assert.DoesNotContain("Exception", o);
+        // two open activities of three; the first (free lunch) opens at once
+        Assert.Contains(P + "/leftParent/hd_leftButton(Clone)/Text: 食物兌換", o);
+        Assert.DoesNotContain("累計充值", o);
+        Assert.Contains(P + "/rightLunchUI/GetLunch: 領取食物", o);
+        Assert.Contains(P + "/rightLunchUI/GetLunch: 已經領取", o);
+        Assert.Contains("[screen] MainCameraUM/tiliTxt: 110/70", o);
+        Assert.Contains("dialogisOK/titleTxt: 享用了免費大餐，體力+30", o);
+        // the exchange page: header from the player's purse, one item sold out, one bought
+        Assert.Contains(P + "/rightExchangeUI/Diamond/Button/Text: 120", o);
+        Assert.Contains(P + "/rightExchangeUI/Item1/title: 生命藥水禮包", o);
+        Assert.Contains(P + "/rightExchangeUI/Item2/diamondNum: 已經售完", o);
+        Assert.Contains("[screen] " + P + "/rightExchangeUI/Item1/diamondNum: 已經售完", o);
+        Assert.Contains("[screen] MainCameraUM/zuanShi: 70", o);
+    }
 }

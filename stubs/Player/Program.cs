@@ -34,6 +34,7 @@ public static class Program
             new[] { "Window/dialog/shiwulian!", "ShiWuLian" },
             new[] { "Window/dialog/chengJiu!", "ChengJiu" },
             new[] { "Window/dialog/riChang!", "RiChang" },
+            new[] { "Window/ScenceWinowMain/fuLi", "ShowFuli", "dialog=Window/dialog" },
             new[] { "Window/dialog/huoyue/bg/heshuo/box0" }, new[] { "Window/dialog/huoyue/bg/heshuo/box1" }, new[] { "Window/dialog/huoyue/bg/heshuo/box2" },
             new[] { "Window/dialog/huoyue/bg/heshuo/box3" }, new[] { "Window/dialog/huoyue/bg/heshuo/box4" },
             new[] { "Window/dialog/huoyue/guaJi!", "MZG_GuaJi" },
@@ -48,6 +49,7 @@ public static class Program
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
         { "dialog/mainTask", new[] { "MainTask" } },
+        { "dialog/HuoDongPanel", new[] { "HuoDongCtrl" } },
         { "dialog/SignSystem", new[] { "SignSystem" } },
         { "dialog/KaiFuSignSystem", new[] { "KaiFuSignSys" } },
         { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
