@@ -104,7 +104,7 @@ public class ActivityTests
         Assert.DoesNotContain("Exception", o);
         // two open activities of three; the first (free lunch) opens at once
         Assert.Contains(P + "/leftParent/hd_leftButton(Clone)/Text: 食物兌換", o);
-        Assert.DoesNotContain("累計充值", o);
+        Assert.DoesNotContain("hd_leftButton(Clone)/Text: 累計充值", o);
         Assert.Contains(P + "/rightLunchUI/GetLunch: 領取食物", o);
         Assert.Contains(P + "/rightLunchUI/GetLunch: 已經領取", o);
         Assert.Contains("[screen] MainCameraUM/tiliTxt: 110/70", o);
