@@ -116,4 +116,24 @@ public class ActivityTests
         Assert.Contains("[screen] " + P + "/rightExchangeUI/Item1/diamondNum: 已經售完", o);
         Assert.Contains("[screen] MainCameraUM/zuanShi: 70", o);
     }
+
+    [Fact]
+    public void LevelTwentyCardDrawGivesTheSCard()
+    {
+        // a food chain of 20 (overlay login): shuffle, then the chosen card turns up the S-grade sword
+        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM UIUtilManager.instenceGm dialog/pumpingCard\nwait 30\n"
+            + "call pumpingCard(Clone) PumpingCard.Begin\nwait 120\nclick pumpingCard(Clone)/cards2/back\nwait 120\nquit\n", overlay: "CardLevel");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("[screen] pumpingCard(Clone)/cards2/grade: S級裝備", o);
+        Assert.Contains("FuLi/getLv20Wp", o);
+        Assert.Contains("[screen] pumpingCard(Clone)/clickText: 恭喜你獲得了S級裝備【霜劍】！！", o);
+    }
+
+    [Fact]
+    public void CardDrawBelowFoodChainTwentyIsRefused()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM UIUtilManager.instenceGm dialog/pumpingCard\nwait 30\ncall pumpingCard(Clone) PumpingCard.Begin\nwait 30\nquit\n");
+        Assert.Contains("進行開服大禮包抽獎需要食物鏈到達20級，快去提升食物鏈吧！！", o);
+        Assert.DoesNotContain("clickText", o);
+    }
 }

@@ -50,6 +50,7 @@ public static class Program
         { "dialog/login", new[] { "LoginInit", "Login" } },
         { "dialog/mainTask", new[] { "MainTask" } },
         { "dialog/HuoDongPanel", new[] { "HuoDongCtrl" } },
+        { "dialog/pumpingCard", new[] { "PumpingCard", "SzbEffect=Szhuangbei" } },
         { "dialog/SignSystem", new[] { "SignSystem" } },
         { "dialog/KaiFuSignSystem", new[] { "KaiFuSignSys" } },
         { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
@@ -88,6 +89,7 @@ public static class Program
         Engine.ArraySizes["SignSystem.signItemLists"] = 7;   // a week of sign-in days; the opening sign-in's seven days
         Engine.ArraySizes["KaiFuSignSys.signItemLists"] = 7;
         Engine.ArraySizes["KaiFuSignSys.signs"] = 7;
+        Engine.ArraySizes["PumpingCard.cards"] = 5;   // the level-20 draw's five cards
         Engine.ArrayNames["MapControl.lands"] = new[] { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };
         Scenes["main"] = AdventurePanel().Concat(Scenes["main"]).ToArray();
         Engine.ArraySizes["SmallAssistant.TogList"] = 11;   // the small assistant's 11 tabs and its 14 icons
