@@ -145,4 +145,23 @@ public class BattleTests
         Assert.DoesNotContain("huiheTxt", o);
         Assert.DoesNotContain("[screen] MainCameraUM/level: 11", o);
     }
+
+    [Fact]
+    public void DuringTheFightAMonsterIsInspectedTheSpeedSetAndTheRestSkipped()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 60\n"
+            + "call Window/Adventure LevelControl.goLevel 4\n"   // a second start while fighting
+            + "call MainCameraUM/PC PKControl.canMonInfoClick 10\nwait 5\ncall MainCameraUM/PC PKControl.closeMosInfoGm\n"
+            + "call MainCameraUM/PC PKControl.jiaSu\ncall MainCameraUM/PC PKControl.tiaoGuo\nwait 90\nquit\n");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("messageRect/txt: 戰斗中，請勿多次操作", o);
+        // the right team's second monster (slot 11 of 18)
+        Assert.Contains("MainCameraUM/PC/moInfoGm/nameTxt: 狼人  <color=red>S</color>", o);
+        Assert.Contains("MainCameraUM/PC/moInfoGm/hp: 生命:160", o);
+        Assert.Contains("MainCameraUM/PC/moInfoGm/xixue: 吸血:10%", o);
+        Assert.Contains("[screen] MainCameraUM/PC/jiaSuTxt: 加速×1", o);
+        // a level already passed may be skipped: the result comes in round one
+        Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
+        Assert.DoesNotContain("huiheTxt: 第 2 回合", o);
+    }
 }
