@@ -136,4 +136,24 @@ public class ActivityTests
         Assert.Contains("進行開服大禮包抽獎需要食物鏈到達20級，快去提升食物鏈吧！！", o);
         Assert.DoesNotContain("clickText", o);
     }
+
+    [Fact]
+    public void WelfareMonsterRecycleRefreshesThenTakesAMonster()
+    {
+        const string P = "Window/dialog/HuoDongPanel(Clone)";
+        string o = PlayerRun.Run(PlayerRun.Login + "call Window/ScenceWinowMain/fuLi ShowFuli.showFuliPanel 0\nwait 10\n"
+            + "click " + P + "/leftParent/hd_leftButton(Clone)[2]\nwait 10\ncall " + P + " HuoDongCtrl.reXiTongHuiShou\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 10\n"
+            + "call " + P + " HuoDongCtrl.lqHuiShou\nwait 5\nclick Window/dialog/selectMo(Clone)/seleParent/seleItem(Clone)[0]/modelButtn\n"
+            + "call Window/dialog/selectMo(Clone) CoMonSelectUI.okClick\nwait 10\nquit\n");
+        Assert.DoesNotContain("Exception", o);
+        // the wanted monster's skills are named from the player's skill list
+        Assert.Contains(P + "/huiShouUI/needBg/need: 需求:\\n類型：<color=yellow>石巨人</color>\\n技能：<color=yellow>【火球】【堅甲】</color>\\n是否為異形：否\\n等級大于：5", o);
+        Assert.Contains(P + "/huiShouUI/needBg/jlTxt: 獎勵:鑽石20", o);
+        Assert.Contains("dialogisOK/titleTxt: 刷新需要10鑽石!", o);
+        Assert.Contains(P + "/huiShouUI/needBg/jlTxt: 獎勵:魔票50", o);
+        Assert.Contains("[screen] MainCameraUM/zuanShi: 110", o);
+        Assert.Contains("selectMo(Clone)/titleText: 選擇提交的生物", o);
+        Assert.Contains("messageRect/txt: 回收成功，獲得魔票50", o);
+        Assert.Contains(P + "/huiShouUI/shengyu: 今日剩余:2", o);
+    }
 }
