@@ -102,8 +102,8 @@ public class ActivityTests
             + "click " + P + "/rightLunchUI/GetLunch\nwait 5\nclick " + P + "/leftParent/hd_leftButton(Clone)[1]\nwait 10\n"
             + "click " + P + "/rightExchangeUI/Item1/Button\nwait 10\nquit\n");
         Assert.DoesNotContain("Exception", o);
-        // two open activities of three; the first (free lunch) opens at once
-        Assert.Contains(P + "/leftParent/hd_leftButton(Clone)/Text: 食物兌換", o);
+        // three open activities of four; the first (free lunch) opens at once
+        Assert.Contains(P + "/leftParent/hd_leftButton(Clone)/Text: 生物回收", o);
         Assert.DoesNotContain("hd_leftButton(Clone)/Text: 累計充值", o);
         Assert.Contains(P + "/rightLunchUI/GetLunch: 領取食物", o);
         Assert.Contains(P + "/rightLunchUI/GetLunch: 已經領取", o);
