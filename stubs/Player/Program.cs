@@ -23,6 +23,11 @@ public static class Program
             new[] { "MainCameraUM", "UIUtilManager" },
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
+            new[] { "Window/dialog/getMsg", "HttpGetMsg" },
+            new[] { "Window/Chat!", "ChatGetMessage" },
+            new[] { "Window/firents!", "FirendsControls" },
+            new[] { "Window/firents/bg/selectFirendWindow!", "AddFriend" },
+            new[] { "Window/dialog/userInfo!", "UserScript" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
         } },
     };
@@ -61,6 +66,7 @@ public static class Program
     {
         if (!Scenes.TryGetValue(name, out string[][] objs)) return;
         var roots = new List<GameObject>();
+        Engine.BeginScene();
         foreach (string[] o in objs)
         {
             GameObject g = MakePath(o[0].TrimEnd('!'));
@@ -69,6 +75,7 @@ public static class Program
             if (o[0].EndsWith("!")) g.SetActive(false);
             foreach (string t in o.Skip(1)) g.AddComponent(Type(t));
         }
+        Engine.EndScene();
         foreach (GameObject r in roots) r.SetActive(true);
     }
 
@@ -219,7 +226,7 @@ public static class Program
     static object Parse(string s, Type t)
     {
         if (t == typeof(string)) return s;
-        if (t == typeof(GameObject)) return Need(s);
+        if (t == typeof(GameObject)) return Find(s, false) ?? Need(s);   // a closed panel can be handed to a handler that opens it
         if (t == typeof(Transform)) return Need(s).transform;
         if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
         if (t.IsEnum) return Enum.Parse(t, s);

@@ -145,7 +145,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(t, true);
             c.go = go;
             go.components.Add(c);
-            if (fill) Fill(c);
+            if (fill) { if (deferred != null) deferred.Add(c); else Fill(c); }
             if (c is MonoBehaviour mb && go.activeInHierarchy) Wake(mb);
             return c;
         }
@@ -182,6 +182,11 @@ namespace UnityEngine
         }
 
         // ---------- inspector references ----------
+        static List<Component> deferred;
+        /// <summary>A scene load: the components added until EndScene get their references together at its end, so scene objects find each other whatever their order.</summary>
+        public static void BeginScene() { deferred = new List<Component>(); }
+        public static void EndScene() { List<Component> l = deferred; deferred = null; foreach (Component c in l) Fill(c); }
+
         static bool IsProject(Type t) { return t.Assembly != typeof(Engine).Assembly && typeof(MonoBehaviour).IsAssignableFrom(t); }
 
         static IEnumerable<FieldInfo> Fields(Type t)
@@ -213,7 +218,7 @@ namespace UnityEngine
                     {
                         int n = Size(c, f);
                         Array a = Array.CreateInstance(ft.GetElementType(), n);
-                        for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), f.Name + i, c), i);
+                        for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), f.Name + i, c, false), i);
                         v = a;
                     }
                     else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
@@ -222,7 +227,7 @@ namespace UnityEngine
                         var l = (IList)Activator.CreateInstance(ft);
                         Type et = ft.GetGenericArguments()[0];
                         if (typeof(Object).IsAssignableFrom(et))
-                            for (int i = 0, n = Size(c, f); i < n; i++) l.Add(Live(et, f.Name + i, c));
+                            for (int i = 0, n = Size(c, f); i < n; i++) l.Add(Live(et, f.Name + i, c, false));
                         v = l;
                     }
                     if (v != null) f.SetValue(c, v);
@@ -236,12 +241,13 @@ namespace UnityEngine
             return ArraySizes.TryGetValue(c.GetType().Name + "." + f.Name, out int n) ? n : 10;
         }
 
-        static object Live(Type t, string name, Component owner)
+        // reuse: a single field takes the scene's one; the slots of an array or list are objects of their own
+        static object Live(Type t, string name, Component owner, bool reuse = true)
         {
             if (t == typeof(GameObject)) return MakePlaceholder(name, owner.transform).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
-                if (IsProject(t))
+                if (IsProject(t) && reuse)
                 {
                     Object found = FindObjectsOfType(t, true).FirstOrDefault();
                     if (found != null) return found;

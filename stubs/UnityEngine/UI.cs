@@ -149,7 +149,7 @@ namespace UnityEngine.UI
     {
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        bool on = true;
+        bool on;   // off, as Unity's Toggle component starts
         ToggleGroup groupValue;
 
         public ToggleGroup group
