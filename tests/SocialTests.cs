@@ -107,4 +107,180 @@ public class SocialTests
         Assert.Contains("vip/des: VIP1特權", o);
         Assert.Contains("vip/des: VIP2特權", o);
     }
+
+    const string OpenChat = "call Window/Chat ChatGetMessage.open\nwait 2\n";
+    const string OpenFriends = "wait 30\ncall MainCameraUM UIUtilManager.setActiveForAnim Window/firents True 0 True True\nwait 2\n";
+
+    [Fact]
+    public void B6_ProfileFromAChatHeadAndBlockingHidesThePlayer()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "player-" + System.Guid.NewGuid().ToString("N"));
+        string o = PlayerRun.Run(PlayerRun.Login + OpenChat
+            + "click Window/Chat/content/chatItemOther(Clone)[2]/head\nwait 2\n"
+            + "call MainCameraUM/SUI SeeUserInfo.pingBi\ncall MainCameraUM/dialogisOK DialogisOK.okClick\n"
+            + "call Window/Chat ChatGetMessage.leftClick Window/Chat/btns1\nwait 3\nshow Window/Chat/content\nquit\n", data, "BSocial");
+        Assert.Contains("SUI/nickNameTxt: 阿強", o);
+        Assert.Contains("SUI/buluoTxt: 部落:魔谷聯盟(酋長)", o);
+        Assert.Contains("SUI/maoxianTxt: 冒險:28<color=#FF3AB0FF>★70</color>", o);
+        Assert.Contains("SUI/chengHaoTxt: 谷中霸主", o);
+        Assert.Contains("SUI/pingBiText: 屏蔽此人", o);
+        Assert.Contains("dialogisOK/titleTxt: 你確定要屏蔽該玩家？", o);
+        Assert.Contains("SUI/pingBiText: 取消屏蔽", o);
+        // the world channel fetched again leaves out the blocked player's words
+        string shown = o.Substring(o.IndexOf("> show Window/Chat/content"));
+        Assert.Contains("小紅<color=white>[世界]</color>", shown);
+        Assert.DoesNotContain("大家好", shown);
+        Assert.Equal("[\"4\"]", File.ReadAllText(Path.Combine(data, "persistent", "-1", "10001", "black_uids")));
+    }
+
+    [Fact]
+    public void B6_AddFriendFromTheProfile()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenChat
+            + "click Window/Chat/content/chatItemOther(Clone)[2]/head\nwait 2\ncall MainCameraUM/SUI SeeUserInfo.addFriend\nwait 3\n"
+            + "call MainCameraUM UIUtilManager.setActiveForAnim Window/firents True 0 True True\nwait 2\nshow Window/firents/firendItParent\nquit\n", overlay: "BSocial");
+        Assert.Contains("MainCameraUM/messageRect/txt: 添加好友成功", o);
+        Assert.Contains("firendItem(Clone)/nickName: 阿強", o.Substring(o.IndexOf("> show Window/firents/firendItParent")));
+    }
+
+    [Fact]
+    public void B7_FriendsPrivateChatHistorySystemGiftAndDuel()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "player-" + System.Guid.NewGuid().ToString("N"));
+        string o = PlayerRun.Run(PlayerRun.Login + OpenFriends
+            + "click Window/firents/contentParent/firendSayItem(Clone)[1]/btn\nwait 2\n"
+            + "click Window/firents/firendItParent/firendItem(Clone)[0]/bt\n"
+            + "type Window/firents/sendContxt 好啊，明天見\ncall Window/firents FirendsControls.sendMsg\nwait 2\n"
+            + "call Window/firents FirendsControls.sysMsgClick\nclick Window/firents/firendItParent/firendItem(Clone)[0]/bt\nshow Window/firents/contentParent\n"
+            + "call Window/firents FirendsControls.friendPk\nwait 30\nquit\n", data, "BSocial");
+        Assert.Contains("contentParent/firendSayItem(Clone)/content: 你在競技場中排名第12，獲得獎勵", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 領取成功", o);
+        Assert.Contains("wuPinJLDig/wpParent/wpGmItem(Clone)/name: 生命藥水", o);
+        Assert.Contains("wuPinJLDig/wpParent/wpGmItem(Clone)/nm: ×2", o);
+        Assert.Contains("firents/firendName: 小明 聊天中...", o);
+        // reopened, the chat with 小明 comes back from the history file: his message and mine
+        string shown = o.Substring(o.IndexOf("> show Window/firents/contentParent"));
+        Assert.Contains("firendSayItem(Clone)/content: 明天一起冒險吧", shown);
+        Assert.Contains("meSayItem(Clone)/content: 好啊，明天見", shown);
+        string history = File.ReadAllText(Path.Combine(data, "persistent", "HotResource", "-1", "10001", "2"));
+        Assert.Contains("\"content\":\"\\u597d\\u554a\\uff0c\\u660e\\u5929\\u898b\"", history);
+        Assert.Contains("\"id\":\"501\"", history);
+        // the duel: gold, rewards and both names from the answer and the chosen friend
+        Assert.Contains("MainCameraUM/jinBi: 5100", o);
+        Assert.Contains("PkEvent/JL/expTxt: 經驗+30", o);
+        Assert.Contains("PkEvent/nameTxts1/left: 小明", o);
+    }
+
+    [Fact]
+    public void B7_StrangerBecomesAFriendAndAFriendIsDeleted()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenFriends
+            + "click Window/firents/firendItParent/firendItem(Clone)[2]/bt\ncall Window/firents FirendsControls.addFriend\nwait 2\n"
+            + "click Window/firents/firendItParent/firendItem(Clone)[2]/bt\n"
+            + "click Window/firents/firendItParent/firendItem(Clone)[1]/bt\ncall Window/firents FirendsControls.deleteFirend\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\n"
+            + "show Window/firents/firendItParent\nquit\n", overlay: "BStranger");
+        Assert.Contains("firendName: 小芳(陌生人) 聊天中...", o);
+        Assert.Contains("contentParent/firendSayItem(Clone)/content: 交個朋友吧", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 添加好友成功", o);
+        Assert.Contains("firendName: 小芳 聊天中...", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 刪除好友成功", o);
+        string list = o.Substring(o.IndexOf("> show Window/firents/firendItParent"));
+        Assert.Contains("nickName: 小明", list);
+        Assert.DoesNotContain("nickName: 小紅", list);
+    }
+
+    [Fact]
+    public void B7_RecommendedFriendsAndAttackWithAHatredToken()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenFriends
+            + "call MainCameraUM UIUtilManager.setActiveForAnim Window/firents/bg/selectFirendWindow True 0 True True\nwait 2\n"
+            + "call Window/firents/bg/selectFirendWindow AddFriend.addTJ 0\nwait 2\n"
+            + "click Window/firents/firendItParent/firendItem(Clone)[0]/bt\ncall Window/firents FirendsControls.attackFirend\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "BSocial");
+        Assert.Contains("selectFirendWindow/tJFriends0/nickName: 阿強", o);
+        Assert.Contains("selectFirendWindow/tJFriends1/nickName: 小芳", o);
+        Assert.Contains("selectFirendWindow/nickNameTxt: [input] 阿強", o);
+        Assert.Contains("firendItParent/firendItem(Clone)/nickName: 阿強", o);
+        Assert.Contains("MainCameraUM/jinBi: 5300", o);
+        Assert.Contains("PkEvent/JL/jinbiTxt: 金幣+300", o);
+    }
+
+    [Fact]
+    public void B8_WorldChatSharedMonsterSendAndRumours()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenChat + "show Window/Chat/content\n"
+            + "click Window/Chat/content/chatItemOther(Clone)[0]/btn\nwait 2\n"
+            + "type Window/Chat/contxt 今晚一起打BOSS\ncall Window/Chat ChatGetMessage.sendMessageJH\nwait 200\n"
+            + "call Window/Chat ChatGetMessage.openMonster Window/Chat\nclick Window/Chat/chatSelectMos(Clone)/moitemParent/moItem(Clone)[1]\n"
+            + "call Window/Chat/chatSelectMos(Clone) ChatSelectMos.sendMsg\nwait 2\nshow Window/Chat/content\n"
+            + "call Window/Chat ChatGetMessage.leftClick Window/Chat/btns4\nwait 2\nshow Window/Chat/content\nquit\n", overlay: "BSocial");
+        string first = o.Substring(o.IndexOf("> show Window/Chat/content"));
+        Assert.Contains("小明<color=white>[世界]</color>", first);
+        Assert.Contains("chengHaoText: 谷中霸主", first);
+        Assert.Contains("content: 有人一起打部落BOSS嗎？", first);
+        Assert.Contains("level: 食物鏈:30", first);
+        // the shared monster opens with its stats
+        Assert.Contains("canMonsterInfo/nameJh: 冰晶龍", o);
+        Assert.Contains("canMonsterInfo/level: 等級:35(<size=20>500/2000</size>)", o);
+        Assert.Contains("canMonsterInfo/xinggeTxt: 性格:膽小", o);
+        // my own words, then my second monster shared by name
+        Assert.Contains("chatItemMe(Clone)/content: 今晚一起打BOSS", o);
+        Assert.Contains("chatItemMe(Clone)/nickName: <color=white>[世界]</color>魔谷勇者", o);
+        Assert.Contains("chatSelectMos(Clone)/nameJh: 石巨人", o);
+        Assert.Contains("chatItemMe(Clone)/content: <color=#69FFECFF><size=30>【石巨人】</size></color>", o.Substring(o.IndexOf("> show Window/Chat/content", o.IndexOf("ChatSelectMos.sendMsg"))));
+        // the system channel lists the rumours
+        string last = o.Substring(o.LastIndexOf("> show Window/Chat/content"));
+        Assert.Contains("content: 恭喜【阿強】在基因提取中獲得了傳說基因！", last);
+        Assert.Contains("content: 【小明】的冰晶龍進化成功！", last);
+        Assert.DoesNotContain("今晚一起打BOSS", last);
+    }
+
+    [Fact]
+    public void B8_WorldChatChecksEmptyRepeatedFastAndSystemChannel()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenChat
+            + "call Window/Chat ChatGetMessage.sendMessageJH\n"
+            + "type Window/Chat/contxt 代儲便宜\ncall Window/Chat ChatGetMessage.sendMessageJH\n"
+            + "type Window/Chat/contxt 你好\ncall Window/Chat ChatGetMessage.sendMessageJH\n"
+            + "type Window/Chat/contxt 再說一句\ncall Window/Chat ChatGetMessage.sendMessageJH\nwait 160\n"
+            + "type Window/Chat/contxt 你好\ncall Window/Chat ChatGetMessage.sendMessageJH\n"
+            + "call Window/Chat ChatGetMessage.leftClick Window/Chat/btns4\nwait 2\n"
+            + "type Window/Chat/contxt 系統頻道\ncall Window/Chat ChatGetMessage.sendMessageJH\nquit\n", overlay: "BSocial");
+        Assert.Contains("請輸入聊天內容", o);
+        Assert.Contains("操作失敗,含有違禁字:代儲", o);
+        Assert.Contains("你說話太快了，休息5秒吧！", o);
+        Assert.Contains("不要重復發送消息噢！", o);
+        Assert.Contains("該頻道是無法發言的噢！", o);
+    }
+
+    [Fact]
+    public void B8_MutedPlayerIsToldAndCannotSendAgain()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenChat
+            + "type Window/Chat/contxt 大家好\ncall Window/Chat ChatGetMessage.sendMessageJH\nwait 160\n"
+            + "type Window/Chat/contxt 還在嗎\ncall Window/Chat ChatGetMessage.sendMessageJH\nquit\n", overlay: "BMuted");
+        int muted = o.IndexOf("messageRect/txt: 你因刷屏被禁言24小時");
+        Assert.True(muted > 0);
+        Assert.DoesNotContain("chatItemMe(Clone)/content: 還在嗎", o);
+    }
+
+    [Fact]
+    public void LowLevelPlayerCannotChatOrAddFriendsAndAttackNeedsAToken()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenChat
+            + "type Window/Chat/contxt 大家好\ncall Window/Chat ChatGetMessage.sendMessageJH\n"
+            + "click Window/Chat/content/chatItemOther(Clone)[2]/head\nwait 2\ncall MainCameraUM/SUI SeeUserInfo.addFriend\n"
+            + OpenFriends + "call MainCameraUM UIUtilManager.setActiveForAnim Window/firents/bg/selectFirendWindow True 0 True True\nwait 2\n"
+            + "type Window/firents/sendContxt 在嗎\ncall Window/firents FirendsControls.sendMsg\n"
+            + "click Window/firents/firendItParent/firendItem(Clone)[0]/bt\ncall Window/firents FirendsControls.attackFirend\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\nquit\n", overlay: "BLowLevel");
+        Assert.Contains("食物鏈達到18級才可以發言噢！", o);
+        Assert.Contains("開啟好友功能需要食物鏈達到19段，快去提升食物鏈吧！", o);
+        Assert.Contains("開啟好友功能需要食物鏈達到20段，快去提升食物鏈吧！", o);
+        Assert.Contains("系統好像并不想搭理你，快去添加好友吧！", o);
+        Assert.Contains("PK對方需要【仇恨令】", o);
+        Assert.Contains("diamondExchangeUICtrl/exchangeImgName: 仇恨令", o);
+        Assert.DoesNotContain("Chat/sendMessage", o);
+        Assert.DoesNotContain("addFirend", o);
+        Assert.DoesNotContain("getTJFriendsTwo", o);
+        Assert.DoesNotContain("attackFriend", o);
+    }
 }

@@ -27,20 +27,36 @@ public static class Program
             new[] { "Window/Chat!", "ChatGetMessage" },
             new[] { "Window/firents!", "FirendsControls" },
             new[] { "Window/firents/bg/selectFirendWindow!", "AddFriend" },
+            new[] { "Window/Chat/chatItemMe", "CharItem" },
+            new[] { "Window/Chat/chatItemOther", "CharItem" },
+            new[] { "Window/firents/firendItem", "FirendItem" },
+            new[] { "Window/firents/firendItParent/sysMsg", "Button" },
+            new[] { "Window/firents/firendSayItem", "CharItem" },
+            new[] { "Window/firents/meSayItem", "CharItem" },
             new[] { "Window/dialog/userInfo!", "UserScript" },
+            new[] { "Window/PkEvent", "PKControl" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
         } },
     };
 
-    /// <summary>Components that a prefab carries and that no script adds or looks up itself.</summary>
+    /// <summary>Components that a prefab carries and that no script adds or looks up itself ("a/b": children it holds, made after them).</summary>
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
+        { "dialog/chatSelectMos", new[] { "ChatSelectMos", "skParent/sk0", "skParent/sk1", "skParent/sk2", "skParent/sk3" } },
+    };
+
+    /// <summary>Inspector lists of objects that the code starts as an empty list, and how many the scene holds.</summary>
+    static readonly Dictionary<string, int> Lists = new Dictionary<string, int>
+    {
+        { "ChatGetMessage.btns", 5 },
+        { "AddFriend.tJFriends", 4 },
     };
 
     public static int Main(string[] args)
     {
         Console.OutputEncoding = System.Text.Encoding.UTF8;
+        foreach (var kv in Lists) Engine.ArraySizes[kv.Key] = kv.Value;
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
         Engine.SceneLoader = BuildScene;
@@ -212,7 +228,7 @@ public static class Program
         int dot = a[0].LastIndexOf('.');
         Type type = Type(a[0].Substring(0, dot));
         string method = a[0].Substring(dot + 1);
-        GameObject g = Need(path);
+        GameObject g = Find(path, false) ?? Need(path);   // a button may call into a closed panel (e.g. the one it opens)
         Component target = g.GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + path);
         string[] args = a.Skip(1).ToArray();
         MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)

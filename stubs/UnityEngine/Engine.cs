@@ -209,7 +209,10 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in Fields(c.GetType()))
                 {
-                    if (!Serialized(f) || f.GetValue(c) != null) continue;
+                    object cur = f.GetValue(c);
+                    // a list the code starts empty is still the inspector's when ArraySizes names it
+                    bool emptyList = cur is IList el && el.Count == 0 && ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name);
+                    if (!Serialized(f) || (cur != null && !emptyList)) continue;
                     Type ft = f.FieldType;
                     object v = null;
                     if (ft == typeof(string)) v = "";
@@ -244,15 +247,18 @@ namespace UnityEngine
         // reuse: a single field takes the scene's one; the slots of an array or list are objects of their own
         static object Live(Type t, string name, Component owner, bool reuse = true)
         {
-            if (t == typeof(GameObject)) return MakePlaceholder(name, owner.transform).gameObject;
+            Transform own = reuse ? owner.transform.children.FirstOrDefault(ch => ch.go.name == name && !ch.go.destroyed) : null;   // a child the scene holds under that name
+            if (t == typeof(GameObject)) return (own ?? MakePlaceholder(name, owner.transform)).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
                 if (IsProject(t) && reuse)
                 {
-                    Object found = FindObjectsOfType(t, true).FirstOrDefault();
+                    Object[] all = FindObjectsOfType(t, true).ToArray();
+                    Object found = all.FirstOrDefault(o => o.name == name) ?? all.FirstOrDefault();   // the one named after the field, else the first
                     if (found != null) return found;
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
+                if (own != null && !IsProject(t)) return own.gameObject.GetComponent(t) ?? own.gameObject.AddComponent(t);
                 Transform child = MakePlaceholder(name, owner.transform);
                 if (IsProject(t)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
                 return child.gameObject.GetComponent(t);

@@ -213,6 +213,7 @@ namespace UnityEngine
                 if (Engine.PrefabComponents.TryGetValue(path, out string[] comps))
                     foreach (string c in comps)
                     {
+                        if (c.Contains('/')) { Engine.FindChild(g.transform, c, true); continue; }   // "a/b": children the prefab holds
                         Type ct = Engine.ProjectType(c);
                         if (ct != null) g.AddComponent(ct);
                     }

@@ -110,10 +110,11 @@ public class HttpGetMsg : MonoBehaviour
     private void addFirendMsg(JsonData js)
     {
         int id = int.Parse(js["id"].ToString());
-        if (msgId < id)
+        if (id <= msgId)
         {
-            msgId = id;
+            return; //已经收到过
         }
+        msgId = id;
         string uid = js["uid"].ToString();
         if (BlackPlayerList.isInBlackList(uid) != -1)
         {
@@ -148,10 +149,11 @@ public class HttpGetMsg : MonoBehaviour
     private void addSysMsg(JsonData js)
     {
         int id = int.Parse(js["id"].ToString());
-        if (sysId < id)
+        if (id <= sysId)
         {
-            sysId = id;
+            return; //已经收到过
         }
+        sysId = id;
         string[] msg = new string[] { js["msg"].ToString(), js["createTime"].ToString(), js["wpInfo"].ToString(), js["id"].ToString() };
         sysMessages.Add(msg);
         if (FC.gameObject.activeInHierarchy && FC.currentFid == "-1")
