@@ -42,16 +42,22 @@ public class SocialTests
     }
 
     [Fact]
-    public void B2_PickedHeadIsSubmitted()
+    public void B2_PickedHeadIsSubmittedAndBecomesMine()
     {
+        string data = Path.Combine(Path.GetTempPath(), "player-" + System.Guid.NewGuid().ToString("N"));
         string o = PlayerRun.Run(PlayerRun.Login + "add Window/dialog/changeHead ChangeHead\nwait 2\n"
             + "call Window/dialog/changeHead ChangeHead.submit\n"
             + "click Window/dialog/changeHead/headList/headItem(Clone)[1]\ncall Window/dialog/changeHead ChangeHead.submit\nwait 3\n"
-            + "show Window/dialog\nquit\n");
+            + "show Window/dialog\n"
+            + "wait 30\ncall MainCameraUM UIUtilManager.setActiveForAnim Window/firents True 0 True True\nwait 2\n"
+            + "click Window/firents/firendItParent/firendItem(Clone)[0]/bt\ntype Window/firents/sendContxt hi\ncall Window/firents FirendsControls.sendMsg\nquit\n", data);
         Assert.Contains("請選擇要更換的頭像", o);
         Assert.Contains("MainCameraUM/messageRect/txt: 頭像更換成功", o);
         // the panel closed on success
         Assert.DoesNotContain("Window/dialog/changeHead/headList", o.Substring(o.IndexOf("> show Window/dialog")));
+        // the second monster's head (石巨人, 1002) is now mine: my next private message carries it
+        string history = File.ReadAllText(Path.Combine(data, "persistent", "HotResource", "-1", "10001", "2"));
+        Assert.Contains("\"headGid\":\"1002\",\"uid\":\"10001\"", history);
     }
 
     [Fact]
