@@ -26,6 +26,17 @@ public static class Program
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain/scrollDialog", "ScrollDialog" },
+            new[] { "Window/Chat!", "ChatGetMessage" },
+            new[] { "Window/firents!", "FirendsControls" },
+            new[] { "Window/firents/bg/selectFirendWindow!", "AddFriend" },
+            new[] { "Window/Chat/chatItemMe", "CharItem" },
+            new[] { "Window/Chat/chatItemOther", "CharItem" },
+            new[] { "Window/firents/firendItem", "FirendItem" },
+            new[] { "Window/firents/firendItParent/sysMsg", "Button" },
+            new[] { "Window/firents/firendSayItem", "CharItem" },
+            new[] { "Window/firents/meSayItem", "CharItem" },
+            new[] { "Window/dialog/userInfo!", "UserScript" },
+            new[] { "Window/PkEvent", "PKControl" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
         } },
     };
@@ -39,11 +50,20 @@ public static class Program
         { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
         { "dialog/assistant", new[] { "SmallAssistant" } },
         { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
+        { "dialog/chatSelectMos", new[] { "ChatSelectMos", "skParent/sk0", "skParent/sk1", "skParent/sk2", "skParent/sk3" } },
+    };
+
+    /// <summary>Inspector lists of objects that the code starts as an empty list, and how many the scene holds.</summary>
+    static readonly Dictionary<string, int> Lists = new Dictionary<string, int>
+    {
+        { "ChatGetMessage.btns", 5 },
+        { "AddFriend.tJFriends", 4 },
     };
 
     public static int Main(string[] args)
     {
         Console.OutputEncoding = System.Text.Encoding.UTF8;
+        foreach (var kv in Lists) Engine.ArraySizes[kv.Key] = kv.Value;
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
         Engine.ArraySizes["SmallAssistant.TogList"] = 11;   // the small assistant's 11 tabs and its 14 icons
@@ -71,6 +91,7 @@ public static class Program
     {
         if (!Scenes.TryGetValue(name, out string[][] objs)) return;
         var roots = new List<GameObject>();
+        Engine.BeginScene();
         foreach (string[] o in objs)
         {
             GameObject g = MakePath(o[0].TrimEnd('!'));
@@ -80,6 +101,7 @@ public static class Program
             else if (!g.activeSelf) g.SetActive(true);   // an object the inspector made closed that the scene holds open
             foreach (string t in o.Skip(1)) g.AddComponent(Type(t));
         }
+        Engine.EndScene();
         foreach (GameObject r in roots) r.SetActive(true);
     }
 
@@ -222,7 +244,7 @@ public static class Program
         int dot = a[0].LastIndexOf('.');
         Type type = Type(a[0].Substring(0, dot));
         string method = a[0].Substring(dot + 1);
-        GameObject g = Need(path);
+        GameObject g = Find(path, false) ?? Need(path);   // a button may call into a closed panel (e.g. the one it opens)
         Component target = g.GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + path);
         string[] args = a.Skip(1).ToArray();
         MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)

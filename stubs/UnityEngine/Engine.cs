@@ -145,7 +145,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(t, true);
             c.go = go;
             go.components.Add(c);
-            if (fill) Fill(c);
+            if (fill) { if (deferred != null) deferred.Add(c); else Fill(c); }
             if (c is MonoBehaviour mb && go.activeInHierarchy) Wake(mb);
             return c;
         }
@@ -182,6 +182,11 @@ namespace UnityEngine
         }
 
         // ---------- inspector references ----------
+        static List<Component> deferred;
+        /// <summary>A scene load: the components added until EndScene get their references together at its end, so scene objects find each other whatever their order.</summary>
+        public static void BeginScene() { deferred = new List<Component>(); }
+        public static void EndScene() { List<Component> l = deferred; deferred = null; foreach (Component c in l) Fill(c); }
+
         static bool IsProject(Type t) { return t.Assembly != typeof(Engine).Assembly && typeof(MonoBehaviour).IsAssignableFrom(t); }
 
         static IEnumerable<FieldInfo> Fields(Type t)
@@ -204,7 +209,10 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in Fields(c.GetType()))
                 {
-                    if (!Serialized(f) || f.GetValue(c) != null) continue;
+                    object cur = f.GetValue(c);
+                    // a list the code starts empty is still the inspector's when ArraySizes names it
+                    bool emptyList = cur is IList el && el.Count == 0 && ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name);
+                    if (!Serialized(f) || (cur != null && !emptyList)) continue;
                     Type ft = f.FieldType;
                     object v = null;
                     if (ft == typeof(string)) v = "";
@@ -213,7 +221,7 @@ namespace UnityEngine
                     {
                         int n = Size(c, f);
                         Array a = Array.CreateInstance(ft.GetElementType(), n);
-                        for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), f.Name + i, c), i);
+                        for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), f.Name + i, c, false), i);
                         v = a;
                     }
                     else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
@@ -222,7 +230,7 @@ namespace UnityEngine
                         var l = (IList)Activator.CreateInstance(ft);
                         Type et = ft.GetGenericArguments()[0];
                         if (typeof(Object).IsAssignableFrom(et))
-                            for (int i = 0, n = Size(c, f); i < n; i++) l.Add(Live(et, f.Name + i, c));
+                            for (int i = 0, n = Size(c, f); i < n; i++) l.Add(Live(et, f.Name + i, c, false));
                         v = l;
                     }
                     if (v != null) f.SetValue(c, v);
@@ -236,17 +244,21 @@ namespace UnityEngine
             return ArraySizes.TryGetValue(c.GetType().Name + "." + f.Name, out int n) ? n : 10;
         }
 
-        static object Live(Type t, string name, Component owner)
+        // reuse: a single field takes the scene's one; the slots of an array or list are objects of their own
+        static object Live(Type t, string name, Component owner, bool reuse = true)
         {
-            if (t == typeof(GameObject)) return MakePlaceholder(name, owner.transform).gameObject;
+            Transform own = reuse ? owner.transform.children.FirstOrDefault(ch => ch.go.name == name && !ch.go.destroyed) : null;   // a child the scene holds under that name
+            if (t == typeof(GameObject)) return (own ?? MakePlaceholder(name, owner.transform)).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
-                if (IsProject(t))
+                if (IsProject(t) && reuse)
                 {
-                    Object found = FindObjectsOfType(t, true).FirstOrDefault();
+                    Object[] all = FindObjectsOfType(t, true).ToArray();
+                    Object found = all.FirstOrDefault(o => o.name == name) ?? all.FirstOrDefault();   // the one named after the field, else the first
                     if (found != null) return found;
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
+                if (own != null && !IsProject(t)) return own.gameObject.GetComponent(t) ?? own.gameObject.AddComponent(t);
                 Transform child = MakePlaceholder(name, owner.transform);
                 if (IsProject(t)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
                 return child.gameObject.GetComponent(t);

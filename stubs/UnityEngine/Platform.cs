@@ -219,6 +219,7 @@ namespace UnityEngine
                         if (e > 0) { g.transform.Find(c.Substring(0, e)).name = c.Substring(e + 1); continue; }
                         int p = c.IndexOf('>');   // "path>Panel": the object at path sits in a child Panel of the prefab
                         if (p > 0) { g.transform.Find(c.Substring(0, p)).SetParent(g.transform.Find(c.Substring(p + 1)), false); continue; }
+                        if (c.Contains('/')) { Engine.FindChild(g.transform, c, true); continue; }   // "a/b": children the prefab holds
                         Type ct = Engine.ProjectType(c);
                         if (ct != null) g.AddComponent(ct);
                     }

@@ -119,9 +119,9 @@ public class HttpGetMsg : MonoBehaviour
     private void addFirendMsg(JsonData js)
     {
         int id = int.Parse(js["id"].ToString());
-        if (msgId >= id)
+        if (id <= msgId)
         {
-            return;
+            return; //已经收到过
         }
         msgId = id;
         string uid = js["uid"].ToString();
@@ -158,9 +158,9 @@ public class HttpGetMsg : MonoBehaviour
     private void addSysMsg(JsonData js)
     {
         int id = int.Parse(js["id"].ToString());
-        if (sysId >= id)
+        if (id <= sysId)
         {
-            return;
+            return; //已经收到过
         }
         sysId = id;
         string[] msg = new string[] { js["msg"].ToString(), js["createTime"].ToString(), js["wpInfo"].ToString(), js["id"].ToString() };
