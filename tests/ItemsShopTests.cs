@@ -36,4 +36,46 @@ public class ItemsShopTests
         Assert.Contains("selectShuLianGm/titleTxt: 選擇你需要增加熟練度的種族", o);
         Assert.Contains("龍族熟練度+100", o);
     }
+
+    // The re-roll panel opens from the bag's 洗練符 (item 1021), as the bag's "use" does.
+    const string Wash = "Window/dialog/zhuangBeiXiLian(Clone)";
+    const string OpenWash = Bag + "click " + Slot + "[1]\ncall Window/dialog/beibao Backpacks.dialogOkClick\nwait 5\n" +
+        "call " + Wash + " XiLian.selectZb\nwait 2\n";
+
+    [Fact]
+    public void D2_ReRollsTheConfirmedEquipment()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenWash +
+            "click " + Wash + "/wuPinParent/wupinItem(Clone)[0]/wpBt\n" +
+            "call " + Wash + " XiLian.xiLian\n" +                       // picked but not confirmed
+            "call " + Wash + " XiLian.enterZb\ncall " + Wash + " XiLian.xiLian\nwait 5\nquit\n");
+        Assert.Contains("zhuangBeiXiLian(Clone)/hasCtTxt: 擁有:1個", o);
+        Assert.Contains("wupinItem(Clone)/wpNum: B", o);              // 鋼盔, grade 2
+        Assert.Contains("zhuangBeiXiLian(Clone)/nameTxt: 鐵劍", o);
+        Assert.Contains("還未選擇裝備", o);
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("needXiLianTxt: 需要洗練符:\\n1個", o);
+        Assert.Contains("洗練成功", o);
+        Assert.Contains("mainDesTxt: 鐵劍的說明\\n<color=#0EFF00FF>攻擊力+12", o);
+        Assert.Contains("zhuangBeiXiLian(Clone)/hasCtTxt: 擁有:0個", o);
+    }
+
+    [Fact]
+    public void D5_BuysTheMissingCharmWithDiamonds()
+    {
+        const string Ex = "MainCameraUM/diamondExchangeUICtrl";
+        string o = PlayerRun.Run(PlayerRun.Login + OpenWash +
+            "click " + Wash + "/wuPinParent/wupinItem(Clone)[1]/wpBt\ncall " + Wash + " XiLian.enterZb\n" +
+            "call " + Wash + " XiLian.xiLian\nwait 5\n" +
+            "type " + Ex + "/inputTxt 7\ncall " + Ex + " DiamondExchangeUICtrl.queDing 2\nwait 5\n" +
+            "call " + Wash + " XiLian.xiLian\nwait 5\n" +
+            "call " + Ex + " DiamondExchangeUICtrl.queDing 2\nwait 5\nquit\n");
+        Assert.Contains("本裝備洗練需要【洗練符】*2", o);             // 鋼盔 needs 2, one owned
+        Assert.Contains(Ex + "/exchangeImgName: 洗練符", o);
+        Assert.Contains(Ex + "/jinBiInfoPt/diaNumJinBi: 500", o);
+        Assert.Contains("購買需要鑽石：140,鑽石不夠", o);              // 7 x 20 > 120
+        Assert.Contains("MainCameraUM/zuanShi: 100", o);
+        Assert.Contains("wuPinJLDig/wpParent/wpGmItem(Clone)/name: 洗練符", o);
+        Assert.Contains("zhuangBeiXiLian(Clone)/hasCtTxt: 擁有:2個", o);
+    }
 }

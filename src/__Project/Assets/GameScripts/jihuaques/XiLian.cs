@@ -77,7 +77,7 @@ public class XiLian : MonoBehaviour {
     }
     public void xiLian()
     {
-        if(currentWpId==null)
+        if(main_userWpId==null)
         {
             AppGlobal.UM.messageRect.showMessage("還未選擇裝備");
             return;
