@@ -78,4 +78,45 @@ public class ItemsShopTests
         Assert.Contains("wuPinJLDig/wpParent/wpGmItem(Clone)/name: 洗練符", o);
         Assert.Contains("zhuangBeiXiLian(Clone)/hasCtTxt: 擁有:2個", o);
     }
+
+    // The warehouse is a scene panel; its item and monster slot templates are prefabs.
+    const string Store = "add Window/dialog/cangku/wupinItem WuPinGmselect\nadd Window/dialog/cangku/ckModel CkswModel\n" +
+        "add Window/dialog/cangku StoreHouse\nwait 5\n";
+    const string CK = "Window/dialog/cangku";
+
+    [Fact]
+    public void D3_WarehouseStoresTakesAndUnlocks()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Store +
+            "click " + CK + "/backPackParent/wupinItem(Clone)[3]\ntype " + CK + "/sDialog/inputNum 5\ncall " + CK + "/sDialog StoreDialog.okClick\nwait 10\n" +
+            "click " + CK + "/backPackParent/wupinItem(Clone)[3]\ntype " + CK + "/sDialog/inputNum 2\ncall " + CK + "/sDialog StoreDialog.okClick\nwait 10\n" +
+            "click " + CK + "/cangKuParent/wupinItem(Clone)[0]\ncall " + CK + "/sDialog StoreDialog.okClick\nwait 10\n" +
+            "call " + CK + " StoreHouse.nextCK 2\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
+            "call " + CK + " StoreHouse.nextCK 3\nquit\n");
+        Assert.Contains(CK + "/ckTitle: 物品倉庫", o);
+        Assert.Contains(CK + "/cangKuParent/wupinItem(Clone)/wpName: 皮甲", o);
+        Assert.Contains(CK + "/sDialog/wpname: 體力藥水", o);
+        Assert.Contains("存儲數量不能大于擁有數量", o);                 // 5 asked, 3 owned
+        Assert.Contains("存入成功", o);
+        Assert.Contains(CK + "/sDialog/wpGold: 購價:200", o);           // 經驗藥水 from the warehouse
+        Assert.Contains("取出成功", o);
+        Assert.Contains(CK + "/backPackParent/wupinItem(Clone)/wpName: 經驗藥水", o);
+        Assert.Contains("是否花費100鑽石解鎖下一個", o);
+        Assert.Contains("MainCameraUM/zuanShi: 20", o);
+        Assert.Contains("對不起，解鎖倉庫需要200鑽石！", o);            // 20 left
+    }
+
+    [Fact]
+    public void D3_WarehouseStoresAMonster()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Store + "call " + CK + " StoreHouse.clickMon\nwait 5\n" +
+            "click " + CK + "/backPackParent/ckModel(Clone)[0]/modelButtn\ncall " + CK + "/sDialog StoreDialog.okClick\nwait 10\nquit\n",
+            overlay: "StoreMonster");
+        Assert.Contains(CK + "/ckTitle: 生物倉庫", o);
+        Assert.Contains(CK + "/cangKuParent/ckModel(Clone)/moName: 樹精", o);
+        Assert.Contains(CK + "/backPackParent/ckModel(Clone)/moName: 水精靈", o);
+        Assert.Contains(CK + "/sDialog/swlv: Lv 6", o);
+        Assert.Contains(CK + "/cangKuParent/ckModel(Clone)/moName: 水精靈", o);
+        Assert.DoesNotContain("Exception", o);
+    }
 }

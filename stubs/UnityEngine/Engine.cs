@@ -204,7 +204,9 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in Fields(c.GetType()))
                 {
-                    if (!Serialized(f) || f.GetValue(c) != null) continue;
+                    object cur = f.GetValue(c);
+                    // an empty list from the field's initializer is still filled when the player sets its size (the scene's list replaces it)
+                    if (!Serialized(f) || (cur != null && !(cur is IList e && e.Count == 0 && ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name)))) continue;
                     Type ft = f.FieldType;
                     object v = null;
                     if (ft == typeof(string)) v = "";
