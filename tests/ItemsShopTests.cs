@@ -119,4 +119,52 @@ public class ItemsShopTests
         Assert.Contains(CK + "/cangKuParent/ckModel(Clone)/moName: 水精靈", o);
         Assert.DoesNotContain("Exception", o);
     }
+
+    // The shop is a scene panel: its row template is a prefab; the monster card holds one skill slot under sksParent.
+    const string Shop = "add Window/dialog/shop/shopItem ShopItemData\nadd Window/dialog/shop/SMI/sksParent/sk0 PKCanMoInfoDown\n" +
+        "add Window/dialog/shop/SMI ShopMonsterInfo\nadd Window/dialog/shop ShopManager\nwait 5\n";
+    const string Row = "Window/dialog/shop/itemContent/shopItem(Clone)";
+
+    [Fact]
+    public void D4_ShopSellsItemsAndMonsters()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Shop +
+            "click " + Row + "[0]/bt\ntype Window/dialog/shop/wpCountTxt 101\ncall Window/dialog/shop ShopManager.goumai\n" +
+            "type Window/dialog/shop/wpCountTxt 1\ncall Window/dialog/shop ShopManager.goumai\nwait 5\n" +
+            "call Window/dialog/shop ShopManager.monsterItemClick\nwait 5\nclick " + Row + "[0]/bt\nwait 10\n" +
+            "call Window/dialog/shop ShopManager.goumaiMon\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
+            "call Window/dialog/shop ShopManager.lingQuPaiMaiMonsters\nwait 5\nquit\n");
+        Assert.Contains(Row + "/maichu: 240", o);                     // 300 x 0.8
+        Assert.Contains("Window/dialog/shop/itName: 洗練符", o);
+        Assert.Contains("數量錯誤，應該在1-100", o);                   // 101 asked
+        Assert.Contains("MainCameraUM/jinBi: 4500", o);
+        Assert.Contains(Row + "/nameTxt: 沙蠍<color=#00ABFFFF>↑2</color>", o);
+        Assert.Contains(Row + "/maichu: <color=yellow>系統</color>", o);
+        Assert.Contains("Window/dialog/shop/SMI/nameJh: 雷鳥", o);
+        Assert.Contains("Window/dialog/shop/SMI/monsterGouMaiBt: 購買", o);
+        Assert.Contains("購買成功，雷鳥已加入你的生物", o);
+        Assert.Contains("MainCameraUM/zuanShi: 20", o);
+        Assert.Contains("領取了1隻拍賣生物", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    const string Sell = "add Window/dialog/chuShouMon/monItem MonsterItemScript\nadd Window/dialog/chuShouMon ShopChuShouMon\nwait 5\n";
+
+    [Fact]
+    public void D4_SellsAMonsterFromLevel22()
+    {
+        string low = PlayerRun.Run(PlayerRun.Login + Sell + "call Window/dialog/chuShouMon ShopChuShouMon.submit\nquit\n");
+        Assert.Contains("食物鏈達到22才可以出售生物噢！", low);
+        Assert.DoesNotContain("chuShouMons", low);
+
+        string o = PlayerRun.Run(PlayerRun.Login + Sell +
+            "click Window/dialog/chuShouMon/monParent/monItem(Clone)[2]\n" +
+            "type Window/dialog/chuShouMon/priceValueTxt 5\ncall Window/dialog/chuShouMon ShopChuShouMon.submit\n" +
+            "type Window/dialog/chuShouMon/priceValueTxt 200\ncall Window/dialog/chuShouMon ShopChuShouMon.submit\nwait 5\nquit\n",
+            overlay: "Level30");
+        Assert.Contains("Window/dialog/chuShouMon/nameTxt: 水精靈", o);
+        Assert.Contains("價格至少為10鑽石", o);
+        Assert.Contains("上架成功", o);
+        Assert.Contains("MainCameraUM/zuanShi: 110", o);
+    }
 }

@@ -240,6 +240,10 @@ namespace UnityEngine
 
         static object Live(Type t, string name, Component owner)
         {
+            // a child already made under that name (e.g. by the player's "add" of its parts) is the one the scene points to
+            Transform have = owner.transform.children.FirstOrDefault(ch => ch.go.name == name && !ch.go.destroyed);
+            if (have != null && (t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !IsProject(t) && (CanAdd(t) || typeof(Transform).IsAssignableFrom(t)))))
+                return t == typeof(GameObject) ? (object)have.gameObject : have.gameObject.GetComponent(t);
             if (t == typeof(GameObject)) return MakePlaceholder(name, owner.transform).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
