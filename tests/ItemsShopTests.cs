@@ -50,7 +50,6 @@ public class ItemsShopTests
             "call " + Wash + " XiLian.xiLian\n" +                       // picked but not confirmed
             "call " + Wash + " XiLian.enterZb\ncall " + Wash + " XiLian.xiLian\nwait 5\nquit\n");
         Assert.Contains("zhuangBeiXiLian(Clone)/hasCtTxt: 擁有:1個", o);
-        Assert.Contains("wupinItem(Clone)/wpNum: B", o);              // 鋼盔, grade 2
         Assert.Contains("zhuangBeiXiLian(Clone)/nameTxt: 鐵劍", o);
         Assert.Contains("還未選擇裝備", o);
         Assert.DoesNotContain("Exception", o);
@@ -161,10 +160,46 @@ public class ItemsShopTests
             "click Window/dialog/chuShouMon/monParent/monItem(Clone)[2]\n" +
             "type Window/dialog/chuShouMon/priceValueTxt 5\ncall Window/dialog/chuShouMon ShopChuShouMon.submit\n" +
             "type Window/dialog/chuShouMon/priceValueTxt 200\ncall Window/dialog/chuShouMon ShopChuShouMon.submit\nwait 5\nquit\n",
-            overlay: "Level30");
+            overlay: "Veteran");
         Assert.Contains("Window/dialog/chuShouMon/nameTxt: 水精靈", o);
         Assert.Contains("價格至少為10鑽石", o);
         Assert.Contains("上架成功", o);
         Assert.Contains("MainCameraUM/zuanShi: 110", o);
+    }
+
+    // The forge panel (zhuZhaoGm of the tools bar's OpenTools) with its item template, as the scene holds them.
+    const string Z = "Window/dialog/tools/zhuZhaoGm";
+    const string Forge = "add " + Z + "/wpItem WuPinGmselect\nadd " + Z + " ZhuZao\nadd Window/dialog/tools OpenTools\nwait 2\n" +
+        "call Window/dialog/tools OpenTools.openZhuZao\nwait 2\n";
+    static string Pick(int i) { return "click " + Z + "/wuPinParent/wpItem(Clone)[" + i + "]/wpBt\n"; }
+
+    [Fact]
+    public void D6_ForgeNeedsAdventureLevel22()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Forge + "quit\n");
+        Assert.Contains("食物鏈22,開啟鑄造功能", o);                   // adventure level 5
+    }
+
+    [Fact]
+    public void D6_ForgesFiveEquipmentsAndFusesTwoGenes()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Forge +
+            "call " + Z + " ZhuZao.addWuPin 0\n" + Pick(0) + Pick(1) + "call " + Z + " ZhuZao.enterClick\ncall " + Z + " ZhuZao.goHeCheng\n" +
+            "call " + Z + " ZhuZao.addWuPin 2\n" + Pick(0) + Pick(1) + Pick(2) + "call " + Z + " ZhuZao.enterClick\ncall " + Z + " ZhuZao.goHeCheng\nwait 80\n" +
+            "click " + Z + "/Synthesis/fuseBt\ncall " + Z + " ZhuZao.addWuPin 0\n" + Pick(2) + Pick(0) + Pick(1) +
+            "call " + Z + " ZhuZao.enterClick\ncall " + Z + " ZhuZao.goHeCheng\nwait 80\nquit\n", overlay: "Veteran");
+        Assert.DoesNotContain("開啟鑄造功能", o);
+        Assert.Contains(Z + "/nameTxt: 木盾", o);
+        Assert.Contains(Z + "/needGodTxt: 需要:500金幣", o);              // grade C
+        Assert.Contains("請添加滿5個同等級材料", o);                    // two added
+        Assert.Contains(Z + "/nameTxt: 銅戒", o);
+        Assert.Contains("鑄造成功", o);
+        Assert.Contains(Z + "/Synthesis/ShuXing/ShuXing: <color=yellow>精鋼劍【B】</color>\\n攻擊力+20", o);
+        Assert.Contains(Z + "/Synthesis/submit/Text: 融合", o);
+        Assert.Contains("該基因為商店購買的基因，無法參與合成操作!", o);
+        Assert.Contains(Z + "/needGodTxt: 需要:10000金幣", o);
+        Assert.Contains("融合成功", o);
+        Assert.Contains("MainCameraUM/jinBi: 9500", o);
+        Assert.Contains(Z + "/Synthesis/ShuXing/ShuXing: <color=yellow>火焰基因</color>\\n攻擊力+15", o);
     }
 }

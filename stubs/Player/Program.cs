@@ -40,6 +40,8 @@ public static class Program
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
         Engine.ArraySizes["StoreDialog.skillDesDowns"] = 10;   // the warehouse dialog's ten skill icons
+        Engine.ArraySizes["ZhuZao.addZBButtons"] = 5;          // the forge's five equipment slots
+        Engine.ArraySizes["ZhuZao.addJYButtons"] = 2;          // and its two gene slots
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();
