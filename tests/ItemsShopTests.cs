@@ -202,4 +202,55 @@ public class ItemsShopTests
         Assert.Contains("MainCameraUM/jinBi: 9500", o);
         Assert.Contains(Z + "/Synthesis/ShuXing/ShuXing: <color=yellow>火焰基因</color>\\n攻擊力+15", o);
     }
+
+    // The draw panel is a prefab the main window's 提取 button instantiates under Window/dialog.
+    const string X = "Window/dialog/jiYinTiQu(Clone)";
+    const string Draw = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/jiYinTiQu\nwait 30\n";
+
+    [Fact]
+    public void D7_HandbookDetailAndReceivedItemViews()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Draw + "call " + X + " Extract.openZbTuJian\nwait 10\n" +
+            "click Window/dialog/EquipsHandBook(Clone)/Bg/scollView/content/equipItem(Clone)[0]\nwait 10\n" +
+            "call Window/dialog/EquipsHandBook(Clone) EquipsHandBook.GetEquipsInfo 4\nwait 10\n" +
+            "call " + X + " Extract.Open1Extract True\nwait 150\nclick " + X + "/ok\nwait 10\n" +
+            "click MainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)\nwait 10\nquit\n", overlay: "Veteran");
+        Assert.Contains("EquipsHandBook(Clone)/Bg/PanelName/PanelName: C 裝備圖鑒", o);
+        Assert.Contains("content/equipItem(Clone)/nameAndLevel: 布帽", o);
+        Assert.Contains("Window/zhuangBeiDes/wpName: 鐵劍", o);
+        Assert.Contains("Window/zhuangBeiDes/wpPingJia: C", o);
+        Assert.Contains("EquipsHandBook(Clone)/Bg/PanelName/PanelName: S 裝備圖鑒", o);
+        Assert.Contains("MainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)/name: 經驗藥水", o);
+        Assert.Contains("MainCameraUM/zhuangBeiDes/wpName: 經驗藥水", o);
+        Assert.Contains("MainCameraUM/zhuangBeiDes/wpDes: 使用後生物獲得500經驗", o);
+    }
+
+    [Fact]
+    public void D8_DrawsOneGeneFree()
+    {
+        string low = PlayerRun.Run(PlayerRun.Login + Draw + "quit\n");
+        Assert.Contains("提取功能需要食物鏈達到17級才能開啟", low);     // level 10
+        Assert.DoesNotContain("getChouQuInfo", low);
+
+        string o = PlayerRun.Run(PlayerRun.Login + Draw + "call " + X + " Extract.Open1Extract True\nwait 150\nquit\n", overlay: "Veteran");
+        Assert.Contains(X + "/title1: 本次免費", o);                   // 24 hours since the last free gene draw
+        Assert.Contains(X + "/title2: 19小時后免費", o);
+        Assert.Contains(X + "/zbCt: 再提取8次至少獲得S級裝備", o);
+        Assert.Contains(X + "/jyCt: <size=30><color=red>本次提取必得稀有基因</color></size>", o);
+        Assert.Contains(X + "/resultTitleTxt: 恭喜你獲得了 - <color=#00FF0CFF>火焰基因</color> 基因", o);
+        Assert.Contains(X + "/resultShuXingTxt: 攻擊力+6", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void D8_DrawsTenGenes()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Draw + "call " + X + " Extract.Open10Extract True\n" +
+            "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 150\nclick " + X + "/ok\nwait 10\nquit\n", overlay: "Draw10");
+        Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 是否確定連續10次提取？", o);
+        Assert.Contains("MainCameraUM/zuanShi: 20", o);
+        Assert.Contains(X + "/itemGroup/jiYinModel(Clone)/zname: 生命基因", o);   // the tenth
+        Assert.Contains("MainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)/name: 經驗藥水", o);
+        Assert.DoesNotContain("Exception", o);
+    }
 }

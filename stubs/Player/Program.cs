@@ -32,6 +32,8 @@ public static class Program
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
         { "dialog/zhuangBeiXiLian", new[] { "XiLian" } },
+        { "dialog/jiYinTiQu", new[] { "imageGroup/i0", "imageGroup/i1", "imageGroup/i2", "imageGroup/i3", "imageGroup/i4", "imageGroup/i5", "imageGroup/i6", "imageGroup/i7", "imageGroup/i8", "imageGroup/i9", "Extract" } },
+        { "dialog/EquipsHandBook", new[] { "EquipsHandBook" } },
     };
 
     public static int Main(string[] args)

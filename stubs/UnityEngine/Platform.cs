@@ -213,6 +213,7 @@ namespace UnityEngine
                 if (Engine.PrefabComponents.TryGetValue(path, out string[] comps))
                     foreach (string c in comps)
                     {
+                        if (c.Contains("/")) { g.transform.Find(c); continue; }   // "child/path": a child the prefab holds
                         Type ct = Engine.ProjectType(c);
                         if (ct != null) g.AddComponent(ct);
                     }
