@@ -253,4 +253,53 @@ public class ItemsShopTests
         Assert.Contains("MainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)/name: 經驗藥水", o);
         Assert.DoesNotContain("Exception", o);
     }
+
+    // The first-recharge gift is a prefab the main window's 首充 button instantiates under Window/dialog.
+    const string Gift = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/shouChong\nwait 5\n";
+    const string G = "Window/dialog/shouChong(Clone)";
+    const string CZ = "Window/dialog/chongzhi";
+
+    [Fact]
+    public void D9_FirstRechargeGiftShowsTheDragonAndGivesItems()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Gift + "call " + G + " ShouChongGm.showYanLong\nwait 5\n" +
+            "call " + G + " ShouChongGm.drawLibao\nwait 10\nquit\n");
+        Assert.Contains(G + "/bg/yanLongShow/monsterInofo/att/Text: 炎龍\\n力量：67(3-5)", o);
+        Assert.Contains("領取成功", o);
+        Assert.Contains("MainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)/name: 高級經驗藥水", o);
+        Assert.Contains("MainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)/nm: ×2", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void D9_RechargeMakesAnUnpaidOrderAndGrantsNoDiamonds()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Gift + "call " + G + " ShouChongGm.drawLibao\nwait 10\n" +
+            "call " + CZ + " ChongZhi.chongzhi 6\ncall " + CZ + " ChongZhi.chongzhi 30\nwait 100\n" +
+            "call " + CZ + " ChongZhi.chongzhi 200\nwait 5\ncall " + CZ + " ChongZhi.lingQuYueKa\nwait 5\nquit\n", overlay: "NoVip");
+        Assert.Contains("請先儲值任意金額后再回來領取大禮包吧！", o);     // VIP0 cannot take the gift
+        Assert.DoesNotContain("drawLiBao", o);
+        Assert.Contains(CZ + "/titleTxt: 再儲值6NT$就可以到達", o);
+        Assert.Contains(CZ + "/nextVipText: VIP1", o);
+        Assert.Contains(CZ + "/yuekaTxt: 您不是尊貴的年卡用戶", o);
+        Assert.Contains("[OpenURL] index.php/AlipayJh/webAliPayForWap?WIDout_trade_no=JH202612100001", o);
+        Assert.Contains("請在稍后彈出的網頁進行支付", o);
+        Assert.Contains("正在處理，稍等3秒", o);                         // a second tap within 3 s
+        Assert.Contains("WIDsubject=%e3%80%90%e5%b9%b4%e5%8d%a1%e3%80%91", o);  // 【年卡】
+        Assert.Contains("您還不是年卡用戶", o);
+        Assert.DoesNotContain("MainCameraUM/zuanShi:", o.Substring(o.IndexOf("ChongZhi.chongzhi 6")));   // no diamonds without a payment
+    }
+
+    [Fact]
+    public void D9_RechargePanelAtTheTopVipLevel()
+    {
+        const string Ex = "MainCameraUM/diamondExchangeUICtrl";
+        string o = PlayerRun.Run(PlayerRun.Login + OpenWash +
+            "click " + Wash + "/wuPinParent/wupinItem(Clone)[1]/wpBt\ncall " + Wash + " XiLian.enterZb\ncall " + Wash + " XiLian.xiLian\nwait 5\n" +
+            "type " + Ex + "/inputTxt 7\ncall " + Ex + " DiamondExchangeUICtrl.queDing 2\nwait 10\nquit\n", overlay: "TopVip");
+        Assert.Contains(CZ + "/vipText: VIP2", o);
+        Assert.Contains(CZ + "/nextVipText: VIP3", o);
+        Assert.Contains(CZ + "/titleTxt: 再儲值0NT$就可以到達", o);
+        Assert.DoesNotContain("Exception", o);
+    }
 }

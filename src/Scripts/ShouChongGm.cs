@@ -95,7 +95,7 @@ public class ShouChongGm : MonoBehaviour {
         skPrentGm = transform.Find("bg/yanLongShow/monsterInofo/sks");
         infoDes = transform.Find("bg/yanLongShow/monsterInofo/des/Text").GetComponent<Text>();
         infoAtt = transform.Find("bg/yanLongShow/monsterInofo/att/Text").GetComponent<Text>();
-        chongzhiGm = GameObject.Find("Window/dialog/chongzhi");
+        chongzhiGm = GameObject.Find("Window/dialog").transform.Find("chongzhi").gameObject;
         init(AppGlobal.shouChongLv);
     }
 

@@ -24,6 +24,7 @@ public static class Program
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
+            new[] { "Window/dialog/chongzhi!", "ChongZhi" },
         } },
     };
 
@@ -34,6 +35,7 @@ public static class Program
         { "dialog/zhuangBeiXiLian", new[] { "XiLian" } },
         { "dialog/jiYinTiQu", new[] { "imageGroup/i0", "imageGroup/i1", "imageGroup/i2", "imageGroup/i3", "imageGroup/i4", "imageGroup/i5", "imageGroup/i6", "imageGroup/i7", "imageGroup/i8", "imageGroup/i9", "Extract" } },
         { "dialog/EquipsHandBook", new[] { "EquipsHandBook" } },
+        { "dialog/shouChong", new[] { "ShouChongGm" } },
     };
 
     public static int Main(string[] args)

@@ -53,7 +53,7 @@ public class ChongZhi : MonoBehaviour
         }
         //VIP升级进度
         vipText.text = UM.vipText.text;
-        if (UM.vipLevel > UserInfoJH.vipLvInfos.Count - 1)
+        if (UM.vipLevel >= UserInfoJH.vipLvInfos.Count - 1)
         {
             jdSlider.maxValue = 1;
         }

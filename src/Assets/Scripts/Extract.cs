@@ -181,7 +181,7 @@ public class Extract : MonoBehaviour {
             AppGlobal.UM.messageRect.showMessage(jd["msg"].ToString());
             AppGlobal.UM.dialogisOK.openDialog("鑽石不足，是否前往儲值？", "儲值", "放棄", delegate()
             {
-                AppGlobal.UM.setActiveForAnim(GameObject.Find("Window/dialog/chongzhi"), true);
+                AppGlobal.UM.setActiveForAnim(GameObject.Find("Window/dialog").transform.Find("chongzhi").gameObject, true);
             }, null);
             return;
         }

@@ -17,7 +17,7 @@ public class JhDataInfo
     
     public static int getNextVipNum (int vipLv, int rmb)
     {
-        if (vipLv > UserInfoJH.vipLvInfos.Count - 1) {
+        if (vipLv >= UserInfoJH.vipLvInfos.Count - 1) {
             return 0;
         }
         
