@@ -38,6 +38,16 @@ public class ItemsShopTests
     }
 
     [Fact]
+    public void D1_SellsAllCGradeEquipmentFromLevel30()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Bag + "call Window/dialog/beibao Backpacks.sellOutAllForC\n" +
+            "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "Veteran");
+        Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 該功能可以一件賣出C級裝備,確定全部賣出嗎？", o);
+        Assert.Contains("已賣出1件C級裝備", o);
+        Assert.Contains("MainCameraUM/jinBi: 20030", o);              // 20000 + 30 for the sold ones
+    }
+
+    [Fact]
     public void D1_LegendChangerPicksAMonsterThenARace()
     {
         // the monster picker's row template (PaiWeiModel) is a prefab the scene holds
@@ -259,6 +269,16 @@ public class ItemsShopTests
         Assert.Contains(X + "/jyCt: <size=30><color=red>本次提取必得稀有基因</color></size>", o);
         Assert.Contains(X + "/resultTitleTxt: 恭喜你獲得了 - <color=#00FF0CFF>火焰基因</color> 基因", o);
         Assert.Contains(X + "/resultShuXingTxt: 攻擊力+6", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void D8_NoDiamondsLeadsToTheRechargePanel()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Draw + "call " + X + " Extract.Open1Extract True\nwait 5\n" +
+            "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 10\nquit\n", overlay: "NoDiamonds");
+        Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 鑽石不足，是否前往儲值？", o);
+        Assert.Contains("Window/dialog/chongzhi/titleTxt: 再儲值24NT$就可以到達", o);   // VIP1 at 6 of 30
         Assert.DoesNotContain("Exception", o);
     }
 
