@@ -38,6 +38,7 @@ public static class Program
             new[] { "Window/dialog/userInfo!", "UserScript" },
             new[] { "Window/PkEvent", "PKControl" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
+            new[] { "Window/dialog/chongzhi!", "ChongZhi" },
         } },
     };
 
@@ -51,6 +52,10 @@ public static class Program
         { "dialog/assistant", new[] { "SmallAssistant" } },
         { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
         { "dialog/chatSelectMos", new[] { "ChatSelectMos", "skParent/sk0", "skParent/sk1", "skParent/sk2", "skParent/sk3" } },
+        { "dialog/zhuangBeiXiLian", new[] { "XiLian" } },
+        { "dialog/jiYinTiQu", new[] { "imageGroup/i0", "imageGroup/i1", "imageGroup/i2", "imageGroup/i3", "imageGroup/i4", "imageGroup/i5", "imageGroup/i6", "imageGroup/i7", "imageGroup/i8", "imageGroup/i9", "Extract" } },
+        { "dialog/EquipsHandBook", new[] { "EquipsHandBook" } },
+        { "dialog/shouChong", new[] { "ShouChongGm" } },
     };
 
     /// <summary>Inspector lists of objects that the code starts as an empty list, and how many the scene holds.</summary>
@@ -68,6 +73,9 @@ public static class Program
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
         Engine.ArraySizes["SmallAssistant.TogList"] = 11;   // the small assistant's 11 tabs and its 14 icons
         Engine.ArraySizes["SmallAssistant.iconOriginal"] = 14;
+        Engine.ArraySizes["StoreDialog.skillDesDowns"] = 10;   // the warehouse dialog's ten skill icons
+        Engine.ArraySizes["ZhuZao.addZBButtons"] = 5;          // the forge's five equipment slots
+        Engine.ArraySizes["ZhuZao.addJYButtons"] = 2;          // and its two gene slots
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();
