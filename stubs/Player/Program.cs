@@ -24,6 +24,7 @@ public static class Program
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
+            new[] { "Window/firents!" },
         } },
     };
 
@@ -184,6 +185,7 @@ public static class Program
     {
         const int steps = 5;
         Vector2 start = Screen(g);
+        Input.Drag(start, start + new Vector2(dx, dy), steps);
         var data = new PointerEventData(null) { position = start, pressPosition = start };
         foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in g.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);

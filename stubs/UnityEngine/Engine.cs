@@ -379,6 +379,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject root = CopyTree(src, map);
             root.name = src.name + "(Clone)";
+            if (src.placeholder && !src.activeSelfValue) root.activeSelfValue = true;   // an inspector field's prefab, not a closed panel
             foreach (Component c in map.Values.OfType<Component>().ToList()) Remap(c, map);
             if (parent != null) root.transform.SetParent(parent, worldStays);
             else roots.Add(root);

@@ -1,0 +1,49 @@
+using System.Text;
+using Xunit;
+
+/// <summary>G0 launcher and score upload, G1–G10 mini-games, from the player's start.</summary>
+public class GameTests
+{
+    const string Launcher = "add Window/ScenceWinowMain/xyx OtherGameManager\n";
+
+    /// <summary>Swipes every diamond of the match-3 board to the right, <paramref name="rounds"/> times over.</summary>
+    static string Swipes(int rounds)
+    {
+        var sb = new StringBuilder();
+        for (int r = 0; r < rounds; r++)
+            for (int k = 0; k < 36; k++)
+                sb.Append("drag Window/dialog/clearScene(Clone)/itemPre(Clone)[" + k + "] 110 0\nwait 20\n");
+        return sb.ToString();
+    }
+
+    [Fact]
+    public void MatchThreeIsPaidPlayedToTimeOutAndItsScoreUploaded()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher
+            + "call Window/ScenceWinowMain/xyx OtherGameManager.openSanXiao\nwait 10\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 60\n"
+            + Swipes(3) + "wait 900\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("MainCameraUM/messageRect/txt: 消耗遊戲幣1枚", o);
+        Assert.Matches(@"clearScene\(Clone\)/scoreText: [1-9]\d+", o);
+        Assert.Contains("clearScene(Clone)/leftTimeShow: 0", o);
+        var end = System.Text.RegularExpressions.Regex.Match(o, @"遊戲結束，你的得分是(\d+)");
+        Assert.True(end.Success && int.Parse(end.Groups[1].Value) > 0, o);
+        Assert.Contains("clearScene(Clone)/scoreText: " + end.Groups[1].Value, o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.Contains("wpGmItem(Clone)/name: 生命藥水", o);
+        Assert.DoesNotContain("Window/dialog/clearScene(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void WithoutAGameCoinNoGameOpensAndTheExchangeIsOffered()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher
+            + "call Window/ScenceWinowMain/xyx OtherGameManager.openSanXiao\nwait 10\nshow Window/dialog\nquit\n", overlay: "GameNoCoin");
+        Assert.Contains("MainCameraUM/messageRect/txt: 遊戲幣不足", o);
+        Assert.Contains("index.php/Shop/getPriceZuanShi", o);
+        Assert.DoesNotContain("clearScene(Clone)", o);
+    }
+}
