@@ -46,4 +46,42 @@ public class GameTests
         Assert.Contains("index.php/Shop/getPriceZuanShi", o);
         Assert.DoesNotContain("clearScene(Clone)", o);
     }
+
+    static string RiskPanel()
+    {
+        var sb = new StringBuilder();
+        for (int i = 0; i < 10; i++) sb.Append("add Window/dialog/riskGame/itemParent/p" + i + " Text\n");
+        return sb + "add Window/dialog/riskGame RiskGame\nset Window/dialog/riskGame/managerBtn OtherGameManager.g_type 2\nwait 10\n";
+    }
+
+    [Fact]
+    public void DailyChallengeShowsTheRankingPlaysTheDaysGameAndPostsItsScore()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + RiskPanel()
+            + "call Window/dialog/riskGame RiskGame.risk\nwait 10\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 60\n" + Swipes(1) + "wait 2400\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("riskGame/itemParent/p0: <size=30>1.小明</size><color=#31C3FFFF>2400</color>", o);
+        Assert.Contains("riskGame/itemParent/p2: <size=30>3.</size>  -", o);
+        Assert.Contains("riskGame/leftTxt: 次數:3次", o);
+        Assert.Contains("riskGame/leftTxt: 次數:2次", o);
+        var end = System.Text.RegularExpressions.Regex.Match(o, @"遊戲結束，你的得分是(\d+)");
+        Assert.True(end.Success && int.Parse(end.Groups[1].Value) > 0, o);
+        Assert.Contains("index.php/XiaoYouXi/postYXScore", o);
+        Assert.DoesNotContain("updateLoadScore", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 挑戰成績已提交", o);
+        Assert.Contains("riskGame/itemParent/p0: <size=30>1.魔谷勇者</size><color=#31C3FFFF>1500</color>", o);
+        Assert.Contains("wpGmItem(Clone)/name: 鐵劍", o);
+        Assert.DoesNotContain("clearScene(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void DailyChallengeWithNoCountLeftStartsNoGame()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + RiskPanel() + "call Window/dialog/riskGame RiskGame.risk\nwait 10\nquit\n", overlay: "RiskNoCount");
+        Assert.Contains("MainCameraUM/messageRect/txt: 今日挑戰次數已用完", o);
+        Assert.DoesNotContain("clearScene(Clone)", o);
+        Assert.DoesNotContain("次數:2次", o);
+    }
 }

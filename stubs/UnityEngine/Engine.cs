@@ -238,6 +238,11 @@ namespace UnityEngine
 
         static object Live(Type t, string name, Component owner)
         {
+            // a child of the field's name that the scene already holds (the player's "add" under the panel's path)
+            Transform held = owner.transform.children.FirstOrDefault(c => c.name == name && !c.go.destroyed);
+            if (held != null && t == typeof(GameObject)) return held.gameObject;
+            if (held != null && typeof(Component).IsAssignableFrom(t) && CanAdd(t) && held.go.GetComponent(t) is Component hc) return hc;
+            if (held != null && (t == typeof(Transform) || t == typeof(RectTransform))) return held.go.GetComponent(t);
             if (t == typeof(GameObject)) return MakePlaceholder(name, owner.transform).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
