@@ -84,4 +84,35 @@ public class GameTests
         Assert.DoesNotContain("clearScene(Clone)", o);
         Assert.DoesNotContain("次數:2次", o);
     }
+
+    const string OpenQuiz = "add Window/ScenceWinowMain/richang RiChang\ncall Window/ScenceWinowMain/richang RiChang.openDaTi Window/dialog/dati\nwait 30\n";
+
+    [Fact]
+    public void DailyQuizAnswersTwoQuestionsAndAddsTheRewards()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenQuiz + "call Window/dialog/dati DaTi.huida 1\nwait 30\ncall Window/dialog/dati DaTi.huida 2\nwait 30\nquit\n");
+        Assert.Contains("Window/dialog/dati/timu: 魔之谷中噴火的生物是？", o);
+        Assert.Contains("Window/dialog/dati/d1: 火龍", o);
+        Assert.Contains("Window/dialog/dati/tiCount: 1/10", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 回答正確", o);
+        Assert.Contains("Window/dialog/dati/timu: 石巨人屬於哪個種族？", o);
+        Assert.Contains("Window/dialog/dati/tiCount: 2/10", o);
+        Assert.Contains("JL(Clone)/jinbiTxt: 金幣+200", o);
+        Assert.Contains("JL(Clone)/expTxt: 生物經驗+30", o);
+        Assert.Contains("JL(Clone)/wpTxt: 生命藥水×1", o);
+        Assert.Contains("JL(Clone)/mingWangTxt: 名望+5", o);
+        Assert.Contains("MainCameraUM/jinBi: 5200", o);
+        Assert.Contains("MainCameraUM/jinBi: 5400", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void DailyQuizWrongAnswerGivesNothingAndKeepsTheQuestion()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenQuiz + "call Window/dialog/dati DaTi.huida 3\nwait 5\nshow Window/dialog/dati\nquit\n", overlay: "QuizWrong");
+        Assert.Contains("MainCameraUM/messageRect/txt: 回答錯誤", o);
+        Assert.Contains("Window/dialog/dati/tiCount: 1/10", o.Substring(o.LastIndexOf("> show")));
+        Assert.DoesNotContain("JL(Clone)", o);
+        Assert.DoesNotContain("MainCameraUM/jinBi: 5200", o);
+    }
 }

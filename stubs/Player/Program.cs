@@ -25,6 +25,7 @@ public static class Program
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
             new[] { "Window/firents!" },
+            new[] { "Window/dialog/dati!", "DaTi" },
         } },
     };
 
@@ -232,7 +233,7 @@ public static class Program
     static object Parse(string s, Type t)
     {
         if (t == typeof(string)) return s;
-        if (t == typeof(GameObject)) return Need(s);
+        if (t == typeof(GameObject)) return Find(s, false) ?? Need(s);   // a closed panel handed to an opener
         if (t == typeof(Transform)) return Need(s).transform;
         if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
         if (t.IsEnum) return Enum.Parse(t, s);
