@@ -115,4 +115,30 @@ public class GameTests
         Assert.DoesNotContain("JL(Clone)", o);
         Assert.DoesNotContain("MainCameraUM/jinBi: 5200", o);
     }
+
+    const string OpenKaoGu = "add Window/ScenceWinowMain/richang RiChang\ncall Window/ScenceWinowMain/richang RiChang.openDaoMu Window/dialog/kaoGu\nwait 60\n";
+
+    [Fact]
+    public void ArchaeologyShowsTheMapsDigsTwoTombsAndReloads()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenKaoGu + "call Window/dialog/kaoGu/anim Bao.hideWp\n"
+            + "call Window/dialog/kaoGu KaoGu.openDaoMu 2\nwait 40\ncall Window/dialog/kaoGu KaoGu.openDaoMu 5\nwait 40\n"
+            + "call Window/dialog/kaoGu KaoGu.reloadDaomu\nwait 60\nquit\n", overlay: "KaoGuOpen");
+        Assert.Contains("Window/dialog/kaoGu/baoTuTxt: ×5", o);
+        Assert.Contains("Window/dialog/kaoGu/xinYunTxt: 幸運值:20", o);
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(o, "index.php/Option/DaoMuing").Count);
+        Assert.Contains("Window/dialog/kaoGu/daomuMsgTxt: 挖到了鐵劍", o);
+        Assert.Contains("Window/dialog/kaoGu/baoTuTxt:  × 4", o);
+        Assert.Contains("Window/dialog/kaoGu/xinYunTxt: 幸運值:25", o);
+        Assert.Contains("Window/dialog/kaoGu/daomuMsgTxt: 墓地已刷新", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void ArchaeologyNeedsAdventureLevelNine()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenKaoGu + "quit\n");
+        Assert.Contains("MainCameraUM/messageRect/txt: 開啟考古，需要冒險等級達到9級哦！", o);
+        Assert.DoesNotContain("getDaoMuData", o);
+    }
 }

@@ -26,6 +26,7 @@ public static class Program
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
             new[] { "Window/firents!" },
             new[] { "Window/dialog/dati!", "DaTi" },
+            new[] { "Window/dialog/kaoGu!", "KaoGu" },
         } },
     };
 
