@@ -141,4 +141,36 @@ public class GameTests
         Assert.Contains("MainCameraUM/messageRect/txt: 開啟考古，需要冒險等級達到9級哦！", o);
         Assert.DoesNotContain("getDaoMuData", o);
     }
+
+    /// <summary>The research window as the prefab holds it (six cells under xibaoParent), opened.</summary>
+    static string OpenResearch()
+    {
+        var sb = new StringBuilder();
+        for (int i = 1; i <= 6; i++) sb.Append("add Window/dialog/xiBaoResearch/xibaoParent/" + i + " Image\n");
+        return sb + "add Window/dialog/xiBaoResearch ResearchXiBao\nwait 60\n";
+    }
+
+    [Fact]
+    public void CellResearchPicksACellFollowsTheShuffledBeakerAndGetsTheItem()
+    {
+        // the beaker the cell goes into is drawn at random (the stand-in's fixed seed makes it beaker 0): pick 1, 2, then 0
+        string o = PlayerRun.Run(PlayerRun.Login + OpenResearch() + "click Window/dialog/xiBaoResearch/xibaoParent/3\nwait 200\n"
+            + "click Window/dialog/xiBaoResearch/beakers1\nwait 150\nclick Window/dialog/xiBaoResearch/beakers2\nwait 150\n"
+            + "click Window/dialog/xiBaoResearch/beakers0\nwait 150\nquit\n");
+        Assert.Contains("xiBaoResearch/beakerTip: 請選擇今天要進行研究的細胞", o);
+        Assert.Contains("xiBaoResearch/beakerTip: 請點擊裝有細胞的試驗瓶進行研究", o);
+        Assert.Contains("xiBaoResearch/beakerTip: 選擇錯誤，請重新選取試驗瓶", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 研究成功", o);
+        Assert.Contains("xiBaoResearch/beakerTip: 恭喜你研究出了【進化精華】×2", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void CellResearchOnceADay()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenResearch() + "click Window/dialog/xiBaoResearch/xibaoParent/3\nwait 200\nquit\n", overlay: "ResearchDone");
+        Assert.Contains("MainCameraUM/messageRect/txt: 今日已研究", o);
+        Assert.Contains("xiBaoResearch/beakerTip: 你今天已經研究過了，明天再來吧", o);
+        Assert.DoesNotContain("請點擊裝有細胞的試驗瓶進行研究", o);
+    }
 }
