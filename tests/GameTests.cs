@@ -173,4 +173,23 @@ public class GameTests
         Assert.Contains("xiBaoResearch/beakerTip: 你今天已經研究過了，明天再來吧", o);
         Assert.DoesNotContain("請點擊裝有細胞的試驗瓶進行研究", o);
     }
+
+    [Fact]
+    public void SnakeEatsFourApplesHitsItselfAndUploadsTheScore()
+    {
+        // steered with the arrow keys toward each apple (the stand-in's fixed seed places them), then turned into a tight loop
+        const string play = "key UpArrow 1\nkey LeftArrow 1\nwait 29\nkey UpArrow 1\nwait 17\nkey RightArrow 1\nwait 65\nkey DownArrow 1\nwait 11\n"
+            + "key LeftArrow 1\nwait 47\nkey DownArrow 1\nwait 47\nkey RightArrow 1\nwait 77\nkey UpArrow 1\nwait 11\nkey LeftArrow 1\nwait 5\n"
+            + "key DownArrow 1\nwait 5\nkey RightArrow 1\nwait 5\nkey UpArrow 1\nwait 14\n";
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openTanChiShe\nwait 10\n"
+            + "click Window/dialog/SnakeGame(Clone)/startPanel/BeginButton\n" + play
+            + "click Window/dialog/SnakeGame(Clone)/startPanel/BeginButton\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("SnakeGame(Clone)/scoreText: 當前得分:150", o);
+        Assert.Contains("SnakeGame(Clone)/scoreText: 當前得分:600", o);
+        Assert.Contains("SnakeGame(Clone)/startPanel/TipsText: 遊戲結束\\n本輪遊戲你獲得了600分", o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("SnakeGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
 }

@@ -34,6 +34,10 @@ public static class Program
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
+        { "Game/SnakeGame", new[] { "Snake_JoyStick", "SnakeGameCtrl" } },
+        { "Game/TankGame", new[] { "Eat_JoyStick", "TankGameCtrl" } },
+        { "Game/EatEnemy", new[] { "Eat_JoyStick", "Eat_Mananger" } },
+        { "Game/MonsterFight", new[] { "MEat_JoyStick", "MonsterGameCtrl" } },
     };
 
     public static int Main(string[] args)
