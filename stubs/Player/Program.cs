@@ -38,6 +38,12 @@ public static class Program
         { "Game/TankGame", new[] { "Eat_JoyStick", "TankGameCtrl" } },
         { "Game/EatEnemy", new[] { "Eat_JoyStick", "Eat_Mananger" } },
         { "Game/MonsterFight", new[] { "MEat_JoyStick", "MonsterGameCtrl" } },
+        { "Game/MonsterFight/enemyPre0", new[] { "MEnemyCtrl" } },
+        { "Game/MonsterFight/enemyPre1", new[] { "MCurveEnemy" } },
+        { "Game/MonsterFight/enemyPre2", new[] { "MFollowEnemy" } },
+        { "Game/MonsterFight/enemyPre3", new[] { "MShootEnemy" } },
+        { "Game/MonsterFight/enemyPre4", new[] { "MEnemyBoss" } },
+        { "Game/MonsterFight/enemyPre5", new[] { "MAcceEnemy" } },
     };
 
     public static int Main(string[] args)

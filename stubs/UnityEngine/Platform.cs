@@ -216,6 +216,18 @@ namespace UnityEngine
                         Type ct = Engine.ProjectType(c);
                         if (ct != null) g.AddComponent(ct);
                     }
+                // "path/child" entries: components of the prefab's inner prefabs (the inspector's enemy, bullet ... prefabs)
+                // (kept inactive like a field's closed prefab: not a live part of the game; Instantiate gives active copies)
+                foreach (var kv in Engine.PrefabComponents.Where(e => e.Key.StartsWith(path + "/")).ToList())
+                {
+                    GameObject inner = g.transform.Find(kv.Key.Substring(path.Length + 1)).gameObject;
+                    inner.activeSelfValue = false;
+                    foreach (string c in kv.Value)
+                    {
+                        Type ct = Engine.ProjectType(c);
+                        if (ct != null) inner.AddComponent(ct);
+                    }
+                }
                 o = t == typeof(GameObject) ? (Object)g : g.GetComponent(t);
             }
             else
