@@ -192,4 +192,18 @@ public class GameTests
         Assert.DoesNotContain("SnakeGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
         Assert.DoesNotContain("Exception", o);
     }
+
+    [Fact]
+    public void TestLauncherOpensTheFlyEatAndTankGamesUnderItsWindow()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add Window/testGames TestOpenSmallGame\n"
+            + "call Window/testGames TestOpenSmallGame.ShowFlyGame\nwait 10\ncall Window/testGames TestOpenSmallGame.ShowGame\nwait 10\n"
+            + "call Window/testGames TestOpenSmallGame.ShowTankeGame\nwait 10\nshow Window/testGames\nquit\n");
+        string shown = o.Substring(o.LastIndexOf("> show Window/testGames"));
+        Assert.Contains("Window/testGames/window/FlyGame(Clone)/startPanel/BeginButton [button]", shown);
+        Assert.Contains("Window/testGames/window/EatEnemy(Clone)/StartPanel/BeginBt [button]", shown);
+        Assert.Contains("Window/testGames/window/TankGame(Clone)/UILayer/BaseHpSlider/BaseHpText: 5/5", shown);
+        Assert.DoesNotContain("doGame", o);
+        Assert.DoesNotContain("Exception", o);
+    }
 }

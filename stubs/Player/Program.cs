@@ -35,6 +35,7 @@ public static class Program
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
         { "Game/SnakeGame", new[] { "Snake_JoyStick", "SnakeGameCtrl" } },
+        { "Game/FlyGame", new[] { "FlyPlayerController" } },
         { "Game/TankGame", new[] { "Eat_JoyStick", "TankGameCtrl" } },
         { "Game/EatEnemy", new[] { "Eat_JoyStick", "Eat_Mananger" } },
         { "Game/MonsterFight", new[] { "MEat_JoyStick", "MonsterGameCtrl" } },
