@@ -84,6 +84,7 @@ public static class Program
             if (o[0].EndsWith("!")) g.SetActive(false);
             foreach (string t in o.Skip(1)) g.AddComponent(Type(t));
         }
+        foreach (GameObject r in roots) if (r.name == "Window" && r.transform is RectTransform rt) rt.sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);   // the root canvas fills the screen
         foreach (GameObject r in roots) r.SetActive(true);
     }
 

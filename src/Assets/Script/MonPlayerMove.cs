@@ -30,7 +30,7 @@ public class MonPlayerMove : MonoBehaviour
 
     private void Update()
     {
-        if (m_state == MMoveState.Idle)
+        if (m_state == MMoveState.Walk)
         {
             switch (m_dir)
             {
