@@ -206,4 +206,17 @@ public class GameTests
         Assert.DoesNotContain("doGame", o);
         Assert.DoesNotContain("Exception", o);
     }
+
+    [Fact]
+    public void RefusedScoreUploadGivesNoRewardAndKeepsTheGameOpen()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openSanXiao\nwait 10\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 3000\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n", overlay: "UploadRefused");
+        Assert.Contains("clearScene(Clone)/startUI/TipsText: 遊戲結束，你的得分是0", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 本日上傳次數已滿", o);
+        Assert.DoesNotContain("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("wpGmItem(Clone)", o);
+        Assert.Contains("Window/dialog/clearScene(Clone)/startAndExitBtn [button]", o.Substring(o.LastIndexOf("> show Window/dialog")));
+    }
 }
