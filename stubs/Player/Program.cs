@@ -39,6 +39,8 @@ public static class Program
             new[] { "Window/PkEvent", "PKControl" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
             new[] { "Window/dialog/chongzhi!", "ChongZhi" },
+            new[] { "Window/dialog/dati!", "DaTi" },
+            new[] { "Window/dialog/kaoGu!", "KaoGu" },
         } },
     };
 
@@ -56,6 +58,17 @@ public static class Program
         { "dialog/jiYinTiQu", new[] { "imageGroup/i0", "imageGroup/i1", "imageGroup/i2", "imageGroup/i3", "imageGroup/i4", "imageGroup/i5", "imageGroup/i6", "imageGroup/i7", "imageGroup/i8", "imageGroup/i9", "Extract" } },
         { "dialog/EquipsHandBook", new[] { "EquipsHandBook" } },
         { "dialog/shouChong", new[] { "ShouChongGm" } },
+        { "Game/SnakeGame", new[] { "Snake_JoyStick", "SnakeGameCtrl" } },
+        { "Game/FlyGame", new[] { "FlyPlayerController" } },
+        { "Game/TankGame", new[] { "Eat_JoyStick", "TankGameCtrl" } },
+        { "Game/EatEnemy", new[] { "Eat_JoyStick", "Eat_Mananger" } },
+        { "Game/MonsterFight", new[] { "MEat_JoyStick", "MonsterGameCtrl" } },
+        { "Game/MonsterFight/enemyPre0", new[] { "MEnemyCtrl" } },
+        { "Game/MonsterFight/enemyPre1", new[] { "MCurveEnemy" } },
+        { "Game/MonsterFight/enemyPre2", new[] { "MFollowEnemy" } },
+        { "Game/MonsterFight/enemyPre3", new[] { "MShootEnemy" } },
+        { "Game/MonsterFight/enemyPre4", new[] { "MEnemyBoss" } },
+        { "Game/MonsterFight/enemyPre5", new[] { "MAcceEnemy" } },
     };
 
     /// <summary>Inspector lists of objects that the code starts as an empty list, and how many the scene holds.</summary>
@@ -76,6 +89,7 @@ public static class Program
         Engine.ArraySizes["StoreDialog.skillDesDowns"] = 10;   // the warehouse dialog's ten skill icons
         Engine.ArraySizes["ZhuZao.addZBButtons"] = 5;          // the forge's five equipment slots
         Engine.ArraySizes["ZhuZao.addJYButtons"] = 2;          // and its two gene slots
+        Engine.ArraySizes["ResearchXiBao.beakers"] = 3;   // the three test beakers the scene holds
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();
@@ -110,6 +124,7 @@ public static class Program
             foreach (string t in o.Skip(1)) g.AddComponent(Type(t));
         }
         Engine.EndScene();
+        foreach (GameObject r in roots) if (r.name == "Window" && r.transform is RectTransform rt) rt.sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);   // the root canvas fills the screen
         foreach (GameObject r in roots) r.SetActive(true);
     }
 
@@ -196,6 +211,17 @@ public static class Program
                     Frames(1);
                     break;
                 }
+            case "set":
+                {
+                    // set PATH TYPE.FIELD VALUE: an inspector value the scene holds (int, string, bool, enum)
+                    string[] a = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+                    int dot = a[2].LastIndexOf('.');
+                    Type type = Type(a[2].Substring(0, dot));
+                    Component c = (Find(a[1], false) ?? MakePath(a[1])).GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + a[1]);
+                    FieldInfo f = type.GetField(a[2].Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) ?? throw new ArgumentException("no field " + a[2]);
+                    f.SetValue(c, Parse(a[3], f.FieldType));
+                    break;
+                }
             case "show": Show(w.Length > 1 ? Need(w[1]).transform : null); break;
             case "scene": SceneManager.LoadScene(w[1]); Frames(1); break;
             case "quit": return false;
@@ -231,6 +257,7 @@ public static class Program
     {
         const int steps = 5;
         Vector2 start = Screen(g);
+        Input.Drag(start, start + new Vector2(dx, dy), steps);
         var data = new PointerEventData(null) { position = start, pressPosition = start };
         foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in g.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);

@@ -251,6 +251,7 @@ namespace UnityEngine
             if (t == typeof(GameObject)) return (own ?? MakePlaceholder(name, owner.transform)).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
+                if (own != null && (CanAdd(t) || typeof(Transform).IsAssignableFrom(t))) return own.gameObject.GetComponent(t) ?? own.gameObject.AddComponent(t);
                 if (IsProject(t) && reuse)
                 {
                     Object[] all = FindObjectsOfType(t, true).ToArray();
@@ -258,7 +259,6 @@ namespace UnityEngine
                     if (found != null) return found;
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
-                if (own != null && !IsProject(t)) return own.gameObject.GetComponent(t) ?? own.gameObject.AddComponent(t);
                 Transform child = MakePlaceholder(name, owner.transform);
                 if (IsProject(t)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
                 return child.gameObject.GetComponent(t);
@@ -391,6 +391,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject root = CopyTree(src, map);
             root.name = src.name + "(Clone)";
+            if (src.placeholder && !src.activeSelfValue) root.activeSelfValue = true;   // an inspector field's prefab, not a closed panel
             foreach (Component c in map.Values.OfType<Component>().ToList()) Remap(c, map);
             if (parent != null) root.transform.SetParent(parent, worldStays);
             else roots.Add(root);
