@@ -67,7 +67,8 @@ public class AccountTests
         string o = PlayerRun.Run(PlayerRun.Login + MainWindow.Replace("quit\n", "call Window/hongBao(Clone) HongBaoJh.closeHb\nwait 30\nshow Window/hongBao(Clone)\nquit\n"));
         Assert.Contains("Window/ScenceWinowMain/huifuTiLiTxt: 體力恢復:00<color=green>:</color>40<color=green>:</color>00", o);
         Assert.Contains("Window/ScenceWinowMain/huifuTiLiTxt: 體力恢復:00<color=green>:</color>39<color=green>:</color>59", o);
-        Assert.Contains("scrollDialog/scrollText: <color=#00F4FFFF>小紅</color>:今天的世界首領誰要組隊？.\\n<color=#00F4FFFF>小明</color>:大家好", o);
+        // the two newest of getMessage: a shared monster shows its name, a long line is cut at 13 characters
+        Assert.Contains("scrollDialog/scrollText: <color=#00F4FFFF>小明</color>:【冰晶龍】\\n<color=#00F4FFFF>小紅</color>:有人一起打部落BOSS嗎？.", o);
         Assert.Contains("openServiceActivities(Clone)/infoPanel/Info: 開服七天每天登錄都有好禮！", o);
         Assert.Contains("[screen] Window/notify/notIfyTxt: 小紅發出了一個紅包，快來搶！", o);
         Assert.Contains("[screen] Window/hongBao(Clone)/zuanShiTxt: ×20", o);

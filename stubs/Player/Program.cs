@@ -22,7 +22,7 @@ public static class Program
         { "main", new[] {
             new[] { "Window/dialog/getMsg", "HttpGetMsg" },
             new[] { "MainCameraUM", "UIUtilManager" },
-            new[] { "MainCameraUM/newPlayerGuide" },
+            new[] { "MainCameraUM/newPlayerGuide", "NewPlayerGuide" },
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain/scrollDialog", "ScrollDialog" },
@@ -98,7 +98,7 @@ public static class Program
             GameObject root = Engine.Roots.First(r => r.name == o[0].Split('/')[0]);
             if (!roots.Contains(root)) { roots.Add(root); root.SetActive(false); }
             if (o[0].EndsWith("!")) g.SetActive(false);
-            else if (!g.activeSelf) g.SetActive(true);   // an object the inspector made closed that the scene holds open
+            else if (!g.activeSelf && g != root) g.SetActive(true);   // an object the inspector made closed that the scene holds open (roots wake together below)
             foreach (string t in o.Skip(1)) g.AddComponent(Type(t));
         }
         Engine.EndScene();
