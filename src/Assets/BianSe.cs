@@ -20,6 +20,7 @@ public class BianSe : MonoBehaviour {
         bianSeSlider.value = int.Parse(UserInfoJH.userMonsters[currentMonId].byColor);
         bianSeMonImg.material.SetFloat("_Hue",bianSeSlider.value);
         colorText.text = "顏色值:" + bianSeSlider.value;
+        bianSeValue = bianSeSlider.value.ToString();
         bianSeSlider.onValueChanged.AddListener(BianSeSlider);
         cancelBt.onClick.AddListener(CloseBianSe);
         sumbitBt.onClick.AddListener(sumbEvent);

@@ -38,6 +38,7 @@ public static class Program
         Console.OutputEncoding = System.Text.Encoding.UTF8;
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
+        Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();

@@ -25,6 +25,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, string[]> PrefabComponents = new Dictionary<string, string[]>();
         /// <summary>How many live objects an inspector array or list of objects holds, by "Type.field"; default 10.</summary>
         public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
+        /// <summary>An inspector array that holds the objects of other fields of the same component, by "Type.field": those fields' names.</summary>
+        public static readonly Dictionary<string, string[]> ArrayFields = new Dictionary<string, string[]>();
         /// <summary>Run once a frame after Update (tweens, physics hook in here).</summary>
         public static event Action OnUpdate;
         public static event Action OnFixedUpdate;
@@ -213,7 +215,12 @@ namespace UnityEngine
                     {
                         int n = Size(c, f);
                         Array a = Array.CreateInstance(ft.GetElementType(), n);
-                        for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), f.Name + i, c), i);
+                        if (ArrayFields.TryGetValue(c.GetType().Name + "." + f.Name, out string[] names))
+                        {
+                            a = Array.CreateInstance(ft.GetElementType(), names.Length);
+                            for (int i = 0; i < names.Length; i++) a.SetValue(Fields(c.GetType()).First(x => x.Name == names[i]).GetValue(c), i);
+                        }
+                        else for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), f.Name + i, c), i);
                         v = a;
                     }
                     else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);

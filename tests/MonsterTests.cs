@@ -1,0 +1,79 @@
+using Xunit;
+
+/// <summary>Section C: the monster screens (jobs C1–C9), from the player's start.</summary>
+public class MonsterTests
+{
+    const string Open = "add Window/dialog/Monsters MonsterSelect\nwait 5\n";
+    const string Ok = "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 3\n";
+    const string MS = "call Window/dialog/Monsters MonsterSelect.";
+
+    [Fact]
+    public void C1_MonsterScreenShowsStatsAndAppliesEachAction()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add Window/dialog/Monsters/xingGeLabel MonCanXingGe\n" + Open
+            + "click Window/dialog/Monsters/monsItemParent/monsterItem(Clone)[1]\n"
+            + "click Window/dialog/Monsters/monsItemParent/monsterItem(Clone)[0]\n"
+            + MS + "xingGeConvet\n" + Ok
+            + "call Window/dialog/Monsters/xingGeLabel MonCanXingGe.skillClick\n"
+            + MS + "showHuiGenDia\n" + MS + "huigenClickAdd 0\n" + MS + "huigenClickAdd 0\n" + MS + "feiPeiClick\nwait 3\n"
+            + MS + "bangDingSKillClick\nclick Window/dialog/Monsters/bangDingSkillDg/bg/sks/sks_0\n" + Ok
+            + MS + "reloadAttClick\n" + Ok + MS + "doNewAtt\n" + Ok
+            + MS + "gaiMingClick\ntype Window/dialog/Monsters/MGM/newNickName 小火\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\nwait 3\n"
+            + MS + "zhuanSheng\n" + Ok
+            + MS + "xianjiMos\n" + Ok + "quit\n");
+        Assert.Contains("Window/dialog/Monsters/nameJh: 石巨人", o);
+        Assert.Contains("Window/dialog/Monsters/JiaCheng/Text: 生命值+10%", o);
+        Assert.Contains("成功轉換為：【膽小】性格", o);
+        Assert.Contains("Window/dialog/Monsters/xingGe: 膽小", o);
+        Assert.Contains("descriptionGm: 【膽小】\\n速度提高", o);
+        Assert.Contains("Window/dialog/Monsters/hgLiLiang: 力量:2", o);
+        Assert.Contains("Window/dialog/Monsters/hgHuiGen: 當前慧根:1", o);
+        Assert.Contains("Window/dialog/Monsters/huigenTxt: 0", o);
+        Assert.Contains("是否確定綁定【堅甲】", o);
+        Assert.Contains("綁定成功", o);
+        Assert.Contains("strengthInfo/cg: (<color=#38F94AFF>↑0.3</color>)", o);
+        Assert.Contains("quickInfo/cg: (<color=#DF7171FF>↓0.2</color>)", o);
+        Assert.Contains("Window/dialog/Monsters/minji: 30 (<color='#FFFFFFFF'>+0.2</color>)", o);
+        Assert.Contains("Window/dialog/Monsters/nameJh: 小火", o);
+        Assert.Contains("Window/dialog/Monsters/level: 1(<size=20>0/100</size>)", o);
+        Assert.Contains("wpGmItem(Clone)/name: 生命藥水", o);
+        Assert.Contains("Window/dialog/Monsters/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(1/22)</color></size>", o);
+    }
+
+    [Fact]
+    public void C1_RecolourAndFateOfALevel50VariantMonster()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Open
+            + MS + "yuanFenClick\nwait 2\n" + MS + "reloadYuanFenClick\n" + Ok
+            + MS + "OpenBianSe\n"
+            + "call Window/dialog/BianSe/bianSeSlider Slider.set_maxValue 360\ncall Window/dialog/BianSe/bianSeSlider Slider.set_value 120\n"
+            + "click Window/dialog/BianSe/sumbitBt\n" + Ok + "wait 20\nshow Window/dialog\nquit\n", overlay: "MonsterLv50");
+        Assert.Contains("yuanFenGm_0/des: 火龍與鐵劍", o);
+        Assert.Contains("yuanFenGm_1/att: 生命+50", o);
+        Assert.Contains("緣分已重置", o);
+        Assert.Contains("yuanFenGm_0/att: 敏捷+8", o);
+        Assert.Contains("Window/dialog/BianSe/colorText: 顏色值:120", o);
+        Assert.Contains("變色成功", o);
+        Assert.DoesNotContain("Window/dialog/BianSe/sumbitBt", o.Substring(o.LastIndexOf("> show")));
+    }
+
+    [Fact]
+    public void C1_MistakesTheMonsterScreenChecks()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Open
+            + MS + "OpenBianSe\n" + MS + "yuanFenClick\n"
+            + MS + "showHuiGenDia\n" + MS + "feiPeiClick\n"
+            + MS + "gaiMingClick\ntype Window/dialog/Monsters/MGM/newNickName 火\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\n"
+            + "type Window/dialog/Monsters/MGM/newNickName 管理員大人\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\n"
+            + MS + "zhuanSheng\n" + Ok + MS + "zhuanSheng\nquit\n");
+        Assert.Contains("該生物不是異形不能變色", o);
+        Assert.Contains("怪物等級達到50級解鎖緣分", o);
+        Assert.Contains("您還未分配屬性", o);
+        Assert.Contains("名字應該大于2個字符小于6位", o);
+        Assert.Contains("操作失敗,含有違禁字:管理員", o);
+        // the one compass is used up: the second rebirth asks no server, it opens the diamond exchange for item 2002
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, "index.php/Monster/zhuanSheng:"));
+        Assert.Contains("index.php/Shop/getPriceZuanShi", o.Substring(o.LastIndexOf("MonsterSelect.zhuanSheng")));
+        Assert.DoesNotContain("changeMonName", o);
+    }
+}
