@@ -76,4 +76,50 @@ public class MonsterTests
         Assert.Contains("index.php/Shop/getPriceZuanShi", o.Substring(o.LastIndexOf("MonsterSelect.zhuanSheng")));
         Assert.DoesNotContain("changeMonName", o);
     }
+
+    static string Buttons(string parent, int n)
+    {
+        string s = "";
+        for (int i = 0; i < n; i++) s += "add " + parent + "/b" + i + " Button\n";
+        return s;
+    }
+
+    const string WS = "call Window/dialog/Monsters/wpSelect WupinSelect.";
+
+    [Fact]
+    public void C2_EquipUnequipGeneListAndSkillStone()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Buttons("Window/dialog/Monsters/wpSelect/wupinParent", 12) + Open
+            + WS + "OpenZhuangbeiPanel 0\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\nwait 3\n"
+            + WS + "zhuangbeiUP 0\n" + WS + "zhuangbeiZb\nwait 3\n"
+            + WS + "OpenZhuangbeiPanel 1\nwait 5\n"
+            + "call Window/dialog/Monsters MonsterSelect.OpenPanGuShi\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n");
+        Assert.Contains("wupinParent/b0/name: 鐵劍", o);
+        Assert.Contains("wpSelect/pageTxt: 1/1", o);
+        Assert.Contains("wpSelect/zbShuxing: 攻擊力+5\\n護甲+3", o);
+        Assert.Contains("裝備成功", o);
+        Assert.Contains("Window/dialog/Monsters/ack: 86", o);
+        Assert.Contains("wpSelect/dialogSuTxt: 卸下", o);
+        Assert.Contains("操作成功", o);
+        Assert.Contains("Window/dialog/Monsters/ack: 81", o);
+        Assert.Contains("wupinParent/b0/name: 火焰基因", o);
+        Assert.Contains("wpSelect/dialogSuTxt: 學習", o);
+        Assert.Contains("<color=#00AAFFFF>【火球】</color><color=#CCF6FFFF>(longzu)</color>\\n噴出火球", o);
+        Assert.Contains("恭喜你,你的火龍聰慧的學會了火球", o);
+    }
+
+    [Fact]
+    public void C2_EmptySlotAndServerRefusals()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Buttons("Window/dialog/Monsters/wpSelect/wupinParent", 12) + Open
+            + WS + "OpenZhuangbeiPanel 0\nwait 5\n" + WS + "zhuangBeiClickItem 3\n" + WS + "zhuangbeiUP 0\n"
+            + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\nwait 3\n"
+            + WS + "OpenPanGuShi\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n", overlay: "MonsterRefuse");
+        Assert.Contains("空", o);
+        Assert.Contains("沒有裝備", o);
+        Assert.Contains("生物等級不足,不能裝備", o);
+        Assert.DoesNotContain("Window/dialog/Monsters/ack: 86", o);
+        Assert.Contains("已學會該技能", o);
+        Assert.DoesNotContain("學會了", o);
+    }
 }

@@ -191,7 +191,7 @@ public class WupinSelect : MonoBehaviour
 			allPage=1;
 			currentPage=1;
 		}
-		if(zhuangbeiList.Count%12!=0)
+		if(zhuangbeiList.Count%12!=0&&zhuangbeiList.Count>12)
 			allPage=allPage+1;
 		if(currentPage>allPage)
 			currentPage=allPage;

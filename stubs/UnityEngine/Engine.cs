@@ -245,7 +245,8 @@ namespace UnityEngine
 
         static object Live(Type t, string name, Component owner)
         {
-            if (t == typeof(GameObject)) return MakePlaceholder(name, owner.transform).gameObject;
+            Transform held = owner.transform.children.FirstOrDefault(x => x.name == name);   // a child the scene already holds under that name
+            if (t == typeof(GameObject)) return (held ?? MakePlaceholder(name, owner.transform)).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
                 if (IsProject(t))
@@ -254,6 +255,7 @@ namespace UnityEngine
                     if (found != null) return found;
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
+                if (held != null) return held.gameObject.GetComponent(t) ?? held.gameObject.AddComponent(t);
                 Transform child = MakePlaceholder(name, owner.transform);
                 if (IsProject(t)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
                 return child.gameObject.GetComponent(t);
