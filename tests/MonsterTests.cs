@@ -122,4 +122,43 @@ public class MonsterTests
         Assert.Contains("已學會該技能", o);
         Assert.DoesNotContain("學會了", o);
     }
+
+    const string CM = "call Window/dialog/createMoester/xibaoMons CreateMoester.";
+    const string OpenCreate = "add Window/dialog/createMoester/xibaoMons CreateMoester\nadd Window/dialog/createMoester/xibaoMons/resultGm CreateMoResult\nwait 5\n";
+
+    [Fact]
+    public void C3_CreateAMonsterFromThreeCellsThenSacrificeIt()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenCreate + "add Window/dialog/createMoester/xibaoMons/cell1 CreateItemDown\n"
+            + "press Window/dialog/createMoester/xibaoMons/cell1 25\n"
+            + CM + "addYs 0\n" + CM + "addYs 0\n" + CM + "addYs 1\n" + CM + "submit\nwait 200\n"
+            + Open + "call Window/dialog/createMoester/xibaoMons/resultGm CreateMoResult.xianjiMos\n" + Ok
+            + "show Window/dialog/createMoester\nquit\n");
+        Assert.Contains("xibaoMons/txtCount0: 5", o);
+        Assert.Contains("xibaoMons/txtCount1: 3", o);
+        Assert.Contains("cell1/txt: 普通細胞\\n普通的細胞", o);
+        Assert.Contains("xibaoMons/txtCount0: 3", o);
+        Assert.Contains("xibaoMons/txtCount1: 2", o);
+        Assert.Contains("xibaoMons/pjTxt: SSS", o);
+        Assert.Contains("resultTitle: 恭喜創造出萬中無一的異形寵  <color=#00FF0CFF>幽靈貓</color>", o);
+        Assert.Contains("resultSuxin: 力量:27(<color=#FFED00FF>+4.2</color>)", o);
+        Assert.Contains("resultDesTxt: \\n單屬性大于4(強力)\\n總屬性大于10(稀有)\\n異形！！！(超級極品)", o);
+        Assert.Contains("Window/dialog/Monsters/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(3/22)</color></size>", o);
+        Assert.Contains("獻祭成功", o);
+        Assert.DoesNotContain("resultDesTxt", o.Substring(o.LastIndexOf("> show")));
+    }
+
+    [Fact]
+    public void C3_TooFewCellsFullTrayAndLockedTrainingAndFusion()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenCreate
+            + CM + "addYs 0\n" + CM + "submit\n" + CM + "addYs 0\n" + CM + "addYs 0\n" + CM + "addYs 0\n"
+            + CM + "OpenXunLian\n" + CM + "OpenRongHe\nquit\n");
+        Assert.Contains("請先添加3個細胞", o);
+        Assert.Contains("材料已滿，請創造", o);
+        Assert.Contains("xunLianBt_0: 訓練\\n<size=25>冒險等級22解鎖</size>", o);
+        Assert.Contains("開啟訓練功能，需要冒險等級到達22級！", o);
+        Assert.Contains("開啟融合功能，需食物鏈到達29級！", o);
+        Assert.DoesNotContain("createMonster", o);
+    }
 }

@@ -38,6 +38,7 @@ public static class Program
         Console.OutputEncoding = System.Text.Encoding.UTF8;
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
+        Engine.ArraySizes["CreateMoester.txtCount"] = 7;
         Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
@@ -126,6 +127,16 @@ public static class Program
                 {
                     string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     Drag(Need(a[1]), float.Parse(a[2], CultureInfo.InvariantCulture), float.Parse(a[3], CultureInfo.InvariantCulture));
+                    break;
+                }
+            case "press":
+                {
+                    // holds the pointer down on PATH for N frames, then releases (a long press)
+                    GameObject g = Need(w[1]);
+                    var data = new PointerEventData(null) { position = Screen(g) };
+                    foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+                    Frames(w.Length > 2 ? int.Parse(w[2]) : 1);
+                    foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
                     break;
                 }
             case "key":

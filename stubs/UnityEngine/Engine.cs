@@ -206,8 +206,12 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in Fields(c.GetType()))
                 {
-                    if (!Serialized(f) || f.GetValue(c) != null) continue;
                     Type ft = f.FieldType;
+                    // an array the code sized in its declaration (new Image[3]) is still empty of objects: the scene fills each place
+                    if (Serialized(f) && f.GetValue(c) is Array held && held.Length > 0 && typeof(Object).IsAssignableFrom(ft.GetElementType())
+                        && held.Cast<object>().All(x => x == null))
+                        for (int i = 0; i < held.Length; i++) held.SetValue(Live(ft.GetElementType(), f.Name + i, c), i);
+                    if (!Serialized(f) || f.GetValue(c) != null) continue;
                     object v = null;
                     if (ft == typeof(string)) v = "";
                     else if (typeof(Object).IsAssignableFrom(ft)) v = Live(ft, f.Name, c);
