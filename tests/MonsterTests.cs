@@ -161,4 +161,50 @@ public class MonsterTests
         Assert.Contains("開啟融合功能，需食物鏈到達29級！", o);
         Assert.DoesNotContain("createMonster", o);
     }
+
+    const string JP = "Window/dialog/jiaoPei(Clone)";
+    const string OpenTraining = "add Window/dialog/createMoester/xibaoMons CreateMoester\nwait 3\n" + CM + "OpenXunLian\nwait 5\n";
+    const string HangUp = Ok + "click " + JP + "/selectMo(Clone)/seleParent/seleItem(Clone)[0]/modelButtn\ncall " + JP + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 20\n";
+
+    [Fact]
+    public void C4_TrainingHangUpPairCollectAndTakeBack()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTraining + HangUp
+            + "click " + JP + "/jpParent/jiaoPeiItem(Clone)[1]/jiaoPei\nwait 35\ncall " + JP + " JiaoPei.lQSW\nwait 3\nquit\n", overlay: "Adventure30");
+        Assert.Contains(JP + "/jpParent/jiaoPeiItem(Clone)/name: 小紅的冰狐", o);
+        Assert.Contains("你暫未選擇生物訓練，是否掛上生物選擇訓練對象？", o);
+        Assert.Contains("seleItem(Clone)/moName: 石巨人\\n(評分:15)", o);
+        Assert.Contains("發布成功", o);
+        Assert.Contains(JP + "/bg/playerMon/li: 力量成長:0.5", o);
+        Assert.Contains(JP + "/bg/jiaopeitu/title: 等待訓練", o);
+        Assert.Contains(JP + "/bg/jiaopeitu/title: 訓練中", o);
+        Assert.Contains(JP + "/bg/jiaopeitu/Text: 剩余時間\\n00時59分59秒", o);
+        Assert.Contains("領取成功", o);
+        Assert.Contains("strengthInfo/cg: (<color=#38F94AFF>↑1.4</color>)", o);
+        Assert.Contains("quickInfo/cg: (<color=#38F94AFF>↑0.8</color>)", o);
+
+        o = PlayerRun.Run(PlayerRun.Login + OpenTraining + HangUp + "call " + JP + " JiaoPei.getBackSW\nwait 3\nquit\n", overlay: "Adventure30");
+        Assert.Contains("已取回生物", o);
+        Assert.Contains(JP + "/bg/jiaopeitu/title: 空缺", o.Substring(o.LastIndexOf("已取回生物")));
+    }
+
+    [Fact]
+    public void C4_TrainingLockedNothingPostedNothingChosenAndTooEarly()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTraining + "quit\n");
+        Assert.Contains("開啟訓練功能，需要冒險等級到達22級！", o);
+        Assert.DoesNotContain("selectJiaoPeiInfo", o);
+
+        o = PlayerRun.Run(PlayerRun.Login + OpenTraining + "call " + JP + " JiaoPei.lQSW\ncall " + JP + " JiaoPei.getBackSW\ncall " + JP + " JiaoPei.nextPage\nwait 3\n"
+            + Ok + "call " + JP + "/selectMo(Clone) CoMonSelectUI.okClick\n" + "click " + JP + "/selectMo(Clone)/seleParent/seleItem(Clone)[0]/modelButtn\ncall " + JP + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 20\n"
+            + "call " + JP + " JiaoPei.jpWithMonIdIsOk\n" + Ok + "call " + JP + " JiaoPei.lQSW\nwait 3\nquit\n", overlay: "TrainingWait");
+        Assert.Contains("沒有發布生物,無法領取生物!", o);
+        Assert.Contains("沒有發布生物,無法取回生物!", o);
+        Assert.Contains("已經沒有更多了", o);
+        Assert.Contains("您還未選擇訓練生物！", o);
+        Assert.Contains("系統很強大，你想和系統訓練需要\\n支付10 鑽石的。你確定？", o);
+        Assert.Contains("MainCameraUM/zuanShi: 110", o);
+        Assert.Contains("還差1時30分才能領取新生物,是否花費50鑽石立即領取生物(對方也可以立即領取)!", o);
+        Assert.DoesNotContain("領取成功", o);
+    }
 }

@@ -249,8 +249,12 @@ namespace UnityEngine
 
         static object Live(Type t, string name, Component owner)
         {
-            Transform held = owner.transform.children.FirstOrDefault(x => x.name == name);   // a child the scene already holds under that name
-            if (t == typeof(GameObject)) return (held ?? MakePlaceholder(name, owner.transform)).gameObject;
+            // a child of the field's name that the scene already holds (the player's "add" under the panel's path)
+            Transform held = owner.transform.children.FirstOrDefault(c => c.name == name && !c.go.destroyed);
+            if (held != null && t == typeof(GameObject)) return held.gameObject;
+            if (held != null && typeof(Component).IsAssignableFrom(t) && CanAdd(t) && held.go.GetComponent(t) is Component hc) return hc;
+            if (held != null && (t == typeof(Transform) || t == typeof(RectTransform))) return held.go.GetComponent(t);
+            if (t == typeof(GameObject)) return MakePlaceholder(name, owner.transform).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
                 if (IsProject(t))
@@ -259,7 +263,6 @@ namespace UnityEngine
                     if (found != null) return found;
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
-                if (held != null) return held.gameObject.GetComponent(t) ?? held.gameObject.AddComponent(t);
                 Transform child = MakePlaceholder(name, owner.transform);
                 if (IsProject(t)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
                 return child.gameObject.GetComponent(t);
@@ -392,6 +395,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject root = CopyTree(src, map);
             root.name = src.name + "(Clone)";
+            if (src.placeholder && !src.activeSelfValue) root.activeSelfValue = true;   // an inspector field's prefab, not a closed panel
             foreach (Component c in map.Values.OfType<Component>().ToList()) Remap(c, map);
             if (parent != null) root.transform.SetParent(parent, worldStays);
             else roots.Add(root);
