@@ -207,4 +207,41 @@ public class MonsterTests
         Assert.Contains("還差1時30分才能領取新生物,是否花費50鑽石立即領取生物(對方也可以立即領取)!", o);
         Assert.DoesNotContain("領取成功", o);
     }
+
+    const string BZ = "call Window/dialog/Monsters/baozi BaoZi.";
+    const string OpenSpores = Open + "add Window/dialog/Monsters/baozi BaoZi\nwait 3\n" + BZ + "showBaoZi\nwait 3\n";
+
+    [Fact]
+    public void C5_SporesShowImplantUpgradeDestroy()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenSpores
+            + BZ + "baoziClick 2\n" + BZ + "selectBaoZi 3001\n" + BZ + "selectBaoZiEnter\n" + Ok
+            + BZ + "baoziClick 0\n" + BZ + "updateBaoZi\n" + Ok + BZ + "removeBaoZi\n" + Ok + "quit\n");
+        Assert.Contains("baozi/p1/p1_1: Lv2", o);
+        Assert.Contains("baozi/p1/att: 攻擊+60", o);
+        Assert.Contains("baozi/p2/att: 防御+40", o);
+        Assert.Contains("selectBaoZiParent_0_0: 攻擊×2", o);
+        Assert.Contains("selectBaoZiParent_1_0: 防御×1", o);
+        Assert.Contains("植入成功", o);
+        Assert.Contains("Window/dialog/Monsters/huJia: 41", o);
+        Assert.Contains("baozi/baoziTitle: 攻擊孢子", o);
+        Assert.Contains("是否升級攻擊孢子？", o);
+        Assert.Contains("升級成功", o);
+        Assert.Contains("Window/dialog/Monsters/ack: 84", o);
+        Assert.Contains("是否【銷毀】！！！攻擊孢子？", o);
+        Assert.Contains("孢子已銷毀", o);
+    }
+
+    [Fact]
+    public void C5_NoSporeChosenAndUpgradeRefused()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenSpores
+            + BZ + "baoziClick 2\n" + BZ + "selectBaoZiEnter\n" + BZ + "BaoZiEnterOK\n"
+            + BZ + "baoziClick 1\n" + BZ + "updateBaoZi\n" + Ok + "quit\n", overlay: "MonsterRefuse");
+        Assert.Contains("請選擇需要移植的孢子！", o);
+        Assert.DoesNotContain("addBaoZi", o);
+        Assert.Contains("是否升級防御孢子？", o);
+        Assert.Contains("孢子已達最高等級", o);
+        Assert.DoesNotContain("Window/dialog/Monsters/ack:", o.Substring(o.IndexOf("孢子已達最高等級")));
+    }
 }

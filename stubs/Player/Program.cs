@@ -40,6 +40,7 @@ public static class Program
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
         Engine.ArraySizes["CreateMoester.txtCount"] = 7;
+        Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
         Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");

@@ -25,7 +25,7 @@ namespace UnityEngine
         public static readonly Dictionary<string, string[]> PrefabComponents = new Dictionary<string, string[]>();
         /// <summary>How many live objects an inspector array or list of objects holds, by "Type.field"; default 10.</summary>
         public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
-        /// <summary>An inspector array that holds the objects of other fields of the same component, by "Type.field": those fields' names.</summary>
+        /// <summary>An inspector array that holds the objects of other fields of the same component, or of paths under it, by "Type.field": those names.</summary>
         public static readonly Dictionary<string, string[]> ArrayFields = new Dictionary<string, string[]>();
         /// <summary>Run once a frame after Update (tweens, physics hook in here).</summary>
         public static event Action OnUpdate;
@@ -222,7 +222,8 @@ namespace UnityEngine
                         if (ArrayFields.TryGetValue(c.GetType().Name + "." + f.Name, out string[] names))
                         {
                             a = Array.CreateInstance(ft.GetElementType(), names.Length);
-                            for (int i = 0; i < names.Length; i++) a.SetValue(Fields(c.GetType()).First(x => x.Name == names[i]).GetValue(c), i);
+                            for (int i = 0; i < names.Length; i++)   // another field's object, else the one at that path under the component
+                                a.SetValue(Fields(c.GetType()).FirstOrDefault(x => x.Name == names[i])?.GetValue(c) ?? c.transform.Find(names[i]).GetComponent(ft.GetElementType()), i);
                         }
                         else for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), f.Name + i, c), i);
                         v = a;
