@@ -244,4 +244,48 @@ public class MonsterTests
         Assert.Contains("孢子已達最高等級", o);
         Assert.DoesNotContain("Window/dialog/Monsters/ack:", o.Substring(o.IndexOf("孢子已達最高等級")));
     }
+
+    const string HB = "Window/dialog/handbook";
+    const string GL = "Window/dialog/MoGongLv(Clone)";
+    const string OpenGuide = "add " + HB + " HandBook\nwait 3\nclick " + HB + "/monParent/monItem(Clone)[0]\nwait 3\ncall " + HB + " HandBook.ShowMonRecommend\nwait 3\n";
+
+    [Fact]
+    public void C6_HandbookEntryCommentsAndWrittenStrategy()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenGuide
+            + "call " + HB + "/skPrentGm/skPrentGm_0/Image PKCanMoInfoDown.skillClick\n"
+            + "click " + GL + "/parentContent/playersItem(Clone)[1]\ncall " + GL + " MonGongLve.doGood\nwait 2\n"
+            + "call " + GL + " MonGongLve.editGongLv\nclick " + GL + "/selectMo(Clone)/seleParent/seleItem(Clone)[0]/modelButtn\ncall " + GL + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 20\n"
+            + "type " + GL + "/contentTxt 先放火球再用堅甲\ncall " + GL + " MonGongLve.upGongLv\nwait 5\n"
+            + "call " + HB + " HandBook.checkDm\nquit\n", overlay: "Adventure30");
+        Assert.Contains(HB + "/sumPfTxt: 圖鑒評分:14.5", o);
+        Assert.Contains(HB + "/sumCountTxt: 總收集數量:2", o);
+        Assert.Contains(HB + "/monParent/monItem(Clone)/name: 幽靈貓", o);
+        Assert.Contains(HB + "/infoDes: 棲息在火山口的幼龍", o);
+        Assert.Contains("食物鏈>12</color>\\n1.細胞合成</color></color>\\n成長率：1.2\\n力量：20(0.5)", o);
+        Assert.Contains("barrage(Clone)/content: 火球開局很強", o);
+        Assert.Contains("Image/descriptionGm: <size=30><color=#FFF800FF>火球</color></size>(<color=#CACACAFF>主動</color>)", o);
+        Assert.Contains(GL + "/parentContent/playersItem(Clone)/good/zan: ×3", o);
+        Assert.Contains(GL + "/currentTxt: 火球開局很強", o);
+        Assert.Contains(GL + "/currentTxt: 堅甲保命", o);
+        Assert.Contains("點贊成功", o);
+        Assert.Contains("selectMo(Clone)/titleText: 選擇技能推薦生物", o);
+        Assert.Contains("攻略發布成功", o);
+        Assert.Contains("關閉成功", o);
+    }
+
+    [Fact]
+    public void C6_StrategyNeedsLevelAChosenMonsterAndFiveCharacters()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenGuide + "call " + GL + " MonGongLve.editGongLv\nquit\n");
+        Assert.Contains("食物鏈達到24并擁有該生物才能寫攻略", o);
+        Assert.DoesNotContain("selectMo(Clone)", o);
+
+        o = PlayerRun.Run(PlayerRun.Login + OpenGuide + "call " + GL + " MonGongLve.editGongLv\ncall " + GL + "/selectMo(Clone) CoMonSelectUI.okClick\n"
+            + "click " + GL + "/selectMo(Clone)/seleParent/seleItem(Clone)[0]/modelButtn\ncall " + GL + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 20\n"
+            + "type " + GL + "/contentTxt 火球\ncall " + GL + " MonGongLve.upGongLv\nquit\n", overlay: "Adventure30");
+        Assert.Contains("請選擇你要推薦的技能搭配生物", o);
+        Assert.Contains("攻略至少需要5個字符,當前：2", o);
+        Assert.DoesNotContain("upMonsterRaiders", o);
+    }
 }

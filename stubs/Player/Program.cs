@@ -32,6 +32,7 @@ public static class Program
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
         { "dialog/jiaoPei", new[] { "JiaoPei" } },
+        { "dialog/MoGongLv", new[] { "MonGongLve" } },
     };
 
     public static int Main(string[] args)
