@@ -288,4 +288,64 @@ public class MonsterTests
         Assert.Contains("攻略至少需要5個字符,當前：2", o);
         Assert.DoesNotContain("upMonsterRaiders", o);
     }
+
+    const string BZN = "Window/dialog/buzhen";
+
+    /// <summary>The formation panel as the scene holds it: 8 draggable picks, 9 slots (button, name) that take drops, the formation list.</summary>
+    static string OpenFormation()
+    {
+        string s = "";
+        for (int i = 0; i < 8; i++) s += "add " + BZN + "/select/parentGw/s" + i + "/" + i + " BuZhenDragMe\n";
+        s += "add " + BZN + "/select BuZhenSelectMonster\n";
+        for (int i = 1; i <= 9; i++) s += "add " + BZN + "/pk/" + i + "/btn Button\nadd " + BZN + "/pk/" + i + "/name Text\n";
+        s += "add " + BZN + "/pk PkPostion\n";
+        for (int i = 1; i <= 9; i++) s += "add " + BZN + "/pk/" + i + " BuZhenDropMe\n";
+        return s + "wait 3\n";
+    }
+
+    [Fact]
+    public void C7_FormationDragOntoASlotRemoveAndSwitchFormations()
+    {
+        const string D = "Window/dialog/defend";
+        string o = PlayerRun.Run(PlayerRun.Login + OpenFormation()
+            + "call " + BZN + "/select BuZhenSelectMonster.showMonsterInfo 1\n"
+            + "drag " + BZN + "/select/parentGw/s1/1 " + BZN + "/pk/3\nwait 3\n"
+            + "click " + BZN + "/pk/1/btn\nwait 3\n"
+            + "click " + BZN + "/pk/zFContent/zfBtn(Clone)[2]\nwait 3\nclick " + BZN + "/pk/zFContent/zfBtn(Clone)[2]\n"
+            + "add " + D + " JjDefend\nwait 3\ncall " + D + " JjDefend.openComZfUI\nwait 3\n"
+            + "click " + D + "/zhenfaChoose(Clone)/zFContent/zfBtn(Clone)[0]\nwait 2\nclick " + D + "/zhenfaChoose(Clone)/zFContent/zfBtn(Clone)[2]\nwait 2\nquit\n");
+        Assert.Contains(BZN + "/pk/1/name: 火龍", o);
+        Assert.Contains(BZN + "/pk/1/des: (暴擊+10%)", o);
+        Assert.Contains(BZN + "/pk/shangzhenTxt: 2/5", o);
+        Assert.Contains("panParentTrs_2_0: 3\\n<color=#FBFBFBFF><size=24>(初始攻擊力-5%)</size></color>", o);
+        Assert.Contains(BZN + "/pk/zFContent/zfBtn(Clone): 方圓陣", o);
+        Assert.Contains(BZN + "/select/nameJh: 石巨人  <color=red>S</color>", o);
+        Assert.Contains(BZN + "/select/skills: 堅甲 ", o);
+        Assert.Contains("上陣成功", o);
+        Assert.Contains(BZN + "/pk/3/name: 石巨人", o);
+        Assert.Contains(BZN + "/pk/3/des: (初始攻擊力-5%)", o);
+        Assert.Contains("已下陣", o);
+        Assert.Contains(BZN + "/pk/shangzhenTxt: 1/5", o);
+        Assert.Contains("陣法切換成功", o);
+        Assert.Contains("panParentTrs_4_0: 5\\n<color=#FBFBFBFF><size=24>(初始護甲+20%)</size></color>", o);
+        Assert.Contains("你已經切換為當前陣法了!", o);
+        Assert.Contains(D + "/zhenfaChoose(Clone)/zFContent/zfBtn(Clone): 方圓陣", o);
+        Assert.Contains("陣法已更換", o);
+        Assert.Contains(D + "/zfText: 方圓陣\\n<size=25>(點擊切換陣法)</size>", o);
+    }
+
+    [Fact]
+    public void C7_EmptyPickEmptySlotAndLockedFormation()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenFormation()
+            + "drag " + BZN + "/select/parentGw/s5/5 " + BZN + "/pk/4\nclick " + BZN + "/pk/6/btn\n"
+            + "call " + BZN + "/select BuZhenSelectMonster.showMonsterInfo 5\n"
+            + "click " + BZN + "/pk/zFContent/zfBtn(Clone)[2]\nwait 3\nquit\n", overlay: "MonsterRefuse");
+        Assert.Contains("該位置沒有怪物", o);
+        Assert.Contains("沒有", o.Substring(o.IndexOf("該位置沒有怪物") + 7));
+        Assert.DoesNotContain("addPkPostion", o);
+        Assert.DoesNotContain("removePkPostion", o);
+        Assert.Contains("陣法尚未解鎖", o);
+        Assert.DoesNotContain("初始護甲+20%", o);
+    }
 }

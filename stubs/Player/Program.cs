@@ -41,6 +41,7 @@ public static class Program
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
         Engine.ArraySizes["CreateMoester.txtCount"] = 7;
+        Engine.ArrayFields["PkPostion.pkMonsters"] = Enumerable.Range(1, 9).Select(i => i + "/btn").ToArray();
         Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
         Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };
         Engine.SceneLoader = BuildScene;
@@ -129,7 +130,9 @@ public static class Program
             case "drag":
                 {
                     string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    Drag(Need(a[1]), float.Parse(a[2], CultureInfo.InvariantCulture), float.Parse(a[3], CultureInfo.InvariantCulture));
+                    GameObject onto = a.Length == 3 ? Need(a[2]) : null;   // "drag FROM TO": drops on TO
+                    Vector2 by = onto != null ? Screen(onto) - Screen(Need(a[1])) : new Vector2(float.Parse(a[2], CultureInfo.InvariantCulture), float.Parse(a[3], CultureInfo.InvariantCulture));
+                    Drag(Need(a[1]), by.x, by.y, onto);
                     break;
                 }
             case "press":
@@ -195,11 +198,12 @@ public static class Program
         return new Vector2(p.x + UnityEngine.Screen.width / 2f, p.y + UnityEngine.Screen.height / 2f);
     }
 
-    static void Drag(GameObject g, float dx, float dy)
+    static void Drag(GameObject g, float dx, float dy, GameObject onto = null)
     {
         const int steps = 5;
         Vector2 start = Screen(g);
         var data = new PointerEventData(null) { position = start, pressPosition = start };
+        data.pointerDrag = g;
         foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in g.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
         for (int i = 1; i <= steps; i++)
@@ -209,6 +213,7 @@ public static class Program
             foreach (var h in g.GetComponents<IDragHandler>()) h.OnDrag(data);
             Frames(1);
         }
+        if (onto != null) foreach (var h in onto.GetComponents<IDropHandler>()) h.OnDrop(data);
         foreach (var h in g.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
         foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
         Frames(1);

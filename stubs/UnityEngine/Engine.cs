@@ -208,16 +208,16 @@ namespace UnityEngine
                 {
                     Type ft = f.FieldType;
                     // an array the code sized in its declaration (new Image[3]) is still empty of objects: the scene fills each place
+                    int declared = 0;
                     if (Serialized(f) && f.GetValue(c) is Array held && held.Length > 0 && typeof(Object).IsAssignableFrom(ft.GetElementType())
-                        && held.Cast<object>().All(x => x == null))
-                        for (int i = 0; i < held.Length; i++) held.SetValue(Live(ft.GetElementType(), f.Name + i, c), i);
+                        && held.Cast<object>().All(x => x == null)) { declared = held.Length; f.SetValue(c, null); }
                     if (!Serialized(f) || f.GetValue(c) != null) continue;
                     object v = null;
                     if (ft == typeof(string)) v = "";
                     else if (typeof(Object).IsAssignableFrom(ft)) v = Live(ft, f.Name, c);
                     else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
-                        int n = Size(c, f);
+                        int n = declared > 0 && !ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name) ? declared : Size(c, f);
                         Array a = Array.CreateInstance(ft.GetElementType(), n);
                         if (ArrayFields.TryGetValue(c.GetType().Name + "." + f.Name, out string[] names))
                         {

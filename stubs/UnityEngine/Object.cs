@@ -136,7 +136,9 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            return Engine.Walk(transform, includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+            T found = Engine.Walk(transform, includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+            if (found == null && placeholder && Engine.CanAdd(typeof(T))) return (T)(object)AddComponent(typeof(T));   // as GetComponent on a placeholder
+            return found;
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
