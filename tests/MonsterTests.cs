@@ -348,4 +348,37 @@ public class MonsterTests
         Assert.Contains("陣法尚未解鎖", o);
         Assert.DoesNotContain("初始護甲+20%", o);
     }
+
+    const string TS = "Window/dialog/TalentSystem";
+    const string OpenTalents = "add " + TS + "/itemParent/atk ItemModel\nset " + TS + "/itemParent/atk ItemModel.itemFd gongji\nset " + TS + "/itemParent/atk ItemModel.itemName 攻擊\n"
+        + "add " + TS + "/itemParent/def ItemModel\nset " + TS + "/itemParent/def ItemModel.itemFd fangyu\nset " + TS + "/itemParent/def ItemModel.itemName 防禦\n"
+        + "call " + TS + " TalentSystem.OpenTalentSystem\nwait 20\n";
+
+    [Fact]
+    public void C8_TalentsShowAndLevelUp()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTalents + "call " + TS + " TalentSystem.upLv 0\nwait 3\nquit\n", overlay: "Adventure30");
+        Assert.Contains(TS + "/itemParent/atk/lvTxt: 2", o);
+        Assert.Contains(TS + "/itemParent/atk/desTxt: 攻擊+10", o);
+        Assert.Contains(TS + "/itemParent/atk/expText: 所需金幣:48", o);
+        Assert.Contains(TS + "/itemParent/def/desTxt: 防禦+0", o);
+        Assert.Contains(TS + "/itemParent/def/expText: 所需金幣:20", o);
+        Assert.Contains("天賦升級成功", o);
+        Assert.Contains("MainCameraUM/jinBi: 4920", o);
+        Assert.Contains(TS + "/itemParent/atk/desTxt: 攻擊+15", o);
+        Assert.Contains(TS + "/itemParent/atk/expText: 所需金幣:68", o);
+    }
+
+    [Fact]
+    public void C8_TalentsLockedBelowLevel9AndUpgradeRefused()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTalents + "quit\n");
+        Assert.Contains("開啟天賦功能需要達到冒險等級9", o);
+        Assert.DoesNotContain("getTianFuInfo", o);
+
+        o = PlayerRun.Run(PlayerRun.Login + OpenTalents + "call " + TS + " TalentSystem.upLv 0\nwait 3\nquit\n", overlay: "TalentRefuse");
+        Assert.Contains("金幣不足,無法升級天賦", o);
+        Assert.DoesNotContain("MainCameraUM/jinBi: 4920", o);
+        Assert.DoesNotContain("攻擊+15", o);
+    }
 }

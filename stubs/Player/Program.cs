@@ -24,6 +24,7 @@ public static class Program
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
+            new[] { "Window/dialog/TalentSystem!", "TalentSystem" },
         } },
     };
 
@@ -167,6 +168,17 @@ public static class Program
                     Frames(1);
                     break;
                 }
+            case "set":
+                {
+                    // set PATH TYPE.FIELD VALUE: an inspector value the scene holds (int, string, bool, enum)
+                    string[] a = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+                    int dot = a[2].LastIndexOf('.');
+                    Type type = Type(a[2].Substring(0, dot));
+                    Component c = (Find(a[1], false) ?? MakePath(a[1])).GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + a[1]);
+                    FieldInfo f = type.GetField(a[2].Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) ?? throw new ArgumentException("no field " + a[2]);
+                    f.SetValue(c, Parse(a[3], f.FieldType));
+                    break;
+                }
             case "show": Show(w.Length > 1 ? Need(w[1]).transform : null); break;
             case "scene": SceneManager.LoadScene(w[1]); Frames(1); break;
             case "quit": return false;
@@ -225,7 +237,7 @@ public static class Program
         int dot = a[0].LastIndexOf('.');
         Type type = Type(a[0].Substring(0, dot));
         string method = a[0].Substring(dot + 1);
-        GameObject g = Need(path);
+        GameObject g = Find(path, false) ?? Need(path);   // a button may call a handler on a closed panel (an opener)
         Component target = g.GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + path);
         string[] args = a.Skip(1).ToArray();
         MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
