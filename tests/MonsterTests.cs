@@ -381,4 +381,31 @@ public class MonsterTests
         Assert.DoesNotContain("MainCameraUM/jinBi: 4920", o);
         Assert.DoesNotContain("攻擊+15", o);
     }
+
+    const string BZD = "MainCameraUM/PC/pkView/buzhuaDG(Clone)";
+    // the fight screen is open and its fight answer carried a monster to capture ("buzhuo"); the fight ends
+    const string FightOver = "call MainCameraUM/showGmScritp ShowGameObject.showGM MainCameraUM/PC\nwait 5\n"
+        + "set MainCameraUM/PC PKControl.buzhuaData {\"id\":\"1005\",\"name\":\"冰狐\"}\ncall MainCameraUM/PC PKControl.pkOver\nwait 60\n";
+
+    [Fact]
+    public void C9_CaptureAfterABattleAddsTheMonster()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + FightOver
+            + "call " + BZD + " BuZhuo.closeClick\ncall MainCameraUM/dialogisOK DialogisOK.noClick\n"
+            + "call " + BZD + " BuZhuo.buzhuo\nwait 150\n" + Ok + "wait 20\n" + Open + "quit\n");
+        Assert.Contains("確定要放棄這么可愛的生物？", o);
+        Assert.Contains("MainCameraUM/dialogisOK/bt2Txt: 繼續捕捉", o);
+        Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 恭喜你捕抓成功", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 捕捉到了冰狐", o);
+        Assert.Contains("Window/dialog/Monsters/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(3/22)</color></size>", o);
+    }
+
+    [Fact]
+    public void C9_TheMonsterBreaksFree()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + FightOver + "call " + BZD + " BuZhuo.buzhuo\nwait 150\n" + Ok + Open + "quit\n", overlay: "MonsterRefuse");
+        Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 冰狐掙脫了鎖鏈逃跑了", o);
+        Assert.DoesNotContain("恭喜你捕抓成功", o);
+        Assert.Contains("Window/dialog/Monsters/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(2/22)</color></size>", o);
+    }
 }

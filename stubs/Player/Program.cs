@@ -251,9 +251,10 @@ public static class Program
     static object Parse(string s, Type t)
     {
         if (t == typeof(string)) return s;
-        if (t == typeof(GameObject)) return Need(s);
+        if (t == typeof(GameObject)) return Find(s, false) ?? Need(s);   // a closed panel handed to an opener
         if (t == typeof(Transform)) return Need(s).transform;
         if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
+        if (t == typeof(LitJson.JsonData)) return LitJson.JsonMapper.ToObject(s);   // data a script hands on, written as JSON
         if (t.IsEnum) return Enum.Parse(t, s);
         return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
