@@ -3,6 +3,7 @@ using Xunit;
 /// <summary>Section C: the monster screens (jobs C1–C9), from the player's start.</summary>
 public class MonsterTests
 {
+    // Every run logs in with an overlay login of this section's own (tests/data/*/Command): two monsters, the items the jobs use.
     const string Open = "add Window/dialog/Monsters MonsterSelect\nwait 5\n";
     const string Ok = "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 3\n";
     const string MS = "call Window/dialog/Monsters MonsterSelect.";
@@ -20,7 +21,7 @@ public class MonsterTests
             + MS + "reloadAttClick\n" + Ok + MS + "doNewAtt\n" + Ok
             + MS + "gaiMingClick\ntype Window/dialog/Monsters/MGM/newNickName 小火\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\nwait 3\n"
             + MS + "zhuanSheng\n" + Ok
-            + MS + "xianjiMos\n" + Ok + "quit\n");
+            + MS + "xianjiMos\n" + Ok + "quit\n", overlay: "Monsters");
         Assert.Contains("Window/dialog/Monsters/nameJh: 石巨人", o);
         Assert.Contains("Window/dialog/Monsters/JiaCheng/Text: 生命值+10%", o);
         Assert.Contains("成功轉換為：【膽小】性格", o);
@@ -65,7 +66,7 @@ public class MonsterTests
             + MS + "showHuiGenDia\n" + MS + "feiPeiClick\n"
             + MS + "gaiMingClick\ntype Window/dialog/Monsters/MGM/newNickName 火\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\n"
             + "type Window/dialog/Monsters/MGM/newNickName 管理員大人\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\n"
-            + MS + "zhuanSheng\n" + Ok + MS + "zhuanSheng\nquit\n");
+            + MS + "zhuanSheng\n" + Ok + MS + "zhuanSheng\nquit\n", overlay: "Monsters");
         Assert.Contains("該生物不是異形不能變色", o);
         Assert.Contains("怪物等級達到50級解鎖緣分", o);
         Assert.Contains("您還未分配屬性", o);
@@ -93,7 +94,7 @@ public class MonsterTests
             + WS + "OpenZhuangbeiPanel 0\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\nwait 3\n"
             + WS + "zhuangbeiUP 0\n" + WS + "zhuangbeiZb\nwait 3\n"
             + WS + "OpenZhuangbeiPanel 1\nwait 5\n"
-            + "call Window/dialog/Monsters MonsterSelect.OpenPanGuShi\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n");
+            + "call Window/dialog/Monsters MonsterSelect.OpenPanGuShi\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n", overlay: "Monsters");
         Assert.Contains("wupinParent/b0/name: 鐵劍", o);
         Assert.Contains("wpSelect/pageTxt: 1/1", o);
         Assert.Contains("wpSelect/zbShuxing: 攻擊力+5\\n護甲+3", o);
@@ -133,7 +134,7 @@ public class MonsterTests
             + "press Window/dialog/createMoester/xibaoMons/cell1 25\n"
             + CM + "addYs 0\n" + CM + "addYs 0\n" + CM + "addYs 1\n" + CM + "submit\nwait 200\n"
             + Open + "call Window/dialog/createMoester/xibaoMons/resultGm CreateMoResult.xianjiMos\n" + Ok
-            + "show Window/dialog/createMoester\nquit\n");
+            + "show Window/dialog/createMoester\nquit\n", overlay: "Monsters");
         Assert.Contains("xibaoMons/txtCount0: 5", o);
         Assert.Contains("xibaoMons/txtCount1: 3", o);
         Assert.Contains("cell1/txt: 普通細胞\\n普通的細胞", o);
@@ -153,7 +154,7 @@ public class MonsterTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenCreate
             + CM + "addYs 0\n" + CM + "submit\n" + CM + "addYs 0\n" + CM + "addYs 0\n" + CM + "addYs 0\n"
-            + CM + "OpenXunLian\n" + CM + "OpenRongHe\nquit\n");
+            + CM + "OpenXunLian\n" + CM + "OpenRongHe\nquit\n", overlay: "Monsters");
         Assert.Contains("請先添加3個細胞", o);
         Assert.Contains("材料已滿，請創造", o);
         Assert.Contains("xunLianBt_0: 訓練\\n<size=25>冒險等級22解鎖</size>", o);
@@ -191,7 +192,7 @@ public class MonsterTests
     [Fact]
     public void C4_TrainingLockedNothingPostedNothingChosenAndTooEarly()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenTraining + "quit\n");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTraining + "quit\n", overlay: "Monsters");
         Assert.Contains("開啟訓練功能，需要冒險等級到達22級！", o);
         Assert.DoesNotContain("selectJiaoPeiInfo", o);
 
@@ -216,7 +217,7 @@ public class MonsterTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenSpores
             + BZ + "baoziClick 2\n" + BZ + "selectBaoZi 3001\n" + BZ + "selectBaoZiEnter\n" + Ok
-            + BZ + "baoziClick 0\n" + BZ + "updateBaoZi\n" + Ok + BZ + "removeBaoZi\n" + Ok + "quit\n");
+            + BZ + "baoziClick 0\n" + BZ + "updateBaoZi\n" + Ok + BZ + "removeBaoZi\n" + Ok + "quit\n", overlay: "Monsters");
         Assert.Contains("baozi/p1/p1_1: Lv2", o);
         Assert.Contains("baozi/p1/att: 攻擊+60", o);
         Assert.Contains("baozi/p2/att: 防御+40", o);
@@ -277,7 +278,7 @@ public class MonsterTests
     [Fact]
     public void C6_StrategyNeedsLevelAChosenMonsterAndFiveCharacters()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenGuide + "call " + GL + " MonGongLve.editGongLv\nquit\n");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenGuide + "call " + GL + " MonGongLve.editGongLv\nquit\n", overlay: "Monsters");
         Assert.Contains("食物鏈達到24并擁有該生物才能寫攻略", o);
         Assert.DoesNotContain("selectMo(Clone)", o);
 
@@ -313,7 +314,7 @@ public class MonsterTests
             + "click " + BZN + "/pk/1/btn\nwait 3\n"
             + "click " + BZN + "/pk/zFContent/zfBtn(Clone)[2]\nwait 3\nclick " + BZN + "/pk/zFContent/zfBtn(Clone)[2]\n"
             + "add " + D + " JjDefend\nwait 3\ncall " + D + " JjDefend.openComZfUI\nwait 3\n"
-            + "click " + D + "/zhenfaChoose(Clone)/zFContent/zfBtn(Clone)[0]\nwait 2\nclick " + D + "/zhenfaChoose(Clone)/zFContent/zfBtn(Clone)[2]\nwait 2\nquit\n");
+            + "click " + D + "/zhenfaChoose(Clone)/zFContent/zfBtn(Clone)[0]\nwait 2\nclick " + D + "/zhenfaChoose(Clone)/zFContent/zfBtn(Clone)[2]\nwait 2\nquit\n", overlay: "Monsters");
         Assert.Contains(BZN + "/pk/1/name: 火龍", o);
         Assert.Contains(BZN + "/pk/1/des: (暴擊+10%)", o);
         Assert.Contains(BZN + "/pk/shangzhenTxt: 2/5", o);
@@ -372,7 +373,7 @@ public class MonsterTests
     [Fact]
     public void C8_TalentsLockedBelowLevel9AndUpgradeRefused()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenTalents + "quit\n");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTalents + "quit\n", overlay: "Monsters");
         Assert.Contains("開啟天賦功能需要達到冒險等級9", o);
         Assert.DoesNotContain("getTianFuInfo", o);
 
@@ -392,7 +393,7 @@ public class MonsterTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + FightOver
             + "call " + BZD + " BuZhuo.closeClick\ncall MainCameraUM/dialogisOK DialogisOK.noClick\n"
-            + "call " + BZD + " BuZhuo.buzhuo\nwait 150\n" + Ok + "wait 20\n" + Open + "quit\n");
+            + "call " + BZD + " BuZhuo.buzhuo\nwait 150\n" + Ok + "wait 20\n" + Open + "quit\n", overlay: "Monsters");
         Assert.Contains("確定要放棄這么可愛的生物？", o);
         Assert.Contains("MainCameraUM/dialogisOK/bt2Txt: 繼續捕捉", o);
         Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 恭喜你捕抓成功", o);
