@@ -409,4 +409,19 @@ public class MonsterTests
         Assert.DoesNotContain("恭喜你捕抓成功", o);
         Assert.Contains("Window/dialog/Monsters/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(2/22)</color></size>", o);
     }
+
+    [Fact]
+    public void C1_AdvancementAnimationAfterAnElementItem()
+    {
+        const string Slot = "Window/dialog/beibao/backPackParent/wupinItem(Clone)";
+        const string Evo = "Window/dialog/EnhancedAnim(Clone)";
+        string o = PlayerRun.Run(PlayerRun.Login + "add Window/dialog/beibao/wupinItem WuPinGmselect\nadd Window/dialog/beibao Backpacks\nwait 5\n"
+            + "click " + Slot + "[1]\ncall Window/dialog/beibao Backpacks.dialogOkClick\nwait 5\n"
+            + "click Window/dialog/beibao/selectMo(Clone)/seleParent/seleItem(Clone)[0]/modelButtn\ncall Window/dialog/beibao/selectMo(Clone) CoMonSelectUI.okClick\nwait 150\n"
+            + "show " + Evo + "\nclick " + Evo + "/Close\nwait 2\nshow Window/dialog\nquit\n", overlay: "Evolve");
+        Assert.Contains("播放進階動畫 怪物1001 物品7001 技能1", o);
+        Assert.Contains(Evo + "/resultTxt: 火龍進階成功,習得火球", o);
+        Assert.Contains(Evo + "/Close [button]", o);
+        Assert.DoesNotContain("EnhancedAnim", o.Substring(o.LastIndexOf("> show")));
+    }
 }
