@@ -46,6 +46,7 @@ public class MonsterTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + Open
             + MS + "yuanFenClick\nwait 2\n" + MS + "reloadYuanFenClick\n" + Ok
+            + MS + "OpenBianSe\nclick Window/dialog/BianSe/sumbitBt\n" + Ok + "wait 20\n"   // the colour it has, slider untouched
             + MS + "OpenBianSe\n"
             + "call Window/dialog/BianSe/bianSeSlider Slider.set_maxValue 360\ncall Window/dialog/BianSe/bianSeSlider Slider.set_value 120\n"
             + "click Window/dialog/BianSe/sumbitBt\n" + Ok + "wait 20\nshow Window/dialog\nquit\n", overlay: "MonsterLv50");
@@ -54,7 +55,9 @@ public class MonsterTests
         Assert.Contains("緣分已重置", o);
         Assert.Contains("yuanFenGm_0/att: 敏捷+8", o);
         Assert.Contains("Window/dialog/BianSe/colorText: 顏色值:120", o);
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(o, "index.php/Monster/bianSe:").Count);
         Assert.Contains("變色成功", o);
+        Assert.DoesNotContain("Exception", o);
         Assert.DoesNotContain("Window/dialog/BianSe/sumbitBt", o.Substring(o.LastIndexOf("> show")));
     }
 
