@@ -237,7 +237,7 @@ public static class Program
         int dot = a[0].LastIndexOf('.');
         Type type = Type(a[0].Substring(0, dot));
         string method = a[0].Substring(dot + 1);
-        GameObject g = Find(path, false) ?? Need(path);   // a button may call a handler on a closed panel (an opener)
+        GameObject g = Find(path) ?? Find(path, false) ?? Need(path);   // a button may call a handler on a closed panel (an opener)
         Component target = g.GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + path);
         string[] args = a.Skip(1).ToArray();
         MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
