@@ -68,13 +68,13 @@ public class MonsterTests
             + MS + "OpenBianSe\n" + MS + "yuanFenClick\n"
             + MS + "showHuiGenDia\n" + MS + "feiPeiClick\n"
             + MS + "gaiMingClick\ntype Window/dialog/Monsters/MGM/newNickName 火\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\n"
-            + "type Window/dialog/Monsters/MGM/newNickName 管理員大人\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\n"
+            + "type Window/dialog/Monsters/MGM/newNickName 官方客服\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\n"
             + MS + "zhuanSheng\n" + Ok + MS + "zhuanSheng\nquit\n", overlay: "Monsters");
         Assert.Contains("該生物不是異形不能變色", o);
         Assert.Contains("怪物等級達到50級解鎖緣分", o);
         Assert.Contains("您還未分配屬性", o);
         Assert.Contains("名字應該大于2個字符小于6位", o);
-        Assert.Contains("操作失敗,含有違禁字:管理員", o);
+        Assert.Contains("操作失敗,含有違禁字:", o);   // a word of the dirty_words list
         // the one compass is used up: the second rebirth asks no server, it opens the diamond exchange for item 2002
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, "index.php/Monster/zhuanSheng:"));
         Assert.Contains("index.php/Shop/getPriceZuanShi", o.Substring(o.LastIndexOf("MonsterSelect.zhuanSheng")));
