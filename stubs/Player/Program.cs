@@ -41,6 +41,7 @@ public static class Program
             new[] { "Window/dialog/chongzhi!", "ChongZhi" },
             new[] { "Window/dialog/dati!", "DaTi" },
             new[] { "Window/dialog/kaoGu!", "KaoGu" },
+            new[] { "Window/dialog/TalentSystem!", "TalentSystem" },
         } },
     };
 
@@ -69,6 +70,8 @@ public static class Program
         { "Game/MonsterFight/enemyPre3", new[] { "MShootEnemy" } },
         { "Game/MonsterFight/enemyPre4", new[] { "MEnemyBoss" } },
         { "Game/MonsterFight/enemyPre5", new[] { "MAcceEnemy" } },
+        { "dialog/jiaoPei", new[] { "JiaoPei" } },
+        { "dialog/MoGongLv", new[] { "MonGongLve" } },
     };
 
     /// <summary>Inspector lists of objects that the code starts as an empty list, and how many the scene holds.</summary>
@@ -90,6 +93,10 @@ public static class Program
         Engine.ArraySizes["ZhuZao.addZBButtons"] = 5;          // the forge's five equipment slots
         Engine.ArraySizes["ZhuZao.addJYButtons"] = 2;          // and its two gene slots
         Engine.ArraySizes["ResearchXiBao.beakers"] = 3;   // the three test beakers the scene holds
+        Engine.ArraySizes["CreateMoester.txtCount"] = 7;
+        Engine.ArrayFields["PkPostion.pkMonsters"] = Enumerable.Range(1, 9).Select(i => i + "/btn").ToArray();
+        Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
+        Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();
@@ -180,7 +187,19 @@ public static class Program
             case "drag":
                 {
                     string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    Drag(Need(a[1]), float.Parse(a[2], CultureInfo.InvariantCulture), float.Parse(a[3], CultureInfo.InvariantCulture));
+                    GameObject onto = a.Length == 3 ? Need(a[2]) : null;   // "drag FROM TO": drops on TO
+                    Vector2 by = onto != null ? Screen(onto) - Screen(Need(a[1])) : new Vector2(float.Parse(a[2], CultureInfo.InvariantCulture), float.Parse(a[3], CultureInfo.InvariantCulture));
+                    Drag(Need(a[1]), by.x, by.y, onto);
+                    break;
+                }
+            case "press":
+                {
+                    // holds the pointer down on PATH for N frames, then releases (a long press)
+                    GameObject g = Need(w[1]);
+                    var data = new PointerEventData(null) { position = Screen(g) };
+                    foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+                    Frames(w.Length > 2 ? int.Parse(w[2]) : 1);
+                    foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
                     break;
                 }
             case "key":
@@ -253,12 +272,13 @@ public static class Program
         return new Vector2(p.x + UnityEngine.Screen.width / 2f, p.y + UnityEngine.Screen.height / 2f);
     }
 
-    static void Drag(GameObject g, float dx, float dy)
+    static void Drag(GameObject g, float dx, float dy, GameObject onto = null)
     {
         const int steps = 5;
         Vector2 start = Screen(g);
         Input.Drag(start, start + new Vector2(dx, dy), steps);
         var data = new PointerEventData(null) { position = start, pressPosition = start };
+        data.pointerDrag = g;
         foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in g.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
         for (int i = 1; i <= steps; i++)
@@ -268,6 +288,7 @@ public static class Program
             foreach (var h in g.GetComponents<IDragHandler>()) h.OnDrag(data);
             Frames(1);
         }
+        if (onto != null) foreach (var h in onto.GetComponents<IDropHandler>()) h.OnDrop(data);
         foreach (var h in g.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
         foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
         Frames(1);
@@ -279,7 +300,7 @@ public static class Program
         int dot = a[0].LastIndexOf('.');
         Type type = Type(a[0].Substring(0, dot));
         string method = a[0].Substring(dot + 1);
-        GameObject g = Find(path, false) ?? Need(path);   // a button may call into a closed panel (e.g. the one it opens)
+        GameObject g = Find(path) ?? Find(path, false) ?? Need(path);   // a button may call a handler on a closed panel (an opener)
         Component target = g.GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + path);
         string[] args = a.Skip(1).ToArray();
         MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
@@ -297,6 +318,7 @@ public static class Program
         if (t == typeof(GameObject)) return Need(s);
         if (t == typeof(Transform)) return Need(s).transform;
         if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
+        if (t == typeof(LitJson.JsonData)) return LitJson.JsonMapper.ToObject(s);   // data a script hands on, written as JSON
         if (t.IsEnum) return Enum.Parse(t, s);
         return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }

@@ -25,6 +25,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, string[]> PrefabComponents = new Dictionary<string, string[]>();
         /// <summary>How many live objects an inspector array or list of objects holds, by "Type.field"; default 10.</summary>
         public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
+        /// <summary>An inspector array that holds the objects of other fields of the same component, or of paths under it, by "Type.field": those names.</summary>
+        public static readonly Dictionary<string, string[]> ArrayFields = new Dictionary<string, string[]>();
         /// <summary>Run once a frame after Update (tweens, physics hook in here).</summary>
         public static event Action OnUpdate;
         public static event Action OnFixedUpdate;
@@ -209,19 +211,29 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in Fields(c.GetType()))
                 {
+                    Type ft = f.FieldType;
+                    // an array the code sized in its declaration (new Image[3]) is still empty of objects: the scene fills each place
+                    int declared = 0;
+                    if (Serialized(f) && f.GetValue(c) is Array held && held.Length > 0 && typeof(Object).IsAssignableFrom(ft.GetElementType())
+                        && held.Cast<object>().All(x => x == null)) { declared = held.Length; f.SetValue(c, null); }
                     object cur = f.GetValue(c);
                     // a list the code starts empty is still the inspector's when ArraySizes names it
                     bool emptyList = cur is IList el && el.Count == 0 && ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name);
                     if (!Serialized(f) || (cur != null && !emptyList)) continue;
-                    Type ft = f.FieldType;
                     object v = null;
                     if (ft == typeof(string)) v = "";
                     else if (typeof(Object).IsAssignableFrom(ft)) v = Live(ft, f.Name, c);
                     else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
-                        int n = Size(c, f);
+                        int n = declared > 0 && !ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name) ? declared : Size(c, f);
                         Array a = Array.CreateInstance(ft.GetElementType(), n);
-                        for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), f.Name + i, c, false), i);
+                        if (ArrayFields.TryGetValue(c.GetType().Name + "." + f.Name, out string[] names))
+                        {
+                            a = Array.CreateInstance(ft.GetElementType(), names.Length);
+                            for (int i = 0; i < names.Length; i++)   // another field's object, else the one at that path under the component
+                                a.SetValue(Fields(c.GetType()).FirstOrDefault(x => x.Name == names[i])?.GetValue(c) ?? c.transform.Find(names[i]).GetComponent(ft.GetElementType()), i);
+                        }
+                        else for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), f.Name + i, c, false), i);
                         v = a;
                     }
                     else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
