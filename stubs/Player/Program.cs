@@ -31,6 +31,7 @@ public static class Program
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
+        { "dialog/defendUI", new[] { "JjDefend" } },
     };
 
     public static int Main(string[] args)

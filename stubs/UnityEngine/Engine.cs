@@ -379,6 +379,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject root = CopyTree(src, map);
             root.name = src.name + "(Clone)";
+            if (src.placeholder && !src.asset) root.activeSelfValue = true;   // an inspector field's template (e.g. a list item) copied: the copy is shown
             foreach (Component c in map.Values.OfType<Component>().ToList()) Remap(c, map);
             if (parent != null) root.transform.SetParent(parent, worldStays);
             else roots.Add(root);

@@ -136,7 +136,8 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            return Engine.Walk(transform, includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+            T found = Engine.Walk(transform, includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+            return found == null && placeholder && Engine.CanAdd(typeof(T)) ? (T)(object)AddComponent(typeof(T)) : found;   // a placeholder stands for the object holding it
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -178,7 +179,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject go;
-        public GameObject gameObject { get { return go; } }
+        public GameObject gameObject { get { if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it."); return go; } }
         public Transform transform { get { return go?.transform; } }
         public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
@@ -403,4 +404,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+
+    /// <summary>Unity's error for a member read on an object that was destroyed.</summary>
+    public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
 }

@@ -45,11 +45,11 @@ public class PaiHangBang : MonoBehaviour {
                 ItemRankImages[i].transform.gameObject.SetActive(false);
             }
         }
-        scondLeftBts = scondBtParent.GetComponentsInChildren<Button>();
         InitLeftBt();
     }
     private void OnEnable() {
         init("shiwulian");
+        scondLeftBts = scondBtParent.GetComponentsInChildren<Button>();
         for (int i = 0; i < scondLeftBts.Length; i++) {
             if (i<=5) {
                 scondLeftBts[i].gameObject.SetActive(true);

@@ -1,0 +1,74 @@
+using Xunit;
+
+/// <summary>Section I (arena, ranking, co-op) and J (tribe), from the player's start. Overlay "IJ" logs in at adventure level 40.</summary>
+public class ArenaTribeTests
+{
+    const string OpenPaiHang = "add Window/tools OpenTools\n" +
+        "call MainCameraUM UIUtilManager.setActiveForAnim Window/tools/paihangGm False 0 False False\nwait 10\n" +
+        "add Window/tools/paihangGm PaiHangBang\n" +
+        "add Window/tools/paihangGm/scondBtParent/b0 Button\nadd Window/tools/paihangGm/scondBtParent/b1 Button\n" +
+        "add Window/tools/paihangGm/scondBtParent/b2 Button\nadd Window/tools/paihangGm/scondBtParent/b3 Button\n" +
+        "add Window/tools/paihangGm/scondBtParent/b4 Button\nadd Window/tools/paihangGm/scondBtParent/b5 Button\n" +
+        "add Window/tools/paihangGm/scondBtParent/b6 Button\n";
+
+    [Fact]
+    public void I4_LeaderboardOpensTwiceAndSwitchesToTribes()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenPaiHang + "call Window/tools OpenTools.openPaiHang\nwait 5\n" +
+            "call MainCameraUM UIUtilManager.setActiveForAnim Window/tools/paihangGm False 0 False False\nwait 10\n" +
+            "call Window/tools OpenTools.openPaiHang\nwait 5\nclick Window/tools/paihangGm/firstLeftBts1\nwait 3\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("paihangGm/itemParent/item(Clone)/val2: 小明", o);
+        Assert.Contains("paihangGm/titleTxt: 部落", o);
+        Assert.Contains("paihangGm/t1: 建設度", o);
+        Assert.Contains("scondBtParent/leftBtItem(Clone)/Text: 部落戰爭", o);
+    }
+
+    [Fact]
+    public void I4_LeaderboardNeedsAdventureLevel15()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add Window/tools OpenTools\ncall Window/tools OpenTools.openPaiHang\nwait 5\nquit\n");
+        Assert.Contains("冒險等級到15級，才可以查看排行數據", o);
+        Assert.DoesNotContain("getPaiHangData", o);
+    }
+
+    const string OpenArena = "add Window/dialog/jingjichang JinJiChang\nwait 5\n";
+    const string Defend = "Window/dialog/defendUI(Clone)";
+
+    [Fact]
+    public void I1_ArenaFightShopAndDefenceLineUp()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenArena +
+            "click Window/dialog/jingjichang/tiaoZhanParent/tiaoZhanParent_4/headBt\nwait 5\n" +
+            "call Window/dialog/jingjichang JinJiChang.openShop\nwait 5\n" +
+            "click Window/dialog/jiFenShop(Clone)/shopItemParent/shopItem(Clone)\nwait 5\nclick Window/dialog/jiFenShop(Clone)/exchangeBt\nwait 5\n" +
+            "call Window/dialog/jingjichang JinJiChang.showDefendUI Window/dialog\nwait 5\n" +
+            "call " + Defend + " JjDefend.battle 2\ncall " + Defend + " JjDefend.showChoose\nwait 5\n" +
+            "click " + Defend + "/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\ncall " + Defend + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("tiaoZhanParent_4/nameTxt: 小明", o);
+        Assert.Contains("jingjichang/pkCount: 本日剩余挑戰次數：4", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.Contains("jiFenShop(Clone)/exchangeIntegral: 消耗50魔票", o);
+        Assert.Contains("jiFenShop(Clone)/keYonJiFenTxt: 可用魔票:70", o);
+        Assert.Contains("wpGmItem(Clone)/name: 鐵劍", o);
+        Assert.Contains("selectRoomParent_0/name: <10>火龍", o);
+        Assert.Contains("zfText: 鋒矢陣", o);
+        Assert.Contains("selectRoomParent_1/name: <8>石巨人", o);
+    }
+
+    [Fact]
+    public void I1_ArenaChecksLevelEmptySlotAndNoMonsterChosen()
+    {
+        string low = PlayerRun.Run(PlayerRun.Login + OpenArena + "quit\n");
+        Assert.Contains("冒險通過18關后開啟競技場！", low);
+        Assert.DoesNotContain("getJinJiChangInfo", low);
+        string o = PlayerRun.Run(PlayerRun.Login + OpenArena + "call Window/dialog/jingjichang JinJiChang.showDefendUI Window/dialog\nwait 5\n" +
+            "call " + Defend + " JjDefend.battle 3\ncall " + Defend + " JjDefend.downBattleEnter\nwait 2\n" +
+            "call " + Defend + " JjDefend.showChoose\nwait 2\ncall " + Defend + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("該位置沒有生物!", o);
+        Assert.Contains("您還未選擇出戰生物！", o);
+        Assert.DoesNotContain("PkInfo/downBattle", o);
+        Assert.DoesNotContain("PkInfo/defendBattle", o);
+    }
+}
