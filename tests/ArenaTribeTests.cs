@@ -71,4 +71,59 @@ public class ArenaTribeTests
         Assert.DoesNotContain("PkInfo/downBattle", o);
         Assert.DoesNotContain("PkInfo/defendBattle", o);
     }
+
+    const string Tower = "Window/dialog/qianceng";
+
+    [Fact]
+    public void I6_TowerChampionQuickFightAndPrize()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Tower + " QianChengTa\nwait 5\ncall " + Tower + " QianChengTa.modelClick\nwait 3\n" +
+            "click " + Tower + "/selectMo(Clone)/seleParent/modelInfo(Clone)[1]/modelButtn\ncall " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "call " + Tower + " QianChengTa.pkGo True\nwait 5\ncall " + Tower + " QianChengTa.getJiangLi\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("qianceng/infoTxt: 當前關卡:7\\n當前獎金:1400\\n最高記錄:12", o);
+        Assert.Contains("qianceng/shengyuTxt: 今日剩余次數:3", o);
+        Assert.Contains("QianCengTa/topMonsterForQianCeng", o);
+        Assert.Contains("dialogisOK/titleTxt: 挑戰成功！獎金+200;生命藥水×2", o);
+        Assert.Contains("MainCameraUM/jinBi: 6400", o);
+    }
+
+    [Fact]
+    public void I6_TowerAutoFightNeedsFoodChain30AndAChampion()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Tower + " QianChengTa\nwait 5\ncall " + Tower + " QianChengTa.AutomaticPk\nwait 2\n" +
+            "call " + Tower + " QianChengTa.modelClick\nwait 2\ncall " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n");
+        Assert.Contains("要使用自動挑戰需要食物鏈30級", o);
+        Assert.Contains("您還未選擇出戰生物！", o);
+        Assert.DoesNotContain("QianCengTa/qianCengPk", o);
+        Assert.DoesNotContain("QianCengTa/topMonsterForQianCeng", o);
+    }
+
+    const string OpenTribe = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/buluo\n";
+    const string NotBl = "Window/dialog/buluo(Clone)/notBuluo";
+
+    [Fact]
+    public void J1_TribeListApplyAndCreate()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + NotBl + " NotBuluo\nwait 5\nshow " + NotBl + "/itemParent\n" +
+            "click " + NotBl + "/itemParent/item(Clone)[1]/val3\nwait 5\n" +
+            "type " + NotBl + "/blNameTxt 我的部落\nadd " + NotBl + "/zhongzu/shouren Button\n" +
+            "call " + NotBl + " NotBuluo.zhongzuClick " + NotBl + "/zhongzu/shouren\ncall " + NotBl + " NotBuluo.createBl\nwait 5\nquit\n");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("item(Clone)/mingci: 龍族", o);
+        Assert.Contains("item(Clone)/val1: 巨岩堡", o);
+        Assert.Contains("申請已發送，請等待審核", o);
+        Assert.Contains("部落創建成功", o);
+        Assert.Contains("MainCameraUM/zuanShi: 20", o);
+    }
+
+    [Fact]
+    public void J1_CreateTribeNeedsANameAndARace()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + NotBl + " NotBuluo\nwait 5\ncall " + NotBl + " NotBuluo.createBl\n" +
+            "type " + NotBl + "/blNameTxt 我的部落\ncall " + NotBl + " NotBuluo.createBl\nwait 2\nquit\n");
+        Assert.Contains("部落的名字應該大于1個字符小于6位", o);
+        Assert.Contains("請選擇你部落的種族", o);
+        Assert.DoesNotContain("Option/createBl", o);
+    }
 }

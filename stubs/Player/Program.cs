@@ -32,6 +32,7 @@ public static class Program
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
         { "dialog/defendUI", new[] { "JjDefend" } },
+        { "dialog/buluo", new[] { "BuLuo" } },
     };
 
     public static int Main(string[] args)
