@@ -126,4 +126,42 @@ public class ArenaTribeTests
         Assert.Contains("請選擇你部落的種族", o);
         Assert.DoesNotContain("Option/createBl", o);
     }
+
+    const string InBl = "Window/dialog/buluo(Clone)/inbuluo";
+
+    [Fact]
+    public void J2_TribePanelInfoMembersDonateShopApplicationsRaidsWagesNotice()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 1\nwait 5\nshow " + InBl + "/itemParent\nclick " + InBl + "/itemParent/item(Clone)[1]\ncall " + InBl + " InBuLuo.tiChuBuLuo\nwait 5\n" +
+            "call " + InBl + " InBuLuo.jianShe 1\ncall " + InBl + " InBuLuo.goJianShe longzu\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 3\nwait 3\ncall " + InBl + " InBuLuo.buyGoods 2\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 4\nwait 5\nclick " + InBl + "/addItemParent/shenQingItem(Clone)[1]\ncall " + InBl + " InBuLuo.optShenQing 1\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 5\nwait 5\nshow " + InBl + "/qiangduoItemParent\n" +
+            "call " + InBl + " InBuLuo.lqxsOk\nwait 5\n" +
+            "call " + InBl + " InBuLuo.bianJiNotice\ntype Window/dialog/buluo(Clone)/nociteUI/notice/InputField 明天集合\ncall " + InBl + " InBuLuo.tiJiaoNotice\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("buLuoInfoTxt: 部落：龍之谷\\n酋長:魔谷勇者\\n種族:龍族\\n等級:3(120/500)\\n成員數量:2/60\\n當前加成：經驗+2\\n資源:3000", o);
+        Assert.Contains("nociteUI/notice: 今晚八點部落戰", o);
+        Assert.Contains("item(Clone)/val2: 酋長", o);
+        Assert.Contains("inbuluo/zhuChuText: 小明", o);
+        Assert.Contains("已將該成員踢出部落", o);
+        Assert.Contains("MainCameraUM/jinBi: 4000", o);
+        Assert.Contains("currentGongXianTxt: 當前可用貢獻度：<color=white>160</color>", o);
+        Assert.Contains("shenQingItemTitle: 阿強", o);
+        Assert.Contains("已同意加入", o);
+        Assert.Contains("qiangduoItem(Clone)/val1: 火焰部落", o);
+        Assert.Contains("MainCameraUM/jinBi: 5600", o);
+        Assert.Contains("nociteUI/notice: 明天集合", o);
+    }
+
+    [Fact]
+    public void J2_KickOrAcceptWithNoOneChosen()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.tiChuBuLuo\nwait 2\n" +
+            "call " + InBl + " InBuLuo.optShenQing 1\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("你還未選擇", o);
+        Assert.DoesNotContain("Option/tiChuBuLuo", o);
+        Assert.DoesNotContain("Option/optShenQing", o);
+    }
 }

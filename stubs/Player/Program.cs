@@ -35,11 +35,18 @@ public static class Program
         { "dialog/buluo", new[] { "BuLuo" } },
     };
 
+    /// <summary>Inspector fields whose object the scene holds deeper down, where the code reads its parents: "Type.field" → path under the component's object.</summary>
+    static readonly Dictionary<string, string> FieldPaths = new Dictionary<string, string>
+    {
+        { "InBuLuo.buLuoInfoTxt", "dg/buLuoInfo/buLuoInfoTxt" },
+    };
+
     public static int Main(string[] args)
     {
         Console.OutputEncoding = System.Text.Encoding.UTF8;
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
+        foreach (var kv in FieldPaths) Engine.FieldPaths[kv.Key] = kv.Value;
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();

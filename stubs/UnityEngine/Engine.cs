@@ -238,7 +238,7 @@ namespace UnityEngine
 
         static object Live(Type t, string name, Component owner)
         {
-            if (t == typeof(GameObject)) return MakePlaceholder(name, owner.transform).gameObject;
+            if (t == typeof(GameObject)) return Place(name, owner).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
                 if (IsProject(t))
@@ -247,7 +247,7 @@ namespace UnityEngine
                     if (found != null) return found;
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
-                Transform child = MakePlaceholder(name, owner.transform);
+                Transform child = Place(name, owner);
                 if (IsProject(t)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
                 return child.gameObject.GetComponent(t);
             }
@@ -255,6 +255,13 @@ namespace UnityEngine
             var o = (Object)Activator.CreateInstance(t);
             o.name = name;
             return o;
+        }
+
+        /// <summary>Where a field's object sits under its component's object, by "Type.field", when the code reads its parents: a path like "dg/buLuoInfo/buLuoInfoTxt".</summary>
+        public static readonly Dictionary<string, string> FieldPaths = new Dictionary<string, string>();
+        static Transform Place(string name, Component owner)
+        {
+            return FieldPaths.TryGetValue(owner.GetType().Name + "." + name, out string path) ? FindChild(owner.transform, path, true) : MakePlaceholder(name, owner.transform);
         }
 
         public static Transform MakePlaceholder(string name, Transform parent)
