@@ -164,4 +164,54 @@ public class ArenaTribeTests
         Assert.DoesNotContain("Option/tiChuBuLuo", o);
         Assert.DoesNotContain("Option/optShenQing", o);
     }
+
+    const string Rank = "Window/dialog/paiwei";
+
+    [Fact]
+    public void I2_RankedTierLineUpMatchAndTierReward()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Rank + " PaiWei\nwait 5\ncall " + Rank + " PaiWei.modelClick 2\nwait 3\n" +
+            "click " + Rank + "/selectMo(Clone)/seleParent/pa1(Clone)[1]/modelButtn\ncall " + Rank + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "call " + Rank + " PaiWei.piPei\nwait 60\ncall " + Rank + " PaiWei.lingQuJLClick\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("paiwei/duanWeiTxt: 當前段位:白銀3", o);
+        Assert.Contains("paiwei/lishiZuiGaoTxt: 歷史最高:黃金3", o);
+        Assert.Contains("paiwei/shengLvTxt: 勝率:75%", o);
+        Assert.Contains("JhActivitys/upPaiweMons", o);
+        Assert.Contains("MainCameraUM/jinBi: 5300", o);
+        Assert.Contains("MainCameraUM/zuanShi: 150", o);
+    }
+
+    [Fact]
+    public void I2_RankedLineUpNeedsAMonster()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Rank + " PaiWei\nwait 5\ncall " + Rank + " PaiWei.modelClick 1\nwait 3\n" +
+            "call " + Rank + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("您還未選擇出戰生物！", o);
+        Assert.DoesNotContain("JhActivitys/upPaiweMons", o);
+    }
+
+    const string Duel = "Window/dialog/DanTiao(Clone)";
+    const string OpenDuel = "add Window/richang RiChang\nwait 3\ncall MainCameraUM UIUtilManager.setParent Window/dialog\ncall Window/richang RiChang.opeDanTiao dialog/DanTiao\nwait 5\n";
+
+    [Fact]
+    public void I3_DuelInfoChampionAndFight()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenDuel + "call " + Duel + " DanTiao.modelClick\nwait 3\n" +
+            "click " + Duel + "/selectMo(Clone)/seleParent/modelInfo(Clone)[1]/modelButtn\ncall " + Duel + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "call " + Duel + " DanTiao.Fight\nwait 30\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("DanTiao(Clone)/shengyuTxt: 今日剩余:4(勝點:2)", o);
+        Assert.Contains("DanTiao(Clone)/zhongzuTxt: 今日種族:longzu", o);
+        Assert.Contains("JhActivitys/topMonsterForDanTiao", o);
+        Assert.Contains("JhActivitys/danTiaoPk", o);
+    }
+
+    [Fact]
+    public void I3_DuelNeedsFoodChain30()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenDuel + "quit\n");
+        Assert.Contains("開啟單挑之王，需要食物鏈達到30段哦！", o);
+        Assert.DoesNotContain("getDanTiaoZhiWangInfo", o);
+    }
 }

@@ -33,6 +33,7 @@ public static class Program
         { "dialog/login", new[] { "LoginInit", "Login" } },
         { "dialog/defendUI", new[] { "JjDefend" } },
         { "dialog/buluo", new[] { "BuLuo" } },
+        { "dialog/DanTiao", new[] { "DanTiao" } },
     };
 
     /// <summary>Inspector fields whose object the scene holds deeper down, where the code reads its parents: "Type.field" → path under the component's object.</summary>
