@@ -214,4 +214,34 @@ public class ArenaTribeTests
         Assert.Contains("開啟單挑之王，需要食物鏈達到30段哦！", o);
         Assert.DoesNotContain("getDanTiaoZhiWangInfo", o);
     }
+
+    const string Boss = "Window/dialog/ranshao";
+    /// <summary>The world boss panel as the scene holds it: closed, with its ten ranking lines; then opened.</summary>
+    static string OpenBoss()
+    {
+        string c = "add " + Boss + " Image\ncall MainCameraUM UIUtilManager.setActiveForAnim " + Boss + " False 0 False False\nwait 10\nadd " + Boss + " RanShaoJunTuan\n";
+        for (int i = 0; i < 10; i++) c += "add " + Boss + "/itemParent/p" + i + " Text\n";
+        return c + "call MainCameraUM UIUtilManager.setActiveForAnim " + Boss + " True 0 False False\nwait 5\n";
+    }
+
+    [Fact]
+    public void I7_WorldBossRankingAndAttack()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenBoss() + "call " + Boss + " RanShaoJunTuan.tzYanMo\nwait 100\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("itemParent/p1: <size=32><color=#FF8E00FF>2.</color></size>小紅  <color=#FB4848FF>31000</color>", o);
+        Assert.Contains("itemParent/p9: <size=32><color=#FF8E00FF>10.</color></size>  -", o);
+        Assert.Contains("ranshao/shengMing: 炎魔剩余生命值:880000", o);
+        Assert.Contains("ranshao/gjCount: 挑戰次數:3", o);
+        Assert.Contains("MainCameraUM/jinBi: 5400", o);
+    }
+
+    [Fact]
+    public void I7_WorldBossRefusedWhenNoAttacksLeft()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenBoss() + "call " + Boss + " RanShaoJunTuan.tzYanMo\nwait 5\nquit\n", overlay: "IJRefuse");
+        Assert.Contains("今日挑戰次數已用完，花費金幣增加次數", o);
+        Assert.Contains("MainCameraUM/jinBi: 4900", o);
+        Assert.Contains("ranshao/gjCount: 挑戰次數:1", o);
+    }
 }

@@ -229,7 +229,7 @@ public static class Program
     static object Parse(string s, Type t)
     {
         if (t == typeof(string)) return s;
-        if (t == typeof(GameObject)) return Need(s);
+        if (t == typeof(GameObject)) return Find(s, false) ?? Need(s);   // a closed panel too, as a button's argument
         if (t == typeof(Transform)) return Need(s).transform;
         if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
         if (t.IsEnum) return Enum.Parse(t, s);
