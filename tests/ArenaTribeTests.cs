@@ -244,4 +244,47 @@ public class ArenaTribeTests
         Assert.Contains("MainCameraUM/jinBi: 4900", o);
         Assert.Contains("ranshao/gjCount: 挑戰次數:1", o);
     }
+
+    /// <summary>A panel as the scene holds it: closed, with the children its code counts; then opened.</summary>
+    static string OpenClosed(string path, string type, string children)
+    {
+        string c = "add " + path + " Image\ncall MainCameraUM UIUtilManager.setActiveForAnim " + path + " False 0 False False\nwait 10\nadd " + path + " " + type + "\n";
+        foreach (string ch in children.Split(' ')) c += "add " + path + "/" + ch + " Image\n";
+        return c + "call MainCameraUM UIUtilManager.setActiveForAnim " + path + " True 0 False False\nwait 5\n";
+    }
+    const string Kuafu = "Window/dialog/kuafu", Kof = "Window/dialog/kof";
+
+    [Fact]
+    public void I5_CrossServerTop5AndKofLineUpMatchAndLastFight()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Kuafu, "KuaFuZhan", "itemParent/t1 itemParent/t2 itemParent/t3") +
+            "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 10\nquit\n", overlay: "IJ") + PlayerRun.Run(PlayerRun.Login +
+            OpenClosed(Kof, "KofFifger", "RoomContent/r1 RoomContent/r2 RoomContent/r3") +
+            "call " + Kof + " KofFifger.modelClick 2\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\n" +
+            "call " + Kof + "/selectMo(Clone) CoMonSelectUI.okClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
+            "call " + Kof + " KofFifger.ClickMatch\nwait 200\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("kuafu/itemParent/t2/name: <color=#48FF00FF>二區</color>\\n阿強", o);
+        Assert.Contains("kuafu/shengDianTxt: <size=38>12</size>\\n勝點", o);
+        Assert.Contains("kuafu/ctTxt: 挑戰次數:5", o);
+        Assert.Contains("WorldSynPk/startWorldPk", o);
+        Assert.Contains("kof/RoomContent/r1/name: [10]火龍", o);
+        Assert.Contains("RemainingNumber: 剩余 3 次", o);
+        Assert.Contains("kof/RoomContent/r2/name: [8]石巨人", o);
+        Assert.Contains("匹配成功，對手：二區 阿強", o);
+        Assert.Contains("RemainingNumber: 剩余 2 次", o);
+    }
+
+    [Fact]
+    public void I5_CrossServerNeedsFoodChain45AndKofSlotsStayFilled()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Kuafu, "KuaFuZhan", "itemParent/t1") + "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 2\n" +
+            OpenClosed(Kof, "KofFifger", "RoomContent/r1 RoomContent/r2 RoomContent/r3") +
+            "call " + Kof + " KofFifger.modelClick 1\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\n" +
+            "call " + Kof + "/selectMo(Clone) CoMonSelectUI.okClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\nquit\n");
+        Assert.Contains("食物鏈45才可以參加榮耀的跨服戰！", o);
+        Assert.DoesNotContain("WorldSynPk/startWorldPk", o);
+        Assert.Contains("上陣完畢后不能更換生物，每日零點重置陣容", o);
+        Assert.DoesNotContain("Kof/kofBattle", o);
+    }
 }
