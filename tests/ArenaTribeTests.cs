@@ -287,4 +287,30 @@ public class ArenaTribeTests
         Assert.Contains("上陣完畢后不能更換生物，每日零點重置陣容", o);
         Assert.DoesNotContain("Kof/kofBattle", o);
     }
+
+    const string Escort = "Window/dialog/escort";
+
+    [Fact]
+    public void I10_EscortListStartRewardAndRob()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Escort + " Escort\nwait 5\nshow " + Escort + "/parentContent\n" +
+            "call " + Escort + " Escort.husong 2\nwait 3\ncall " + Escort + " Escort.getJiangLi\nwait 3\n" +
+            "click " + Escort + "/parentContent/item(Clone)[1]/model\nwait 60\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("item(Clone)/name: [12]小明", o);
+        Assert.Contains("escort/timeTxt: 您還未開始護送", o);
+        Assert.Contains("dialogisOK/titleTxt: 開始護送，60分鐘后可領取獎勵", o);
+        Assert.Contains("escort/timeTxt: 護送時間:0分鐘", o);
+        Assert.Contains("MainCameraUM/jinBi: 5800", o);
+        Assert.Contains("MainCameraUM/tiliTxt: 75/70", o);
+        Assert.Contains("MainCameraUM/jinBi: 5250", o);
+    }
+
+    [Fact]
+    public void I10_EscortRefusedWithoutGold()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Escort + " Escort\nwait 5\ncall " + Escort + " Escort.husong 3\nwait 3\nquit\n", overlay: "IJRefuse");
+        Assert.Contains("MainCameraUM/messageRect/txt: 金幣不足，無法護送", o);
+        Assert.DoesNotContain("護送時間", o);
+    }
 }
