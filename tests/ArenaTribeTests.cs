@@ -313,4 +313,31 @@ public class ArenaTribeTests
         Assert.Contains("MainCameraUM/messageRect/txt: 金幣不足，無法護送", o);
         Assert.DoesNotContain("護送時間", o);
     }
+
+    const string Store = "Window/dialog/blck";
+
+    [Fact]
+    public void J3_TribeWarehouseViewGiveDestroy()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Store, "BlStore", "ckParent/c1 ckParent/c2 ckParent/c3").Replace("ckParent/c1 Image", "ckParent/c1 blckItem")
+            .Replace("ckParent/c2 Image", "ckParent/c2 blckItem").Replace("ckParent/c3 Image", "ckParent/c3 blckItem") +
+            "click " + Store + "/ckParent/c1/btn\nwait 5\ncall " + Store + " BlStore.showJlUI\nwait 5\n" +
+            "click " + Store + "/itemParent/item(Clone)[1]\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
+            "click " + Store + "/ckParent/c1/btn\nwait 5\ncall " + Store + " BlStore.destroy\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("blck/bInfo/_name: 鐵劍", o);
+        Assert.Contains("blck/bInfo/type: 類型:裝備", o);
+        Assert.Contains("blck/itemParent/item(Clone)/val1: 小明", o);
+        Assert.Contains("dialogisOK/titleTxt: 確定將<color=red>【鐵劍】</color>贈予<color=Yellow>小明</color>?", o);
+        Assert.Contains("贈送成功", o);
+        Assert.Contains("物品已銷毀", o);
+    }
+
+    [Fact]
+    public void J3_DestroyNeedsAnItemChosen()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Store, "BlStore", "ckParent/c1") + "call " + Store + " BlStore.destroy\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("請先選擇要銷毀的物品!", o);
+        Assert.DoesNotContain("destroyCkwp", o);
+    }
 }
