@@ -340,4 +340,27 @@ public class ArenaTribeTests
         Assert.Contains("請先選擇要銷毀的物品!", o);
         Assert.DoesNotContain("destroyCkwp", o);
     }
+
+    const string TribeBoss = InBl + "/buluoboss(Clone)";
+
+    [Fact]
+    public void J4_TribeBossInfoAttackAndClose()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.click 7\nwait 5\n" +
+            "call " + TribeBoss + " TribalPeriphery.tzBoss\nwait 30\ncall " + TribeBoss + " TribalPeriphery.close\nwait 3\nshow " + InBl + "\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("buluoboss(Clone)/shengMing: 當前生命值:45000", o);
+        Assert.Contains("buluoboss(Clone)/coldText: 可挑戰次數：1", o);
+        Assert.Contains("buluoboss(Clone)/ziYuanText: 3000", o);
+        Assert.Contains("Option/pkBlBoss", o);
+        Assert.DoesNotContain(TribeBoss + "/shengMing", o.Substring(o.LastIndexOf("> show")));
+    }
+
+    [Fact]
+    public void J4_TribeBossRefusedWhenAttacksUsed()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.click 7\nwait 5\n" +
+            "call " + TribeBoss + " TribalPeriphery.tzBoss\nwait 3\nquit\n", overlay: "IJRefuse");
+        Assert.Contains("MainCameraUM/messageRect/txt: 今日挑戰次數已用完", o);
+    }
 }

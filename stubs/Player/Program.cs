@@ -34,6 +34,7 @@ public static class Program
         { "dialog/defendUI", new[] { "JjDefend" } },
         { "dialog/buluo", new[] { "BuLuo" } },
         { "dialog/DanTiao", new[] { "DanTiao" } },
+        { "dialog/buluoboss", new[] { "TribalPeriphery" } },
     };
 
     /// <summary>Inspector fields whose object the scene holds deeper down, where the code reads its parents: "Type.field" → path under the component's object.</summary>
