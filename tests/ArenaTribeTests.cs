@@ -363,4 +363,27 @@ public class ArenaTribeTests
             "call " + TribeBoss + " TribalPeriphery.tzBoss\nwait 3\nquit\n", overlay: "IJRefuse");
         Assert.Contains("MainCameraUM/messageRect/txt: 今日挑戰次數已用完", o);
     }
+
+    const string Land = "Window/dialog/lingdi";
+
+    [Fact]
+    public void J6_TerritoryListOccupyAndReward()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Land + " LingDi\nwait 5\ncall " + Land + " LingDi.occupyLingDi 2\nwait 20\n" +
+            "call " + Land + " LingDi.getRewardClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("parentTf/parentTf_0: 小明", o);
+        Assert.Contains("parentTf/parentTf_2/shiwulian: 8", o);
+        Assert.Contains("lingdi/infoTxt: 區域:2區\\n今日剩余占領次數：3\\n你還未占領領地", o);
+        Assert.Contains("LingDi/occupyLingDi", o);
+        Assert.Contains("MainCameraUM/jinBi: 5600", o);
+        Assert.Contains("parentTf/parentTf_1: 【點擊占領】", o);
+    }
+
+    [Fact]
+    public void J6_OccupyRefusedWhenNoneLeft()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Land + " LingDi\nwait 5\ncall " + Land + " LingDi.occupyLingDi 2\nwait 5\nquit\n", overlay: "IJRefuse");
+        Assert.Contains("MainCameraUM/messageRect/txt: 今日占領次數已用完", o);
+    }
 }
