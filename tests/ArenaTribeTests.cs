@@ -386,4 +386,35 @@ public class ArenaTribeTests
         string o = PlayerRun.Run(PlayerRun.Login + "add " + Land + " LingDi\nwait 5\ncall " + Land + " LingDi.occupyLingDi 2\nwait 5\nquit\n", overlay: "IJRefuse");
         Assert.Contains("MainCameraUM/messageRect/txt: 今日占領次數已用完", o);
     }
+
+    const string Temple = "Window/dialog/tongling";
+
+    [Fact]
+    public void I8_TempleJoinRoomLineUpReadyFightChestAndLeave()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Temple + " TongLing\nwait 5\nshow " + Temple + "/seleltRoomParent\n" +
+            "click " + Temple + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + Temple + " TongLing.battle 2\ncall " + Temple + " TongLing.showChoose\nwait 2\n" +
+            "click " + Temple + "/selectMo(Clone)/seleParent/seleItem(Clone)/modelButtn\ncall " + Temple + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "call " + Temple + " TongLing.ready\nwait 200\ncall " + Temple + " TongLing.openBaoXiang\nwait 5\ncall " + Temple + " TongLing.closeRoom\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("seletRoomTtem(Clone)/name: 小明的隊伍", o);
+        Assert.Contains("tongling/roomTitle: 當前第1關(普通)", o);
+        Assert.Contains("tongling/roomOwner: 小明", o);
+        Assert.Contains("selectRoomParent_0/name: [12]小明", o);
+        Assert.Contains("selectRoomParent_1/name: [10]魔谷勇者", o);
+        Assert.Contains("tongling/readyText: 已準備", o);
+        Assert.Contains("TongLing/tlReLoad: {\"state\": \"3\"", o);
+        Assert.Contains("MainCameraUM/jinBi: 5300", o);
+        Assert.Contains("你打開終極寶箱獲得:生命藥水", o);
+        Assert.Contains("已退出房間", o);
+    }
+
+    [Fact]
+    public void I8_TempleLineUpNeedsAMonster()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Temple + " TongLing\nwait 5\nclick " + Temple + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\n" +
+            "call " + Temple + " TongLing.battle 2\ncall " + Temple + " TongLing.showChoose\nwait 2\ncall " + Temple + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("您還未選擇出戰生物！", o);
+        Assert.DoesNotContain("TongLing/tlBattle", o);
+    }
 }

@@ -2,6 +2,7 @@
 // under actions/, named after the URL's path (index.php/Controller/action -> actions/Controller/action.json),
 // in the shape the client's handler reads. "{{field}}" in a file is replaced by that field of the request.
 // Any other URL is a download: actions/<host>/<path>, sent as it is.
+// "action.after-other.json" answers the first "action" posted after "other" instead (a room's poll after "ready").
 // An optional action.headers file holds response headers, one "Name: value" a line.
 // An action with no file is answered as an HTTP error, so the client shows its own failure message.
 using System;
@@ -42,6 +43,14 @@ namespace GameServer
             Log.Add(method + " " + action + " " + string.Join("&", fields.Where(kv => kv.Key != "sign" && kv.Key != "signId").Select(kv => kv.Key + "=" + kv.Value)));
             string name = action + (i >= 0 ? ".json" : "");
             string file = Overlay != null && File.Exists(Path.Combine(Overlay, name)) ? Path.Combine(Overlay, name) : Path.Combine(Root, name);
+            // "<action>.after-<other>.json": the answer to the first <action> posted after <other>, e.g. a room's poll after "ready"
+            for (int k = Log.Count - 2; k >= 0 && i >= 0; k--)
+            {
+                string other = Log[k].Split(' ')[1], after = action + ".after-" + other.Substring(other.LastIndexOf('/') + 1) + ".json";
+                if (other == action) break;
+                string af = Overlay != null && File.Exists(Path.Combine(Overlay, after)) ? Path.Combine(Overlay, after) : Path.Combine(Root, after);
+                if (File.Exists(af)) { file = af; break; }
+            }
             if (action == "" || !File.Exists(file))
                 return new Response { Status = 404, Reason = "Not Found" };
             if (i < 0) return new Response { Status = 200, Reason = "OK", Body = File.ReadAllBytes(file) };
