@@ -417,4 +417,37 @@ public class ArenaTribeTests
         Assert.Contains("您還未選擇出戰生物！", o);
         Assert.DoesNotContain("TongLing/tlBattle", o);
     }
+
+    const string Legion = "Window/dialog/legion";
+
+    [Fact]
+    public void I9_LegionCreateRoomLineUpReadyMapTargetAndPolledFight()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Legion + " OldLegion\nwait 5\nshow " + Legion + "/seleltRoomParent\ncall " + Legion + " OldLegion.createJT\nwait 5\n" +
+            "call " + Legion + " OldLegion.battle 1\ncall " + Legion + " OldLegion.showChoose\nwait 2\nclick " + Legion + "/selectMo(Clone)/seleParent/seleItem(Clone)/modelButtn\n" +
+            "call " + Legion + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\ncall " + Legion + " OldLegion.ready\nwait 130\n" +
+            "call " + Legion + " OldLegion.openMap\nwait 5\nshow " + Legion + "/roomGm/monMap\nclick " + Legion + "/roomGm/monMap/mapContent/monBtn(Clone)\nwait 200\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("seletRoomTtem(Clone)/name: 小明的軍團", o);
+        Assert.Contains("legion/roomTitle: 魔谷勇者", o);
+        Assert.Contains("legion/leftCountTxt: 剩余獎勵次數:3", o);
+        Assert.Contains("RoomContent_0/name: [10]魔谷勇者", o);
+        Assert.Contains("RoomContent_1/name: [12]小明", o);
+        Assert.Contains("legion/readyText: 已準備", o);
+        Assert.Contains("RoomContent_0/des: <size=30>(攻擊+10%)</size>", o);
+        Assert.Contains("monBtn(Clone) [button]: 狼人首領<color=yellow>(2星)</color>", o);
+        Assert.Contains("隊長選定目標,即將開始戰斗!", o);
+        Assert.Contains("JunTuan/jtReLoad: {\"state\": \"3\"", o);
+        Assert.Contains("MainCameraUM/jinBi: 5350", o);
+    }
+
+    [Fact]
+    public void I9_LegionMapTargetIsForTheLeaderOnly()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Legion + " OldLegion\nwait 5\nclick " + Legion + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\n" +
+            "call " + Legion + " OldLegion.openMap\nwait 5\nclick " + Legion + "/roomGm/monMap/mapContent/monBtn(Clone)\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("legion/roomTitle: 小明", o);
+        Assert.Contains("你不是隊長,無法進行該操作!", o);
+        Assert.DoesNotContain("JunTuan/goJTPK", o);
+    }
 }

@@ -41,6 +41,7 @@ public static class Program
     static readonly Dictionary<string, string> FieldPaths = new Dictionary<string, string>
     {
         { "InBuLuo.buLuoInfoTxt", "dg/buLuoInfo/buLuoInfoTxt" },
+        { "OldLegion.monMap", "roomGm/monMap" },
     };
 
     public static int Main(string[] args)
