@@ -450,4 +450,37 @@ public class ArenaTribeTests
         Assert.Contains("你不是隊長,無法進行該操作!", o);
         Assert.DoesNotContain("JunTuan/goJTPK", o);
     }
+
+    const string War = "Window/dialog/banpai";
+
+    [Fact]
+    public void J5_TribeWarCreateRoomLineUpReadyMapChallengeAndPolledFight()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + War + " FightOfFaction\nwait 5\ncall " + War + " FightOfFaction.selectRoom\nwait 5\nshow " + War + "/seleltRoomParent\n" +
+            "call " + War + " FightOfFaction.createRoom\nwait 5\ncall " + War + " FightOfFaction.battle 1\ncall " + War + " FightOfFaction.showChoose\nwait 2\n" +
+            "click " + War + "/selectMo(Clone)/seleParent/seleItem(Clone)/modelButtn\ncall " + War + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "call " + War + " FightOfFaction.ready\nwait 130\ncall " + War + " FightOfFaction.OpenMap\nwait 5\nshow " + War + "/facMap\n" +
+            "click " + War + "/facMap/mapContent/facMonBtn(Clone)\nwait 300\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("seletRoomTtem(Clone)/name: 小明", o);
+        Assert.Contains("banpai/roomTxt: 魔谷勇者", o);
+        Assert.Contains("banpai/bljf: 120", o);
+        Assert.Contains("banpai/blzyText: 3000", o);
+        Assert.Contains("RoomContent_1/name: [12]小明", o);
+        Assert.Contains("banpai/readyText: 已準備", o);
+        Assert.Contains("facMonBtn(Clone) [button]: 火焰部落(小酋長)\\n<color=yellow>(3人隊伍)</color>", o);
+        Assert.Contains("banpai/daoshijiText: 已向火焰部落發起挑戰", o);
+        Assert.Contains("banpai/daoshijiText: 即將開始戰斗!", o);
+    }
+
+    [Fact]
+    public void J5_TribeWarChallengeIsForTheLeaderOnly()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + War + " FightOfFaction\nwait 5\ncall " + War + " FightOfFaction.selectRoom\nwait 5\n" +
+            "click " + War + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + War + " FightOfFaction.OpenMap\nwait 5\n" +
+            "click " + War + "/facMap/mapContent/facMonBtn(Clone)\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("banpai/roomTxt: 小明", o);
+        Assert.Contains("你不是隊長,無法進行該操作!", o);
+        Assert.DoesNotContain("FactionFight/goBlPK", o);
+    }
 }

@@ -182,6 +182,14 @@ namespace UnityEngine
         }
 
         // ---------- inspector references ----------
+        /// <summary>A game component that an object above already carries: a placeholder asked for it is a part of that panel, not another one.</summary>
+        internal static bool HeldAbove(GameObject g, Type t)
+        {
+            if (!IsProject(t)) return false;
+            for (Transform p = g.transform.parent; p != null; p = p.parent)
+                if (p.gameObject.components.Any(c => !c.destroyed && t.IsInstanceOfType(c))) return true;
+            return false;
+        }
         static bool IsProject(Type t) { return t.Assembly != typeof(Engine).Assembly && typeof(MonoBehaviour).IsAssignableFrom(t); }
 
         static IEnumerable<FieldInfo> Fields(Type t)

@@ -124,7 +124,7 @@ namespace UnityEngine
         public Component GetComponent(Type t)
         {
             foreach (Component c in components) if (!c.destroyed && t.IsInstanceOfType(c)) return c;
-            if (placeholder && Engine.CanAdd(t)) return AddComponent(t);
+            if (placeholder && Engine.CanAdd(t) && !Engine.HeldAbove(this, t)) return AddComponent(t);
             return null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
