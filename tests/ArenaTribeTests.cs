@@ -100,7 +100,7 @@ public class ArenaTribeTests
     }
 
     const string OpenTribe = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/buluo\n";
-    const string NotBl = "Window/dialog/buluo(Clone)/notBuluo";
+    const string NotBl = "Window/dialog/buluo(Clone)/bg/notBuluo";
 
     [Fact]
     public void J1_TribeListApplyAndCreate()
@@ -127,7 +127,7 @@ public class ArenaTribeTests
         Assert.DoesNotContain("Option/createBl", o);
     }
 
-    const string InBl = "Window/dialog/buluo(Clone)/inbuluo";
+    const string InBl = "Window/dialog/buluo(Clone)/bg/inbuluo";
 
     [Fact]
     public void J2_TribePanelInfoMembersDonateShopApplicationsRaidsWagesNotice()
@@ -139,7 +139,7 @@ public class ArenaTribeTests
             "call " + InBl + " InBuLuo.click 4\nwait 5\nclick " + InBl + "/addItemParent/shenQingItem(Clone)[1]\ncall " + InBl + " InBuLuo.optShenQing 1\nwait 5\n" +
             "call " + InBl + " InBuLuo.click 5\nwait 5\nshow " + InBl + "/qiangduoItemParent\n" +
             "call " + InBl + " InBuLuo.lqxsOk\nwait 5\n" +
-            "call " + InBl + " InBuLuo.bianJiNotice\ntype Window/dialog/buluo(Clone)/nociteUI/notice/InputField 明天集合\ncall " + InBl + " InBuLuo.tiJiaoNotice\nwait 5\nquit\n", overlay: "IJ");
+            "call " + InBl + " InBuLuo.bianJiNotice\ntype Window/dialog/buluo(Clone)/bg/nociteUI/notice/InputField 明天集合\ncall " + InBl + " InBuLuo.tiJiaoNotice\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("buLuoInfoTxt: 部落：龍之谷\\n酋長:魔谷勇者\\n種族:龍族\\n等級:3(120/500)\\n成員數量:2/60\\n當前加成：經驗+2\\n資源:3000", o);
         Assert.Contains("nociteUI/notice: 今晚八點部落戰", o);
@@ -451,35 +451,37 @@ public class ArenaTribeTests
         Assert.DoesNotContain("JunTuan/goJTPK", o);
     }
 
-    const string War = "Window/dialog/banpai";
+    const string War = "Window/dialog/banpaiFight(Clone)";
+    const string OpenWar = OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.click 6\nwait 5\n";
 
     [Fact]
     public void J5_TribeWarCreateRoomLineUpReadyMapChallengeAndPolledFight()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + War + " FightOfFaction\nwait 5\ncall " + War + " FightOfFaction.selectRoom\nwait 5\nshow " + War + "/seleltRoomParent\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenWar + "call " + War + " FightOfFaction.selectRoom\nwait 5\nshow " + War + "/seleltRoomParent\n" +
             "call " + War + " FightOfFaction.createRoom\nwait 5\ncall " + War + " FightOfFaction.battle 1\ncall " + War + " FightOfFaction.showChoose\nwait 2\n" +
             "click " + War + "/selectMo(Clone)/seleParent/seleItem(Clone)/modelButtn\ncall " + War + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
             "call " + War + " FightOfFaction.ready\nwait 130\ncall " + War + " FightOfFaction.OpenMap\nwait 5\nshow " + War + "/facMap\n" +
             "click " + War + "/facMap/mapContent/facMonBtn(Clone)\nwait 300\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("seletRoomTtem(Clone)/name: 小明", o);
-        Assert.Contains("banpai/roomTxt: 魔谷勇者", o);
-        Assert.Contains("banpai/bljf: 120", o);
-        Assert.Contains("banpai/blzyText: 3000", o);
+        Assert.Contains("banpaiFight(Clone)/buluoNameText: 龍之谷", o);
+        Assert.Contains("banpaiFight(Clone)/roomTxt: 魔谷勇者", o);
+        Assert.Contains("banpaiFight(Clone)/bljf: 120", o);
+        Assert.Contains("banpaiFight(Clone)/blzyText: 3000", o);
         Assert.Contains("RoomContent_1/name: [12]小明", o);
-        Assert.Contains("banpai/readyText: 已準備", o);
+        Assert.Contains("banpaiFight(Clone)/readyText: 已準備", o);
         Assert.Contains("facMonBtn(Clone) [button]: 火焰部落(小酋長)\\n<color=yellow>(3人隊伍)</color>", o);
-        Assert.Contains("banpai/daoshijiText: 已向火焰部落發起挑戰", o);
-        Assert.Contains("banpai/daoshijiText: 即將開始戰斗!", o);
+        Assert.Contains("banpaiFight(Clone)/daoshijiText: 已向火焰部落發起挑戰", o);
+        Assert.Contains("banpaiFight(Clone)/daoshijiText: 即將開始戰斗!", o);
     }
 
     [Fact]
     public void J5_TribeWarChallengeIsForTheLeaderOnly()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + War + " FightOfFaction\nwait 5\ncall " + War + " FightOfFaction.selectRoom\nwait 5\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenWar + "call " + War + " FightOfFaction.selectRoom\nwait 5\n" +
             "click " + War + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + War + " FightOfFaction.OpenMap\nwait 5\n" +
             "click " + War + "/facMap/mapContent/facMonBtn(Clone)\nwait 2\nquit\n", overlay: "IJ");
-        Assert.Contains("banpai/roomTxt: 小明", o);
+        Assert.Contains("banpaiFight(Clone)/roomTxt: 小明", o);
         Assert.Contains("你不是隊長,無法進行該操作!", o);
         Assert.DoesNotContain("FactionFight/goBlPK", o);
     }

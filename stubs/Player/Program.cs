@@ -35,6 +35,7 @@ public static class Program
         { "dialog/buluo", new[] { "BuLuo" } },
         { "dialog/DanTiao", new[] { "DanTiao" } },
         { "dialog/buluoboss", new[] { "TribalPeriphery" } },
+        { "dialog/banpaiFight", new[] { "FightOfFaction" } },
     };
 
     /// <summary>Inspector fields whose object the scene holds deeper down, where the code reads its parents: "Type.field" → path under the component's object.</summary>
@@ -42,6 +43,8 @@ public static class Program
     {
         { "InBuLuo.buLuoInfoTxt", "dg/buLuoInfo/buLuoInfoTxt" },
         { "OldLegion.monMap", "roomGm/monMap" },
+        { "BuLuo.inbuluo", "bg/inbuluo" },
+        { "BuLuo.notBuluo", "bg/notBuluo" },
     };
 
     public static int Main(string[] args)
