@@ -407,6 +407,10 @@ public class ArenaTribeTests
         Assert.Contains("MainCameraUM/jinBi: 5300", o);
         Assert.Contains("你打開終極寶箱獲得:生命藥水", o);
         Assert.Contains("已退出房間", o);
+        string c = PlayerRun.Run(PlayerRun.Login + "add " + Temple + " TongLing\nwait 5\ncall " + Temple + " TongLing.createTl 2\nwait 5\nquit\n", overlay: "IJ");
+        Assert.Contains("tongling/roomTitle: 當前第1關(困難)", c);
+        Assert.Contains("tongling/roomOwner: 魔谷勇者", c);
+        Assert.Contains("tongling/leftCountTxt: 剩余獎勵次數:3", c);
     }
 
     [Fact]
