@@ -72,6 +72,11 @@ public static class Program
         { "Game/MonsterFight/enemyPre5", new[] { "MAcceEnemy" } },
         { "dialog/jiaoPei", new[] { "JiaoPei" } },
         { "dialog/MoGongLv", new[] { "MonGongLve" } },
+        { "dialog/defendUI", new[] { "JjDefend" } },
+        { "dialog/buluo", new[] { "BuLuo" } },
+        { "dialog/DanTiao", new[] { "DanTiao" } },
+        { "dialog/buluoboss", new[] { "TribalPeriphery" } },
+        { "dialog/banpaiFight", new[] { "FightOfFaction" } },
     };
 
     /// <summary>Inspector lists of objects that the code starts as an empty list, and how many the scene holds.</summary>
@@ -79,6 +84,15 @@ public static class Program
     {
         { "ChatGetMessage.btns", 5 },
         { "AddFriend.tJFriends", 4 },
+    };
+
+    /// <summary>Inspector fields whose object the scene holds deeper down, where the code reads its parents: "Type.field" → path under the component's object.</summary>
+    static readonly Dictionary<string, string> FieldPaths = new Dictionary<string, string>
+    {
+        { "InBuLuo.buLuoInfoTxt", "dg/buLuoInfo/buLuoInfoTxt" },
+        { "OldLegion.monMap", "roomGm/monMap" },
+        { "BuLuo.inbuluo", "bg/inbuluo" },
+        { "BuLuo.notBuluo", "bg/notBuluo" },
     };
 
     public static int Main(string[] args)
@@ -97,6 +111,7 @@ public static class Program
         Engine.ArrayFields["PkPostion.pkMonsters"] = Enumerable.Range(1, 9).Select(i => i + "/btn").ToArray();
         Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
         Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };
+        foreach (var kv in FieldPaths) Engine.FieldPaths[kv.Key] = kv.Value;
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();

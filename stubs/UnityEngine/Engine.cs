@@ -189,6 +189,14 @@ namespace UnityEngine
         public static void BeginScene() { deferred = new List<Component>(); }
         public static void EndScene() { List<Component> l = deferred; deferred = null; foreach (Component c in l) Fill(c); }
 
+        /// <summary>A game component that an object above already carries: a placeholder asked for it is a part of that panel, not another one.</summary>
+        internal static bool HeldAbove(GameObject g, Type t)
+        {
+            if (!IsProject(t)) return false;
+            for (Transform p = g.transform.parent; p != null; p = p.parent)
+                if (p.gameObject.components.Any(c => !c.destroyed && t.IsInstanceOfType(c))) return true;
+            return false;
+        }
         static bool IsProject(Type t) { return t.Assembly != typeof(Engine).Assembly && typeof(MonoBehaviour).IsAssignableFrom(t); }
 
         static IEnumerable<FieldInfo> Fields(Type t)
@@ -260,7 +268,7 @@ namespace UnityEngine
         static object Live(Type t, string name, Component owner, bool reuse = true)
         {
             Transform own = reuse ? owner.transform.children.FirstOrDefault(ch => ch.go.name == name && !ch.go.destroyed) : null;   // a child the scene holds under that name
-            if (t == typeof(GameObject)) return (own ?? MakePlaceholder(name, owner.transform)).gameObject;
+            if (t == typeof(GameObject)) return (own ?? Place(name, owner)).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
                 if (own != null && (CanAdd(t) || typeof(Transform).IsAssignableFrom(t))) return own.gameObject.GetComponent(t) ?? own.gameObject.AddComponent(t);
@@ -271,7 +279,7 @@ namespace UnityEngine
                     if (found != null) return found;
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
-                Transform child = MakePlaceholder(name, owner.transform);
+                Transform child = Place(name, owner);
                 if (IsProject(t)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
                 return child.gameObject.GetComponent(t);
             }
@@ -279,6 +287,13 @@ namespace UnityEngine
             var o = (Object)Activator.CreateInstance(t);
             o.name = name;
             return o;
+        }
+
+        /// <summary>Where a field's object sits under its component's object, by "Type.field", when the code reads its parents: a path like "dg/buLuoInfo/buLuoInfoTxt".</summary>
+        public static readonly Dictionary<string, string> FieldPaths = new Dictionary<string, string>();
+        static Transform Place(string name, Component owner)
+        {
+            return FieldPaths.TryGetValue(owner.GetType().Name + "." + name, out string path) ? FindChild(owner.transform, path, true) : MakePlaceholder(name, owner.transform);
         }
 
         public static Transform MakePlaceholder(string name, Transform parent)

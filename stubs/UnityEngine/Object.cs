@@ -110,7 +110,7 @@ namespace UnityEngine
         public Component GetComponent(Type t)
         {
             foreach (Component c in components) if (!c.destroyed && t.IsInstanceOfType(c)) return c;
-            if (placeholder && Engine.CanAdd(t)) return AddComponent(t);
+            if (placeholder && Engine.CanAdd(t) && !Engine.HeldAbove(this, t)) return AddComponent(t);
             return null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
@@ -134,7 +134,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject go;
-        public GameObject gameObject { get { return go; } }
+        public GameObject gameObject { get { if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it."); return go; } }
         public Transform transform { get { return go?.transform; } }
         public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
@@ -313,4 +313,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.All)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
+    /// <summary>Unity's error for a member read on an object that was destroyed.</summary>
+    public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
 }

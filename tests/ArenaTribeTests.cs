@@ -1,0 +1,492 @@
+using Xunit;
+
+/// <summary>Section I (arena, ranking, co-op) and J (tribe), from the player's start. Overlay "IJ" logs in at adventure level 40.</summary>
+public class ArenaTribeTests
+{
+    const string OpenPaiHang = "add Window/tools OpenTools\n" +
+        "call MainCameraUM UIUtilManager.setActiveForAnim Window/tools/paihangGm False 0 False False\nwait 10\n" +
+        "add Window/tools/paihangGm PaiHangBang\n" +
+        "add Window/tools/paihangGm/scondBtParent/b0 Button\nadd Window/tools/paihangGm/scondBtParent/b1 Button\n" +
+        "add Window/tools/paihangGm/scondBtParent/b2 Button\nadd Window/tools/paihangGm/scondBtParent/b3 Button\n" +
+        "add Window/tools/paihangGm/scondBtParent/b4 Button\nadd Window/tools/paihangGm/scondBtParent/b5 Button\n" +
+        "add Window/tools/paihangGm/scondBtParent/b6 Button\n";
+
+    [Fact]
+    public void I4_LeaderboardOpensTwiceAndSwitchesToTribes()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenPaiHang + "call Window/tools OpenTools.openPaiHang\nwait 5\n" +
+            "call MainCameraUM UIUtilManager.setActiveForAnim Window/tools/paihangGm False 0 False False\nwait 10\n" +
+            "call Window/tools OpenTools.openPaiHang\nwait 5\nclick Window/tools/paihangGm/firstLeftBts1\nwait 3\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("paihangGm/itemParent/item(Clone)/val2: 小明", o);
+        Assert.Contains("paihangGm/titleTxt: 部落", o);
+        Assert.Contains("paihangGm/t1: 建設度", o);
+        Assert.Contains("scondBtParent/leftBtItem(Clone)/Text: 部落戰爭", o);
+    }
+
+    [Fact]
+    public void I4_LeaderboardNeedsAdventureLevel15()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add Window/tools OpenTools\ncall Window/tools OpenTools.openPaiHang\nwait 5\nquit\n");
+        Assert.Contains("冒險等級到15級，才可以查看排行數據", o);
+        Assert.DoesNotContain("getPaiHangData", o);
+    }
+
+    const string OpenArena = "add Window/dialog/jingjichang JinJiChang\nwait 5\n";
+    const string Defend = "Window/dialog/defendUI(Clone)";
+
+    [Fact]
+    public void I1_ArenaFightShopAndDefenceLineUp()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenArena +
+            "click Window/dialog/jingjichang/tiaoZhanParent/tiaoZhanParent_4/headBt\nwait 5\n" +
+            "call Window/dialog/jingjichang JinJiChang.openShop\nwait 5\n" +
+            "click Window/dialog/jiFenShop(Clone)/shopItemParent/shopItem(Clone)\nwait 5\nclick Window/dialog/jiFenShop(Clone)/exchangeBt\nwait 5\n" +
+            "call Window/dialog/jingjichang JinJiChang.showDefendUI Window/dialog\nwait 5\n" +
+            "call " + Defend + " JjDefend.battle 2\ncall " + Defend + " JjDefend.showChoose\nwait 5\n" +
+            "click " + Defend + "/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\ncall " + Defend + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("tiaoZhanParent_4/nameTxt: 小明", o);
+        Assert.Contains("jingjichang/pkCount: 本日剩余挑戰次數：4", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.Contains("jiFenShop(Clone)/exchangeIntegral: 消耗50魔票", o);
+        Assert.Contains("jiFenShop(Clone)/keYonJiFenTxt: 可用魔票:70", o);
+        Assert.Contains("wpGmItem(Clone)/name: 鐵劍", o);
+        Assert.Contains("selectRoomParent_0/name: <10>火龍", o);
+        Assert.Contains("zfText: 鋒矢陣", o);
+        Assert.Contains("selectRoomParent_1/name: <8>石巨人", o);
+    }
+
+    [Fact]
+    public void I1_ArenaChecksLevelEmptySlotAndNoMonsterChosen()
+    {
+        string low = PlayerRun.Run(PlayerRun.Login + OpenArena + "quit\n");
+        Assert.Contains("冒險通過18關后開啟競技場！", low);
+        Assert.DoesNotContain("getJinJiChangInfo", low);
+        string o = PlayerRun.Run(PlayerRun.Login + OpenArena + "call Window/dialog/jingjichang JinJiChang.showDefendUI Window/dialog\nwait 5\n" +
+            "call " + Defend + " JjDefend.battle 3\ncall " + Defend + " JjDefend.downBattleEnter\nwait 2\n" +
+            "call " + Defend + " JjDefend.showChoose\nwait 2\ncall " + Defend + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("該位置沒有生物!", o);
+        Assert.Contains("您還未選擇出戰生物！", o);
+        Assert.DoesNotContain("PkInfo/downBattle", o);
+        Assert.DoesNotContain("PkInfo/defendBattle", o);
+    }
+
+    const string Tower = "Window/dialog/qianceng";
+
+    [Fact]
+    public void I6_TowerChampionQuickFightAndPrize()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Tower + " QianChengTa\nwait 5\ncall " + Tower + " QianChengTa.modelClick\nwait 3\n" +
+            "click " + Tower + "/selectMo(Clone)/seleParent/modelInfo(Clone)[1]/modelButtn\ncall " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "call " + Tower + " QianChengTa.pkGo True\nwait 5\ncall " + Tower + " QianChengTa.getJiangLi\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("qianceng/infoTxt: 當前關卡:7\\n當前獎金:1400\\n最高記錄:12", o);
+        Assert.Contains("qianceng/shengyuTxt: 今日剩余次數:3", o);
+        Assert.Contains("QianCengTa/topMonsterForQianCeng", o);
+        Assert.Contains("dialogisOK/titleTxt: 挑戰成功！獎金+200;生命藥水×2", o);
+        Assert.Contains("MainCameraUM/jinBi: 6400", o);
+    }
+
+    [Fact]
+    public void I6_TowerAutoFightNeedsFoodChain30AndAChampion()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Tower + " QianChengTa\nwait 5\ncall " + Tower + " QianChengTa.AutomaticPk\nwait 2\n" +
+            "call " + Tower + " QianChengTa.modelClick\nwait 2\ncall " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n");
+        Assert.Contains("要使用自動挑戰需要食物鏈30級", o);
+        Assert.Contains("您還未選擇出戰生物！", o);
+        Assert.DoesNotContain("QianCengTa/qianCengPk", o);
+        Assert.DoesNotContain("QianCengTa/topMonsterForQianCeng", o);
+    }
+
+    const string OpenTribe = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/buluo\n";
+    const string NotBl = "Window/dialog/buluo(Clone)/bg/notBuluo";
+
+    [Fact]
+    public void J1_TribeListApplyAndCreate()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + NotBl + " NotBuluo\nwait 5\nshow " + NotBl + "/itemParent\n" +
+            "click " + NotBl + "/itemParent/item(Clone)[1]/val3\nwait 5\n" +
+            "type " + NotBl + "/blNameTxt 我的部落\nadd " + NotBl + "/zhongzu/shouren Button\n" +
+            "call " + NotBl + " NotBuluo.zhongzuClick " + NotBl + "/zhongzu/shouren\ncall " + NotBl + " NotBuluo.createBl\nwait 5\nquit\n");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("item(Clone)/mingci: 龍族", o);
+        Assert.Contains("item(Clone)/val1: 巨岩堡", o);
+        Assert.Contains("申請已發送，請等待審核", o);
+        Assert.Contains("部落創建成功", o);
+        Assert.Contains("MainCameraUM/zuanShi: 20", o);
+    }
+
+    [Fact]
+    public void J1_CreateTribeNeedsANameAndARace()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + NotBl + " NotBuluo\nwait 5\ncall " + NotBl + " NotBuluo.createBl\n" +
+            "type " + NotBl + "/blNameTxt 我的部落\ncall " + NotBl + " NotBuluo.createBl\nwait 2\nquit\n");
+        Assert.Contains("部落的名字應該大于1個字符小于6位", o);
+        Assert.Contains("請選擇你部落的種族", o);
+        Assert.DoesNotContain("Option/createBl", o);
+    }
+
+    const string InBl = "Window/dialog/buluo(Clone)/bg/inbuluo";
+
+    [Fact]
+    public void J2_TribePanelInfoMembersDonateShopApplicationsRaidsWagesNotice()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 1\nwait 5\nshow " + InBl + "/itemParent\nclick " + InBl + "/itemParent/item(Clone)[1]\ncall " + InBl + " InBuLuo.tiChuBuLuo\nwait 5\n" +
+            "call " + InBl + " InBuLuo.jianShe 1\ncall " + InBl + " InBuLuo.goJianShe longzu\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 3\nwait 3\ncall " + InBl + " InBuLuo.buyGoods 2\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 4\nwait 5\nclick " + InBl + "/addItemParent/shenQingItem(Clone)[1]\ncall " + InBl + " InBuLuo.optShenQing 1\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 5\nwait 5\nshow " + InBl + "/qiangduoItemParent\n" +
+            "call " + InBl + " InBuLuo.lqxsOk\nwait 5\n" +
+            "call " + InBl + " InBuLuo.bianJiNotice\ntype Window/dialog/buluo(Clone)/bg/nociteUI/notice/InputField 明天集合\ncall " + InBl + " InBuLuo.tiJiaoNotice\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("buLuoInfoTxt: 部落：龍之谷\\n酋長:魔谷勇者\\n種族:龍族\\n等級:3(120/500)\\n成員數量:2/60\\n當前加成：經驗+2\\n資源:3000", o);
+        Assert.Contains("nociteUI/notice: 今晚八點部落戰", o);
+        Assert.Contains("item(Clone)/val2: 酋長", o);
+        Assert.Contains("inbuluo/zhuChuText: 小明", o);
+        Assert.Contains("已將該成員踢出部落", o);
+        Assert.Contains("MainCameraUM/jinBi: 4000", o);
+        Assert.Contains("currentGongXianTxt: 當前可用貢獻度：<color=white>160</color>", o);
+        Assert.Contains("shenQingItemTitle: 阿強", o);
+        Assert.Contains("已同意加入", o);
+        Assert.Contains("qiangduoItem(Clone)/val1: 火焰部落", o);
+        Assert.Contains("MainCameraUM/jinBi: 5600", o);
+        Assert.Contains("nociteUI/notice: 明天集合", o);
+    }
+
+    [Fact]
+    public void J2_KickOrAcceptWithNoOneChosen()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.tiChuBuLuo\nwait 2\n" +
+            "call " + InBl + " InBuLuo.optShenQing 1\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("你還未選擇", o);
+        Assert.DoesNotContain("Option/tiChuBuLuo", o);
+        Assert.DoesNotContain("Option/optShenQing", o);
+    }
+
+    const string Rank = "Window/dialog/paiwei";
+
+    [Fact]
+    public void I2_RankedTierLineUpMatchAndTierReward()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Rank + " PaiWei\nwait 5\ncall " + Rank + " PaiWei.modelClick 2\nwait 3\n" +
+            "click " + Rank + "/selectMo(Clone)/seleParent/pa1(Clone)[1]/modelButtn\ncall " + Rank + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "call " + Rank + " PaiWei.piPei\nwait 60\ncall " + Rank + " PaiWei.lingQuJLClick\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("paiwei/duanWeiTxt: 當前段位:白銀3", o);
+        Assert.Contains("paiwei/lishiZuiGaoTxt: 歷史最高:黃金3", o);
+        Assert.Contains("paiwei/shengLvTxt: 勝率:75%", o);
+        Assert.Contains("JhActivitys/upPaiweMons", o);
+        Assert.Contains("MainCameraUM/jinBi: 5300", o);
+        Assert.Contains("MainCameraUM/zuanShi: 150", o);
+    }
+
+    [Fact]
+    public void I2_RankedLineUpNeedsAMonster()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Rank + " PaiWei\nwait 5\ncall " + Rank + " PaiWei.modelClick 1\nwait 3\n" +
+            "call " + Rank + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("您還未選擇出戰生物！", o);
+        Assert.DoesNotContain("JhActivitys/upPaiweMons", o);
+    }
+
+    const string Duel = "Window/dialog/DanTiao(Clone)";
+    const string OpenDuel = "add Window/richang RiChang\nwait 3\ncall MainCameraUM UIUtilManager.setParent Window/dialog\ncall Window/richang RiChang.opeDanTiao dialog/DanTiao\nwait 5\n";
+
+    [Fact]
+    public void I3_DuelInfoChampionAndFight()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenDuel + "call " + Duel + " DanTiao.modelClick\nwait 3\n" +
+            "click " + Duel + "/selectMo(Clone)/seleParent/modelInfo(Clone)[1]/modelButtn\ncall " + Duel + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "call " + Duel + " DanTiao.Fight\nwait 30\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("DanTiao(Clone)/shengyuTxt: 今日剩余:4(勝點:2)", o);
+        Assert.Contains("DanTiao(Clone)/zhongzuTxt: 今日種族:longzu", o);
+        Assert.Contains("JhActivitys/topMonsterForDanTiao", o);
+        Assert.Contains("JhActivitys/danTiaoPk", o);
+    }
+
+    [Fact]
+    public void I3_DuelNeedsFoodChain30()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenDuel + "quit\n");
+        Assert.Contains("開啟單挑之王，需要食物鏈達到30段哦！", o);
+        Assert.DoesNotContain("getDanTiaoZhiWangInfo", o);
+    }
+
+    const string Boss = "Window/dialog/ranshao";
+    /// <summary>The world boss panel as the scene holds it: closed, with its ten ranking lines; then opened.</summary>
+    static string OpenBoss()
+    {
+        string c = "add " + Boss + " Image\ncall MainCameraUM UIUtilManager.setActiveForAnim " + Boss + " False 0 False False\nwait 10\nadd " + Boss + " RanShaoJunTuan\n";
+        for (int i = 0; i < 10; i++) c += "add " + Boss + "/itemParent/p" + i + " Text\n";
+        return c + "call MainCameraUM UIUtilManager.setActiveForAnim " + Boss + " True 0 False False\nwait 5\n";
+    }
+
+    [Fact]
+    public void I7_WorldBossRankingAndAttack()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenBoss() + "call " + Boss + " RanShaoJunTuan.tzYanMo\nwait 100\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("itemParent/p1: <size=32><color=#FF8E00FF>2.</color></size>小紅  <color=#FB4848FF>31000</color>", o);
+        Assert.Contains("itemParent/p9: <size=32><color=#FF8E00FF>10.</color></size>  -", o);
+        Assert.Contains("ranshao/shengMing: 炎魔剩余生命值:880000", o);
+        Assert.Contains("ranshao/gjCount: 挑戰次數:3", o);
+        Assert.Contains("MainCameraUM/jinBi: 5400", o);
+    }
+
+    [Fact]
+    public void I7_WorldBossRefusedWhenNoAttacksLeft()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenBoss() + "call " + Boss + " RanShaoJunTuan.tzYanMo\nwait 5\nquit\n", overlay: "IJRefuse");
+        Assert.Contains("今日挑戰次數已用完，花費金幣增加次數", o);
+        Assert.Contains("MainCameraUM/jinBi: 4900", o);
+        Assert.Contains("ranshao/gjCount: 挑戰次數:1", o);
+    }
+
+    /// <summary>A panel as the scene holds it: closed, with the children its code counts; then opened.</summary>
+    static string OpenClosed(string path, string type, string children)
+    {
+        string c = "add " + path + " Image\ncall MainCameraUM UIUtilManager.setActiveForAnim " + path + " False 0 False False\nwait 10\nadd " + path + " " + type + "\n";
+        foreach (string ch in children.Split(' ')) c += "add " + path + "/" + ch + " Image\n";
+        return c + "call MainCameraUM UIUtilManager.setActiveForAnim " + path + " True 0 False False\nwait 5\n";
+    }
+    const string Kuafu = "Window/dialog/kuafu", Kof = "Window/dialog/kof";
+
+    [Fact]
+    public void I5_CrossServerTop5AndKofLineUpMatchAndLastFight()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Kuafu, "KuaFuZhan", "itemParent/t1 itemParent/t2 itemParent/t3") +
+            "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 10\nquit\n", overlay: "IJ") + PlayerRun.Run(PlayerRun.Login +
+            OpenClosed(Kof, "KofFifger", "RoomContent/r1 RoomContent/r2 RoomContent/r3") +
+            "call " + Kof + " KofFifger.modelClick 2\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\n" +
+            "call " + Kof + "/selectMo(Clone) CoMonSelectUI.okClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
+            "call " + Kof + " KofFifger.ClickMatch\nwait 200\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("kuafu/itemParent/t2/name: <color=#48FF00FF>二區</color>\\n阿強", o);
+        Assert.Contains("kuafu/shengDianTxt: <size=38>12</size>\\n勝點", o);
+        Assert.Contains("kuafu/ctTxt: 挑戰次數:5", o);
+        Assert.Contains("WorldSynPk/startWorldPk", o);
+        Assert.Contains("kof/RoomContent/r1/name: [10]火龍", o);
+        Assert.Contains("RemainingNumber: 剩余 3 次", o);
+        Assert.Contains("kof/RoomContent/r2/name: [8]石巨人", o);
+        Assert.Contains("匹配成功，對手：二區 阿強", o);
+        Assert.Contains("RemainingNumber: 剩余 2 次", o);
+    }
+
+    [Fact]
+    public void I5_CrossServerNeedsFoodChain45AndKofSlotsStayFilled()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Kuafu, "KuaFuZhan", "itemParent/t1") + "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 2\n" +
+            OpenClosed(Kof, "KofFifger", "RoomContent/r1 RoomContent/r2 RoomContent/r3") +
+            "call " + Kof + " KofFifger.modelClick 1\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\n" +
+            "call " + Kof + "/selectMo(Clone) CoMonSelectUI.okClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\nquit\n");
+        Assert.Contains("食物鏈45才可以參加榮耀的跨服戰！", o);
+        Assert.DoesNotContain("WorldSynPk/startWorldPk", o);
+        Assert.Contains("上陣完畢后不能更換生物，每日零點重置陣容", o);
+        Assert.DoesNotContain("Kof/kofBattle", o);
+    }
+
+    const string Escort = "Window/dialog/escort";
+
+    [Fact]
+    public void I10_EscortListStartRewardAndRob()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Escort + " Escort\nwait 5\nshow " + Escort + "/parentContent\n" +
+            "call " + Escort + " Escort.husong 2\nwait 3\ncall " + Escort + " Escort.getJiangLi\nwait 3\n" +
+            "click " + Escort + "/parentContent/item(Clone)[1]/model\nwait 60\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("item(Clone)/name: [12]小明", o);
+        Assert.Contains("escort/timeTxt: 您還未開始護送", o);
+        Assert.Contains("dialogisOK/titleTxt: 開始護送，60分鐘后可領取獎勵", o);
+        Assert.Contains("escort/timeTxt: 護送時間:0分鐘", o);
+        Assert.Contains("MainCameraUM/jinBi: 5800", o);
+        Assert.Contains("MainCameraUM/tiliTxt: 75/70", o);
+        Assert.Contains("MainCameraUM/jinBi: 5250", o);
+    }
+
+    [Fact]
+    public void I10_EscortRefusedWithoutGold()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Escort + " Escort\nwait 5\ncall " + Escort + " Escort.husong 3\nwait 3\nquit\n", overlay: "IJRefuse");
+        Assert.Contains("MainCameraUM/messageRect/txt: 金幣不足，無法護送", o);
+        Assert.DoesNotContain("護送時間", o);
+    }
+
+    const string Store = "Window/dialog/blck";
+
+    [Fact]
+    public void J3_TribeWarehouseViewGiveDestroy()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Store, "BlStore", "ckParent/c1 ckParent/c2 ckParent/c3").Replace("ckParent/c1 Image", "ckParent/c1 blckItem")
+            .Replace("ckParent/c2 Image", "ckParent/c2 blckItem").Replace("ckParent/c3 Image", "ckParent/c3 blckItem") +
+            "click " + Store + "/ckParent/c1/btn\nwait 5\ncall " + Store + " BlStore.showJlUI\nwait 5\n" +
+            "click " + Store + "/itemParent/item(Clone)[1]\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
+            "click " + Store + "/ckParent/c1/btn\nwait 5\ncall " + Store + " BlStore.destroy\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("blck/bInfo/_name: 鐵劍", o);
+        Assert.Contains("blck/bInfo/type: 類型:裝備", o);
+        Assert.Contains("blck/itemParent/item(Clone)/val1: 小明", o);
+        Assert.Contains("dialogisOK/titleTxt: 確定將<color=red>【鐵劍】</color>贈予<color=Yellow>小明</color>?", o);
+        Assert.Contains("贈送成功", o);
+        Assert.Contains("物品已銷毀", o);
+    }
+
+    [Fact]
+    public void J3_DestroyNeedsAnItemChosen()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Store, "BlStore", "ckParent/c1") + "call " + Store + " BlStore.destroy\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("請先選擇要銷毀的物品!", o);
+        Assert.DoesNotContain("destroyCkwp", o);
+    }
+
+    const string TribeBoss = InBl + "/buluoboss(Clone)";
+
+    [Fact]
+    public void J4_TribeBossInfoAttackAndClose()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.click 7\nwait 5\n" +
+            "call " + TribeBoss + " TribalPeriphery.tzBoss\nwait 30\ncall " + TribeBoss + " TribalPeriphery.close\nwait 3\nshow " + InBl + "\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("buluoboss(Clone)/shengMing: 當前生命值:45000", o);
+        Assert.Contains("buluoboss(Clone)/coldText: 可挑戰次數：1", o);
+        Assert.Contains("buluoboss(Clone)/ziYuanText: 3000", o);
+        Assert.Contains("Option/pkBlBoss", o);
+        Assert.DoesNotContain(TribeBoss + "/shengMing", o.Substring(o.LastIndexOf("> show")));
+    }
+
+    [Fact]
+    public void J4_TribeBossRefusedWhenAttacksUsed()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.click 7\nwait 5\n" +
+            "call " + TribeBoss + " TribalPeriphery.tzBoss\nwait 3\nquit\n", overlay: "IJRefuse");
+        Assert.Contains("MainCameraUM/messageRect/txt: 今日挑戰次數已用完", o);
+    }
+
+    const string Land = "Window/dialog/lingdi";
+
+    [Fact]
+    public void J6_TerritoryListOccupyAndReward()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Land + " LingDi\nwait 5\ncall " + Land + " LingDi.occupyLingDi 2\nwait 20\n" +
+            "call " + Land + " LingDi.getRewardClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("parentTf/parentTf_0: 小明", o);
+        Assert.Contains("parentTf/parentTf_2/shiwulian: 8", o);
+        Assert.Contains("lingdi/infoTxt: 區域:2區\\n今日剩余占領次數：3\\n你還未占領領地", o);
+        Assert.Contains("LingDi/occupyLingDi", o);
+        Assert.Contains("MainCameraUM/jinBi: 5600", o);
+        Assert.Contains("parentTf/parentTf_1: 【點擊占領】", o);
+    }
+
+    [Fact]
+    public void J6_OccupyRefusedWhenNoneLeft()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Land + " LingDi\nwait 5\ncall " + Land + " LingDi.occupyLingDi 2\nwait 5\nquit\n", overlay: "IJRefuse");
+        Assert.Contains("MainCameraUM/messageRect/txt: 今日占領次數已用完", o);
+    }
+
+    const string Temple = "Window/dialog/tongling";
+
+    [Fact]
+    public void I8_TempleJoinRoomLineUpReadyFightChestAndLeave()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Temple + " TongLing\nwait 5\nshow " + Temple + "/seleltRoomParent\n" +
+            "click " + Temple + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + Temple + " TongLing.battle 2\ncall " + Temple + " TongLing.showChoose\nwait 2\n" +
+            "click " + Temple + "/selectMo(Clone)/seleParent/seleItem(Clone)/modelButtn\ncall " + Temple + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "call " + Temple + " TongLing.ready\nwait 200\ncall " + Temple + " TongLing.openBaoXiang\nwait 5\ncall " + Temple + " TongLing.closeRoom\nwait 5\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("seletRoomTtem(Clone)/name: 小明的隊伍", o);
+        Assert.Contains("tongling/roomTitle: 當前第1關(普通)", o);
+        Assert.Contains("tongling/roomOwner: 小明", o);
+        Assert.Contains("selectRoomParent_0/name: [12]小明", o);
+        Assert.Contains("selectRoomParent_1/name: [10]魔谷勇者", o);
+        Assert.Contains("tongling/readyText: 已準備", o);
+        Assert.Contains("TongLing/tlReLoad: {\"state\": \"3\"", o);
+        Assert.Contains("MainCameraUM/jinBi: 5300", o);
+        Assert.Contains("你打開終極寶箱獲得:生命藥水", o);
+        Assert.Contains("已退出房間", o);
+        string c = PlayerRun.Run(PlayerRun.Login + "add " + Temple + " TongLing\nwait 5\ncall " + Temple + " TongLing.createTl 2\nwait 5\nquit\n", overlay: "IJ");
+        Assert.Contains("tongling/roomTitle: 當前第1關(困難)", c);
+        Assert.Contains("tongling/roomOwner: 魔谷勇者", c);
+        Assert.Contains("tongling/leftCountTxt: 剩余獎勵次數:3", c);
+    }
+
+    [Fact]
+    public void I8_TempleLineUpNeedsAMonster()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Temple + " TongLing\nwait 5\nclick " + Temple + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\n" +
+            "call " + Temple + " TongLing.battle 2\ncall " + Temple + " TongLing.showChoose\nwait 2\ncall " + Temple + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("您還未選擇出戰生物！", o);
+        Assert.DoesNotContain("TongLing/tlBattle", o);
+    }
+
+    const string Legion = "Window/dialog/legion";
+
+    [Fact]
+    public void I9_LegionCreateRoomLineUpReadyMapTargetAndPolledFight()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Legion + " OldLegion\nwait 5\nshow " + Legion + "/seleltRoomParent\ncall " + Legion + " OldLegion.createJT\nwait 5\n" +
+            "call " + Legion + " OldLegion.battle 1\ncall " + Legion + " OldLegion.showChoose\nwait 2\nclick " + Legion + "/selectMo(Clone)/seleParent/seleItem(Clone)/modelButtn\n" +
+            "call " + Legion + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\ncall " + Legion + " OldLegion.ready\nwait 130\n" +
+            "call " + Legion + " OldLegion.openMap\nwait 5\nshow " + Legion + "/roomGm/monMap\nclick " + Legion + "/roomGm/monMap/mapContent/monBtn(Clone)\nwait 200\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("seletRoomTtem(Clone)/name: 小明的軍團", o);
+        Assert.Contains("legion/roomTitle: 魔谷勇者", o);
+        Assert.Contains("legion/leftCountTxt: 剩余獎勵次數:3", o);
+        Assert.Contains("RoomContent_0/name: [10]魔谷勇者", o);
+        Assert.Contains("RoomContent_1/name: [12]小明", o);
+        Assert.Contains("legion/readyText: 已準備", o);
+        Assert.Contains("RoomContent_0/des: <size=30>(攻擊+10%)</size>", o);
+        Assert.Contains("monBtn(Clone) [button]: 狼人首領<color=yellow>(2星)</color>", o);
+        Assert.Contains("隊長選定目標,即將開始戰斗!", o);
+        Assert.Contains("JunTuan/jtReLoad: {\"state\": \"3\"", o);
+        Assert.Contains("MainCameraUM/jinBi: 5350", o);
+    }
+
+    [Fact]
+    public void I9_LegionMapTargetIsForTheLeaderOnly()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add " + Legion + " OldLegion\nwait 5\nclick " + Legion + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\n" +
+            "call " + Legion + " OldLegion.openMap\nwait 5\nclick " + Legion + "/roomGm/monMap/mapContent/monBtn(Clone)\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("legion/roomTitle: 小明", o);
+        Assert.Contains("你不是隊長,無法進行該操作!", o);
+        Assert.DoesNotContain("JunTuan/goJTPK", o);
+    }
+
+    const string War = "Window/dialog/banpaiFight(Clone)";
+    const string OpenWar = OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.click 6\nwait 5\n";
+
+    [Fact]
+    public void J5_TribeWarCreateRoomLineUpReadyMapChallengeAndPolledFight()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenWar + "call " + War + " FightOfFaction.selectRoom\nwait 5\nshow " + War + "/seleltRoomParent\n" +
+            "call " + War + " FightOfFaction.createRoom\nwait 5\ncall " + War + " FightOfFaction.battle 1\ncall " + War + " FightOfFaction.showChoose\nwait 2\n" +
+            "click " + War + "/selectMo(Clone)/seleParent/seleItem(Clone)/modelButtn\ncall " + War + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "call " + War + " FightOfFaction.ready\nwait 130\ncall " + War + " FightOfFaction.OpenMap\nwait 5\nshow " + War + "/facMap\n" +
+            "click " + War + "/facMap/mapContent/facMonBtn(Clone)\nwait 300\nquit\n", overlay: "IJ");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("seletRoomTtem(Clone)/name: 小明", o);
+        Assert.Contains("banpaiFight(Clone)/buluoNameText: 龍之谷", o);
+        Assert.Contains("banpaiFight(Clone)/roomTxt: 魔谷勇者", o);
+        Assert.Contains("banpaiFight(Clone)/bljf: 120", o);
+        Assert.Contains("banpaiFight(Clone)/blzyText: 3000", o);
+        Assert.Contains("RoomContent_1/name: [12]小明", o);
+        Assert.Contains("banpaiFight(Clone)/readyText: 已準備", o);
+        Assert.Contains("facMonBtn(Clone) [button]: 火焰部落(小酋長)\\n<color=yellow>(3人隊伍)</color>", o);
+        Assert.Contains("banpaiFight(Clone)/daoshijiText: 已向火焰部落發起挑戰", o);
+        Assert.Contains("banpaiFight(Clone)/daoshijiText: 即將開始戰斗!", o);
+    }
+
+    [Fact]
+    public void J5_TribeWarChallengeIsForTheLeaderOnly()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenWar + "call " + War + " FightOfFaction.selectRoom\nwait 5\n" +
+            "click " + War + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + War + " FightOfFaction.OpenMap\nwait 5\n" +
+            "click " + War + "/facMap/mapContent/facMonBtn(Clone)\nwait 2\nquit\n", overlay: "IJ");
+        Assert.Contains("banpaiFight(Clone)/roomTxt: 小明", o);
+        Assert.Contains("你不是隊長,無法進行該操作!", o);
+        Assert.DoesNotContain("FactionFight/goBlPK", o);
+    }
+}
