@@ -159,12 +159,12 @@ public class AccountTests
     [Fact]
     public void SmallAssistantTabsListWaysAndOpenTheirPanels()
     {
-        // a tab's toggle starts on (no scene sets it), so a tap turns it off and the next turns it on
+        // a tab's toggle starts off (as Unity's): the first tap turns it on and lists its ways, the second turns it off again
         string o = PlayerRun.Run(PlayerRun.Login + OpenAssistant + "show " + A + "/itemGrid\n"
             + "click " + A + "/itemGrid/itemPre(Clone)[5]/Button\nwait 30\nshow Window/dialog/Monsters\n"
             + OpenAssistant + "click " + A + "/togZhongZu\nclick " + A + "/togZhongZu\nwait 5\n"
             + "click " + A + "/TogList3\nclick " + A + "/TogList3\nwait 5\nshow " + A + "/itemGrid\n"
-            + "click " + A + "/itemGrid/itemPre(Clone)[1]/Button\nwait 30\nshow Window/dialog/jiYinTiQu(Clone)\nshow " + A + "\nquit\n");
+            + "click " + A + "/itemGrid/itemPre(Clone)[1]/Button\nwait 30\nshow Window/dialog/jiYinTiQu(Clone)\nshow " + A + "\nquit\n", overlay: "Adventure30");   // extraction opens from food chain 17
         Assert.Contains(A + "/itemGrid/itemPre(Clone)/Name: 挑戰冒險關卡升級", o);
         Assert.Contains(A + "/itemGrid/itemPre(Clone)/Name: 穿戴裝備", o);
         Assert.Contains("Model/content: 在右側物品欄選擇一件裝備，為你的生物裝上合適的裝備可以極大提升生物的戰斗屬性", o);

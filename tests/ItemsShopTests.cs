@@ -13,14 +13,14 @@ public class ItemsShopTests
         string o = PlayerRun.Run(PlayerRun.Login + Bag +
             "click " + Slot + "[2]\ncall Window/dialog/beibao Backpacks.dialogOkClick\n" +
             "type Window/dialog/beibao/useCtNumTxt 5\ncall Window/dialog/beibao Backpacks.dialogOkClickOk\n" +
-            "type Window/dialog/beibao/useCtNumTxt 1\ncall Window/dialog/beibao Backpacks.dialogOkClickOk\nwait 5\n" +
+            "type Window/dialog/beibao/useCtNumTxt 1\ncall Window/dialog/beibao Backpacks.dialogOkClickOk\nwait 5\nshow " + Slot + "[2]\n" +
             "click " + Slot + "[0]\ncall Window/dialog/beibao Backpacks.chushou\nwait 5\n" +
             "call Window/dialog/beibao Backpacks.sellOutAllForC\nquit\n");
         Assert.Contains("useCtTitle: 請設置要使用<color=yellow>體力藥水</color>的數量", o);
         Assert.Contains("你沒有這么多道具噢！", o);           // 5 asked, 3 owned
         Assert.Contains("useCtNumTxt: [input] 3", o);
         Assert.Contains("MainCameraUM/tiliTxt: 100/", o);
-        Assert.Contains("wupinItem(Clone)/wpNum: 2", o);     // one potion used
+        Assert.Contains("wupinItem(Clone)/wpNum: 2\n" + Slot + "/wpName: 體力藥水", o);     // one potion used (slots share a path: show the slot)
         Assert.Contains("desName: 生命藥水", o);
         Assert.Contains("MainCameraUM/jinBi: 5050", o);
         Assert.Contains("食物鏈30開啟該功能", o);            // level 10 < 30
@@ -119,7 +119,7 @@ public class ItemsShopTests
         string o = PlayerRun.Run(PlayerRun.Login + Store +
             "click " + CK + "/backPackParent/wupinItem(Clone)[3]\ntype " + CK + "/sDialog/inputNum 5\ncall " + CK + "/sDialog StoreDialog.okClick\nwait 10\n" +
             "click " + CK + "/backPackParent/wupinItem(Clone)[3]\ntype " + CK + "/sDialog/inputNum 2\ncall " + CK + "/sDialog StoreDialog.okClick\nwait 10\n" +
-            "click " + CK + "/cangKuParent/wupinItem(Clone)[0]\ncall " + CK + "/sDialog StoreDialog.okClick\nwait 10\n" +
+            "click " + CK + "/cangKuParent/wupinItem(Clone)[0]\ncall " + CK + "/sDialog StoreDialog.okClick\nwait 10\ncall " + CK + " StoreHouse.nextBackPack\n" +
             "call " + CK + " StoreHouse.nextCK 2\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
             "call " + CK + " StoreHouse.nextCK 3\nquit\n");
         Assert.Contains(CK + "/ckTitle: 物品倉庫", o);
@@ -129,6 +129,7 @@ public class ItemsShopTests
         Assert.Contains("存入成功", o);
         Assert.Contains(CK + "/sDialog/wpGold: 購價:200", o);           // 經驗藥水 from the warehouse
         Assert.Contains("取出成功", o);
+        Assert.Contains(CK + "/pageText: 2/2", o);                          // the bag holds two pages: the item taken out is on the last
         Assert.Contains(CK + "/backPackParent/wupinItem(Clone)/wpName: 經驗藥水", o);
         Assert.Contains("是否花費100鑽石解鎖下一個", o);
         Assert.Contains("MainCameraUM/zuanShi: 20", o);

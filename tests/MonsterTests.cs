@@ -189,7 +189,7 @@ public class MonsterTests
 
         o = PlayerRun.Run(PlayerRun.Login + OpenTraining + HangUp + "call " + JP + " JiaoPei.getBackSW\nwait 3\nquit\n", overlay: "Adventure30");
         Assert.Contains("已取回生物", o);
-        Assert.Contains(JP + "/bg/jiaopeitu/title: 空缺", o.Substring(o.LastIndexOf("已取回生物")));
+        Assert.Contains(JP + "/bg/jiaopeitu/title: 空缺", o.Substring(o.LastIndexOf("JiaoPei.getBackSW")));   // after the take-back (screen lines of one command come in scene order)
     }
 
     [Fact]
