@@ -67,7 +67,8 @@ public class AccountTests
         string o = PlayerRun.Run(PlayerRun.Login + MainWindow.Replace("quit\n", "call Window/hongBao(Clone) HongBaoJh.closeHb\nwait 30\nshow Window/hongBao(Clone)\nquit\n"));
         Assert.Contains("Window/ScenceWinowMain/huifuTiLiTxt: 體力恢復:00<color=green>:</color>40<color=green>:</color>00", o);
         Assert.Contains("Window/ScenceWinowMain/huifuTiLiTxt: 體力恢復:00<color=green>:</color>39<color=green>:</color>59", o);
-        Assert.Contains("scrollDialog/scrollText: <color=#00F4FFFF>小紅</color>:今天的世界首領誰要組隊？.\\n<color=#00F4FFFF>小明</color>:大家好", o);
+        // the two newest of getMessage: a shared monster shows its name, a long line is cut at 13 characters
+        Assert.Contains("scrollDialog/scrollText: <color=#00F4FFFF>小明</color>:【冰晶龍】\\n<color=#00F4FFFF>小紅</color>:有人一起打部落BOSS嗎？.", o);
         Assert.Contains("openServiceActivities(Clone)/infoPanel/Info: 開服七天每天登錄都有好禮！", o);
         Assert.Contains("[screen] Window/notify/notIfyTxt: 小紅發出了一個紅包，快來搶！", o);
         Assert.Contains("[screen] Window/hongBao(Clone)/zuanShiTxt: ×20", o);
@@ -161,12 +162,12 @@ public class AccountTests
     [Fact]
     public void SmallAssistantTabsListWaysAndOpenTheirPanels()
     {
-        // a tab's toggle starts on (no scene sets it), so a tap turns it off and the next turns it on
+        // a tab's toggle starts off (as Unity's): the first tap turns it on and lists its ways, the second turns it off again
         string o = PlayerRun.Run(PlayerRun.Login + OpenAssistant + "show " + A + "/itemGrid\n"
             + "click " + A + "/itemGrid/itemPre(Clone)[5]/Button\nwait 30\nshow Window/dialog/Monsters\n"
             + OpenAssistant + "click " + A + "/togZhongZu\nclick " + A + "/togZhongZu\nwait 5\n"
             + "click " + A + "/TogList3\nclick " + A + "/TogList3\nwait 5\nshow " + A + "/itemGrid\n"
-            + "click " + A + "/itemGrid/itemPre(Clone)[1]/Button\nwait 30\nshow Window/dialog/jiYinTiQu(Clone)\nshow " + A + "\nquit\n");
+            + "click " + A + "/itemGrid/itemPre(Clone)[1]/Button\nwait 30\nshow Window/dialog/jiYinTiQu(Clone)\nshow " + A + "\nquit\n", overlay: "Adventure30");   // extraction opens from food chain 17
         Assert.Contains(A + "/itemGrid/itemPre(Clone)/Name: 挑戰冒險關卡升級", o);
         Assert.Contains(A + "/itemGrid/itemPre(Clone)/Name: 穿戴裝備", o);
         Assert.Contains("Model/content: 在右側物品欄選擇一件裝備，為你的生物裝上合適的裝備可以極大提升生物的戰斗屬性", o);

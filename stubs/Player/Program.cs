@@ -22,10 +22,21 @@ public static class Program
         { "main", new[] {
             new[] { "Window/dialog/getMsg", "HttpGetMsg" },
             new[] { "MainCameraUM", "UIUtilManager" },
-            new[] { "MainCameraUM/newPlayerGuide" },
+            new[] { "MainCameraUM/newPlayerGuide", "NewPlayerGuide" },
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain/scrollDialog", "ScrollDialog" },
+            new[] { "Window/Chat!", "ChatGetMessage" },
+            new[] { "Window/firents!", "FirendsControls" },
+            new[] { "Window/firents/bg/selectFirendWindow!", "AddFriend" },
+            new[] { "Window/Chat/chatItemMe", "CharItem" },
+            new[] { "Window/Chat/chatItemOther", "CharItem" },
+            new[] { "Window/firents/firendItem", "FirendItem" },
+            new[] { "Window/firents/firendItParent/sysMsg", "Button" },
+            new[] { "Window/firents/firendSayItem", "CharItem" },
+            new[] { "Window/firents/meSayItem", "CharItem" },
+            new[] { "Window/dialog/userInfo!", "UserScript" },
+            new[] { "Window/PkEvent", "PKControl" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
             new[] { "MainCameraUM/PC" },
             new[] { "MainCameraUM/PC/MC" },
@@ -39,6 +50,10 @@ public static class Program
             new[] { "Window/dialog/huoyue/bg/heshuo/box3" }, new[] { "Window/dialog/huoyue/bg/heshuo/box4" },
             new[] { "Window/dialog/huoyue/guaJi!", "MZG_GuaJi" },
             new[] { "Window/dialog/huoyue!", "HuoYue" },
+            new[] { "Window/dialog/chongzhi!", "ChongZhi" },
+            new[] { "Window/dialog/dati!", "DaTi" },
+            new[] { "Window/dialog/kaoGu!", "KaoGu" },
+            new[] { "Window/dialog/TalentSystem!", "TalentSystem" },
         } },
     };
 
@@ -56,6 +71,45 @@ public static class Program
         { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
         { "dialog/assistant", new[] { "SmallAssistant" } },
         { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
+        { "dialog/chatSelectMos", new[] { "ChatSelectMos", "skParent/sk0", "skParent/sk1", "skParent/sk2", "skParent/sk3" } },
+        { "dialog/zhuangBeiXiLian", new[] { "XiLian" } },
+        { "dialog/jiYinTiQu", new[] { "imageGroup/i0", "imageGroup/i1", "imageGroup/i2", "imageGroup/i3", "imageGroup/i4", "imageGroup/i5", "imageGroup/i6", "imageGroup/i7", "imageGroup/i8", "imageGroup/i9", "Extract" } },
+        { "dialog/EquipsHandBook", new[] { "EquipsHandBook" } },
+        { "dialog/shouChong", new[] { "ShouChongGm" } },
+        { "Game/SnakeGame", new[] { "Snake_JoyStick", "SnakeGameCtrl" } },
+        { "Game/FlyGame", new[] { "FlyPlayerController" } },
+        { "Game/TankGame", new[] { "Eat_JoyStick", "TankGameCtrl" } },
+        { "Game/EatEnemy", new[] { "Eat_JoyStick", "Eat_Mananger" } },
+        { "Game/MonsterFight", new[] { "MEat_JoyStick", "MonsterGameCtrl" } },
+        { "Game/MonsterFight/enemyPre0", new[] { "MEnemyCtrl" } },
+        { "Game/MonsterFight/enemyPre1", new[] { "MCurveEnemy" } },
+        { "Game/MonsterFight/enemyPre2", new[] { "MFollowEnemy" } },
+        { "Game/MonsterFight/enemyPre3", new[] { "MShootEnemy" } },
+        { "Game/MonsterFight/enemyPre4", new[] { "MEnemyBoss" } },
+        { "Game/MonsterFight/enemyPre5", new[] { "MAcceEnemy" } },
+        { "dialog/jiaoPei", new[] { "JiaoPei" } },
+        { "dialog/MoGongLv", new[] { "MonGongLve" } },
+        { "dialog/defendUI", new[] { "JjDefend" } },
+        { "dialog/buluo", new[] { "BuLuo" } },
+        { "dialog/DanTiao", new[] { "DanTiao" } },
+        { "dialog/buluoboss", new[] { "TribalPeriphery" } },
+        { "dialog/banpaiFight", new[] { "FightOfFaction" } },
+    };
+
+    /// <summary>Inspector lists of objects that the code starts as an empty list, and how many the scene holds.</summary>
+    static readonly Dictionary<string, int> Lists = new Dictionary<string, int>
+    {
+        { "ChatGetMessage.btns", 5 },
+        { "AddFriend.tJFriends", 4 },
+    };
+
+    /// <summary>Inspector fields whose object the scene holds deeper down, where the code reads its parents: "Type.field" → path under the component's object.</summary>
+    static readonly Dictionary<string, string> FieldPaths = new Dictionary<string, string>
+    {
+        { "InBuLuo.buLuoInfoTxt", "dg/buLuoInfo/buLuoInfoTxt" },
+        { "OldLegion.monMap", "roomGm/monMap" },
+        { "BuLuo.inbuluo", "bg/inbuluo" },
+        { "BuLuo.notBuluo", "bg/notBuluo" },
     };
 
     /// <summary>Inspector fields of a project type that hold an item template (a prefab: open), by "Type.field".</summary>
@@ -81,6 +135,7 @@ public static class Program
     public static int Main(string[] args)
     {
         Console.OutputEncoding = System.Text.Encoding.UTF8;
+        foreach (var kv in Lists) Engine.ArraySizes[kv.Key] = kv.Value;
         Engine.ProjectType = n => Game.GetType(n);
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
         foreach (string f in EmptyLists) Engine.ArraySizes[f] = 0;
@@ -94,6 +149,15 @@ public static class Program
         Scenes["main"] = AdventurePanel().Concat(Scenes["main"]).ToArray();
         Engine.ArraySizes["SmallAssistant.TogList"] = 11;   // the small assistant's 11 tabs and its 14 icons
         Engine.ArraySizes["SmallAssistant.iconOriginal"] = 14;
+        Engine.ArraySizes["StoreDialog.skillDesDowns"] = 10;   // the warehouse dialog's ten skill icons
+        Engine.ArraySizes["ZhuZao.addZBButtons"] = 5;          // the forge's five equipment slots
+        Engine.ArraySizes["ZhuZao.addJYButtons"] = 2;          // and its two gene slots
+        Engine.ArraySizes["ResearchXiBao.beakers"] = 3;   // the three test beakers the scene holds
+        Engine.ArraySizes["CreateMoester.txtCount"] = 7;
+        Engine.ArrayFields["PkPostion.pkMonsters"] = Enumerable.Range(1, 9).Select(i => i + "/btn").ToArray();
+        Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
+        Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };
+        foreach (var kv in FieldPaths) Engine.FieldPaths[kv.Key] = kv.Value;
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();
@@ -117,13 +181,14 @@ public static class Program
     {
         if (!Scenes.TryGetValue(name, out string[][] objs)) return;
         var roots = new List<GameObject>();
+        Engine.BeginScene();
         foreach (string[] o in objs)
         {
             GameObject g = MakePath(o[0].TrimEnd('!'));
             GameObject root = Engine.Roots.First(r => r.name == o[0].Split('/')[0]);
             if (!roots.Contains(root)) { roots.Add(root); root.SetActive(false); }
             if (o[0].EndsWith("!")) g.SetActive(false);
-            else if (g != root && !g.activeSelf) g.SetActive(true);   // an object the inspector made closed that the scene holds open
+            else if (!g.activeSelf && g != root) g.SetActive(true);   // an object the inspector made closed that the scene holds open (roots wake together below)
             Component last = null;
             foreach (string t in o.Skip(1))
             {
@@ -134,6 +199,8 @@ public static class Program
                 fi.SetValue(last, fi.FieldType == typeof(GameObject) ? to : (object)to.GetComponent(fi.FieldType));
             }
         }
+        Engine.EndScene();
+        foreach (GameObject r in roots) if (r.name == "Window" && r.transform is RectTransform rt) rt.sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);   // the root canvas fills the screen
         foreach (GameObject r in roots) r.SetActive(true);
     }
 
@@ -189,7 +256,19 @@ public static class Program
             case "drag":
                 {
                     string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    Drag(Need(a[1]), float.Parse(a[2], CultureInfo.InvariantCulture), float.Parse(a[3], CultureInfo.InvariantCulture));
+                    GameObject onto = a.Length == 3 ? Need(a[2]) : null;   // "drag FROM TO": drops on TO
+                    Vector2 by = onto != null ? Screen(onto) - Screen(Need(a[1])) : new Vector2(float.Parse(a[2], CultureInfo.InvariantCulture), float.Parse(a[3], CultureInfo.InvariantCulture));
+                    Drag(Need(a[1]), by.x, by.y, onto);
+                    break;
+                }
+            case "press":
+                {
+                    // holds the pointer down on PATH for N frames, then releases (a long press)
+                    GameObject g = Need(w[1]);
+                    var data = new PointerEventData(null) { position = Screen(g) };
+                    foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+                    Frames(w.Length > 2 ? int.Parse(w[2]) : 1);
+                    foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
                     break;
                 }
             case "key":
@@ -218,6 +297,17 @@ public static class Program
                         fi.SetValue(c, Parse(f.Substring(f.IndexOf('=') + 1), fi.FieldType));
                     }
                     Frames(1);
+                    break;
+                }
+            case "set":
+                {
+                    // set PATH TYPE.FIELD VALUE: an inspector value the scene holds (int, string, bool, enum)
+                    string[] a = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+                    int dot = a[2].LastIndexOf('.');
+                    Type type = Type(a[2].Substring(0, dot));
+                    Component c = (Find(a[1], false) ?? MakePath(a[1])).GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + a[1]);
+                    FieldInfo f = type.GetField(a[2].Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) ?? throw new ArgumentException("no field " + a[2]);
+                    f.SetValue(c, Parse(a[3], f.FieldType));
                     break;
                 }
             case "show": Show(w.Length > 1 ? Need(w[1]).transform : null); break;
@@ -251,11 +341,13 @@ public static class Program
         return new Vector2(p.x + UnityEngine.Screen.width / 2f, p.y + UnityEngine.Screen.height / 2f);
     }
 
-    static void Drag(GameObject g, float dx, float dy)
+    static void Drag(GameObject g, float dx, float dy, GameObject onto = null)
     {
         const int steps = 5;
         Vector2 start = Screen(g);
+        Input.Drag(start, start + new Vector2(dx, dy), steps);
         var data = new PointerEventData(null) { position = start, pressPosition = start };
+        data.pointerDrag = g;
         foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in g.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
         for (int i = 1; i <= steps; i++)
@@ -265,6 +357,7 @@ public static class Program
             foreach (var h in g.GetComponents<IDragHandler>()) h.OnDrag(data);
             Frames(1);
         }
+        if (onto != null) foreach (var h in onto.GetComponents<IDropHandler>()) h.OnDrop(data);
         foreach (var h in g.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
         foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
         Frames(1);
@@ -276,7 +369,7 @@ public static class Program
         int dot = a[0].LastIndexOf('.');
         Type type = Type(a[0].Substring(0, dot));
         string method = a[0].Substring(dot + 1);
-        GameObject g = Find(path) ?? Find(path, false) ?? Need(path);   // a button's handler may sit on a closed panel
+        GameObject g = Find(path) ?? Find(path, false) ?? Need(path);   // a button may call a handler on a closed panel (an opener)
         Component target = g.GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + path);
         string[] args = a.Skip(1).ToArray();
         MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
@@ -294,6 +387,7 @@ public static class Program
         if (t == typeof(GameObject)) return Need(s);
         if (t == typeof(Transform)) return Need(s).transform;
         if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
+        if (t == typeof(LitJson.JsonData)) return LitJson.JsonMapper.ToObject(s);   // data a script hands on, written as JSON
         if (t.IsEnum) return Enum.Parse(t, s);
         return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }

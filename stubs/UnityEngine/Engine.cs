@@ -29,6 +29,8 @@ namespace UnityEngine
         public static readonly HashSet<string> OpenTemplates = new HashSet<string>();
         /// <summary>The names of the objects an inspector array holds, by "Type.field", where the scripts read them; default field name + index.</summary>
         public static readonly Dictionary<string, string[]> ArrayNames = new Dictionary<string, string[]>();
+        /// <summary>An inspector array that holds the objects of other fields of the same component, or of paths under it, by "Type.field": those names.</summary>
+        public static readonly Dictionary<string, string[]> ArrayFields = new Dictionary<string, string[]>();
         /// <summary>Run once a frame after Update (tweens, physics hook in here).</summary>
         public static event Action OnUpdate;
         public static event Action OnFixedUpdate;
@@ -149,7 +151,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(t, true);
             c.go = go;
             go.components.Add(c);
-            if (fill) Fill(c);
+            if (fill) { if (deferred != null) deferred.Add(c); else Fill(c); }
             if (c is MonoBehaviour mb && go.activeInHierarchy) Wake(mb);
             return c;
         }
@@ -193,6 +195,19 @@ namespace UnityEngine
         }
 
         // ---------- inspector references ----------
+        static List<Component> deferred;
+        /// <summary>A scene load: the components added until EndScene get their references together at its end, so scene objects find each other whatever their order.</summary>
+        public static void BeginScene() { deferred = new List<Component>(); }
+        public static void EndScene() { List<Component> l = deferred; deferred = null; foreach (Component c in l) Fill(c); }
+
+        /// <summary>A game component that an object above already carries: a placeholder asked for it is a part of that panel, not another one.</summary>
+        internal static bool HeldAbove(GameObject g, Type t)
+        {
+            if (!IsProject(t)) return false;
+            for (Transform p = g.transform.parent; p != null; p = p.parent)
+                if (p.gameObject.components.Any(c => !c.destroyed && t.IsInstanceOfType(c))) return true;
+            return false;
+        }
         static bool IsProject(Type t) { return t.Assembly != typeof(Engine).Assembly && typeof(MonoBehaviour).IsAssignableFrom(t); }
 
         static IEnumerable<FieldInfo> Fields(Type t)
@@ -215,24 +230,33 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in Fields(c.GetType()))
                 {
-                    if (!Serialized(f)) continue;
                     Type ft = f.FieldType;
-                    // an array the script sized itself (new Image[3]) is filled in place, as the inspector would
-                    if (f.GetValue(c) is Array given && typeof(Object).IsAssignableFrom(ft.GetElementType()))
-                    {
-                        for (int i = 0; i < given.Length; i++) if (given.GetValue(i) == null) given.SetValue(Live(ft.GetElementType(), f.Name + i, c, true), i);
-                        continue;
-                    }
-                    if (f.GetValue(c) != null) continue;
+                    // an array the code sized in its declaration (new Image[3]) is still empty of objects: the scene fills each place
+                    int declared = 0;
+                    if (Serialized(f) && f.GetValue(c) is Array held && held.Length > 0 && typeof(Object).IsAssignableFrom(ft.GetElementType())
+                        && held.Cast<object>().All(x => x == null)) { declared = held.Length; f.SetValue(c, null); }
+                    object cur = f.GetValue(c);
+                    // a list the code starts empty is still the inspector's when ArraySizes names it
+                    bool emptyList = cur is IList el && el.Count == 0 && ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name);
+                    if (!Serialized(f) || (cur != null && !emptyList)) continue;
                     object v = null;
                     if (ft == typeof(string)) v = "";
                     else if (typeof(Object).IsAssignableFrom(ft)) v = Live(ft, f.Name, c);
                     else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
-                        int n = Size(c, f);
+                        int n = declared > 0 && !ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name) ? declared : Size(c, f);
                         Array a = Array.CreateInstance(ft.GetElementType(), n);
-                        ArrayNames.TryGetValue(c.GetType().Name + "." + f.Name, out string[] names);
-                        for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), names != null && i < names.Length ? names[i] : f.Name + i, c, true), i);
+                        if (ArrayFields.TryGetValue(c.GetType().Name + "." + f.Name, out string[] names))
+                        {
+                            a = Array.CreateInstance(ft.GetElementType(), names.Length);
+                            for (int i = 0; i < names.Length; i++)   // another field's object, else the one at that path under the component
+                                a.SetValue(Fields(c.GetType()).FirstOrDefault(x => x.Name == names[i])?.GetValue(c) ?? c.transform.Find(names[i]).GetComponent(ft.GetElementType()), i);
+                        }
+                        else
+                        {
+                            ArrayNames.TryGetValue(c.GetType().Name + "." + f.Name, out string[] an);
+                            for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), an != null && i < an.Length ? an[i] : f.Name + i, c, false), i);
+                        }
                         v = a;
                     }
                     else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
@@ -241,7 +265,7 @@ namespace UnityEngine
                         var l = (IList)Activator.CreateInstance(ft);
                         Type et = ft.GetGenericArguments()[0];
                         if (typeof(Object).IsAssignableFrom(et))
-                            for (int i = 0, n = Size(c, f); i < n; i++) l.Add(Live(et, f.Name + i, c, true));
+                            for (int i = 0, n = Size(c, f); i < n; i++) l.Add(Live(et, f.Name + i, c, false));
                         v = l;
                     }
                     if (v != null) f.SetValue(c, v);
@@ -255,28 +279,37 @@ namespace UnityEngine
             return ArraySizes.TryGetValue(c.GetType().Name + "." + f.Name, out int n) ? n : 10;
         }
 
-        /// <summary>element: one of an array or list, which is its own object (an item view, open), never the scene's one of that type.</summary>
-        static object Live(Type t, string name, Component owner, bool element = false)
+        // reuse: a single field takes the scene's one; the slots of an array or list are objects of their own
+        static object Live(Type t, string name, Component owner, bool reuse = true)
         {
-            // a child so named that the scene already holds is taken, else a new one is made
-            Transform held = owner.transform.children.FirstOrDefault(x => x.go.name == name && !x.go.destroyed);
-            if (t == typeof(GameObject)) return (held ?? MakePlaceholder(name, owner.transform)).gameObject;
+            Transform own = reuse ? owner.transform.children.FirstOrDefault(ch => ch.go.name == name && !ch.go.destroyed) : null;   // a child the scene holds under that name
+            if (t == typeof(GameObject)) return (own ?? Place(name, owner)).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
-                if (IsProject(t) && !element)
+                if (own != null && (CanAdd(t) || typeof(Transform).IsAssignableFrom(t))) return own.gameObject.GetComponent(t) ?? own.gameObject.AddComponent(t);
+                if (IsProject(t) && reuse)
                 {
-                    Object found = FindObjectsOfType(t, true).FirstOrDefault();
+                    Object[] all = FindObjectsOfType(t, true).ToArray();
+                    Object found = all.FirstOrDefault(o => o.name == name) ?? all.FirstOrDefault();   // the one named after the field, else the first
                     if (found != null) return found;
                 }
                 if (!CanAdd(t) && t != typeof(Transform) && t != typeof(RectTransform)) return null;
-                Transform child = held ?? MakePlaceholder(name, owner.transform);
-                if (IsProject(t) && held == null && !element && !OpenTemplates.Contains(owner.GetType().Name + "." + name)) child.gameObject.activeSelfValue = false;   // a panel of the game's: closed until opened
+                Transform child = Place(name, owner);
+                // a panel of the game's: closed until opened; an array's or list's slot, or an item template, is open
+                if (IsProject(t) && reuse && !OpenTemplates.Contains(owner.GetType().Name + "." + name)) child.gameObject.activeSelfValue = false;
                 return child.gameObject.GetComponent(t);
             }
             if (t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null) return null;
             var o = (Object)Activator.CreateInstance(t);
             o.name = name;
             return o;
+        }
+
+        /// <summary>Where a field's object sits under its component's object, by "Type.field", when the code reads its parents: a path like "dg/buLuoInfo/buLuoInfoTxt".</summary>
+        public static readonly Dictionary<string, string> FieldPaths = new Dictionary<string, string>();
+        static Transform Place(string name, Component owner)
+        {
+            return FieldPaths.TryGetValue(owner.GetType().Name + "." + name, out string path) ? FindChild(owner.transform, path, true) : MakePlaceholder(name, owner.transform);
         }
 
         public static Transform MakePlaceholder(string name, Transform parent)
@@ -401,6 +434,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject root = CopyTree(src, map);
             root.name = src.name + "(Clone)";
+            if (src.placeholder && !src.activeSelfValue) root.activeSelfValue = true;   // an inspector field's prefab, not a closed panel
             foreach (Component c in map.Values.OfType<Component>().ToList()) Remap(c, map);
             if (parent != null) root.transform.SetParent(parent, worldStays);
             else roots.Add(root);

@@ -219,9 +219,22 @@ namespace UnityEngine
                         if (e > 0) { g.transform.Find(c.Substring(0, e)).name = c.Substring(e + 1); continue; }
                         int p = c.IndexOf('>');   // "path>Panel": the object at path sits in a child Panel of the prefab
                         if (p > 0) { g.transform.Find(c.Substring(0, p)).SetParent(g.transform.Find(c.Substring(p + 1)), false); continue; }
+                        if (c.Contains('/')) { Engine.FindChild(g.transform, c, true); continue; }   // "a/b": children the prefab holds
                         Type ct = Engine.ProjectType(c);
                         if (ct != null) g.AddComponent(ct);
                     }
+                // "path/child" entries: components of the prefab's inner prefabs (the inspector's enemy, bullet ... prefabs)
+                // (kept inactive like a field's closed prefab: not a live part of the game; Instantiate gives active copies)
+                foreach (var kv in Engine.PrefabComponents.Where(e => e.Key.StartsWith(path + "/")).ToList())
+                {
+                    GameObject inner = g.transform.Find(kv.Key.Substring(path.Length + 1)).gameObject;
+                    inner.activeSelfValue = false;
+                    foreach (string c in kv.Value)
+                    {
+                        Type ct = Engine.ProjectType(c);
+                        if (ct != null) inner.AddComponent(ct);
+                    }
+                }
                 o = t == typeof(GameObject) ? (Object)g : g.GetComponent(t);
             }
             else

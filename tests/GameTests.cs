@@ -1,0 +1,222 @@
+using System.Text;
+using Xunit;
+
+/// <summary>G0 launcher and score upload, G1–G10 mini-games, from the player's start.</summary>
+public class GameTests
+{
+    const string Launcher = "add Window/ScenceWinowMain/xyx OtherGameManager\n";
+
+    /// <summary>Swipes every diamond of the match-3 board to the right, <paramref name="rounds"/> times over.</summary>
+    static string Swipes(int rounds)
+    {
+        var sb = new StringBuilder();
+        for (int r = 0; r < rounds; r++)
+            for (int k = 0; k < 36; k++)
+                sb.Append("drag Window/dialog/clearScene(Clone)/itemPre(Clone)[" + k + "] 110 0\nwait 20\n");
+        return sb.ToString();
+    }
+
+    [Fact]
+    public void MatchThreeIsPaidPlayedToTimeOutAndItsScoreUploaded()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher
+            + "call Window/ScenceWinowMain/xyx OtherGameManager.openSanXiao\nwait 10\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 60\n"
+            + Swipes(3) + "wait 900\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("MainCameraUM/messageRect/txt: 消耗遊戲幣1枚", o);
+        Assert.Matches(@"clearScene\(Clone\)/scoreText: [1-9]\d+", o);
+        Assert.Contains("clearScene(Clone)/leftTimeShow: 0", o);
+        var end = System.Text.RegularExpressions.Regex.Match(o, @"遊戲結束，你的得分是(\d+)");
+        Assert.True(end.Success && int.Parse(end.Groups[1].Value) > 0, o);
+        Assert.Contains("clearScene(Clone)/scoreText: " + end.Groups[1].Value, o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.Contains("wpGmItem(Clone)/name: 生命藥水", o);
+        Assert.DoesNotContain("Window/dialog/clearScene(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void WithoutAGameCoinNoGameOpensAndTheExchangeIsOffered()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher
+            + "call Window/ScenceWinowMain/xyx OtherGameManager.openSanXiao\nwait 10\nshow Window/dialog\nquit\n", overlay: "GameNoCoin");
+        Assert.Contains("MainCameraUM/messageRect/txt: 遊戲幣不足", o);
+        Assert.Contains("index.php/Shop/getPriceZuanShi", o);
+        Assert.DoesNotContain("clearScene(Clone)", o);
+    }
+
+    static string RiskPanel()
+    {
+        var sb = new StringBuilder();
+        for (int i = 0; i < 10; i++) sb.Append("add Window/dialog/riskGame/itemParent/p" + i + " Text\n");
+        return sb + "add Window/dialog/riskGame RiskGame\nset Window/dialog/riskGame/managerBtn OtherGameManager.g_type 2\nwait 10\n";
+    }
+
+    [Fact]
+    public void DailyChallengeShowsTheRankingPlaysTheDaysGameAndPostsItsScore()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + RiskPanel()
+            + "call Window/dialog/riskGame RiskGame.risk\nwait 10\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 60\n" + Swipes(1) + "wait 2400\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("riskGame/itemParent/p0: <size=30>1.小明</size><color=#31C3FFFF>2400</color>", o);
+        Assert.Contains("riskGame/itemParent/p2: <size=30>3.</size>  -", o);
+        Assert.Contains("riskGame/leftTxt: 次數:3次", o);
+        Assert.Contains("riskGame/leftTxt: 次數:2次", o);
+        var end = System.Text.RegularExpressions.Regex.Match(o, @"遊戲結束，你的得分是(\d+)");
+        Assert.True(end.Success && int.Parse(end.Groups[1].Value) > 0, o);
+        Assert.Contains("index.php/XiaoYouXi/postYXScore", o);
+        Assert.DoesNotContain("updateLoadScore", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 挑戰成績已提交", o);
+        Assert.Contains("riskGame/itemParent/p0: <size=30>1.魔谷勇者</size><color=#31C3FFFF>1500</color>", o);
+        Assert.Contains("wpGmItem(Clone)/name: 鐵劍", o);
+        Assert.DoesNotContain("clearScene(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void DailyChallengeWithNoCountLeftStartsNoGame()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + RiskPanel() + "call Window/dialog/riskGame RiskGame.risk\nwait 10\nquit\n", overlay: "RiskNoCount");
+        Assert.Contains("MainCameraUM/messageRect/txt: 今日挑戰次數已用完", o);
+        Assert.DoesNotContain("clearScene(Clone)", o);
+        Assert.DoesNotContain("次數:2次", o);
+    }
+
+    const string OpenQuiz = "add Window/ScenceWinowMain/richang RiChang\ncall Window/ScenceWinowMain/richang RiChang.openDaTi Window/dialog/dati\nwait 30\n";
+
+    [Fact]
+    public void DailyQuizAnswersTwoQuestionsAndAddsTheRewards()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenQuiz + "call Window/dialog/dati DaTi.huida 1\nwait 30\ncall Window/dialog/dati DaTi.huida 2\nwait 30\nquit\n");
+        Assert.Contains("Window/dialog/dati/timu: 魔之谷中噴火的生物是？", o);
+        Assert.Contains("Window/dialog/dati/d1: 火龍", o);
+        Assert.Contains("Window/dialog/dati/tiCount: 1/10", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 回答正確", o);
+        Assert.Contains("Window/dialog/dati/timu: 石巨人屬於哪個種族？", o);
+        Assert.Contains("Window/dialog/dati/tiCount: 2/10", o);
+        Assert.Contains("JL(Clone)/jinbiTxt: 金幣+200", o);
+        Assert.Contains("JL(Clone)/expTxt: 生物經驗+30", o);
+        Assert.Contains("JL(Clone)/wpTxt: 生命藥水×1", o);
+        Assert.Contains("JL(Clone)/mingWangTxt: 名望+5", o);
+        Assert.Contains("MainCameraUM/jinBi: 5200", o);
+        Assert.Contains("MainCameraUM/jinBi: 5400", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void DailyQuizWrongAnswerGivesNothingAndKeepsTheQuestion()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenQuiz + "call Window/dialog/dati DaTi.huida 3\nwait 5\nshow Window/dialog/dati\nquit\n", overlay: "QuizWrong");
+        Assert.Contains("MainCameraUM/messageRect/txt: 回答錯誤", o);
+        Assert.Contains("Window/dialog/dati/tiCount: 1/10", o.Substring(o.LastIndexOf("> show")));
+        Assert.DoesNotContain("JL(Clone)", o);
+        Assert.DoesNotContain("MainCameraUM/jinBi: 5200", o);
+    }
+
+    const string OpenKaoGu = "add Window/ScenceWinowMain/richang RiChang\ncall Window/ScenceWinowMain/richang RiChang.openDaoMu Window/dialog/kaoGu\nwait 60\n";
+
+    [Fact]
+    public void ArchaeologyShowsTheMapsDigsTwoTombsAndReloads()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenKaoGu + "call Window/dialog/kaoGu/anim Bao.hideWp\n"
+            + "call Window/dialog/kaoGu KaoGu.openDaoMu 2\nwait 40\ncall Window/dialog/kaoGu KaoGu.openDaoMu 5\nwait 40\n"
+            + "call Window/dialog/kaoGu KaoGu.reloadDaomu\nwait 60\nquit\n", overlay: "KaoGuOpen");
+        Assert.Contains("Window/dialog/kaoGu/baoTuTxt: ×5", o);
+        Assert.Contains("Window/dialog/kaoGu/xinYunTxt: 幸運值:20", o);
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(o, "index.php/Option/DaoMuing").Count);
+        Assert.Contains("Window/dialog/kaoGu/daomuMsgTxt: 挖到了鐵劍", o);
+        Assert.Contains("Window/dialog/kaoGu/baoTuTxt:  × 4", o);
+        Assert.Contains("Window/dialog/kaoGu/xinYunTxt: 幸運值:25", o);
+        Assert.Contains("Window/dialog/kaoGu/daomuMsgTxt: 墓地已刷新", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void ArchaeologyNeedsAdventureLevelNine()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenKaoGu + "quit\n");
+        Assert.Contains("MainCameraUM/messageRect/txt: 開啟考古，需要冒險等級達到9級哦！", o);
+        Assert.DoesNotContain("getDaoMuData", o);
+    }
+
+    /// <summary>The research window as the prefab holds it (six cells under xibaoParent), opened.</summary>
+    static string OpenResearch()
+    {
+        var sb = new StringBuilder();
+        for (int i = 1; i <= 6; i++) sb.Append("add Window/dialog/xiBaoResearch/xibaoParent/" + i + " Image\n");
+        return sb + "add Window/dialog/xiBaoResearch ResearchXiBao\nwait 60\n";
+    }
+
+    [Fact]
+    public void CellResearchPicksACellFollowsTheShuffledBeakerAndGetsTheItem()
+    {
+        // the beaker the cell goes into is drawn at random (the stand-in's fixed seed makes it beaker 0): pick 1, 2, then 0
+        string o = PlayerRun.Run(PlayerRun.Login + OpenResearch() + "click Window/dialog/xiBaoResearch/xibaoParent/3\nwait 200\n"
+            + "click Window/dialog/xiBaoResearch/beakers1\nwait 150\nclick Window/dialog/xiBaoResearch/beakers2\nwait 150\n"
+            + "click Window/dialog/xiBaoResearch/beakers0\nwait 150\nquit\n");
+        Assert.Contains("xiBaoResearch/beakerTip: 請選擇今天要進行研究的細胞", o);
+        Assert.Contains("xiBaoResearch/beakerTip: 請點擊裝有細胞的試驗瓶進行研究", o);
+        Assert.Contains("xiBaoResearch/beakerTip: 選擇錯誤，請重新選取試驗瓶", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 研究成功", o);
+        Assert.Contains("xiBaoResearch/beakerTip: 恭喜你研究出了【進化精華】×2", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void CellResearchOnceADay()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenResearch() + "click Window/dialog/xiBaoResearch/xibaoParent/3\nwait 200\nquit\n", overlay: "ResearchDone");
+        Assert.Contains("MainCameraUM/messageRect/txt: 今日已研究", o);
+        Assert.Contains("xiBaoResearch/beakerTip: 你今天已經研究過了，明天再來吧", o);
+        Assert.DoesNotContain("請點擊裝有細胞的試驗瓶進行研究", o);
+    }
+
+    [Fact]
+    public void SnakeEatsFourApplesHitsItselfAndUploadsTheScore()
+    {
+        // steered with the arrow keys toward each apple (the stand-in's fixed seed places them), then turned into a tight loop
+        const string play = "key UpArrow 1\nkey LeftArrow 1\nwait 29\nkey UpArrow 1\nwait 17\nkey RightArrow 1\nwait 65\nkey DownArrow 1\nwait 11\n"
+            + "key LeftArrow 1\nwait 47\nkey DownArrow 1\nwait 47\nkey RightArrow 1\nwait 77\nkey UpArrow 1\nwait 11\nkey LeftArrow 1\nwait 5\n"
+            + "key DownArrow 1\nwait 5\nkey RightArrow 1\nwait 5\nkey UpArrow 1\nwait 14\n";
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openTanChiShe\nwait 10\n"
+            + "click Window/dialog/SnakeGame(Clone)/startPanel/BeginButton\n" + play
+            + "click Window/dialog/SnakeGame(Clone)/startPanel/BeginButton\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("SnakeGame(Clone)/scoreText: 當前得分:150", o);
+        Assert.Contains("SnakeGame(Clone)/scoreText: 當前得分:600", o);
+        Assert.Contains("SnakeGame(Clone)/startPanel/TipsText: 遊戲結束\\n本輪遊戲你獲得了600分", o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("SnakeGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void TestLauncherOpensTheFlyEatAndTankGamesUnderItsWindow()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "add Window/testGames TestOpenSmallGame\n"
+            + "call Window/testGames TestOpenSmallGame.ShowFlyGame\nwait 10\ncall Window/testGames TestOpenSmallGame.ShowGame\nwait 10\n"
+            + "call Window/testGames TestOpenSmallGame.ShowTankeGame\nwait 10\nshow Window/testGames\nquit\n");
+        string shown = o.Substring(o.LastIndexOf("> show Window/testGames"));
+        Assert.Contains("Window/testGames/window/FlyGame(Clone)/startPanel/BeginButton [button]", shown);
+        Assert.Contains("Window/testGames/window/EatEnemy(Clone)/StartPanel/BeginBt [button]", shown);
+        Assert.Contains("Window/testGames/window/TankGame(Clone)/UILayer/BaseHpSlider/BaseHpText: 5/5", shown);
+        Assert.DoesNotContain("doGame", o);
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void RefusedScoreUploadGivesNoRewardAndKeepsTheGameOpen()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openSanXiao\nwait 10\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 3000\n"
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n", overlay: "UploadRefused");
+        Assert.Contains("clearScene(Clone)/startUI/TipsText: 遊戲結束，你的得分是0", o);
+        Assert.Contains("MainCameraUM/messageRect/txt: 本日上傳次數已滿", o);
+        Assert.DoesNotContain("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("wpGmItem(Clone)", o);
+        Assert.Contains("Window/dialog/clearScene(Clone)/startAndExitBtn [button]", o.Substring(o.LastIndexOf("> show Window/dialog")));
+    }
+}
