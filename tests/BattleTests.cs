@@ -12,19 +12,19 @@ public class BattleTests
     public void AdventureBattleReplaysBothRoundsToTheResult()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\n" + Waits(14)
-            + "show MainCameraUM/PC\ncall MainCameraUM/PC PKControl.ClosePk True\nwait 5\nquit\n");
+            + "show Window/PkEvent\ncall Window/PkEvent PKControl.ClosePk True\nwait 5\nquit\n");
         Assert.DoesNotContain("Exception", o);
         // both teams of the fight record on the field, with the names and formations
-        Assert.Contains("MainCameraUM/PC/nameTxts0/left2: 鋒矢陣", o);
-        Assert.Contains("MainCameraUM/PC/nameTxts1/left: 冒險:4", o);
-        Assert.Contains("MainCameraUM/PC/MC/rightParent/rightParent_1/gw/info/nameTxt: 狼人", o);
+        Assert.Contains("Window/PkEvent/nameTxts0/left2: 鋒矢陣", o);
+        Assert.Contains("Window/PkEvent/nameTxts1/left: 冒險:4", o);
+        Assert.Contains("Window/PkEvent/MC/rightParent/rightParent_1/gw/info/nameTxt: 狼人", o);
         // round two's skill name, then the round counter past the last round
         Assert.Contains("skillNameGm(Clone)/skName: 火球", o);
-        Assert.Contains("[screen] MainCameraUM/PC/huiheTxt: 第 3 回合", o);
+        Assert.Contains("[screen] Window/PkEvent/huiheTxt: 第 3 回合", o);
         // result: level stars summed again (3 + 2 from login, 3 for level 4), rewards, the two monsters' experience rows
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
-        Assert.Contains("MainCameraUM/PC/JL/expTxt: 經驗+50", o);
-        Assert.Contains("MainCameraUM/PC/JL/wpTxt: 生命藥水×2", o);
+        Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+50", o);
+        Assert.Contains("Window/PkEvent/JL/wpTxt: 生命藥水×2", o);
         Assert.Contains("monsterExpItem(Clone)/mName: 火龍", o);
         Assert.Contains("monsterExpItem(Clone)/lv: 9", o);
         Assert.Contains("MainCameraUM/jinBi: 5230", o);
@@ -39,15 +39,15 @@ public class BattleTests
             + "click Window/Adventure/RewardBt\nwait 5\n"
             // the current level (5) opens with its guide talk, then the fight
             + "call Window/Adventure LevelControl.goLevel 5\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\ncall MainCameraUM/TK Talk.nextTk\n"
-            + Waits(14) + "call MainCameraUM/PC PKControl.ClosePk True\nwait 10\n"
-            + "call Window/Adventure LevelControl.goLevel 4\n" + Waits(14) + "call MainCameraUM/PC PKControl.ClosePk True\nwait 10\n"
+            + Waits(14) + "call Window/PkEvent PKControl.ClosePk True\nwait 10\n"
+            + "call Window/Adventure LevelControl.goLevel 4\n" + Waits(14) + "call Window/PkEvent PKControl.ClosePk True\nwait 10\n"
             + "click " + RewardRow + "[0]/GetBt\nwait 10\nclick Window/Adventure/levelDifficulty/RightBt\nwait 60\nquit\n");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("[screen] Window/Adventure/rewardPanel/Bg/StarSum: 5", o);
         Assert.Contains(RewardRow + "/TipsBlack/tips: 總星級達到30可領取", o);
         Assert.Contains(RewardRow + "/RewardImagePanel/0/Text: ×2", o);
         Assert.Contains("MainCameraUM/TK/leftModel/content: 你可以用智慧在這里創造出無限的可能性！", o);
-        Assert.Contains("MainCameraUM/PC/nameTxts1/left: 冒險:5", o);
+        Assert.Contains("Window/PkEvent/nameTxts1/left: 冒險:5", o);
         // 5 stars from login, 3 each from levels 5 and 4
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 11", o);
@@ -75,18 +75,18 @@ public class BattleTests
         string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 5\n"
             + "click Window/Adventure/ChoiceYiYu/Bg/scrollRect/content/shiZheItem(Clone)[1]/GetBt\nwait 5\n"
             + "click Window/dialog/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\ncall Window/dialog/selectMo(Clone) CoMonSelectUI.okClick\n"
-            + Waits(14) + "call MainCameraUM/PC PKControl.ClosePk True\nwait 10\n"
+            + Waits(14) + "call Window/PkEvent PKControl.ClosePk True\nwait 10\n"
             + "call MainCameraUM/baoXiang BaoXiang.openBaoXiang 1\nwait 10\nclick MainCameraUM/baoXiang/baoxiangs1\nquit\n", overlay: "Envoy");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("你正準備挑戰冒險，異域使者突然出現擋住去路，請選擇一個擊敗他們吧！", o);
         Assert.Contains("shiZheItem(Clone)/monFames/monImage/Text: 狼人使者", o);
         Assert.Contains("selectMo(Clone)/titleText: 選擇要出戰的生物", o);
-        Assert.Contains("seleItem(Clone)/moName: 石巨人\\n(評分:15)", o);
-        Assert.Contains("MainCameraUM/PC/nameTxts1/left: 異域使者", o);
+        Assert.Contains("seleItem(Clone)/moName: 水精靈\\n(評分:15)", o);
+        Assert.Contains("Window/PkEvent/nameTxts1/left: 異域使者", o);
         Assert.Contains("異域挑戰者接受了你單挑的申請", o);
-        Assert.Contains("MainCameraUM/PC/JL/expTxt: 經驗+40", o);
+        Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+40", o);
         Assert.Contains("MainCameraUM/jinBi: 5300", o);
-        Assert.Contains("[screen] MainCameraUM/PC/huiheTxt: 第 3 回合", o);
+        Assert.Contains("[screen] Window/PkEvent/huiheTxt: 第 3 回合", o);
         // closing the won fight asks where the envoy stands now and shows the chest; the chosen chest holds item 201
         Assert.Contains("Option2/getYiYuPos", o);
         Assert.Contains("TongLing/openBaoXiang", o);
@@ -96,16 +96,16 @@ public class BattleTests
     [Fact]
     public void LevelGuidesAreReadLikedAndWrittenFromTheFight()
     {
-        const string G = "MainCameraUM/PC/pkView/maoXianGongLv(Clone)";
+        const string G = "Window/PkEvent/pkView/maoXianGongLv(Clone)";
         // a player past level 30 (overlay login) fights level 25, whose fight offers the guides
         string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\n"
             + "call Window/Adventure Adventure.openLevel 3\nwait 10\ncall Window/Adventure LevelControl.goLevel 25\nwait 60\n"
-            + "call MainCameraUM/PC PKControl.openGongLv\nwait 10\nclick " + G + "/parentContent/maoXianItem(Clone)[2]\nwait 5\n"
+            + "call Window/PkEvent PKControl.openGongLv\nwait 10\nclick " + G + "/parentContent/maoXianItem(Clone)[2]\nwait 5\n"
             + "call " + G + " MaoXianGongLv.doGood\nwait 5\ncall " + G + " MaoXianGongLv.editGongLv\n"
             + "type " + G + "/contentTxt 太短了\ncall " + G + " MaoXianGongLv.upGongLv\n"
             + "type " + G + "/contentTxt 第二十五關先上石巨人擋住，火龍在後排放火球。\ncall " + G + " MaoXianGongLv.upGongLv\nwait 5\nquit\n", overlay: "GuideLevel");
         Assert.DoesNotContain("Exception", o);
-        Assert.Contains("MainCameraUM/PC/nameTxts1/left: 冒險:25", o);
+        Assert.Contains("Window/PkEvent/nameTxts1/left: 冒險:25", o);
         Assert.Contains(G + "/parentContent/maoXianItem(Clone)/Text: 新手丙", o);
         Assert.Contains(G + "/parentContent/maoXianItem(Clone)/good/zan: ×0", o);
         Assert.Contains(G + "/currentTxt: 先用火龍的火球打毒蛙，再集中攻擊狼人。", o);
@@ -121,19 +121,19 @@ public class BattleTests
     public void FoodChainRankUpFightRaisesTheRankThenPracticeFights()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenFoodChain + "call Window/dialog/shiwulian ShiWuLian.tiaoZhan\n" + Waits(14)
-            + "call MainCameraUM/PC PKControl.ClosePk True\nwait 10\ncall Window/dialog/shiwulian ShiWuLian.shiwulianStudy\n" + Waits(14)
-            + "call MainCameraUM/PC PKControl.ClosePk True\nwait 10\nquit\n");
+            + "call Window/PkEvent PKControl.ClosePk True\nwait 10\ncall Window/dialog/shiwulian ShiWuLian.shiwulianStudy\n" + Waits(14)
+            + "call Window/PkEvent PKControl.ClosePk True\nwait 10\nquit\n");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("shiwulian/MWNSlider/MingWangText: 名望滿足 允許挑戰\\n100/100", o);
-        Assert.Contains("MainCameraUM/PC/nameTxts1/left: 食物鏈Lv10", o);
-        Assert.Contains("MainCameraUM/PC/JL/expTxt: 經驗+60", o);
+        Assert.Contains("Window/PkEvent/nameTxts1/left: 食物鏈Lv10", o);
+        Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+60", o);
         Assert.Contains("[screen] MainCameraUM/level: 11", o);
         // the rank-up result after the replay, and the next rank's needs
         Assert.Contains("dialogisOK/titleTxt: 恭喜你，成功達到食物鏈:11 ,生物等級上限+2   生物出戰數+1,可以上陣<color=yellow>6</color>只生物拉", o);
         Assert.Contains("shiwulian/currentShiwuLeve: 當前食物鏈:<color=yellow>11</color>段\\n下一段生物等級上限:24", o);
         Assert.Contains("shiwulian/MWNSlider/MingWangText: 名望不足 無法挑戰\\n100/400", o);
         // practice against the rank's guard
-        Assert.Contains("MainCameraUM/PC/nameTxts0/left: 食物鏈守衛", o);
+        Assert.Contains("Window/PkEvent/nameTxts0/left: 食物鏈守衛", o);
         Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(o, "huiheTxt: 第 3 回合").Count);
     }
 
@@ -151,15 +151,15 @@ public class BattleTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 60\n"
             + "call Window/Adventure LevelControl.goLevel 4\n"   // a second start while fighting
-            + "call MainCameraUM/PC PKControl.canMonInfoClick 10\nwait 5\ncall MainCameraUM/PC PKControl.closeMosInfoGm\n"
-            + "call MainCameraUM/PC PKControl.jiaSu\ncall MainCameraUM/PC PKControl.tiaoGuo\nwait 90\nquit\n");
+            + "call Window/PkEvent PKControl.canMonInfoClick 10\nwait 5\ncall Window/PkEvent PKControl.closeMosInfoGm\n"
+            + "call Window/PkEvent PKControl.jiaSu\ncall Window/PkEvent PKControl.tiaoGuo\nwait 90\nquit\n");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("messageRect/txt: 戰斗中，請勿多次操作", o);
         // the right team's second monster (slot 11 of 18)
-        Assert.Contains("MainCameraUM/PC/moInfoGm/nameTxt: 狼人  <color=red>S</color>", o);
-        Assert.Contains("MainCameraUM/PC/moInfoGm/hp: 生命:160", o);
-        Assert.Contains("MainCameraUM/PC/moInfoGm/xixue: 吸血:10%", o);
-        Assert.Contains("[screen] MainCameraUM/PC/jiaSuTxt: 加速×1", o);
+        Assert.Contains("Window/PkEvent/moInfoGm/nameTxt: 狼人  <color=red>S</color>", o);
+        Assert.Contains("Window/PkEvent/moInfoGm/hp: 生命:160", o);
+        Assert.Contains("Window/PkEvent/moInfoGm/xixue: 吸血:10%", o);
+        Assert.Contains("[screen] Window/PkEvent/jiaSuTxt: 加速×1", o);
         // a level already passed may be skipped: the result comes in round one
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
         Assert.DoesNotContain("huiheTxt: 第 2 回合", o);

@@ -38,8 +38,7 @@ public static class Program
             new[] { "Window/dialog/userInfo!", "UserScript" },
             new[] { "Window/PkEvent", "PKControl" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
-            new[] { "MainCameraUM/PC" },
-            new[] { "MainCameraUM/PC/MC" },
+            new[] { "Window/PkEvent/MC" },   // the fight field (MoveControl) is open: its coroutines play the replay
             new[] { "Window/Adventure!", "LevelControl" },
             new[] { "Window/maps!", "MapControl" },
             new[] { "Window/dialog/shiwulian!", "ShiWuLian" },

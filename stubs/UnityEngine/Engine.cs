@@ -237,7 +237,7 @@ namespace UnityEngine
                         && held.Cast<object>().All(x => x == null)) { declared = held.Length; f.SetValue(c, null); }
                     object cur = f.GetValue(c);
                     // a list the code starts empty is still the inspector's when ArraySizes names it
-                    bool emptyList = cur is IList el && el.Count == 0 && ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name);
+                    bool emptyList = cur is IList el && ft.IsGenericType && el.Count == 0 && ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name);
                     if (!Serialized(f) || (cur != null && !emptyList)) continue;
                     object v = null;
                     if (ft == typeof(string)) v = "";
@@ -282,7 +282,7 @@ namespace UnityEngine
         // reuse: a single field takes the scene's one; the slots of an array or list are objects of their own
         static object Live(Type t, string name, Component owner, bool reuse = true)
         {
-            Transform own = reuse ? owner.transform.children.FirstOrDefault(ch => ch.go.name == name && !ch.go.destroyed) : null;   // a child the scene holds under that name
+            Transform own = owner.transform.children.FirstOrDefault(ch => ch.go.name == name && !ch.go.destroyed);   // a child the scene holds under that name (a slot's too)
             if (t == typeof(GameObject)) return (own ?? Place(name, owner)).gameObject;
             if (typeof(Component).IsAssignableFrom(t))
             {
