@@ -31,6 +31,23 @@ public static class Program
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
+        { "dialog/ExploreChooseUI", new[] { "ExploreChooseUI", "ExploreChooseUI.sumZhangJie=1" } },
+        { "dialog/selectMo", new[] { "CoMonSelectUI", "CoMonSelectUI.seleItem=@dialog/selectMoItem" } },
+        { "map/map", new[] { "MapInfo", "EXTouchLayer", "Maps" } },
+        { "player/player", new[] { "playerMzgMove" } },
+        { "tile/floor", new[] { "mapTile" } },
+        { "tile/wall", new[] { "mapTile" } },
+        { "tile/prop", new[] { "PropEvent" } },
+        { "tile/spring", new[] { "SpringEvent" } },
+        { "tile/mon", new[] { "MonEvent" } },
+        { "tile/Box", new[] { "LockBoxEvent" } },
+        { "tile/BoxOpen", new[] { "UnusedBox" } },
+        { "tile/Cans", new[] { "LockBoxEvent", "LockBoxEvent.isCans=True" } },
+        { "tile/trap", new[] { "InTrapEvent" } },
+        { "tile/SendDiff", new[] { "mapLayerEvent" } },
+        { "tile/stone", new[] { "StoneFallEvent" } },
+        { "tile/medicine", new[] { "MedicineEvent" } },
+        { "tile/transfer", new[] { "TransferEvent" } },
     };
 
     public static int Main(string[] args)
@@ -121,6 +138,7 @@ public static class Program
         {
             case "wait": Frames(int.Parse(w[1])); break;
             case "click": Click(Need(w[1])); Frames(1); break;
+            case "tap": Tap(Need(w[1])); break;
             case "drag":
                 {
                     string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -172,6 +190,18 @@ public static class Program
         foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
         foreach (var h in g.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+    }
+
+    /// <summary>A finger (mouse button 0) down on the middle of the object's rect for a frame, then up: a tap read from Input.</summary>
+    static void Tap(GameObject g)
+    {
+        var rt = g.transform as RectTransform;
+        Vector3 p = rt != null ? rt.TransformPoint(new Vector3((0.5f - rt.pivot.x) * rt.sizeDelta.x, (0.5f - rt.pivot.y) * rt.sizeDelta.y, 0)) : g.transform.position;
+        var s = new Vector2(p.x + UnityEngine.Screen.width / 2f, p.y + UnityEngine.Screen.height / 2f);
+        Input.SetTouch(s, TouchPhase.Began);
+        Frames(1);
+        Input.SetTouch(s, TouchPhase.Ended);
+        Frames(1);
     }
 
     static Vector2 Screen(GameObject g)

@@ -213,6 +213,7 @@ namespace UnityEngine
                 if (Engine.PrefabComponents.TryGetValue(path, out string[] comps))
                     foreach (string c in comps)
                     {
+                        if (c.Contains("=")) { SetValue(g, c); continue; }
                         Type ct = Engine.ProjectType(c);
                         if (ct != null) g.AddComponent(ct);
                     }
@@ -224,6 +225,16 @@ namespace UnityEngine
             }
             if (o != null) { o.name = last; loaded[key] = o; }
             return o;
+        }
+        /// <summary>A value the prefab holds in the inspector: "Type.field=value" on the component of that type.</summary>
+        static void SetValue(GameObject g, string c)
+        {
+            int eq = c.IndexOf('='), dot = c.LastIndexOf('.', eq);
+            Component comp = g.GetComponent(Engine.ProjectType(c.Substring(0, dot)));
+            var f = comp.GetType().GetField(c.Substring(dot + 1, eq - dot - 1));
+            string v = c.Substring(eq + 1);
+            // "@path": the field holds another prefab (an asset, as an item template is), not a child of this one
+            f.SetValue(comp, v.StartsWith("@") ? Load(v.Substring(1), f.FieldType) : Convert.ChangeType(v, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
         }
         public static T[] LoadAll<T>(string path) where T : Object
         {
