@@ -20,6 +20,7 @@ public static class Program
     {
         { "loading", new[] { new[] { "loading", "VersionUpdate" } } },
         { "main", new[] {
+            new[] { "MainCameraUM/PkEvent", "PKControl" },   // the fight panel (UIUtilManager.PC), there before the manager takes it
             new[] { "MainCameraUM", "UIUtilManager" },
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
@@ -33,7 +34,9 @@ public static class Program
         { "dialog/login", new[] { "LoginInit", "Login" } },
         { "dialog/ExploreChooseUI", new[] { "ExploreChooseUI", "ExploreChooseUI.sumZhangJie=1" } },
         { "dialog/selectMo", new[] { "CoMonSelectUI", "CoMonSelectUI.seleItem=@dialog/selectMoItem" } },
-        { "map/map", new[] { "MapInfo", "EXTouchLayer", "Maps" } },
+        { "dialog/ExploreScence", new[] { "UILayer/UIPropCtrl:UIMZGPropCtrl", "UILayer/UIPropCtrl/grid/slot0:PropItem",
+            "UILayer/UIPropCtrl/grid/slot1:PropItem", "UILayer/UIPropCtrl/grid/slot2:PropItem", "UILayer/UIPropCtrl/grid/slot3:PropItem", "Explore" } },
+        { "map/map", new[] { "MapInfo", "EXTouchLayer", "Maps", "gameLayer/clickPos/press", "gameLayer/clickPos/go", "gameLayer/clickPos/pressBlocked", "gameLayer/clickPos/blocked" } },
         { "player/player", new[] { "playerMzgMove" } },
         { "tile/floor", new[] { "mapTile" } },
         { "tile/wall", new[] { "mapTile" } },

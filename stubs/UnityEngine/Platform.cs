@@ -214,6 +214,13 @@ namespace UnityEngine
                     foreach (string c in comps)
                     {
                         if (c.Contains("=")) { SetValue(g, c); continue; }
+                        if (c.Contains("/"))   // a child the prefab holds, by path, with its component after ':'
+                        {
+                            string[] pc = c.Split(':');
+                            Transform ch = g.transform.Find(pc[0]);
+                            if (pc.Length > 1 && ch.GetComponent(Engine.ProjectType(pc[1])) == null) ch.gameObject.AddComponent(Engine.ProjectType(pc[1]));
+                            continue;
+                        }
                         Type ct = Engine.ProjectType(c);
                         if (ct != null) g.AddComponent(ct);
                     }
