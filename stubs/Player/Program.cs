@@ -20,8 +20,8 @@ public static class Program
     {
         { "loading", new[] { new[] { "loading", "VersionUpdate" } } },
         { "main", new[] {
-            new[] { "MainCameraUM/PkEvent", "PKControl" },   // the fight panel (UIUtilManager.PC), there before the manager takes it
             new[] { "MainCameraUM", "UIUtilManager" },
+            new[] { "MainCameraUM/PC" },   // the fight panel (UIUtilManager.PC) is open in the scene; its pkView opens for a fight
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
@@ -35,9 +35,10 @@ public static class Program
         { "dialog/ExploreChooseUI", new[] { "ExploreChooseUI", "ExploreChooseUI.sumZhangJie=1" } },
         { "dialog/selectMo", new[] { "CoMonSelectUI", "CoMonSelectUI.seleItem=@dialog/selectMoItem" } },
         { "dialog/ExploreScence", new[] { "UILayer/UIPropCtrl:UIMZGPropCtrl", "UILayer/UIPropCtrl/grid/slot0:PropItem",
-            "UILayer/UIPropCtrl/grid/slot1:PropItem", "UILayer/UIPropCtrl/grid/slot2:PropItem", "UILayer/UIPropCtrl/grid/slot3:PropItem", "Explore" } },
+            "UILayer/UIPropCtrl/grid/slot1:PropItem", "UILayer/UIPropCtrl/grid/slot2:PropItem", "UILayer/UIPropCtrl/grid/slot3:PropItem", "Explore",
+            "Explore.atkFwCtrlPre=@dialog/AtkFw", "Explore.gambling=@dialog/GamBling" } },
         { "map/map", new[] { "MapInfo", "EXTouchLayer", "Maps", "gameLayer/clickPos/press", "gameLayer/clickPos/go", "gameLayer/clickPos/pressBlocked", "gameLayer/clickPos/blocked" } },
-        { "player/player", new[] { "playerMzgMove" } },
+        { "player/player", new[] { "playerMzgMove", "Fire/fire:ParticleSystem" } },
         { "tile/floor", new[] { "mapTile" } },
         { "tile/wall", new[] { "mapTile" } },
         { "tile/prop", new[] { "PropEvent" } },
@@ -87,6 +88,7 @@ public static class Program
             GameObject root = g.transform.root.gameObject;
             if (!roots.Contains(root)) { roots.Add(root); root.SetActive(false); }
             if (o[0].EndsWith("!")) g.SetActive(false);
+            else if (g.transform.parent != null) g.SetActive(true);
             foreach (string t in o.Skip(1)) g.AddComponent(Type(t));
         }
         foreach (GameObject r in roots) r.SetActive(true);

@@ -218,7 +218,8 @@ namespace UnityEngine
                         {
                             string[] pc = c.Split(':');
                             Transform ch = g.transform.Find(pc[0]);
-                            if (pc.Length > 1 && ch.GetComponent(Engine.ProjectType(pc[1])) == null) ch.gameObject.AddComponent(Engine.ProjectType(pc[1]));
+                            Type cht = pc.Length > 1 ? Engine.ProjectType(pc[1]) ?? Type.GetType("UnityEngine." + pc[1]) : null;
+                            if (cht != null && ch.GetComponent(cht) == null) ch.gameObject.AddComponent(cht);
                             continue;
                         }
                         Type ct = Engine.ProjectType(c);
