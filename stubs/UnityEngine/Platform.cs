@@ -238,7 +238,8 @@ namespace UnityEngine
         static void SetValue(GameObject g, string c)
         {
             int eq = c.IndexOf('='), dot = c.LastIndexOf('.', eq);
-            Component comp = g.GetComponent(Engine.ProjectType(c.Substring(0, dot)));
+            Type ct = Engine.ProjectType(c.Substring(0, dot));
+            Component comp = Engine.Walk(g.transform, true).Select(o => o.GetComponents<Component>().FirstOrDefault(k => ct.IsInstanceOfType(k))).First(k => k != null);
             var f = comp.GetType().GetField(c.Substring(dot + 1, eq - dot - 1));
             string v = c.Substring(eq + 1);
             // "@path": the field holds another prefab (an asset, as an item template is), not a child of this one
