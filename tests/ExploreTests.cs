@@ -1,0 +1,153 @@
+using Xunit;
+
+/// <summary>F. Explore (the maze), from the player's start: the shipped map 1 (layer 1: 4x5, layer 2: 3x4).</summary>
+public class ExploreTests
+{
+    const string Ui = "ExploreScence(Clone)/UILayer/";
+    const string L1 = "ExploreScence(Clone)/map1_1/bgLayer/air";
+    const string L2 = "ExploreScence(Clone)/map1_2/bgLayer/air";
+    const string Dialog = "ExploreScence(Clone)/UILayer/dialogOkLayer(Clone)";
+
+    /// <summary>Opens the chapter panel (the main window's explore button).</summary>
+    const string Open = PlayerRun.Login
+        + "call MainCameraUM UIUtilManager.setParent Window\n"
+        + "call MainCameraUM UIUtilManager.instenceGm dialog/ExploreChooseUI\nwait 30\n";
+
+    /// <summary>Chapter 1, the second monster (石巨人), into the maze.</summary>
+    const string Enter = Open
+        + "click Window/ExploreChooseUI(Clone)/parent/exploreOption/begin\nwait 5\nshow Window/ExploreChooseUI(Clone)/selectMo(Clone)\n"
+        + "click Window/ExploreChooseUI(Clone)/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n"
+        + "call Window/ExploreChooseUI(Clone)/selectMo(Clone) CoMonSelectUI.okClick\nwait 40\n";
+
+    static string Tap(string tile, int frames) { return "tap " + tile + "\nwait " + frames + "\n"; }
+    const string Sure = "call " + Dialog + " EXDialogLayer.sure\n";
+
+    /// <summary>Layer 1: red potions, the key, the fight with 毒牙狼, the trap, the key box; then on to layer 2.</summary>
+    static readonly string Layer1 = Enter + Tap(L1 + "2", 90) + Tap(L1 + "3", 60) + Tap(L1 + "8", 150) + "wait 150\n"
+        + "call MainCameraUM/PC PKControl.ClosePk True\nwait 60\n"
+        + Tap(L1 + "13", 120) + Tap(L1 + "12", 90) + Sure + "wait 60\n";
+
+    [Fact]
+    public void F1_ChapterFromTheMapDataThenTheChosenMonsterEntersTheMaze()
+    {
+        string o = PlayerRun.Run(Enter + "quit\n");
+        Assert.Contains("Window/ExploreChooseUI(Clone)/parent/exploreOption/ChapterName: 1.迷霧森林", o);
+        Assert.Contains("selectMoItem(Clone)/moName: 火龍", o);
+        Assert.Contains("selectMoItem(Clone)/moName: 石巨人", o);
+        Assert.Contains("index.php/Explore/getMapBoxInfo: {", o);
+        Assert.Contains(Ui + "mapName/mapName: 迷霧森林", o);
+        Assert.Contains(Ui + "mapName/layer: 1/2層", o);
+        Assert.Contains(Ui + "boxAmount: 0/2", o);
+        Assert.Contains("bgLayer/air8/mon/Name: 毒牙狼", o);   // the server's monster on the map's monster tile
+    }
+
+    [Fact]
+    public void F1_NextChapterNotMadeAndNoMonsterChosenAreRefused()
+    {
+        string o = PlayerRun.Run(Open
+            + "call Window/ExploreChooseUI(Clone) ExploreChooseUI.ChoiceOption False\n"
+            + "click Window/ExploreChooseUI(Clone)/parent/exploreOption/begin\nwait 5\n"
+            + "call Window/ExploreChooseUI(Clone)/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\nquit\n");
+        Assert.Contains("新章節正在制作中，敬請期待", o);
+        Assert.Contains("請先選擇寵物!", o);
+        Assert.DoesNotContain("getMapBoxInfo", o);
+    }
+
+    [Fact]
+    public void F2_TapsWalkAroundWallsPickUpPropsAndPushTheStone()
+    {
+        string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90) + Tap(L1 + "13", 120) + "show " + Ui + "playerInfo\n"
+            + Tap(L1 + "16", 250) + Tap(L1 + "17", 80) + "quit\n");
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,3", o);
+        Assert.Contains(Ui + "UIPropCtrl/grid/slot0/num_text: 2", o);
+        Assert.Contains("你獲得了道具<color=#FBFF00FF>紅藥水</color>", o);
+        Assert.Contains("真實路徑無法到達!", o);   // 13 is shut in by the monster and the stone
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 1,0", o);
+        Assert.Contains("點擊到石頭", o);
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,0", o);   // pushed the stone on and stepped into its place
+    }
+
+    [Fact]
+    public void F3_FightTrapKeyBoxLayerChangeAndTransfer()
+    {
+        string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "7", 120) + "quit\n");
+        Assert.Contains("index.php/Explore/goPkWithMon: {", o);
+        Assert.Contains("MainCameraUM/PC/nameTxts1/left: 怪物:毒牙狼", o);
+        Assert.Contains(Ui + "playerInfo/hpText: 78%", o);   // 100 - 20 (tagHp) - 2
+        Assert.Contains(Ui + "playerInfo/mpText: 95%", o);
+        Assert.Contains(Ui + "playerInfo/hpText: 68%", o);   // the trap
+        Assert.Contains("是否使用1個鑰匙開啟寶箱？", o);
+        Assert.Contains(Ui + "boxAmount: 1/2", o);
+        Assert.Contains("是否傳送至第2層地圖", o);
+        Assert.Contains(Ui + "mapName/layer: 2/2層", o);
+        Assert.Contains("bgLayer/air5/mon/Name: 石甲熊", o);
+        Assert.Contains("飛到9", o);
+    }
+
+    [Fact]
+    public void F3_BoxWithoutKeyAndRefusedFightLeaveTheMapAsItWas()
+    {
+        string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90) + Tap(L1 + "3", 60)
+            + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n"   // the key cannot be used, so drop it
+            + "call " + Dialog + " EXDialogLayer.desCancel\n"
+            + Tap(L1 + "8", 150) + "show " + Ui + "playerInfo\nquit\n", overlay: "ExploreFightRefused");
+        Assert.Contains("鑰匙是重要道具不能丟棄", o);
+        Assert.Contains("今日探索戰斗次數已用完", o);
+        Assert.Contains(Ui + "playerInfo/hpText: 100%", o);
+        Assert.Contains("bgLayer/air8/mon/Name: 毒牙狼", o);
+    }
+
+    [Fact]
+    public void F4_PotionHealsKnifeKillsTheMonsterInTheChosenDirection()
+    {
+        string o = PlayerRun.Run(Layer1 + "call " + Ui + "UIPropCtrl/grid/slot0 PropItem.itemClick\n" + Sure + "wait 30\n"
+            + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "2", 90) + Tap(L2 + "1", 60)
+            + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n" + Sure + "wait 2\nshow ExploreScence(Clone)/UILayer\n"
+            + "click " + Ui + "AtkFw(Clone)/downBt\nwait 60\nshow ExploreScence(Clone)\nquit\n");
+        Assert.Contains(Dialog + "/wpName: 紅藥水", o);
+        Assert.Contains(Ui + "playerInfo/hpText: 98%", o);   // 68 + 30
+        Assert.Contains(Ui + "UIPropCtrl/grid/slot0/num_text: 1", o);
+        Assert.Contains(Dialog + "/wpName: 單向輪刀", o);
+        Assert.Contains(Ui + "AtkFw(Clone)/downBt [button]", o);
+        string after = o.Substring(o.LastIndexOf("> show ExploreScence(Clone)"));
+        Assert.DoesNotContain("air5/mon/Name", after);   // 石甲熊 is gone
+        Assert.DoesNotContain("slot1/num_text", after);  // the knife was used up
+    }
+
+    [Fact]
+    public void F4_PotionAtFullHealthAndAnEmptySlotAreRefused()
+    {
+        string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90)
+            + "call " + Ui + "UIPropCtrl/grid/slot0 PropItem.itemClick\n" + Sure
+            + "call " + Ui + "UIPropCtrl/grid/slot3 PropItem.itemClick\nquit\n");
+        Assert.Contains("你現在生命足夠，不需要使用紅藥水", o);
+        Assert.Contains("沒有物品可以使用", o);
+        Assert.Contains(Ui + "UIPropCtrl/grid/slot0/num_text: 2", o);
+        Assert.DoesNotContain(Ui + "UIPropCtrl/grid/slot0/num_text: 1", o);
+    }
+
+    static readonly string ToTheEnd = Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "10", 150) + Tap(L2 + "11", 90) + Sure + "wait 30\n";
+
+    [Fact]
+    public void F5_EndOfTheMapSubmitsTheBoxesAndShowsTheRewards()
+    {
+        string o = PlayerRun.Run(ToTheEnd + "show " + Ui + "Settlement\nquit\n");
+        Assert.Contains("你已經到達地圖終點", o);
+        Assert.Contains("index.php/Explore/sumbitBoxs: {", o);
+        Assert.Contains(Ui + "boxAmount: 2/2", o);
+        Assert.Contains(Ui + "Settlement/Bg/PanelName/Name: 完成", o);
+        Assert.Contains(Ui + "Settlement/hasBox: 2/2", o);
+        Assert.Contains("RewardItem(Clone)/wpName: 生命藥水", o);
+        Assert.Contains("RewardItem(Clone)/count: 2", o);   // 5 now, 3 before
+        Assert.Contains("RewardItem(Clone)/wpName: 金幣袋", o);
+        Assert.Contains(Ui + "Settlement/Bg/rewardFrame/jiesuan: 名望+15", o);
+    }
+
+    [Fact]
+    public void F5_RefusedSubmitShowsNoSettlement()
+    {
+        string o = PlayerRun.Run(ToTheEnd + "quit\n", overlay: "ExploreSubmitRefused");
+        Assert.Contains("寶箱信息異常", o);
+        Assert.DoesNotContain("Settlement/Bg/PanelName/Name", o);
+    }
+}
