@@ -103,12 +103,12 @@ public class ExploreTests
         string o = PlayerRun.Run(Layer1 + "call " + Ui + "UIPropCtrl/grid/slot0 PropItem.itemClick\n" + Sure + "wait 30\n"
             + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "2", 90) + Tap(L2 + "1", 60)
             + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n" + Sure + "wait 2\nshow ExploreScence(Clone)/UILayer\n"
-            + "click " + Ui + "AtkFw(Clone)/downBt\nwait 60\nshow ExploreScence(Clone)\nquit\n");
+            + "click " + Ui + "AttackfwCtrl(Clone)/downBt\nwait 60\nshow ExploreScence(Clone)\nquit\n");
         Assert.Contains(Dialog + "/wpName: 紅藥水", o);
         Assert.Contains(Ui + "playerInfo/hpText: 98%", o);   // 68 + 30
         Assert.Contains(Ui + "UIPropCtrl/grid/slot0/num_text: 1", o);
         Assert.Contains(Dialog + "/wpName: 單向輪刀", o);
-        Assert.Contains(Ui + "AtkFw(Clone)/downBt [button]", o);
+        Assert.Contains(Ui + "AttackfwCtrl(Clone)/downBt [button]", o);
         string after = o.Substring(o.LastIndexOf("> show ExploreScence(Clone)"));
         Assert.DoesNotContain("air5/mon/Name", after);   // 石甲熊 is gone
         Assert.DoesNotContain("slot1/num_text", after);  // the knife was used up

@@ -36,7 +36,7 @@ public static class Program
         { "dialog/selectMo", new[] { "CoMonSelectUI", "CoMonSelectUI.seleItem=@dialog/selectMoItem" } },
         { "dialog/ExploreScence", new[] { "UILayer/UIPropCtrl:UIMZGPropCtrl", "UILayer/UIPropCtrl/grid/slot0:PropItem",
             "UILayer/UIPropCtrl/grid/slot1:PropItem", "UILayer/UIPropCtrl/grid/slot2:PropItem", "UILayer/UIPropCtrl/grid/slot3:PropItem", "Explore",
-            "Explore.atkFwCtrlPre=@dialog/AtkFw", "Explore.gambling=@dialog/GamBling",
+            "Explore.atkFwCtrlPre=@dialog/AttackfwCtrl", "Explore.gambling=@dialog/GamBling",
             "UILayer/Settlement:SettleMent", "SettleMent.rewardItem=@dialog/RewardItem" } },
         { "map/map", new[] { "MapInfo", "EXTouchLayer", "Maps", "gameLayer/clickPos/press", "gameLayer/clickPos/go", "gameLayer/clickPos/pressBlocked", "gameLayer/clickPos/blocked" } },
         { "player/player", new[] { "playerMzgMove", "Fire/fire:ParticleSystem" } },
@@ -53,6 +53,8 @@ public static class Program
         { "tile/stone", new[] { "StoneFallEvent" } },
         { "tile/medicine", new[] { "MedicineEvent" } },
         { "tile/transfer", new[] { "TransferEvent" } },
+        { "tile/npc", new[] { "TaskNPC" } },
+        { "tile/gambler", new[] { "MonEvent" } },
     };
 
     public static int Main(string[] args)
