@@ -97,6 +97,33 @@ public class ExploreTests
         Assert.Contains("bgLayer/air8/mon/Name: 毒牙狼", o);
     }
 
+    const string Next = "wait 30\ncall ExploreScence(Clone)/UILayer/dialogBox DialogMZGBox.nextTk\n";
+
+    [Fact]
+    public void F3_NpcGivesATaskTheKnifeKillCountsAndTheNpcRewards()
+    {
+        string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n"
+            + Tap(L2 + "3", 120) + Next + "wait 30\n"
+            + Tap(L2 + "1", 90) + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n" + Sure + "wait 2\n"
+            + "click " + Ui + "AttackfwCtrl(Clone)/downBt\nwait 60\n"
+            + Tap(L2 + "3", 120) + Next + Next + "wait 30\nquit\n");
+        Assert.Contains("map1_2/bgLayer/air3/npc/Name: 老獵人", o);
+        Assert.Contains(Ui + "dialogBox/showTextUP: 森林裡的石甲熊很兇，幫我打倒牠吧", o);
+        Assert.Contains("增加進度", o);   // 石甲熊 carried the task
+        Assert.Contains(Ui + "dialogBox/showTextUP: 謝謝你，這瓶藍藥水送給你", o);
+        Assert.Contains(Ui + "dialogBox/showTextUP: 不客氣", o);
+        Assert.Contains("你獲得了道具<color=#FBFF00FF>藍藥水</color>", o);
+    }
+
+    [Fact]
+    public void F3_GamblerWantsADice()
+    {
+        string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "8", 150) + Sure + "quit\n");
+        Assert.Contains("bgLayer/air8/gambler/Name: 賭徒", o);
+        Assert.Contains(Dialog + "/exText: 要來一局嗎？", o);
+        Assert.Contains("你沒有骰子,不能進行賭博!", o);
+    }
+
     [Fact]
     public void F4_PotionHealsKnifeKillsTheMonsterInTheChosenDirection()
     {
