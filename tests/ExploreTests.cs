@@ -20,6 +20,7 @@ public class ExploreTests
         + "call Window/ExploreChooseUI(Clone)/selectMo(Clone) CoMonSelectUI.okClick\nwait 40\n";
 
     static string Tap(string tile, int frames) { return "tap " + tile + "\nwait " + frames + "\n"; }
+    const string Next = "wait 30\ncall ExploreScence(Clone)/UILayer/dialogBox DialogMZGBox.nextTk\n";
     const string Sure = "call " + Dialog + " EXDialogLayer.sure\n";
 
     /// <summary>Layer 1: red potions, the key, the fight with 毒牙狼, the trap, the key box; then on to layer 2.</summary>
@@ -54,17 +55,32 @@ public class ExploreTests
     }
 
     [Fact]
-    public void F2_TapsWalkAroundWallsPickUpPropsAndPushTheStone()
+    public void F2_TapsWalkAroundWallsAndPickUpProps()
     {
-        string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90) + Tap(L1 + "13", 120) + "show " + Ui + "playerInfo\n"
-            + Tap(L1 + "16", 250) + Tap(L1 + "17", 80) + "quit\n");
+        string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90) + Tap(L1 + "13", 120) + "show " + Ui + "playerInfo\nquit\n");
         Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,3", o);
         Assert.Contains(Ui + "UIPropCtrl/grid/slot0/num_text: 2", o);
         Assert.Contains("你獲得了道具<color=#FBFF00FF>紅藥水</color>", o);
-        Assert.Contains("真實路徑無法到達!", o);   // 13 is shut in by the monster and the stone
-        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 1,0", o);
+        Assert.Contains("真實路徑無法到達!", o);   // 13 is shut in by the monster, the box and the stone
+        string after = o.Substring(o.LastIndexOf("> show"));
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,2", after);   // as near as it gets (tile 7)
+    }
+
+    [Fact]
+    public void F5_PlotTileGuidesThePlayerToPushTheStone()
+    {
+        string o = PlayerRun.Run(Enter + Tap(L1 + "16", 250) + Next + "wait 30\n"
+            + Tap(L1 + "12", 60) + "show ExploreScence(Clone)/UILayer\n"   // any other tile is ignored while guided
+            + "tap " + L1 + "17\nclick " + Ui + "Plot(Clone)/GuidePanel/GuideBt\nwait 80\n"
+            + Tap(L1 + "15", 90) + "quit\n");
+        Assert.Contains(Ui + "dialogBox/showTextUP: 這塊石頭好像推得動，點它試試", o);
+        string guided = o.Substring(o.IndexOf("> show ExploreScence(Clone)/UILayer"));
+        Assert.Contains(Ui + "Plot(Clone)/GuidePanel/GuideBt [button]", guided);
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 1,0", guided);
+        Assert.Contains("引導目標17", o);
         Assert.Contains("點擊到石頭", o);
         Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,0", o);   // pushed the stone on and stepped into its place
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 0,0", o);   // free to walk again
     }
 
     [Fact]
@@ -96,8 +112,6 @@ public class ExploreTests
         Assert.Contains(Ui + "playerInfo/hpText: 100%", o);
         Assert.Contains("bgLayer/air8/mon/Name: 毒牙狼", o);
     }
-
-    const string Next = "wait 30\ncall ExploreScence(Clone)/UILayer/dialogBox DialogMZGBox.nextTk\n";
 
     [Fact]
     public void F3_NpcGivesATaskTheKnifeKillCountsAndTheNpcRewards()

@@ -54,6 +54,7 @@ public static class Program
         { "tile/medicine", new[] { "MedicineEvent" } },
         { "tile/transfer", new[] { "TransferEvent" } },
         { "tile/npc", new[] { "TaskNPC" } },
+        { "tile/trigger", new[] { "TriggerTile" } },
         { "tile/gambler", new[] { "MonEvent" } },
     };
 
