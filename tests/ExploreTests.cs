@@ -67,6 +67,21 @@ public class ExploreTests
     }
 
     [Fact]
+    public void F2_LeavingSavesTheMazeAndEnteringAgainReadsTheSave()
+    {
+        string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90) + Tap(L1 + "7", 60)
+            + "call ExploreScence(Clone) Explore.ExitGameBt\n" + Sure + "wait 60\n"
+            + Enter.Substring(Open.Length).Replace("CoMonSelectUI.okClick\nwait 40\n", "CoMonSelectUI.okClick\nwait 5\n")
+            + "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 60\nshow ExploreScence(Clone)/UILayer\nquit\n");
+        Assert.Contains(Dialog + "/exText: 是否退出冒險？系統將為你保存當前進度", o);
+        Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 系統檢測到你有存檔，是否讀取上次存檔？", o);
+        Assert.Contains("讀取地圖", o);
+        string after = o.Substring(o.LastIndexOf("> show"));
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,2", after);   // where it was left
+        Assert.Contains(Ui + "UIPropCtrl/grid/slot0/num_text: 2", after);  // with the potions picked up
+    }
+
+    [Fact]
     public void F5_PlotTileGuidesThePlayerToPushTheStone()
     {
         string o = PlayerRun.Run(Enter + Tap(L1 + "16", 250) + Next + "wait 30\n"
