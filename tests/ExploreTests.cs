@@ -154,6 +154,19 @@ public class ExploreTests
     }
 
     [Fact]
+    public void F3_MedicineHealsAndTheHammerBreaksTheRock()
+    {
+        string o = PlayerRun.Run(Layer1 + Tap(L1 + "9", 120) + Tap(L1 + "18", 90) + Tap(L1 + "19", 60) + Next + "wait 30\n"
+            + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n" + Sure + "wait 2\n"
+            + "click " + Ui + "AttackfwCtrl(Clone)/rightBt\nwait 30\n" + Tap(L1 + "19", 60) + "quit\n");
+        Assert.Contains(Dialog + "/wpName: 毀石錘", o);
+        Assert.Contains(Ui + "playerInfo/hpText: 58%", o);   // the trap once more on the way
+        Assert.Contains(Ui + "playerInfo/hpText: 73%", o);   // the medicine: +15
+        Assert.Contains(Ui + "dialogBox/showTextUP: 這巖石似乎可以用某種工具砸碎", o);
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 4,0", o);   // onto the broken rock's tile
+    }
+
+    [Fact]
     public void F4_PotionHealsKnifeKillsTheMonsterInTheChosenDirection()
     {
         string o = PlayerRun.Run(Layer1 + "call " + Ui + "UIPropCtrl/grid/slot0 PropItem.itemClick\n" + Sure + "wait 30\n"

@@ -55,6 +55,7 @@ public static class Program
         { "tile/transfer", new[] { "TransferEvent" } },
         { "tile/npc", new[] { "TaskNPC" } },
         { "tile/trigger", new[] { "TriggerTile" } },
+        { "tile/desStone", new[] { "DesStone" } },
         { "tile/gambler", new[] { "MonEvent" } },
     };
 
