@@ -154,6 +154,16 @@ public class ExploreTests
     }
 
     [Fact]
+    public void F3_AltarLightsUpAndOpensAnExit()
+    {
+        string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n"
+            + Tap(L2 + "4", 90) + Next + "wait 30\n" + Tap(L2 + "6", 180) + "quit\n");
+        Assert.Contains(Ui + "dialogBox/showTextUP: 祭壇亮了起來，出口出現了", o);
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,1", o);
+        Assert.Contains(Dialog + "/exText: 你已經到達地圖終點", o);   // the exit the altar made on tile 6
+    }
+
+    [Fact]
     public void F3_MedicineHealsAndTheHammerBreaksTheRock()
     {
         string o = PlayerRun.Run(Layer1 + Tap(L1 + "9", 120) + Tap(L1 + "18", 90) + Tap(L1 + "19", 60) + Next + "wait 30\n"

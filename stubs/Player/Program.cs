@@ -56,6 +56,7 @@ public static class Program
         { "tile/npc", new[] { "TaskNPC" } },
         { "tile/trigger", new[] { "TriggerTile" } },
         { "tile/desStone", new[] { "DesStone" } },
+        { "tile/altar", new[] { "AltarEvent" } },
         { "tile/gambler", new[] { "MonEvent" } },
     };
 
