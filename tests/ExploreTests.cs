@@ -82,12 +82,12 @@ public class ExploreTests
     }
 
     [Fact]
-    public void F5_PlotTileGuidesThePlayerToPushTheStone()
+    public void F5_PlotTileGuidesThePlayerToPushTheStoneOntoThePlate()
     {
         string o = PlayerRun.Run(Enter + Tap(L1 + "16", 250) + Next + "wait 30\n"
             + Tap(L1 + "12", 60) + "show ExploreScence(Clone)/UILayer\n"   // any other tile is ignored while guided
             + "tap " + L1 + "17\nclick " + Ui + "Plot(Clone)/GuidePanel/GuideBt\nwait 80\n"
-            + Tap(L1 + "15", 90) + "quit\n");
+            + Next + "wait 30\n" + Tap(L1 + "15", 90) + "quit\n");
         Assert.Contains(Ui + "dialogBox/showTextUP: 這塊石頭好像推得動，點它試試", o);
         string guided = o.Substring(o.IndexOf("> show ExploreScence(Clone)/UILayer"));
         Assert.Contains(Ui + "Plot(Clone)/GuidePanel/GuideBt [button]", guided);
@@ -95,7 +95,9 @@ public class ExploreTests
         Assert.Contains("引導目標17", o);
         Assert.Contains("點擊到石頭", o);
         Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,0", o);   // pushed the stone on and stepped into its place
+        Assert.Contains(Ui + "dialogBox/showTextUP: 石頭壓下了機關，身後出現了傳送陣", o);   // the stone on the pressure plate
         Assert.Contains(Ui + "playerInfo/playerPos: 位置: 0,0", o);   // free to walk again
+        Assert.Contains(Dialog + "/exText: 是否傳送至第2層地圖", o);   // the plate's transfer on tile 15
     }
 
     [Fact]

@@ -57,6 +57,7 @@ public static class Program
         { "tile/trigger", new[] { "TriggerTile" } },
         { "tile/desStone", new[] { "DesStone" } },
         { "tile/altar", new[] { "AltarEvent" } },
+        { "tile/agency", new[] { "AgencyEvent" } },
         { "tile/gambler", new[] { "MonEvent" } },
     };
 
