@@ -101,9 +101,10 @@ public class ExploreTests
     }
 
     [Fact]
-    public void F3_FightTrapKeyBoxLayerChangeAndTransfer()
+    public void F3_FightTrapKeyBoxSpringLayerChangeAndTransfer()
     {
-        string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "7", 120) + "quit\n");
+        string o = PlayerRun.Run(Layer1 + Tap(L1 + "6", 120) + Tap(L1 + "6", 30) + Next + "wait 30\n"
+            + Tap(L1 + "14", 150) + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "7", 120) + "quit\n");   // the trap on 13 stops the walk
         Assert.Contains("index.php/Explore/goPkWithMon: {", o);
         Assert.Contains("MainCameraUM/PC/nameTxts1/left: 怪物:毒牙狼", o);
         Assert.Contains(Ui + "playerInfo/hpText: 78%", o);   // 100 - 20 (tagHp) - 2
@@ -111,6 +112,8 @@ public class ExploreTests
         Assert.Contains(Ui + "playerInfo/hpText: 68%", o);   // the trap
         Assert.Contains("是否使用1個鑰匙開啟寶箱？", o);
         Assert.Contains(Ui + "boxAmount: 1/2", o);
+        Assert.Contains(Ui + "playerInfo/hpText: 88%", o);   // the spring: +20
+        Assert.Contains(Ui + "dialogBox/showTextUP: 泉水已枯竭", o);   // and only once
         Assert.Contains("是否傳送至第2層地圖", o);
         Assert.Contains(Ui + "mapName/layer: 2/2層", o);
         Assert.Contains("bgLayer/air5/mon/Name: 石甲熊", o);
@@ -179,12 +182,14 @@ public class ExploreTests
     }
 
     [Fact]
-    public void F4_PotionHealsKnifeKillsTheMonsterInTheChosenDirection()
+    public void F4_PotionHealsKnifeKillsTheMonsterInTheChosenDirectionPotionDropped()
     {
         string o = PlayerRun.Run(Layer1 + "call " + Ui + "UIPropCtrl/grid/slot0 PropItem.itemClick\n" + Sure + "wait 30\n"
             + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "2", 90) + Tap(L2 + "1", 60)
             + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n" + Sure + "wait 2\nshow ExploreScence(Clone)/UILayer\n"
-            + "click " + Ui + "AttackfwCtrl(Clone)/downBt\nwait 60\nshow ExploreScence(Clone)\nquit\n");
+            + "click " + Ui + "AttackfwCtrl(Clone)/downBt\nwait 60\n"
+            + "call " + Ui + "UIPropCtrl/grid/slot0 PropItem.itemClick\ncall " + Dialog + " EXDialogLayer.desCancel\n" + Sure
+            + "show ExploreScence(Clone)\nquit\n");
         Assert.Contains(Dialog + "/wpName: 紅藥水", o);
         Assert.Contains(Ui + "playerInfo/hpText: 98%", o);   // 68 + 30
         Assert.Contains(Ui + "UIPropCtrl/grid/slot0/num_text: 1", o);
@@ -193,6 +198,8 @@ public class ExploreTests
         string after = o.Substring(o.LastIndexOf("> show ExploreScence(Clone)"));
         Assert.DoesNotContain("air5/mon/Name", after);   // 石甲熊 is gone
         Assert.DoesNotContain("slot1/num_text", after);  // the knife was used up
+        Assert.Contains(Dialog + "/exText: 確定丟棄此道具？", o);
+        Assert.DoesNotContain("slot0/num_text", after);  // the last potion dropped
     }
 
     [Fact]
