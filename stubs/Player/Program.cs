@@ -29,6 +29,8 @@ public static class Program
     };
 
     /// <summary>Components that a prefab carries and that no script adds or looks up itself.</summary>
+    /// Also "Type.field=value", a value the prefab holds in the inspector ("@path": another prefab, as an item template),
+    /// and "child/path[:Type]", a child the prefab holds (with its component).
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
