@@ -55,6 +55,15 @@ public class ExploreTests
     }
 
     [Fact]
+    public void F1_RefusedEntryStaysOnTheChapterPanel()
+    {
+        string o = PlayerRun.Run(Enter + "show Window/ExploreChooseUI(Clone)\nquit\n", overlay: "ExploreEntryRefused");
+        Assert.Contains("今日探索次數已用完", o);
+        Assert.DoesNotContain("ExploreScence(Clone)", o);
+        Assert.Contains("Window/ExploreChooseUI(Clone)/parent/exploreOption/begin [button]", o.Substring(o.LastIndexOf("> show")));
+    }
+
+    [Fact]
     public void F2_TapsWalkAroundWallsAndPickUpProps()
     {
         string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90) + Tap(L1 + "13", 120) + "show " + Ui + "playerInfo\nquit\n");
@@ -187,6 +196,8 @@ public class ExploreTests
         string o = PlayerRun.Run(Layer1 + "call " + Ui + "UIPropCtrl/grid/slot0 PropItem.itemClick\n" + Sure + "wait 30\n"
             + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "2", 90) + Tap(L2 + "1", 60)
             + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n" + Sure + "wait 2\nshow ExploreScence(Clone)/UILayer\n"
+            + "click " + Ui + "AttackfwCtrl(Clone)/upBt\nwait 2\n"   // nothing up there: the knife stays
+            + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n" + Sure + "wait 2\n"
             + "click " + Ui + "AttackfwCtrl(Clone)/downBt\nwait 60\n"
             + "call " + Ui + "UIPropCtrl/grid/slot0 PropItem.itemClick\ncall " + Dialog + " EXDialogLayer.desCancel\n" + Sure
             + "show ExploreScence(Clone)\nquit\n");
@@ -195,6 +206,7 @@ public class ExploreTests
         Assert.Contains(Ui + "UIPropCtrl/grid/slot0/num_text: 1", o);
         Assert.Contains(Dialog + "/wpName: 單向輪刀", o);
         Assert.Contains(Ui + "AttackfwCtrl(Clone)/downBt [button]", o);
+        Assert.Contains("那個方向沒有可以擊殺的怪物", o);
         string after = o.Substring(o.LastIndexOf("> show ExploreScence(Clone)"));
         Assert.DoesNotContain("air5/mon/Name", after);   // 石甲熊 is gone
         Assert.DoesNotContain("slot1/num_text", after);  // the knife was used up
