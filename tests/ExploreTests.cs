@@ -168,6 +168,18 @@ public class ExploreTests
     }
 
     [Fact]
+    public void F3_MonsterTalksThenAsksBeforeTheFight()
+    {
+        string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "5", 120) + Next + "wait 30\n"
+            + "show " + Dialog + "\nclick " + Dialog + "/parent/btnPre(Clone)[0]\nwait 60\nquit\n");
+        Assert.Contains(Ui + "dialogBox/showTextUP: 吼！誰敢擋我的路", o);
+        Assert.Contains(Dialog + "/msgText: 是否挑戰", o);   // the talk's action: EventType.BEFOREPK
+        Assert.Contains(Dialog + "/parent/btnPre(Clone)/Text: 挑戰", o);
+        Assert.Contains(Dialog + "/parent/btnPre(Clone)/Text: 放棄", o);
+        Assert.Contains("MainCameraUM/PC/nameTxts1/left: 怪物:石甲熊", o);
+    }
+
+    [Fact]
     public void F3_AltarLightsUpAndOpensAnExit()
     {
         string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n"

@@ -59,6 +59,7 @@ public static class Program
         { "tile/trigger", new[] { "TriggerTile" } },
         { "tile/desStone", new[] { "DesStone" } },
         { "tile/altar", new[] { "AltarEvent" } },
+        { "dialog/dialogOkLayer", new[] { "EXDialogLayer", "bgObj/close:Button", "btnPre/Text:Text" } },
         { "tile/agency", new[] { "AgencyEvent" } },
         { "tile/gambler", new[] { "MonEvent" } },
     };

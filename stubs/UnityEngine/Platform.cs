@@ -218,7 +218,7 @@ namespace UnityEngine
                         {
                             string[] pc = c.Split(':');
                             Transform ch = g.transform.Find(pc[0]);
-                            Type cht = pc.Length > 1 ? Engine.ProjectType(pc[1]) ?? Type.GetType("UnityEngine." + pc[1]) : null;
+                            Type cht = pc.Length > 1 ? Engine.ProjectType(pc[1]) ?? typeof(Resources).Assembly.GetTypes().FirstOrDefault(x => x.Name == pc[1]) : null;
                             if (cht != null && ch.GetComponent(cht) == null) ch.gameObject.AddComponent(cht);
                             continue;
                         }
