@@ -227,6 +227,21 @@ public class ExploreTests
     }
 
     [Fact]
+    public void F4_LostFightEmptiesTheHealthAndReloadStartsTheMazeAgain()
+    {
+        string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90) + Tap(L1 + "3", 60) + Tap(L1 + "8", 150) + "wait 150\n"
+            + "call MainCameraUM/PC PKControl.ClosePk True\nwait 30\n"
+            + "call " + Dialog + " EXDialogLayer.desCancel\nwait 60\nshow ExploreScence(Clone)\nquit\n", overlay: "ExploreFightLost");
+        Assert.Contains(Ui + "playerInfo/hpText: 0%", o);
+        Assert.Contains(Dialog + "/exText: 探索失敗！", o);
+        Assert.Contains(Dialog + "/cancelBtnText: 讀檔重來", o);
+        string after = o.Substring(o.LastIndexOf("> show"));
+        Assert.Contains(Ui + "playerInfo/hpText: 100%", after);
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 0,3", after);   // back at the start, no save yet
+        Assert.Contains("bgLayer/air8/mon/Name: 毒牙狼", after);
+    }
+
+    [Fact]
     public void F4_PotionAtFullHealthAndAnEmptySlotAreRefused()
     {
         string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90)
