@@ -48,6 +48,8 @@ public static class Program
     /// <summary>Components that a prefab carries and that no script adds or looks up itself.</summary>
     // An entry may also shape the prefab: "path#N" (the child at path holds N children named 1..N),
     // "path=Name" (the object at path, e.g. a field's prefab, is named Name), "path>Panel" (it sits in a child Panel).
+    /// Also "Type.field=value", a value the prefab holds in the inspector ("@path": another prefab, as an item template),
+    /// and "child/path[:Type]", a child the prefab holds (with its component).
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
@@ -77,6 +79,34 @@ public static class Program
         { "dialog/DanTiao", new[] { "DanTiao" } },
         { "dialog/buluoboss", new[] { "TribalPeriphery" } },
         { "dialog/banpaiFight", new[] { "FightOfFaction" } },
+        { "dialog/ExploreChooseUI", new[] { "ExploreChooseUI", "ExploreChooseUI.sumZhangJie=1" } },
+        { "dialog/selectMo", new[] { "CoMonSelectUI", "CoMonSelectUI.seleItem=@dialog/selectMoItem" } },
+        { "dialog/ExploreScence", new[] { "UILayer/UIPropCtrl:UIMZGPropCtrl", "UILayer/UIPropCtrl/grid/slot0:PropItem",
+            "UILayer/UIPropCtrl/grid/slot1:PropItem", "UILayer/UIPropCtrl/grid/slot2:PropItem", "UILayer/UIPropCtrl/grid/slot3:PropItem", "Explore",
+            "Explore.atkFwCtrlPre=@dialog/AttackfwCtrl", "Explore.gambling=@dialog/GamBling",
+            "UILayer/Settlement:SettleMent", "SettleMent.rewardItem=@dialog/RewardItem" } },
+        { "map/map", new[] { "MapInfo", "EXTouchLayer", "Maps", "gameLayer/clickPos/press", "gameLayer/clickPos/go", "gameLayer/clickPos/pressBlocked", "gameLayer/clickPos/blocked" } },
+        { "player/player", new[] { "playerMzgMove", "Fire/fire:ParticleSystem" } },
+        { "tile/floor", new[] { "mapTile" } },
+        { "tile/wall", new[] { "mapTile" } },
+        { "tile/prop", new[] { "PropEvent" } },
+        { "tile/spring", new[] { "SpringEvent" } },
+        { "tile/mon", new[] { "MonEvent" } },
+        { "tile/Box", new[] { "LockBoxEvent" } },
+        { "tile/BoxOpen", new[] { "UnusedBox" } },
+        { "tile/Cans", new[] { "LockBoxEvent", "LockBoxEvent.isCans=True" } },
+        { "tile/trap", new[] { "InTrapEvent" } },
+        { "tile/SendDiff", new[] { "mapLayerEvent" } },
+        { "tile/stone", new[] { "StoneFallEvent" } },
+        { "tile/medicine", new[] { "MedicineEvent" } },
+        { "tile/transfer", new[] { "TransferEvent" } },
+        { "tile/npc", new[] { "TaskNPC" } },
+        { "tile/trigger", new[] { "TriggerTile" } },
+        { "tile/desStone", new[] { "DesStone" } },
+        { "tile/altar", new[] { "AltarEvent" } },
+        { "dialog/dialogOkLayer", new[] { "EXDialogLayer", "bgObj/close:Button", "btnPre/Text:Text" } },
+        { "tile/agency", new[] { "AgencyEvent" } },
+        { "tile/gambler", new[] { "MonEvent" } },
     };
 
     /// <summary>Inspector lists of objects that the code starts as an empty list, and how many the scene holds.</summary>
@@ -199,6 +229,7 @@ public static class Program
         {
             case "wait": Frames(int.Parse(w[1])); break;
             case "click": Click(Need(w[1])); Frames(1); break;
+            case "tap": Tap(Need(w[1])); break;
             case "drag":
                 {
                     string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -279,6 +310,18 @@ public static class Program
         foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
         foreach (var h in g.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+    }
+
+    /// <summary>A finger (mouse button 0) down on the middle of the object's rect for a frame, then up: a tap read from Input.</summary>
+    static void Tap(GameObject g)
+    {
+        var rt = g.transform as RectTransform;
+        Vector3 p = rt != null ? rt.TransformPoint(new Vector3((0.5f - rt.pivot.x) * rt.sizeDelta.x, (0.5f - rt.pivot.y) * rt.sizeDelta.y, 0)) : g.transform.position;
+        var s = new Vector2(p.x + UnityEngine.Screen.width / 2f, p.y + UnityEngine.Screen.height / 2f);
+        Input.SetTouch(s, TouchPhase.Began);
+        Frames(1);
+        Input.SetTouch(s, TouchPhase.Ended);
+        Frames(1);
     }
 
     static Vector2 Screen(GameObject g)

@@ -274,7 +274,7 @@ namespace UnityEngine
             get { return parentValue == null ? localPos : parentValue.TransformPoint(localPos); }
             set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
         }
-        internal Vector3 TransformPoint(Vector3 p)
+        public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 s = new Vector3(p.x * localScl.x, p.y * localScl.y, p.z * localScl.z);
             Vector3 local = localPos + localRot * s;
