@@ -47,6 +47,7 @@ public class ArenaTribeTests
             "click " + Defend + "/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\ncall " + Defend + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("tiaoZhanParent_4/nameTxt: 小明", o);
+        Assert.Contains("Window/PkEvent/nameTxts1/left: 小明", o);
         Assert.Contains("jingjichang/pkCount: 本日剩余挑戰次數：4", o);
         Assert.Contains("MainCameraUM/jinBi: 5150", o);
         Assert.Contains("jiFenShop(Clone)/exchangeIntegral: 消耗50魔票", o);
