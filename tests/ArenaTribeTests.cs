@@ -44,7 +44,7 @@ public class ArenaTribeTests
             "click Window/dialog/jiFenShop(Clone)/shopItemParent/shopItem(Clone)\nwait 5\nclick Window/dialog/jiFenShop(Clone)/exchangeBt\nwait 5\n" +
             "call Window/dialog/jingjichang JinJiChang.showDefendUI Window/dialog\nwait 5\n" +
             "call " + Defend + " JjDefend.battle 2\ncall " + Defend + " JjDefend.showChoose\nwait 5\n" +
-            "click " + Defend + "/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\ncall " + Defend + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\nquit\n", overlay: "IJ");
+            "click " + Defend + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall " + Defend + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("tiaoZhanParent_4/nameTxt: 小明", o);
         Assert.Contains("Window/PkEvent/nameTxts1/left: 小明", o);
@@ -79,7 +79,7 @@ public class ArenaTribeTests
     public void I6_TowerChampionQuickFightAndPrize()
     {
         string o = PlayerRun.Run(PlayerRun.Login + "add " + Tower + " QianChengTa\nwait 5\ncall " + Tower + " QianChengTa.modelClick\nwait 3\n" +
-            "click " + Tower + "/selectMo(Clone)/seleParent/modelInfo(Clone)[1]/modelButtn\ncall " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "click " + Tower + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
             "call " + Tower + " QianChengTa.pkGo True\nwait 5\ncall " + Tower + " QianChengTa.getJiangLi\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("qianceng/infoTxt: 當前關卡:7\\n當前獎金:1400\\n最高記錄:12", o);
@@ -172,7 +172,7 @@ public class ArenaTribeTests
     public void I2_RankedTierLineUpMatchAndTierReward()
     {
         string o = PlayerRun.Run(PlayerRun.Login + "add " + Rank + " PaiWei\nwait 5\ncall " + Rank + " PaiWei.modelClick 2\nwait 3\n" +
-            "click " + Rank + "/selectMo(Clone)/seleParent/pa1(Clone)[1]/modelButtn\ncall " + Rank + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "click " + Rank + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall " + Rank + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
             "call " + Rank + " PaiWei.piPei\nwait 60\ncall " + Rank + " PaiWei.lingQuJLClick\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("paiwei/duanWeiTxt: 當前段位:白銀3", o);
@@ -199,7 +199,7 @@ public class ArenaTribeTests
     public void I3_DuelInfoChampionAndFight()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenDuel + "call " + Duel + " DanTiao.modelClick\nwait 3\n" +
-            "click " + Duel + "/selectMo(Clone)/seleParent/modelInfo(Clone)[1]/modelButtn\ncall " + Duel + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "click " + Duel + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall " + Duel + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
             "call " + Duel + " DanTiao.Fight\nwait 30\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("DanTiao(Clone)/shengyuTxt: 今日剩余:4(勝點:2)", o);
@@ -261,7 +261,7 @@ public class ArenaTribeTests
         string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Kuafu, "KuaFuZhan", "itemParent/t1 itemParent/t2 itemParent/t3") +
             "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 10\nquit\n", overlay: "IJ") + PlayerRun.Run(PlayerRun.Login +
             OpenClosed(Kof, "KofFifger", "RoomContent/r1 RoomContent/r2 RoomContent/r3") +
-            "call " + Kof + " KofFifger.modelClick 2\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\n" +
+            "call " + Kof + " KofFifger.modelClick 2\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n" +
             "call " + Kof + "/selectMo(Clone) CoMonSelectUI.okClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
             "call " + Kof + " KofFifger.ClickMatch\nwait 200\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
@@ -281,7 +281,7 @@ public class ArenaTribeTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Kuafu, "KuaFuZhan", "itemParent/t1") + "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 2\n" +
             OpenClosed(Kof, "KofFifger", "RoomContent/r1 RoomContent/r2 RoomContent/r3") +
-            "call " + Kof + " KofFifger.modelClick 1\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/seleItem(Clone)[1]/modelButtn\n" +
+            "call " + Kof + " KofFifger.modelClick 1\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n" +
             "call " + Kof + "/selectMo(Clone) CoMonSelectUI.okClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\nquit\n");
         Assert.Contains("食物鏈45才可以參加榮耀的跨服戰！", o);
         Assert.DoesNotContain("WorldSynPk/startWorldPk", o);
@@ -395,7 +395,7 @@ public class ArenaTribeTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + "add " + Temple + " TongLing\nwait 5\nshow " + Temple + "/seleltRoomParent\n" +
             "click " + Temple + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + Temple + " TongLing.battle 2\ncall " + Temple + " TongLing.showChoose\nwait 2\n" +
-            "click " + Temple + "/selectMo(Clone)/seleParent/seleItem(Clone)/modelButtn\ncall " + Temple + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "click " + Temple + "/selectMo(Clone)/seleParent/selectMoItem(Clone)/modelButtn\ncall " + Temple + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
             "call " + Temple + " TongLing.ready\nwait 200\ncall " + Temple + " TongLing.openBaoXiang\nwait 5\ncall " + Temple + " TongLing.closeRoom\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("seletRoomTtem(Clone)/name: 小明的隊伍", o);
@@ -429,7 +429,7 @@ public class ArenaTribeTests
     public void I9_LegionCreateRoomLineUpReadyMapTargetAndPolledFight()
     {
         string o = PlayerRun.Run(PlayerRun.Login + "add " + Legion + " OldLegion\nwait 5\nshow " + Legion + "/seleltRoomParent\ncall " + Legion + " OldLegion.createJT\nwait 5\n" +
-            "call " + Legion + " OldLegion.battle 1\ncall " + Legion + " OldLegion.showChoose\nwait 2\nclick " + Legion + "/selectMo(Clone)/seleParent/seleItem(Clone)/modelButtn\n" +
+            "call " + Legion + " OldLegion.battle 1\ncall " + Legion + " OldLegion.showChoose\nwait 2\nclick " + Legion + "/selectMo(Clone)/seleParent/selectMoItem(Clone)/modelButtn\n" +
             "call " + Legion + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\ncall " + Legion + " OldLegion.ready\nwait 130\n" +
             "call " + Legion + " OldLegion.openMap\nwait 5\nshow " + Legion + "/roomGm/monMap\nclick " + Legion + "/roomGm/monMap/mapContent/monBtn(Clone)\nwait 200\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
@@ -464,7 +464,7 @@ public class ArenaTribeTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenWar + "call " + War + " FightOfFaction.selectRoom\nwait 5\nshow " + War + "/seleltRoomParent\n" +
             "call " + War + " FightOfFaction.createRoom\nwait 5\ncall " + War + " FightOfFaction.battle 1\ncall " + War + " FightOfFaction.showChoose\nwait 2\n" +
-            "click " + War + "/selectMo(Clone)/seleParent/seleItem(Clone)/modelButtn\ncall " + War + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "click " + War + "/selectMo(Clone)/seleParent/selectMoItem(Clone)/modelButtn\ncall " + War + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
             "call " + War + " FightOfFaction.ready\nwait 130\ncall " + War + " FightOfFaction.OpenMap\nwait 5\nshow " + War + "/facMap\n" +
             "click " + War + "/facMap/mapContent/facMonBtn(Clone)\nwait 300\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
