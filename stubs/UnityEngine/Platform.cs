@@ -215,11 +215,19 @@ namespace UnityEngine
                     {
                         int n = c.IndexOf('#');   // "path#N": the child at path holds N children named 1..N (items the code counts)
                         if (n > 0) { for (int k = 1; k <= int.Parse(c.Substring(n + 1)); k++) g.transform.Find(c.Substring(0, n) + "/" + k); continue; }
-                        int e = c.IndexOf('=');   // "path=Name": the object at path (e.g. a field's prefab) is named Name
+                        int e = c.IndexOf('=');   // "Type.field=value": an inspector value; "path=Name": the object at path (e.g. a field's prefab) is named Name
+                        if (e > 0 && c.Substring(0, e).Contains('.')) { SetValue(g, c); continue; }
                         if (e > 0) { g.transform.Find(c.Substring(0, e)).name = c.Substring(e + 1); continue; }
                         int p = c.IndexOf('>');   // "path>Panel": the object at path sits in a child Panel of the prefab
                         if (p > 0) { g.transform.Find(c.Substring(0, p)).SetParent(g.transform.Find(c.Substring(p + 1)), false); continue; }
-                        if (c.Contains('/')) { Engine.FindChild(g.transform, c, true); continue; }   // "a/b": children the prefab holds
+                        if (c.Contains("/"))   // a child the prefab holds, by path, with its component after ':'
+                        {
+                            string[] pc = c.Split(':');
+                            Transform ch = g.transform.Find(pc[0]);
+                            Type cht = pc.Length > 1 ? Engine.ProjectType(pc[1]) ?? typeof(Resources).Assembly.GetTypes().FirstOrDefault(x => x.Name == pc[1]) : null;
+                            if (cht != null && ch.GetComponent(cht) == null) ch.gameObject.AddComponent(cht);
+                            continue;
+                        }
                         Type ct = Engine.ProjectType(c);
                         if (ct != null) g.AddComponent(ct);
                     }
@@ -243,6 +251,17 @@ namespace UnityEngine
             }
             if (o != null) { o.name = last; loaded[key] = o; }
             return o;
+        }
+        /// <summary>A value the prefab holds in the inspector: "Type.field=value" on the component of that type.</summary>
+        static void SetValue(GameObject g, string c)
+        {
+            int eq = c.IndexOf('='), dot = c.LastIndexOf('.', eq);
+            Type ct = Engine.ProjectType(c.Substring(0, dot));
+            Component comp = Engine.Walk(g.transform, true).Select(o => o.GetComponents<Component>().FirstOrDefault(k => ct.IsInstanceOfType(k))).First(k => k != null);
+            var f = comp.GetType().GetField(c.Substring(dot + 1, eq - dot - 1));
+            string v = c.Substring(eq + 1);
+            // "@path": the field holds another prefab (an asset, as an item template is), not a child of this one
+            f.SetValue(comp, v.StartsWith("@") ? Load(v.Substring(1), f.FieldType) : Convert.ChangeType(v, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
         }
         public static T[] LoadAll<T>(string path) where T : Object
         {
