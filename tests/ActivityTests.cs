@@ -143,7 +143,7 @@ public class ActivityTests
         const string P = "Window/dialog/HuoDongPanel(Clone)";
         string o = PlayerRun.Run(PlayerRun.Login + "call Window/ScenceWinowMain/fuLi ShowFuli.showFuliPanel 0\nwait 10\n"
             + "click " + P + "/leftParent/hd_leftButton(Clone)[2]\nwait 10\ncall " + P + " HuoDongCtrl.reXiTongHuiShou\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 10\n"
-            + "call " + P + " HuoDongCtrl.lqHuiShou\nwait 5\nclick Window/dialog/selectMo(Clone)/seleParent/seleItem(Clone)[0]/modelButtn\n"
+            + "call " + P + " HuoDongCtrl.lqHuiShou\nwait 5\nclick Window/dialog/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\n"
             + "call Window/dialog/selectMo(Clone) CoMonSelectUI.okClick\nwait 10\nquit\n");
         Assert.DoesNotContain("Exception", o);
         // the wanted monster's skills are named from the player's skill list

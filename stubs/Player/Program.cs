@@ -142,7 +142,7 @@ public static class Program
     };
 
     /// <summary>Inspector fields of a project type that hold an item template (a prefab: open), by "Type.field".</summary>
-    static readonly string[] OpenTemplates = { "PKControl.monsterExpItem", "CoMonSelectUI.seleItem" };
+    static readonly string[] OpenTemplates = { "PKControl.monsterExpItem" };
 
     /// <summary>Inspector lists that the scene leaves empty (the scripts fill them), by "Type.field".</summary>
     static readonly string[] EmptyLists =
