@@ -164,4 +164,15 @@ public class BattleTests
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
         Assert.DoesNotContain("huiheTxt: 第 2 回合", o);
     }
+
+    [Fact]
+    public void AnEnvoyAlreadyBeatenIsRefused()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 5\n"
+            + "click Window/Adventure/ChoiceYiYu/Bg/scrollRect/content/shiZheItem(Clone)[1]/GetBt\nwait 5\n"
+            + "click Window/dialog/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\ncall Window/dialog/selectMo(Clone) CoMonSelectUI.okClick\nwait 10\nquit\n", overlay: "EnvoyGone");
+        Assert.Contains("messageRect/txt: 該使者已被其他人擊敗，請另選一位", o);
+        Assert.DoesNotContain("huiheTxt", o);
+        Assert.DoesNotContain("異域挑戰者接受了你單挑的申請", o);
+    }
 }
