@@ -156,4 +156,82 @@ public class ActivityTests
         Assert.Contains("messageRect/txt: 回收成功，獲得魔票50", o);
         Assert.Contains(P + "/huiShouUI/shengyu: 今日剩余:2", o);
     }
+
+    const string Fuli = "call Window/ScenceWinowMain/fuLi ShowFuli.showFuliPanel 0\nwait 10\n";
+
+    [Fact]
+    public void WelfareWishIsMadeThenItsGiftTaken()
+    {
+        const string W = "Window/dialog/HuoDongPanel(Clone)/rightMask/rightWishUI/GetWishUI";
+        string o = PlayerRun.Run(PlayerRun.Login + Fuli + "click Window/dialog/HuoDongPanel(Clone)/leftParent/hd_leftButton(Clone)[4]\nwait 10\n"
+            + "click " + W + "/WishButton\nwait 10\nclick " + W + "/WishButton\nwait 5\nclick " + W + "/GetWishButton\nwait 10\nquit\n", overlay: "WelfarePages");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains(W + "/WishButton: 立即許愿", o);
+        Assert.Contains(W + "/info: 當前可以免費許愿", o);
+        // the wish made: 90 minutes to wait, and a second tap asks to pay for a new wish
+        Assert.Contains(W + "/OutTime: 領取愿望倒計時01時30分", o);
+        Assert.Contains(W + "/WishButton: 刷新許愿", o);
+        Assert.Contains("dialogisOK/titleTxt: 正在許愿中,刷新許愿需要20鑽石!", o);
+        // the gift: five potions where the player held three
+        Assert.Contains("wpGmItem(Clone)/name: 生命藥水", o);
+        Assert.Contains("wpGmItem(Clone)/nm: ×2", o);
+        Assert.Contains("[screen] " + W + "/WishButton: 立即許愿", o.Substring(o.IndexOf("FuLi/getWishWp")));
+    }
+
+    const string ChongZhiOpened = "[screen] Window/dialog/chongzhi/titleTxt: 再儲值24NT$就可以到達";
+
+    [Fact]
+    public void WelfareCumulativeRechargeRewardIsTakenAndAHigherOneLeadsToTheUnpaidRechargePanel()
+    {
+        const string C = "Window/dialog/HuoDongPanel(Clone)/rightChargeUI";
+        const string Row = C + "/scrollRect/content/hd_rightChargeItem(Clone)";
+        // all welfare pages are open (overlay list); 100 NT$ paid so far: 30 taken, 60 to take, 300 out of reach
+        string o = PlayerRun.Run(PlayerRun.Login + Fuli + "click Window/dialog/HuoDongPanel(Clone)/leftParent/hd_leftButton(Clone)[3]\nwait 10\n"
+            + "click " + Row + "[0]/Button\nwait 10\nclick " + Row + "[1]/Button\nwait 10\nquit\n", overlay: "WelfarePages");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains(C + "/Image/chongzhiTxt: 當前儲值:100NT$", o);
+        Assert.Contains(Row + "/Button: 已領取", o);
+        Assert.Contains("FuLi/getSumChongZhiJl", o);
+        Assert.Contains("wpGmItem(Clone)/name: 鐵劍", o);
+        // the 300 NT$ row opens the recharge panel, which stays unpaid
+        Assert.Contains(ChongZhiOpened, o);
+        Assert.DoesNotContain("createOrder", o);
+        Assert.DoesNotContain("MainCameraUM/zuanShi:", o.Substring(o.IndexOf("FuLi/getSumChongZhiJl")));
+    }
+
+    [Fact]
+    public void WelfareDailyRechargeTakesThePaidOrderAndSendsTheUnpaidOneToRecharge()
+    {
+        const string Row = "Window/dialog/HuoDongPanel(Clone)/danBiUI/GameObject/content/hd_DanBiCZItem(Clone)";
+        string o = PlayerRun.Run(PlayerRun.Login + Fuli + "click Window/dialog/HuoDongPanel(Clone)/leftParent/hd_leftButton(Clone)[5]\nwait 10\n"
+            + "click " + Row + "[0]/Button\nwait 10\nshow " + Row + "[0]\nclick " + Row + "[1]/Button\nwait 10\nquit\n", overlay: "WelfarePages");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("danBiUI/Explain/shuom: 活動長期有效", o);
+        Assert.Contains(Row + "/czbg/Text: 30NT$", o);
+        Assert.Contains(Row + "/Button: 儲值", o);
+        // the paid 6 NT$ order comes first and is taken: three potions more
+        Assert.Contains(Row + "/Button [button]: 已領取", o);
+        Assert.Contains("wpGmItem(Clone)/nm: ×3", o);
+        Assert.Contains("messageRect/txt: 儲值該筆訂單才能領取獎勵!", o);
+        Assert.Contains(ChongZhiOpened, o);
+    }
+
+    [Fact]
+    public void WelfareLimitedRechargeRewardWithinReachIsTaken()
+    {
+        const string X = "Window/dialog/HuoDongPanel(Clone)/xianShiChonZhiUI";
+        const string Row = X + "/scrollRect/content/hd_rightChargeItem(Clone)";
+        string o = PlayerRun.Run(PlayerRun.Login + Fuli + "click Window/dialog/HuoDongPanel(Clone)/leftParent/hd_leftButton(Clone)[6]\nwait 10\n"
+            + "click " + Row + "[0]/Button\nwait 10\nclick " + Row + "[1]/Button\nwait 10\nquit\n", overlay: "WelfarePages");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains(X + "/Image/chongzhiTxt: 當前儲值:50NT$", o);
+        Assert.Contains(X + "/hdTime: 活動長期有效", o);
+        Assert.Contains(Row + "/czbg/Text: 100NT$", o);
+        Assert.Contains("FuLi/getXianShiChongZhiLQ", o);
+        Assert.Contains("[screen] " + Row + "/Button: 已領取", o);
+        Assert.Contains("wpGmItem(Clone)/nm: ×3", o);
+        // 100 NT$ is out of reach at 50: the recharge panel
+        Assert.Contains(ChongZhiOpened, o);
+        Assert.DoesNotContain("createOrder", o);
+    }
 }

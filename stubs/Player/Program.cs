@@ -44,7 +44,7 @@ public static class Program
             new[] { "Window/dialog/shiwulian!", "ShiWuLian" },
             new[] { "Window/dialog/chengJiu!", "ChengJiu" },
             new[] { "Window/dialog/riChang!", "RiChang" },
-            new[] { "Window/ScenceWinowMain/fuLi", "ShowFuli", "dialog=Window/dialog" },
+            new[] { "Window/ScenceWinowMain/fuLi", "ShowFuli", "dialog=Window/dialog", "CZJM=Window/dialog/chongzhi" },
             new[] { "Window/dialog/huoyue/bg/heshuo/box0" }, new[] { "Window/dialog/huoyue/bg/heshuo/box1" }, new[] { "Window/dialog/huoyue/bg/heshuo/box2" },
             new[] { "Window/dialog/huoyue/bg/heshuo/box3" }, new[] { "Window/dialog/huoyue/bg/heshuo/box4" },
             new[] { "Window/dialog/huoyue/guaJi!", "MZG_GuaJi" },
