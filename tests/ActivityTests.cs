@@ -234,4 +234,18 @@ public class ActivityTests
         Assert.Contains(ChongZhiOpened, o);
         Assert.DoesNotContain("createOrder", o);
     }
+
+    [Fact]
+    public void WelfareExchangeShowsItsLastItemAndARefusedBuyChangesNothing()
+    {
+        const string E = "Window/dialog/HuoDongPanel(Clone)/rightExchangeUI";
+        string o = PlayerRun.Run(PlayerRun.Login + Fuli + "click Window/dialog/HuoDongPanel(Clone)/leftParent/hd_leftButton(Clone)[1]\nwait 10\n"
+            + "click " + E + "/Item3/Button\nwait 10\nquit\n", overlay: "ExchangeRefused");
+        Assert.DoesNotContain("Exception", o);
+        // the third of three items, priced in gold
+        Assert.Contains(E + "/Item3/title: 鐵劍", o);
+        Assert.Contains(E + "/Item3/diamondNum: 800", o);
+        Assert.Contains("messageRect/txt: 金幣不足，無法兌換", o);
+        Assert.DoesNotContain("[screen] " + E + "/Item3/diamondNum: 已經售完", o);
+    }
 }

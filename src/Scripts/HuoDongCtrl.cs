@@ -1064,7 +1064,7 @@ public class HuoDongCtrl : MonoBehaviour {
 
         JsonData data = jd["data"];
 
-        for (int i = 1; i < data.Count; i++)
+        for (int i = 1; i <= data.Count; i++)
         {
             string value = data["w" + i].ToString();
             string itemName = string.Format("Item{0}", i);
