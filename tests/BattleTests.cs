@@ -175,4 +175,22 @@ public class BattleTests
         Assert.DoesNotContain("huiheTxt", o);
         Assert.DoesNotContain("異域挑戰者接受了你單挑的申請", o);
     }
+
+    [Fact]
+    public void LevelGuideButtonShowsFromLevelTwentyFiveAndWritingWaitsForTheLevelPassed()
+    {
+        const string G = "Window/PkEvent/pkView/maoXianGongLv(Clone)";
+        // a player at level 25 (overlay login) fights it: the guide button is there and opens the guides
+        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\n"
+            + "call Window/Adventure Adventure.openLevel 3\nwait 10\ncall Window/Adventure LevelControl.goLevel 25\nwait 60\n"
+            + "click Window/PkEvent/gongLvBt\nwait 10\ncall " + G + " MaoXianGongLv.editGongLv\nwait 5\nquit\n", overlay: "Guide25");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("Option2/getMaoXianGlv", o);
+        Assert.Contains(G + "/currentTxt: 先用火龍的火球打毒蛙，再集中攻擊狼人。", o);
+        Assert.Contains("messageRect/txt: 通過本關卡，即可編寫該關卡攻略！", o);
+        // below level 25 the fight has no guide button
+        string low = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 60\nclick Window/PkEvent/gongLvBt\nquit\n");
+        Assert.Contains("no active object at Window/PkEvent/gongLvBt", low);
+        Assert.DoesNotContain("Option2/getMaoXianGlv", low);
+    }
 }

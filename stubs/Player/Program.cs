@@ -39,6 +39,7 @@ public static class Program
             new[] { "Window/PkEvent", "PKControl" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
             new[] { "Window/PkEvent/MC" },   // the fight field (MoveControl) is open: its coroutines play the replay
+            new[] { "Window/PkEvent/gongLvBt!", "Button", "onClick=Window/PkEvent:PKControl.openGongLv" },   // the level-guide button of an adventure fight
             new[] { "Window/Adventure!", "LevelControl" },
             new[] { "Window/maps!", "MapControl" },
             new[] { "Window/dialog/shiwulian!", "ShiWuLian" },
@@ -222,6 +223,8 @@ public static class Program
             foreach (string t in o.Skip(1))
             {
                 if (!t.Contains('=')) { last = g.AddComponent(Type(t)); continue; }
+                // "onClick=PATH:Type.Method": the button's handler that the scene wires (no arguments)
+                if (t.StartsWith("onClick=")) { string[] h = t.Substring(8).Split(':', '.'); ((Button)last).onClick.AddListener(() => Find(h[0], false).GetComponent(Type(h[1])).GetType().GetMethod(h[2]).Invoke(Find(h[0], false).GetComponent(Type(h[1])), null)); continue; }
                 // "field=PATH": an inspector reference of the component before it to another scene object
                 FieldInfo fi = last.GetType().GetField(t.Substring(0, t.IndexOf('=')));
                 GameObject to = Find(t.Substring(t.IndexOf('=') + 1), false) ?? MakePath(t.Substring(t.IndexOf('=') + 1));
