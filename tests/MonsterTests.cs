@@ -386,10 +386,10 @@ public class MonsterTests
         Assert.DoesNotContain("攻擊+15", o);
     }
 
-    const string BZD = "MainCameraUM/PC/pkView/buzhuaDG(Clone)";
-    // the fight screen is open and its fight answer carried a monster to capture ("buzhuo"); the fight ends
-    const string FightOver = "call MainCameraUM/showGmScritp ShowGameObject.showGM MainCameraUM/PC\nwait 5\n"
-        + "set MainCameraUM/PC PKControl.buzhuaData {\"id\":\"1005\",\"name\":\"冰狐\"}\ncall MainCameraUM/PC PKControl.pkOver\nwait 60\n";
+    const string BZD = "Window/PkEvent/pkView/buzhuaDG(Clone)";
+    // an adventure level's fight, whose answer (PkInfo/maoxian) carries a monster to capture ("buzhuo"), plays to its end
+    static readonly string FightOver = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n"
+        + "call Window/Adventure LevelControl.goLevel 4\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 30\n", 14));
 
     [Fact]
     public void C9_CaptureAfterABattleAddsTheMonster()
@@ -397,6 +397,7 @@ public class MonsterTests
         string o = PlayerRun.Run(PlayerRun.Login + FightOver
             + "call " + BZD + " BuZhuo.closeClick\ncall MainCameraUM/dialogisOK DialogisOK.noClick\n"
             + "call " + BZD + " BuZhuo.buzhuo\nwait 150\n" + Ok + "wait 20\n" + Open + "quit\n", overlay: "Monsters");
+        Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+50", o);
         Assert.Contains("確定要放棄這么可愛的生物？", o);
         Assert.Contains("MainCameraUM/dialogisOK/bt2Txt: 繼續捕捉", o);
         Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 恭喜你捕抓成功", o);
