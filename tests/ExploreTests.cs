@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>F. Explore (the maze), from the player's start: the shipped map 1 (layer 1: 4x5, layer 2: 3x4).</summary>
+/// <summary>F. Explore (the maze), from the player's start: the shipped map 1 (layer 1: 5x5, layer 2: 3x4; positions show column, row from the bottom).</summary>
 public class ExploreTests
 {
     const string Ui = "ExploreScence(Clone)/UILayer/";
@@ -67,12 +67,12 @@ public class ExploreTests
     public void F2_TapsWalkAroundWallsAndPickUpProps()
     {
         string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90) + Tap(L1 + "13", 120) + "show " + Ui + "playerInfo\nquit\n");
-        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,3", o);
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,4", o);
         Assert.Contains(Ui + "UIPropCtrl/grid/slot0/num_text: 2", o);
         Assert.Contains("你獲得了道具<color=#FBFF00FF>紅藥水</color>", o);
         Assert.Contains("真實路徑無法到達!", o);   // 13 is shut in by the monster, the box and the stone
         string after = o.Substring(o.LastIndexOf("> show"));
-        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,2", after);   // as near as it gets (tile 7)
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,3", after);   // as near as it gets (tile 7)
     }
 
     [Fact]
@@ -86,7 +86,7 @@ public class ExploreTests
         Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 系統檢測到你有存檔，是否讀取上次存檔？", o);
         Assert.Contains("讀取地圖", o);
         string after = o.Substring(o.LastIndexOf("> show"));
-        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,2", after);   // where it was left
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,3", after);   // where it was left
         Assert.Contains(Ui + "UIPropCtrl/grid/slot0/num_text: 2", after);  // with the potions picked up
     }
 
@@ -100,12 +100,12 @@ public class ExploreTests
         Assert.Contains(Ui + "dialogBox/showTextUP: 這塊石頭好像推得動，點它試試", o);
         string guided = o.Substring(o.IndexOf("> show ExploreScence(Clone)/UILayer"));
         Assert.Contains(Ui + "Plot(Clone)/GuidePanel/GuideBt [button]", guided);
-        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 1,0", guided);
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 1,1", guided);
         Assert.Contains("引導目標17", o);
         Assert.Contains("點擊到石頭", o);
-        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,0", o);   // pushed the stone on and stepped into its place
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 2,1", o);   // pushed the stone on and stepped into its place
         Assert.Contains(Ui + "dialogBox/showTextUP: 石頭壓下了機關，身後出現了傳送陣", o);   // the stone on the pressure plate
-        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 0,0", o);   // free to walk again
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 0,1", o);   // free to walk again
         Assert.Contains(Dialog + "/exText: 是否傳送至第2層地圖", o);   // the plate's transfer on tile 15
     }
 
@@ -180,6 +180,21 @@ public class ExploreTests
     }
 
     [Fact]
+    public void F3_MagicBallKillsTheMonsterInItsRowThenTurnedUpHitsThePlayer()
+    {
+        string Use(int choice) { return Tap(L1 + "20", 30) + "click " + Dialog + "/parent/btnPre(Clone)[" + choice + "]\nwait 30\n"; }
+        string o = PlayerRun.Run(Enter + Tap(L1 + "15", 120) + Use(0) + "wait 120\nshow " + L1 + "22\n"
+            + Use(1) + Use(1) + Use(1) + Use(0) + "wait 120\nquit\n");
+        Assert.Contains(Dialog + "/msgText: 你要怎么使用它呢", o);
+        Assert.Contains(Dialog + "/parent/btnPre(Clone)/Text: 旋轉攻擊方向", o);
+        Assert.Contains(L1 + "22/mon/Name: 小怪", o);
+        string shot = o.Substring(o.IndexOf("> show " + L1 + "22"));
+        Assert.DoesNotContain("/mon/Name", shot.Substring(0, shot.IndexOf("> tap")));   // the ball flew right along row 4 and killed it
+        Assert.DoesNotContain("hpText: 88%", shot.Substring(0, shot.IndexOf("> tap")));
+        Assert.Contains(Ui + "playerInfo/hpText: 88%", shot);   // turned three times to face up: it hits the player on 15 (damage 12)
+    }
+
+    [Fact]
     public void F3_AltarLightsUpAndOpensAnExit()
     {
         string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n"
@@ -199,7 +214,7 @@ public class ExploreTests
         Assert.Contains(Ui + "playerInfo/hpText: 58%", o);   // the trap once more on the way
         Assert.Contains(Ui + "playerInfo/hpText: 73%", o);   // the medicine: +15
         Assert.Contains(Ui + "dialogBox/showTextUP: 這巖石似乎可以用某種工具砸碎", o);
-        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 4,0", o);   // onto the broken rock's tile
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 4,1", o);   // onto the broken rock's tile
     }
 
     [Fact]
@@ -237,7 +252,7 @@ public class ExploreTests
         Assert.Contains(Dialog + "/cancelBtnText: 讀檔重來", o);
         string after = o.Substring(o.LastIndexOf("> show"));
         Assert.Contains(Ui + "playerInfo/hpText: 100%", after);
-        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 0,3", after);   // back at the start, no save yet
+        Assert.Contains(Ui + "playerInfo/playerPos: 位置: 0,4", after);   // back at the start, no save yet
         Assert.Contains("bgLayer/air8/mon/Name: 毒牙狼", after);
     }
 

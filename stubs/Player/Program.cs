@@ -123,6 +123,8 @@ public static class Program
         { "dialog/dialogOkLayer", new[] { "EXDialogLayer", "bgObj/close:Button", "btnPre/Text:Text" } },
         { "tile/agency", new[] { "AgencyEvent" } },
         { "tile/gambler", new[] { "MonEvent" } },
+        { "tile/magicOrgan", new[] { "MagicOrganEvent", "MagicOrganEvent.magicBallPre=@tile/magicBall" } },
+        { "tile/magicBall", new[] { "MagicBall", "ball:ParticleSystem" } },
     };
 
     /// <summary>Inspector lists of objects that the code starts as an empty list, and how many the scene holds.</summary>

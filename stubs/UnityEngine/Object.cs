@@ -211,6 +211,8 @@ namespace UnityEngine
         {
             if (p == this) return;
             Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
+            RectTransform rt = worldPositionStays ? null : this as RectTransform;   // Unity keeps a RectTransform's anchoredPosition
+            Vector2 ap = rt != null ? rt.anchoredPosition : new Vector2(0, 0);
             bool before = go.activeInHierarchy;
             if (parentValue != null) parentValue.children.Remove(this);
             else Engine.roots.Remove(go);
@@ -218,6 +220,7 @@ namespace UnityEngine
             if (p != null) p.children.Add(this);
             else if (!go.asset) Engine.roots.Add(go);
             if (p != null && p.go.asset) go.asset = true;
+            if (rt != null) rt.anchoredPosition = ap;
             if (worldPositionStays)
             {
                 position = wp; rotation = wr;
@@ -303,8 +306,16 @@ namespace UnityEngine
         public Vector2 sizeDelta { get { return size; } set { size = value; } }
         public Vector2 anchoredPosition
         {
-            get { return new Vector2(localPosition.x, localPosition.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+            get { Vector2 a = AnchorOffset(); return new Vector2(localPosition.x - a.x, localPosition.y - a.y); }
+            set { Vector2 a = AnchorOffset(); localPosition = new Vector3(value.x + a.x, value.y + a.y, localPosition.z); }
+        }
+        /// <summary>Where the anchors put the pivot in the parent's rect, from the parent's pivot (Unity: anchoredPosition is measured from there).</summary>
+        Vector2 AnchorOffset()
+        {
+            RectTransform p = parent as RectTransform;
+            if (p == null) return new Vector2(0, 0);
+            return new Vector2((anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x - p.pivot.x) * p.sizeDelta.x,
+                (anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y - p.pivot.y) * p.sizeDelta.y);
         }
         public Rect rect { get { return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y); } }
     }
