@@ -219,4 +219,20 @@ public class GameTests
         Assert.DoesNotContain("wpGmItem(Clone)", o);
         Assert.Contains("Window/dialog/clearScene(Clone)/startAndExitBtn [button]", o.Substring(o.LastIndexOf("> show Window/dialog")));
     }
+
+    [Fact]
+    public void FlyGameShootsOneEnemyIsHitByTheNextAndUploadsItsScore()
+    {
+        // the first enemy comes level with the player after 7 s: attack (K) just before it arrives, then fly on until hit
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openFlyGame\nwait 10\n"
+            + "click Window/dialog/FlyGame(Clone)/startPanel/BeginButton\nwait 211\nkey K 1\nwait 900\n"
+            + "click Window/dialog/FlyGame(Clone)/startPanel/BeginButton\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("FlyGame(Clone)/scoreText: 20", o);
+        Assert.Contains("FlyGame(Clone)/startPanel/TipsText: 很遺憾,遊戲結束,你的得分是\\n20分", o);
+        Assert.Contains("FlyGame(Clone)/startPanel/BeginButton/Text: 離開遊戲", o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("FlyGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
 }

@@ -213,6 +213,21 @@ namespace UnityEngine
                 if (Engine.PrefabComponents.TryGetValue(path, out string[] comps))
                     foreach (string c in comps)
                     {
+                        // "path active|inactive", "path size W H", "path pos X Y", "path rot X Y Z", "path scale S", "path tag T":
+                        // what the prefab holds for the object at path ("." the prefab itself)
+                        string[] w = c.Split(' ');
+                        if (w.Length > 1 && new[] { "active", "inactive", "size", "pos", "rot", "scale", "tag" }.Contains(w[1]))
+                        {
+                            Transform at = w[0] == "." ? g.transform : g.transform.Find(w[0]);
+                            float F(int i) => float.Parse(w[i], System.Globalization.CultureInfo.InvariantCulture);
+                            if (w[1] == "size") ((RectTransform)at).sizeDelta = new Vector2(F(2), F(3));
+                            else if (w[1] == "pos") at.localPosition = new Vector3(F(2), F(3), 0);
+                            else if (w[1] == "rot") at.localEulerAngles = new Vector3(F(2), F(3), F(4));
+                            else if (w[1] == "scale") at.localScale = new Vector3(F(2), F(2), F(2));
+                            else if (w[1] == "tag") at.gameObject.tag = w[2];
+                            else at.gameObject.activeSelfValue = w[1] == "active";
+                            continue;
+                        }
                         int n = c.IndexOf('#');   // "path#N": the child at path holds N children named 1..N (items the code counts)
                         if (n > 0) { for (int k = 1; k <= int.Parse(c.Substring(n + 1)); k++) g.transform.Find(c.Substring(0, n) + "/" + k); continue; }
                         int e = c.IndexOf('=');   // "Type.field=value": an inspector value; "path=Name": the object at path (e.g. a field's prefab) is named Name
