@@ -235,4 +235,22 @@ public class GameTests
         Assert.DoesNotContain("FlyGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
         Assert.DoesNotContain("Exception", o);
     }
+
+    [Fact]
+    public void BombGameBlowsUpAStoneThenDiesToTheMonstersAndUploadsItsScore()
+    {
+        // from the top-left corner: two cells down, one right, drop a bomb by the stone at row 3 col 3 (the fixed seed's map), step back out of its cross
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openBom\nwait 10\n"
+            + "click Window/dialog/BombGame(Clone)/startAndExitBtn\nwait 5\nkey S 13\nwait 2\nkey D 7\nwait 2\n"
+            + "call Window/dialog/BombGame(Clone) BombGameCtrl.dropBomb\nkey A 7\nwait 2\nkey W 7\nwait 3000\n"
+            + "click Window/dialog/BombGame(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("BombGame(Clone)/UILayer/ResetMask/Warnimg: 消滅所有的怪物可進入下一關\\n炸彈數量上限3\\n爆炸范圍上限2", o);
+        Assert.Contains("BombGame(Clone)/scoreText: 10", o);
+        Assert.Contains("playerPrefab(Clone)/slider: 0/3", o);
+        Assert.Contains("BombGame(Clone)/startUI/TipsText: 角色死亡，遊戲結束，你的得分是10", o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("BombGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
 }

@@ -64,6 +64,8 @@ public static class Program
         { "Game/SnakeGame", new[] { "Snake_JoyStick", "SnakeGameCtrl" } },
         { "Game/FlyGame", new[] { "FlyPlayerController", ". scale 0.01", "FlyPlayerController.jumpSpeed=3", "player=Player", "Player pos -422 0", "Player/Attack:BoxCollider2D", "Player/Attack inactive", "Player/fanghuzhao:BoxCollider2D", "Player/fanghuzhao inactive",
             "enemyBorn active", "enemyBorn pos 640 0", "enemyBorn rot 0 180 0" } },
+        { "Game/BombGame", new[] { "BombGameCtrl", "Map size 2480 960", "enemyPrefab0/BombEnemyBase.attackLevel=1", "enemyPrefab1/BombEnemyBase.attackLevel=1",
+            "enemyPrefab2/BombEnemyBase.attackLevel=1", "enemyPrefab4/BombEnemyBase.attackLevel=1", "enemyPrefab5/BombEnemyBase.attackLevel=1" } },
         { "Game/TankGame", new[] { "Eat_JoyStick", "TankGameCtrl" } },
         { "Game/EatEnemy", new[] { "Eat_JoyStick", "Eat_Mananger" } },
         { "Game/MonsterFight", new[] { "MEat_JoyStick", "MonsterGameCtrl" } },

@@ -270,9 +270,9 @@ namespace UnityEngine
         /// <summary>A value the prefab holds in the inspector: "Type.field=value" on the component of that type.</summary>
         static void SetValue(GameObject g, string c)
         {
-            int eq = c.IndexOf('='), dot = c.LastIndexOf('.', eq);
-            Type ct = Engine.ProjectType(c.Substring(0, dot));
-            Component comp = Engine.Walk(g.transform, true).Select(o => o.GetComponents<Component>().FirstOrDefault(k => ct.IsInstanceOfType(k))).First(k => k != null);
+            int eq = c.IndexOf('='), dot = c.LastIndexOf('.', eq), sl = c.LastIndexOf('/', dot);   // "path/Type.field=value": on the object at path
+            Type ct = Engine.ProjectType(c.Substring(sl + 1, dot - sl - 1));
+            Component comp = Engine.Walk(sl < 0 ? g.transform : g.transform.Find(c.Substring(0, sl)), true).Select(o => o.GetComponents<Component>().FirstOrDefault(k => ct.IsInstanceOfType(k))).First(k => k != null);
             var f = comp.GetType().GetField(c.Substring(dot + 1, eq - dot - 1));
             string v = c.Substring(eq + 1);
             // "@path": the field holds another prefab (an asset, as an item template is), not a child of this one
