@@ -253,4 +253,23 @@ public class GameTests
         Assert.DoesNotContain("BombGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
         Assert.DoesNotContain("Exception", o);
     }
+
+    [Fact]
+    public void MonsterFightPlayerIsWornDownByTheMonstersAndTheScoreUploaded()
+    {
+        var waits = new StringBuilder();
+        for (int i = 0; i < 15; i++) waits.Append("wait 100\n");
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openYingXiongWuDi\nwait 10\n"
+            + "click Window/dialog/MonsterFight(Clone)/startAndExitBtn\n" + waits
+            + "click Window/dialog/MonsterFight(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("MonsterFight(Clone)/bloodText: 10/10", o);
+        Assert.Contains("MonsterFight(Clone)/bloodText: 9/10", o);
+        Assert.Contains("MonsterFight(Clone)/bloodText: 0/10", o);
+        Assert.Contains("MonsterFight(Clone)/startUI/TipsText: 遊戲結束，你的得分是0", o);
+        Assert.Contains("MonsterFight(Clone)/startAndExitBtn: 退出遊戲", o);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, "index.php/OtherGames/updateLoadScore"));
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("MonsterFight(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
 }

@@ -275,6 +275,12 @@ namespace UnityEngine
             Component comp = Engine.Walk(sl < 0 ? g.transform : g.transform.Find(c.Substring(0, sl)), true).Select(o => o.GetComponents<Component>().FirstOrDefault(k => ct.IsInstanceOfType(k))).First(k => k != null);
             var f = comp.GetType().GetField(c.Substring(dot + 1, eq - dot - 1));
             string v = c.Substring(eq + 1);
+            if (v.Contains('x') && (f.FieldType == typeof(Sprite) || f.FieldType == typeof(Sprite[])))   // "Type.sprites=WxH": the size of the art the field holds
+            {
+                string[] wh = v.Split('x');
+                foreach (Sprite sp in f.GetValue(comp) as Sprite[] ?? new[] { (Sprite)f.GetValue(comp) }) { sp.texture.width = int.Parse(wh[0]); sp.texture.height = int.Parse(wh[1]); }
+                return;
+            }
             // "@path": the field holds another prefab (an asset, as an item template is), not a child of this one
             f.SetValue(comp, v.StartsWith("@") ? Load(v.Substring(1), f.FieldType) : Convert.ChangeType(v, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
         }
