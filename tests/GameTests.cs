@@ -272,4 +272,20 @@ public class GameTests
         Assert.DoesNotContain("MonsterFight(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
         Assert.DoesNotContain("Exception", o);
     }
+
+    [Fact]
+    public void EatGameSpawnsCreaturesFromBothSidesEndsWhenABiggerOneEatsThePlayerAndUploads()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openShiZheShengCun\nwait 10\n"
+            + "click Window/dialog/EatEnemy(Clone)/StartPanel/BeginBt\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 100\n", 6))
+            + "click Window/dialog/EatEnemy(Clone)/StartPanel/BeginBt\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("EatEnemy(Clone)/bornLeft/enemy(Clone): Lv:0", o);
+        Assert.Contains("EatEnemy(Clone)/bornRight/enemy(Clone): Lv:1", o);
+        Assert.Contains("EatEnemy(Clone)/StartPanel/TipsText: 你堅持到了第1層食物鏈!\\n總分為0", o);
+        Assert.Contains("EatEnemy(Clone)/StartPanel/BeginBt: 退出", o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("EatEnemy(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
 }

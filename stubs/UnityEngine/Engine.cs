@@ -274,6 +274,11 @@ namespace UnityEngine
                 if (own != null && (CanAdd(t) || typeof(Transform).IsAssignableFrom(t))) return own.gameObject.GetComponent(t) ?? own.gameObject.AddComponent(t);
                 if (IsProject(t) && reuse)
                 {
+                    for (Transform p = owner.transform; p != null; p = p.parent)   // one the object or a parent holds (a prefab's own, outside the scene)
+                    {
+                        Component held = p.gameObject.components.FirstOrDefault(k => t.IsInstanceOfType(k) && !k.destroyed);
+                        if (held != null) return held;
+                    }
                     Object[] all = FindObjectsOfType(t, true).ToArray();
                     Object found = all.FirstOrDefault(o => o.name == name) ?? all.FirstOrDefault();   // the one named after the field, else the first
                     if (found != null) return found;

@@ -235,7 +235,7 @@ namespace UnityEngine
                         if (e > 0) { g.transform.Find(c.Substring(0, e)).name = c.Substring(e + 1); continue; }
                         int p = c.IndexOf('>');   // "path>Panel": the object at path sits in a child Panel of the prefab
                         if (p > 0) { g.transform.Find(c.Substring(0, p)).SetParent(g.transform.Find(c.Substring(p + 1)), false); continue; }
-                        if (c.Contains("/"))   // a child the prefab holds, by path, with its component after ':'
+                        if (c.Contains("/") || c.Contains(":"))   // a child the prefab holds, by path, with its component after ':'
                         {
                             string[] pc = c.Split(':');
                             Transform ch = g.transform.Find(pc[0]);
@@ -272,17 +272,21 @@ namespace UnityEngine
         {
             int eq = c.IndexOf('='), dot = c.LastIndexOf('.', eq), sl = c.LastIndexOf('/', dot);   // "path/Type.field=value": on the object at path
             Type ct = Engine.ProjectType(c.Substring(sl + 1, dot - sl - 1));
-            Component comp = Engine.Walk(sl < 0 ? g.transform : g.transform.Find(c.Substring(0, sl)), true).Select(o => o.GetComponents<Component>().FirstOrDefault(k => ct.IsInstanceOfType(k))).First(k => k != null);
-            var f = comp.GetType().GetField(c.Substring(dot + 1, eq - dot - 1));
-            string v = c.Substring(eq + 1);
-            if (v.Contains('x') && (f.FieldType == typeof(Sprite) || f.FieldType == typeof(Sprite[])))   // "Type.sprites=WxH": the size of the art the field holds
+            // on each component of that type (a value every one of them holds), or on the one at path
+            foreach (Component comp in Engine.Walk(sl < 0 ? g.transform : g.transform.Find(c.Substring(0, sl)), true).SelectMany(o => o.GetComponents<Component>().Where(k => ct.IsInstanceOfType(k))).ToList())
             {
-                string[] wh = v.Split('x');
-                foreach (Sprite sp in f.GetValue(comp) as Sprite[] ?? new[] { (Sprite)f.GetValue(comp) }) { sp.texture.width = int.Parse(wh[0]); sp.texture.height = int.Parse(wh[1]); }
-                return;
+                var f = comp.GetType().GetField(c.Substring(dot + 1, eq - dot - 1));
+                string v = c.Substring(eq + 1);
+                if (v.Contains('x') && (f.FieldType == typeof(Sprite) || f.FieldType == typeof(Sprite[])))   // "Type.sprites=WxH": the size of the art the field holds
+                {
+                    string[] wh = v.Split('x');
+                    foreach (Sprite sp in f.GetValue(comp) as Sprite[] ?? new[] { (Sprite)f.GetValue(comp) }) { sp.texture.width = int.Parse(wh[0]); sp.texture.height = int.Parse(wh[1]); }
+                    continue;
+                }
+                // "@path": the field holds another prefab (an asset, as an item template is), not a child of this one
+                f.SetValue(comp, v.StartsWith("@") ? Load(v.Substring(1), f.FieldType) : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, v)
+                    : Convert.ChangeType(v, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
-            // "@path": the field holds another prefab (an asset, as an item template is), not a child of this one
-            f.SetValue(comp, v.StartsWith("@") ? Load(v.Substring(1), f.FieldType) : Convert.ChangeType(v, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
         }
         public static T[] LoadAll<T>(string path) where T : Object
         {
