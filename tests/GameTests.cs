@@ -288,4 +288,21 @@ public class GameTests
         Assert.DoesNotContain("EatEnemy(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
         Assert.DoesNotContain("Exception", o);
     }
+
+    [Fact]
+    public void TankGameEndsWhenTheMonstersShootTheBaseDownAndUploadsItsScore()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openShouHuGame\nwait 10\n"
+            + "click Window/dialog/TankGame(Clone)\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 300\n", 6))
+            + "click Window/dialog/TankGame(Clone)\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("TankGame(Clone)/UILayer/BaseHpSlider/BaseHpText: 5/5", o);
+        Assert.Contains("TankGame(Clone)/UILayer/BaseHpSlider/BaseHpText: 4/5", o);
+        Assert.Contains("TankGame(Clone)/UILayer/BaseHpSlider/BaseHpText: 0/5", o);
+        Assert.Contains("TankGame(Clone)/startPanel/TipsText: 遊戲結束\\n本輪遊戲你獲得了0分", o);
+        Assert.Contains("TankGame(Clone)/btnGm: 退出遊戲", o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("TankGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("NullReferenceException", o);
+    }
 }

@@ -254,6 +254,7 @@ namespace UnityEngine
                     inner.activeSelfValue = false;
                     foreach (string c in kv.Value)
                     {
+                        if (c.Contains('=')) { SetValue(inner, c); continue; }   // "Type.field=value" on the inner prefab
                         Type ct = Engine.ProjectType(c);
                         if (ct != null) inner.AddComponent(ct);
                     }
@@ -283,8 +284,16 @@ namespace UnityEngine
                     foreach (Sprite sp in f.GetValue(comp) as Sprite[] ?? new[] { (Sprite)f.GetValue(comp) }) { sp.texture.width = int.Parse(wh[0]); sp.texture.height = int.Parse(wh[1]); }
                     continue;
                 }
-                // "@path": the field holds another prefab (an asset, as an item template is), not a child of this one
-                f.SetValue(comp, v.StartsWith("@") ? Load(v.Substring(1), f.FieldType) : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, v)
+                // "@path": the field holds another prefab (an asset, as an item template is), not a child of this one; "": a reference left empty
+                if (f.FieldType.IsArray && f.FieldType.GetElementType().IsValueType)   // "Type.values=a,b,c": an array of numbers
+                {
+                    string[] items = v.Split(',');
+                    Array arr = Array.CreateInstance(f.FieldType.GetElementType(), items.Length);
+                    for (int i = 0; i < items.Length; i++) arr.SetValue(Convert.ChangeType(items[i], f.FieldType.GetElementType(), System.Globalization.CultureInfo.InvariantCulture), i);
+                    f.SetValue(comp, arr);
+                    continue;
+                }
+                f.SetValue(comp, v == "" && !f.FieldType.IsValueType ? null : v.StartsWith("@") ? Load(v.Substring(1), f.FieldType) : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, v)
                     : Convert.ChangeType(v, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
