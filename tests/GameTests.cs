@@ -274,14 +274,17 @@ public class GameTests
     }
 
     [Fact]
-    public void EatGameSpawnsCreaturesFromBothSidesEndsWhenABiggerOneEatsThePlayerAndUploads()
+    public void EatGameEatsASmallerCreatureIsEatenByABiggerOneAndUploadsTheTotal()
     {
+        // the arrow keys steer (the desktop branch): left into the small creature coming from the left, then back right into the crowd
         string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openShiZheShengCun\nwait 10\n"
-            + "click Window/dialog/EatEnemy(Clone)/StartPanel/BeginBt\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 100\n", 6))
+            + "click Window/dialog/EatEnemy(Clone)/StartPanel/BeginBt\nwait 140\nkey LeftArrow 1\nwait 100\nkey RightArrow 1\nwait 200\nwait 200\n"
             + "click Window/dialog/EatEnemy(Clone)/StartPanel/BeginBt\nwait 30\nshow Window/dialog\nquit\n");
-        Assert.Contains("EatEnemy(Clone)/bornLeft/enemy(Clone): Lv:0", o);
-        Assert.Contains("EatEnemy(Clone)/bornRight/enemy(Clone): Lv:1", o);
-        Assert.Contains("EatEnemy(Clone)/StartPanel/TipsText: 你堅持到了第1層食物鏈!\\n總分為0", o);
+        Assert.Contains("EatEnemy(Clone)/bornLeft/enemy(Clone): Lv:1", o);
+        Assert.Contains("EatEnemy(Clone)/bornLeft/enemy(Clone): Lv:3", o);
+        Assert.Contains("EatEnemy(Clone)/numValuePanel/ScoreTemp: 200", o);
+        Assert.Contains("EatEnemy(Clone)/numValuePanel/SumScoreTemp: 100", o);
+        Assert.Contains("EatEnemy(Clone)/StartPanel/TipsText: 你堅持到了第1層食物鏈!\\n總分為100", o);
         Assert.Contains("EatEnemy(Clone)/StartPanel/BeginBt: 退出", o);
         Assert.Contains("index.php/OtherGames/updateLoadScore", o);
         Assert.Contains("MainCameraUM/jinBi: 5150", o);
