@@ -219,4 +219,93 @@ public class GameTests
         Assert.DoesNotContain("wpGmItem(Clone)", o);
         Assert.Contains("Window/dialog/clearScene(Clone)/startAndExitBtn [button]", o.Substring(o.LastIndexOf("> show Window/dialog")));
     }
+
+    [Fact]
+    public void FlyGameShootsOneEnemyIsHitByTheNextAndUploadsItsScore()
+    {
+        // the first enemy comes level with the player after 7 s: attack (K) just before it arrives, then fly on until hit
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openFlyGame\nwait 10\n"
+            + "click Window/dialog/FlyGame(Clone)/startPanel/BeginButton\nwait 211\nkey K 1\nwait 900\n"
+            + "click Window/dialog/FlyGame(Clone)/startPanel/BeginButton\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("FlyGame(Clone)/scoreText: 20", o);
+        Assert.Contains("FlyGame(Clone)/startPanel/TipsText: 很遺憾,遊戲結束,你的得分是\\n20分", o);
+        Assert.Contains("FlyGame(Clone)/startPanel/BeginButton/Text: 離開遊戲", o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("FlyGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void BombGameBlowsUpAStoneThenDiesToTheMonstersAndUploadsItsScore()
+    {
+        // from the top-left corner: two cells down, one right, drop a bomb by the stone at row 3 col 3 (the fixed seed's map), step back out of its cross
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openBom\nwait 10\n"
+            + "click Window/dialog/BombGame(Clone)/startAndExitBtn\nwait 5\nkey S 13\nwait 2\nkey D 7\nwait 2\n"
+            + "call Window/dialog/BombGame(Clone) BombGameCtrl.dropBomb\nkey A 7\nwait 2\nkey W 7\nwait 3000\n"
+            + "click Window/dialog/BombGame(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("BombGame(Clone)/UILayer/ResetMask/Warnimg: 消滅所有的怪物可進入下一關\\n炸彈數量上限3\\n爆炸范圍上限2", o);
+        Assert.Contains("BombGame(Clone)/scoreText: 10", o);
+        Assert.Contains("playerPrefab(Clone)/slider: 0/3", o);
+        Assert.Contains("BombGame(Clone)/startUI/TipsText: 角色死亡，遊戲結束，你的得分是10", o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("BombGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void MonsterFightPlayerIsWornDownByTheMonstersAndTheScoreUploaded()
+    {
+        var waits = new StringBuilder();
+        for (int i = 0; i < 15; i++) waits.Append("wait 100\n");
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openYingXiongWuDi\nwait 10\n"
+            + "click Window/dialog/MonsterFight(Clone)/startAndExitBtn\n" + waits
+            + "click Window/dialog/MonsterFight(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("MonsterFight(Clone)/bloodText: 10/10", o);
+        Assert.Contains("MonsterFight(Clone)/bloodText: 9/10", o);
+        Assert.Contains("MonsterFight(Clone)/bloodText: 0/10", o);
+        Assert.Contains("MonsterFight(Clone)/startUI/TipsText: 遊戲結束，你的得分是0", o);
+        Assert.Contains("MonsterFight(Clone)/startAndExitBtn: 退出遊戲", o);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, "index.php/OtherGames/updateLoadScore"));
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("MonsterFight(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void EatGameEatsASmallerCreatureIsEatenByABiggerOneAndUploadsTheTotal()
+    {
+        // the arrow keys steer (the desktop branch): left into the small creature coming from the left, then back right into the crowd
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openShiZheShengCun\nwait 10\n"
+            + "click Window/dialog/EatEnemy(Clone)/StartPanel/BeginBt\nwait 140\nkey LeftArrow 1\nwait 100\nkey RightArrow 1\nwait 200\nwait 200\n"
+            + "click Window/dialog/EatEnemy(Clone)/StartPanel/BeginBt\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("EatEnemy(Clone)/bornLeft/enemy(Clone): Lv:1", o);
+        Assert.Contains("EatEnemy(Clone)/bornLeft/enemy(Clone): Lv:3", o);
+        Assert.Contains("EatEnemy(Clone)/numValuePanel/ScoreTemp: 200", o);
+        Assert.Contains("EatEnemy(Clone)/numValuePanel/SumScoreTemp: 100", o);
+        Assert.Contains("EatEnemy(Clone)/StartPanel/TipsText: 你堅持到了第1層食物鏈!\\n總分為100", o);
+        Assert.Contains("EatEnemy(Clone)/StartPanel/BeginBt: 退出", o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("EatEnemy(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("Exception", o);
+    }
+
+    [Fact]
+    public void TankGameEndsWhenTheMonstersShootTheBaseDownAndUploadsItsScore()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openShouHuGame\nwait 10\n"
+            + "click Window/dialog/TankGame(Clone)\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 300\n", 6))
+            + "click Window/dialog/TankGame(Clone)\nwait 30\nshow Window/dialog\nquit\n");
+        Assert.Contains("TankGame(Clone)/UILayer/BaseHpSlider/BaseHpText: 5/5", o);
+        Assert.Contains("TankGame(Clone)/UILayer/BaseHpSlider/BaseHpText: 4/5", o);
+        Assert.Contains("TankGame(Clone)/UILayer/BaseHpSlider/BaseHpText: 0/5", o);
+        Assert.Contains("TankGame(Clone)/startPanel/TipsText: 遊戲結束\\n本輪遊戲你獲得了0分", o);
+        Assert.Contains("TankGame(Clone)/btnGm: 退出遊戲", o);
+        Assert.Contains("index.php/OtherGames/updateLoadScore", o);
+        Assert.Contains("MainCameraUM/jinBi: 5150", o);
+        Assert.DoesNotContain("TankGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
+        Assert.DoesNotContain("NullReferenceException", o);
+    }
 }
