@@ -82,7 +82,8 @@ public static class Program
         { "Game/FlyGame", new[] { "FlyPlayerController", ". scale 0.01", "FlyPlayerController.jumpSpeed=3", "player=Player", "Player pos -422 0", "Player/Attack:BoxCollider2D", "Player/Attack inactive", "Player/fanghuzhao:BoxCollider2D", "Player/fanghuzhao inactive",
             "enemyBorn active", "enemyBorn pos 640 0", "enemyBorn rot 0 180 0" } },
         { "Game/BombGame", new[] { "BombGameCtrl", "Map size 2480 960", "enemyPrefab0/BombEnemyBase.attackLevel=1", "enemyPrefab1/BombEnemyBase.attackLevel=1",
-            "enemyPrefab2/BombEnemyBase.attackLevel=1", "enemyPrefab4/BombEnemyBase.attackLevel=1", "enemyPrefab5/BombEnemyBase.attackLevel=1" } },
+            "enemyPrefab2/BombEnemyBase.attackLevel=1", "enemyPrefab4/BombEnemyBase.attackLevel=1", "enemyPrefab5/BombEnemyBase.attackLevel=1",
+            "enemyPrefab0 inactive", "enemyPrefab1 inactive", "enemyPrefab2 inactive", "enemyPrefab3 inactive", "enemyPrefab4 inactive", "enemyPrefab5 inactive" } },
         { "Game/TankGame", new[] { "Eat_JoyStick", "TankGameCtrl", ". scale 0.01", "TankGameCtrl.player=", "PlayerPrefabs=Player", "basePre=Base", "Player/PlayerImage:Image", "Player tag Player", "Base tag Base", "Base:BoxCollider2D", "Base inactive",
             "TankGameCtrl.enemyBornTime=4,8,10,12", "TankGameCtrl.enemy2FirstBorn=10", "TankGameCtrl.enemy3FirstBorn=20",
             "EnemyPrefabs0/bullet:Bullet", "EnemyPrefabs0/bullet:BoxCollider2D", "EnemyPrefabs0/bullet inactive", "EnemyPrefabs1/bullet:Bullet", "EnemyPrefabs1/bullet:BoxCollider2D", "EnemyPrefabs1/bullet inactive",
@@ -206,6 +207,7 @@ public static class Program
         Engine.ArraySizes["ZhuZao.addJYButtons"] = 2;          // and its two gene slots
         Engine.ArraySizes["ResearchXiBao.beakers"] = 3;   // the three test beakers the scene holds
         Engine.ArraySizes["CreateMoester.txtCount"] = 7;
+        Engine.ArraySizes["BombGameCtrl.enemyPrefab"] = 6;   // the bomb game's six monster templates (closed: the game opens their clones)
         Engine.ArrayFields["PkPostion.pkMonsters"] = Enumerable.Range(1, 9).Select(i => i + "/btn").ToArray();
         Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
         Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };
