@@ -293,15 +293,19 @@ public class GameTests
     }
 
     [Fact]
-    public void TankGameEndsWhenTheMonstersShootTheBaseDownAndUploadsItsScore()
+    public void TankGamePlayerShootsMonstersDownUntilTheBaseFallsAndUploadsItsScore()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openShouHuGame\nwait 10\n"
-            + "click Window/dialog/TankGame(Clone)\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 300\n", 6))
+            + "click Window/dialog/TankGame(Clone)\nwait 600\n"
+            // the shoot button held a charge (its pointer down/up the scene wires to shootPointDown/Up), twelve times, then the base falls
+            + string.Concat(System.Linq.Enumerable.Repeat("call Window/dialog/TankGame(Clone) TankGameCtrl.shootPointDown\nwait 70\ncall Window/dialog/TankGame(Clone) TankGameCtrl.shootPointUp\nwait 60\n", 12))
+            + string.Concat(System.Linq.Enumerable.Repeat("wait 300\n", 3))
             + "click Window/dialog/TankGame(Clone)\nwait 30\nshow Window/dialog\nquit\n");
         Assert.Contains("TankGame(Clone)/UILayer/BaseHpSlider/BaseHpText: 5/5", o);
         Assert.Contains("TankGame(Clone)/UILayer/BaseHpSlider/BaseHpText: 4/5", o);
         Assert.Contains("TankGame(Clone)/UILayer/BaseHpSlider/BaseHpText: 0/5", o);
-        Assert.Contains("TankGame(Clone)/startPanel/TipsText: 遊戲結束\\n本輪遊戲你獲得了0分", o);
+        Assert.Contains("TankGame(Clone)/showScoreTxt: 20", o);
+        Assert.Contains("TankGame(Clone)/startPanel/TipsText: 遊戲結束\\n本輪遊戲你獲得了40分", o);
         Assert.Contains("TankGame(Clone)/btnGm: 退出遊戲", o);
         Assert.Contains("index.php/OtherGames/updateLoadScore", o);
         Assert.Contains("MainCameraUM/jinBi: 5150", o);

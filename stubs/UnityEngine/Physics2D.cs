@@ -105,6 +105,7 @@ namespace UnityEngine
     {
         public Rigidbody2D() { Physics2DWorld.EnsureHooked(); }
         public Vector2 velocity { get; set; }
+        public float drag;   // linear drag, as the prefab's inspector holds it: slows the velocity each step
     }
 
     static class Physics2DWorld
@@ -132,6 +133,7 @@ namespace UnityEngine
             foreach (Rigidbody2D rb in Engine.FindObjectsOfType(typeof(Rigidbody2D)).Cast<Rigidbody2D>().ToList())
             {
                 Vector2 v = rb.velocity;
+                if (rb.drag > 0) rb.velocity = v = v * (1 / (1 + dt * rb.drag));
                 if (v.x == 0 && v.y == 0) continue;
                 rb.transform.position = rb.transform.position + new Vector3(v.x * dt, v.y * dt, 0);
             }

@@ -272,7 +272,7 @@ namespace UnityEngine
         static void SetValue(GameObject g, string c)
         {
             int eq = c.IndexOf('='), dot = c.LastIndexOf('.', eq), sl = c.LastIndexOf('/', dot);   // "path/Type.field=value": on the object at path
-            Type ct = Engine.ProjectType(c.Substring(sl + 1, dot - sl - 1));
+            Type ct = Engine.ProjectType(c.Substring(sl + 1, dot - sl - 1)) ?? typeof(Resources).Assembly.GetTypes().FirstOrDefault(x => x.Name == c.Substring(sl + 1, dot - sl - 1));   // or an engine component's
             // on each component of that type (a value every one of them holds), or on the one at path
             foreach (Component comp in Engine.Walk(sl < 0 ? g.transform : g.transform.Find(c.Substring(0, sl)), true).SelectMany(o => o.GetComponents<Component>().Where(k => ct.IsInstanceOfType(k))).ToList())
             {
