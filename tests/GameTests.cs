@@ -255,17 +255,19 @@ public class GameTests
     }
 
     [Fact]
-    public void MonsterFightPlayerIsWornDownByTheMonstersAndTheScoreUploaded()
+    public void MonsterFightPlayerPicksUpAnItemShootsMonstersIsWornDownAndTheScoreUploaded()
     {
         var waits = new StringBuilder();
         for (int i = 0; i < 15; i++) waits.Append("wait 100\n");
         string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openYingXiongWuDi\nwait 10\n"
-            + "click Window/dialog/MonsterFight(Clone)/startAndExitBtn\n" + waits
+            // the arrow keys steer (the desktop branch): up, then right along a row into an item that arms the player
+            + "click Window/dialog/MonsterFight(Clone)/startAndExitBtn\nwait 60\nkey UpArrow 1\nwait 40\nkey RightArrow 1\n" + waits
             + "click Window/dialog/MonsterFight(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
         Assert.Contains("MonsterFight(Clone)/bloodText: 10/10", o);
         Assert.Contains("MonsterFight(Clone)/bloodText: 9/10", o);
         Assert.Contains("MonsterFight(Clone)/bloodText: 0/10", o);
-        Assert.Contains("MonsterFight(Clone)/startUI/TipsText: 遊戲結束，你的得分是0", o);
+        Assert.Contains("MonsterFight(Clone)/socreText: 190", o);
+        Assert.Contains("MonsterFight(Clone)/startUI/TipsText: 遊戲結束，你的得分是190", o);
         Assert.Contains("MonsterFight(Clone)/startAndExitBtn: 退出遊戲", o);
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, "index.php/OtherGames/updateLoadScore"));
         Assert.Contains("MainCameraUM/jinBi: 5150", o);
