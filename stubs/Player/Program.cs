@@ -152,11 +152,25 @@ public static class Program
         { "tile/magicBall", new[] { "MagicBall", "ball:ParticleSystem" } },
     };
 
-    /// <summary>Inspector lists of objects that the code starts as an empty list, and how many the scene holds.</summary>
+    /// <summary>How many objects an inspector array or list of objects holds in the scene, by "Type.field" (10 when not named;
+    /// a list the code starts empty is still filled when named here).</summary>
     static readonly Dictionary<string, int> Lists = new Dictionary<string, int>
     {
         { "ChatGetMessage.btns", 5 },
         { "AddFriend.tJFriends", 4 },
+        { "MapControl.lands", 7 },
+        { "SignSystem.signItemLists", 7 },   // a week of sign-in days; the opening sign-in's seven days
+        { "KaiFuSignSys.signItemLists", 7 },
+        { "KaiFuSignSys.signs", 7 },
+        { "PumpingCard.cards", 5 },   // the level-20 draw's five cards
+        { "SmallAssistant.TogList", 11 },   // the small assistant's 11 tabs and its 14 icons
+        { "SmallAssistant.iconOriginal", 14 },
+        { "StoreDialog.skillDesDowns", 10 },   // the warehouse dialog's ten skill icons
+        { "ZhuZao.addZBButtons", 5 },          // the forge's five equipment slots
+        { "ZhuZao.addJYButtons", 2 },          // and its two gene slots
+        { "ResearchXiBao.beakers", 3 },   // the three test beakers the scene holds
+        { "CreateMoester.txtCount", 7 },
+        { "BombGameCtrl.enemyPrefab", 6 },   // the bomb game's six monster templates (closed: the game opens their clones)
     };
 
     /// <summary>Inspector fields whose object the scene holds deeper down, where the code reads its parents: "Type.field" → path under the component's object.</summary>
@@ -196,21 +210,8 @@ public static class Program
         foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
         foreach (string f in EmptyLists) Engine.ArraySizes[f] = 0;
         foreach (string f in OpenTemplates) Engine.OpenTemplates.Add(f);
-        Engine.ArraySizes["MapControl.lands"] = 7;
-        Engine.ArraySizes["SignSystem.signItemLists"] = 7;   // a week of sign-in days; the opening sign-in's seven days
-        Engine.ArraySizes["KaiFuSignSys.signItemLists"] = 7;
-        Engine.ArraySizes["KaiFuSignSys.signs"] = 7;
-        Engine.ArraySizes["PumpingCard.cards"] = 5;   // the level-20 draw's five cards
         Engine.ArrayNames["MapControl.lands"] = new[] { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };
         Scenes["main"] = AdventurePanel().Concat(Scenes["main"]).ToArray();
-        Engine.ArraySizes["SmallAssistant.TogList"] = 11;   // the small assistant's 11 tabs and its 14 icons
-        Engine.ArraySizes["SmallAssistant.iconOriginal"] = 14;
-        Engine.ArraySizes["StoreDialog.skillDesDowns"] = 10;   // the warehouse dialog's ten skill icons
-        Engine.ArraySizes["ZhuZao.addZBButtons"] = 5;          // the forge's five equipment slots
-        Engine.ArraySizes["ZhuZao.addJYButtons"] = 2;          // and its two gene slots
-        Engine.ArraySizes["ResearchXiBao.beakers"] = 3;   // the three test beakers the scene holds
-        Engine.ArraySizes["CreateMoester.txtCount"] = 7;
-        Engine.ArraySizes["BombGameCtrl.enemyPrefab"] = 6;   // the bomb game's six monster templates (closed: the game opens their clones)
         Engine.ArrayFields["PkPostion.pkMonsters"] = Enumerable.Range(1, 9).Select(i => i + "/btn").ToArray();
         Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
         Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };

@@ -231,22 +231,23 @@ namespace UnityEngine
                 foreach (FieldInfo f in Fields(c.GetType()))
                 {
                     Type ft = f.FieldType;
+                    string key = c.GetType().Name + "." + f.Name;
                     // an array the code sized in its declaration (new Image[3]) is still empty of objects: the scene fills each place
                     int declared = 0;
                     if (Serialized(f) && f.GetValue(c) is Array held && held.Length > 0 && typeof(Object).IsAssignableFrom(ft.GetElementType())
                         && held.Cast<object>().All(x => x == null)) { declared = held.Length; f.SetValue(c, null); }
                     object cur = f.GetValue(c);
                     // a list the code starts empty is still the inspector's when ArraySizes names it
-                    bool emptyList = cur is IList el && ft.IsGenericType && el.Count == 0 && ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name);
+                    bool emptyList = cur is IList el && ft.IsGenericType && el.Count == 0 && ArraySizes.ContainsKey(key);
                     if (!Serialized(f) || (cur != null && !emptyList)) continue;
                     object v = null;
                     if (ft == typeof(string)) v = "";
                     else if (typeof(Object).IsAssignableFrom(ft)) v = Live(ft, f.Name, c);
                     else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
-                        int n = declared > 0 && !ArraySizes.ContainsKey(c.GetType().Name + "." + f.Name) ? declared : Size(c, f);
-                        Array a = Array.CreateInstance(ft.GetElementType(), n);
-                        if (ArrayFields.TryGetValue(c.GetType().Name + "." + f.Name, out string[] names))
+                        int n = declared > 0 && !ArraySizes.ContainsKey(key) ? declared : Size(key);
+                        Array a;
+                        if (ArrayFields.TryGetValue(key, out string[] names))
                         {
                             a = Array.CreateInstance(ft.GetElementType(), names.Length);
                             for (int i = 0; i < names.Length; i++)   // another field's object, else the one at that path under the component
@@ -254,7 +255,8 @@ namespace UnityEngine
                         }
                         else
                         {
-                            ArrayNames.TryGetValue(c.GetType().Name + "." + f.Name, out string[] an);
+                            a = Array.CreateInstance(ft.GetElementType(), n);
+                            ArrayNames.TryGetValue(key, out string[] an);
                             for (int i = 0; i < n; i++) a.SetValue(Live(ft.GetElementType(), an != null && i < an.Length ? an[i] : f.Name + i, c, false), i);
                         }
                         v = a;
@@ -265,7 +267,7 @@ namespace UnityEngine
                         var l = (IList)Activator.CreateInstance(ft);
                         Type et = ft.GetGenericArguments()[0];
                         if (typeof(Object).IsAssignableFrom(et))
-                            for (int i = 0, n = Size(c, f); i < n; i++) l.Add(Live(et, f.Name + i, c, false));
+                            for (int i = 0, n = Size(key); i < n; i++) l.Add(Live(et, f.Name + i, c, false));
                         v = l;
                     }
                     if (v != null) f.SetValue(c, v);
@@ -274,9 +276,9 @@ namespace UnityEngine
             finally { fillDepth--; }
         }
 
-        static int Size(Component c, FieldInfo f)
+        static int Size(string key)
         {
-            return ArraySizes.TryGetValue(c.GetType().Name + "." + f.Name, out int n) ? n : 10;
+            return ArraySizes.TryGetValue(key, out int n) ? n : 10;
         }
 
         // reuse: a single field takes the scene's one; the slots of an array or list are objects of their own

@@ -49,7 +49,8 @@ namespace UnityEngine
         }
     }
 
-    public class BoxCollider2D : Collider2D
+    /// <summary>A collider sized by a box (the box and, plainly, the capsule): its own size, else its object's rect.</summary>
+    public abstract class SizedCollider2D : Collider2D
     {
         Vector2 sizeValue;
         bool sized;
@@ -66,22 +67,9 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider2D : Collider2D
-    {
-        Vector2 sizeValue;
-        bool sized;
-        public Vector2 size
-        {
-            get { return sized ? sizeValue : RectSize(); }
-            set { sizeValue = value; sized = true; }
-        }
-        internal override void WorldBox(out Vector2 centre, out Vector2 half)
-        {
-            Vector2 s = Scale(), z = size;
-            centre = transform.position;
-            half = new Vector2(Math.Abs(z.x) * s.x / 2, Math.Abs(z.y) * s.y / 2);
-        }
-    }
+    public class BoxCollider2D : SizedCollider2D { }
+
+    public class CapsuleCollider2D : SizedCollider2D { }
 
     public class CircleCollider2D : Collider2D
     {
