@@ -202,12 +202,100 @@ public static class Program
         yield return new[] { "Window/Adventure!", "Adventure", "maps=Window/maps", "MaoXianControl" };
     }
 
+    /// <summary>Shapes a prefab template that Resources.Load made, from the Prefabs table (its forms are listed above the table).</summary>
+    static void BuildPrefab(string path, GameObject g)
+    {
+        if (Prefabs.TryGetValue(path, out string[] comps))
+            foreach (string c in comps)
+            {
+                // "path active|inactive", "path size W H", "path pos X Y", "path rot X Y Z", "path scale S", "path tag T":
+                // what the prefab holds for the object at path ("." the prefab itself)
+                string[] w = c.Split(' ');
+                if (w.Length > 1 && new[] { "active", "inactive", "size", "pos", "rot", "scale", "tag" }.Contains(w[1]))
+                {
+                    Transform at = w[0] == "." ? g.transform : g.transform.Find(w[0]);
+                    float F(int i) => float.Parse(w[i], System.Globalization.CultureInfo.InvariantCulture);
+                    if (w[1] == "size") ((RectTransform)at).sizeDelta = new Vector2(F(2), F(3));
+                    else if (w[1] == "pos") at.localPosition = new Vector3(F(2), F(3), 0);
+                    else if (w[1] == "rot") at.localEulerAngles = new Vector3(F(2), F(3), F(4));
+                    else if (w[1] == "scale") at.localScale = new Vector3(F(2), F(2), F(2));
+                    else if (w[1] == "tag") at.gameObject.tag = w[2];
+                    else at.gameObject.SetActive(w[1] == "active");
+                    continue;
+                }
+                int n = c.IndexOf('#');   // "path#N": the child at path holds N children named 1..N (items the code counts)
+                if (n > 0) { for (int k = 1; k <= int.Parse(c.Substring(n + 1)); k++) g.transform.Find(c.Substring(0, n) + "/" + k); continue; }
+                int e = c.IndexOf('=');   // "Type.field=value": an inspector value; "path=Name": the object at path (e.g. a field's prefab) is named Name
+                if (e > 0 && c.Substring(0, e).Contains('.')) { SetValue(g, c); continue; }
+                if (e > 0) { g.transform.Find(c.Substring(0, e)).name = c.Substring(e + 1); continue; }
+                int p = c.IndexOf('>');   // "path>Panel": the object at path sits in a child Panel of the prefab
+                if (p > 0) { g.transform.Find(c.Substring(0, p)).SetParent(g.transform.Find(c.Substring(p + 1)), false); continue; }
+                if (c.Contains("/") || c.Contains(":"))   // a child the prefab holds, by path, with its component after ':'
+                {
+                    string[] pc = c.Split(':');
+                    Transform ch = g.transform.Find(pc[0]);
+                    Type cht = pc.Length > 1 ? AnyType(pc[1]) : null;
+                    if (cht != null && ch.GetComponent(cht) == null) ch.gameObject.AddComponent(cht);
+                    continue;
+                }
+                Type ct = Game.GetType(c);
+                if (ct != null) g.AddComponent(ct);
+            }
+        // "path/child" entries: components of the prefab's inner prefabs (the inspector's enemy, bullet ... prefabs)
+        // (kept inactive like a field's closed prefab: not a live part of the game; Instantiate gives active copies)
+        foreach (var kv in Prefabs.Where(e => e.Key.StartsWith(path + "/")).ToList())
+        {
+            GameObject inner = g.transform.Find(kv.Key.Substring(path.Length + 1)).gameObject;
+            inner.SetActive(false);
+            foreach (string c in kv.Value)
+            {
+                if (c.Contains('=')) { SetValue(inner, c); continue; }   // "Type.field=value" on the inner prefab
+                Type ct = Game.GetType(c);
+                if (ct != null) inner.AddComponent(ct);
+            }
+        }
+    }
+
+    /// <summary>A game component type, else an engine one, by name.</summary>
+    static Type AnyType(string name)
+    {
+        return Game.GetType(name) ?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(x => x.Name == name);
+    }
+
+        /// <summary>A value the prefab holds in the inspector: "Type.field=value" on the component of that type.</summary>
+        static void SetValue(GameObject g, string c)
+        {
+            int eq = c.IndexOf('='), dot = c.LastIndexOf('.', eq), sl = c.LastIndexOf('/', dot);   // "path/Type.field=value": on the object at path
+            Type ct = AnyType(c.Substring(sl + 1, dot - sl - 1));   // a game component or an engine one
+            // on each component of that type (a value every one of them holds), or on the one at path
+            foreach (Component comp in Engine.Walk(sl < 0 ? g.transform : g.transform.Find(c.Substring(0, sl)), true).SelectMany(o => o.GetComponents<Component>().Where(k => ct.IsInstanceOfType(k))).ToList())
+            {
+                var f = comp.GetType().GetField(c.Substring(dot + 1, eq - dot - 1));
+                string v = c.Substring(eq + 1);
+                if (v.Contains('x') && (f.FieldType == typeof(Sprite) || f.FieldType == typeof(Sprite[])))   // "Type.sprites=WxH": the size of the art the field holds
+                {
+                    string[] wh = v.Split('x');
+                    foreach (Sprite sp in f.GetValue(comp) as Sprite[] ?? new[] { (Sprite)f.GetValue(comp) }) { sp.texture.width = int.Parse(wh[0]); sp.texture.height = int.Parse(wh[1]); }
+                    continue;
+                }
+                // "@path": the field holds another prefab (an asset, as an item template is), not a child of this one; "": a reference left empty
+                if (f.FieldType.IsArray && f.FieldType.GetElementType().IsValueType)   // "Type.values=a,b,c": an array of numbers
+                {
+                    string[] items = v.Split(',');
+                    Array arr = Array.CreateInstance(f.FieldType.GetElementType(), items.Length);
+                    for (int i = 0; i < items.Length; i++) arr.SetValue(Convert.ChangeType(items[i], f.FieldType.GetElementType(), System.Globalization.CultureInfo.InvariantCulture), i);
+                    f.SetValue(comp, arr);
+                    continue;
+                }
+                f.SetValue(comp, v == "" && !f.FieldType.IsValueType ? null : v.StartsWith("@") ? Resources.Load(v.Substring(1), f.FieldType) : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, v)
+                    : Convert.ChangeType(v, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            }
+        }
     public static int Main(string[] args)
     {
         Console.OutputEncoding = System.Text.Encoding.UTF8;
         foreach (var kv in Lists) Engine.ArraySizes[kv.Key] = kv.Value;
-        Engine.ProjectType = n => Game.GetType(n);
-        foreach (var kv in Prefabs) Engine.PrefabComponents[kv.Key] = kv.Value;
+        Engine.PrefabBuilder = BuildPrefab;
         foreach (string f in EmptyLists) Engine.ArraySizes[f] = 0;
         foreach (string f in OpenTemplates) Engine.OpenTemplates.Add(f);
         Engine.ArrayNames["MapControl.lands"] = new[] { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };

@@ -21,8 +21,8 @@ namespace UnityEngine
 
         /// <summary>Builds a scene's objects: the player's scene table.</summary>
         public static Action<string> SceneLoader;
-        /// <summary>Components a prefab carries that no script adds or looks up itself, by Resources path.</summary>
-        public static readonly Dictionary<string, string[]> PrefabComponents = new Dictionary<string, string[]>();
+        /// <summary>Shapes a prefab template that Resources.Load made, by its path: what the prefab holds (the player's prefab table).</summary>
+        public static Action<string, GameObject> PrefabBuilder;
         /// <summary>How many live objects an inspector array or list of objects holds, by "Type.field"; default 10.</summary>
         public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
         /// <summary>Inspector fields of a project component type that hold an item template (a prefab, open), not a closed panel, by "Type.field".</summary>
@@ -36,7 +36,6 @@ namespace UnityEngine
         public static event Action OnFixedUpdate;
         internal static string pendingScene;
         internal static AsyncOperation pendingSceneOp;
-        public static Func<string, Type> ProjectType = n => null;
 
         public static bool QuitRequested;
         public static IEnumerable<GameObject> Roots { get { return roots.ToArray(); } }
