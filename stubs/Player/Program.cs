@@ -544,8 +544,7 @@ public static class Program
     static object Parse(string s, Type t)
     {
         if (t == typeof(string)) return s;
-        if (t == typeof(GameObject) && Find(s) == null && Find(s, false) != null) return Find(s, false);   // a closed panel the scene hands over
-        if (t == typeof(GameObject)) return Need(s);
+        if (t == typeof(GameObject)) return Find(s) ?? Find(s, false) ?? Need(s);   // a closed panel the scene hands over too
         if (t == typeof(Transform)) return Need(s).transform;
         if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
         if (t == typeof(LitJson.JsonData)) return LitJson.JsonMapper.ToObject(s);   // data a script hands on, written as JSON

@@ -183,14 +183,12 @@ namespace UnityEngine
         }
 
         /// <summary>The project's src/ folder, found above the program.</summary>
-        internal static string SourceDir
+        internal static readonly string SourceDir = FindSourceDir();
+        static string FindSourceDir()
         {
-            get
-            {
-                string dir = AppContext.BaseDirectory;
-                while (dir != null && !Directory.Exists(Path.Combine(dir, "src"))) dir = Path.GetDirectoryName(dir);
-                return dir == null ? null : Path.Combine(dir, "src");
-            }
+            string dir = AppContext.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "src"))) dir = Path.GetDirectoryName(dir);
+            return dir == null ? null : Path.Combine(dir, "src");
         }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
