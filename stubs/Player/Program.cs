@@ -354,8 +354,7 @@ public static class Program
 
     static Type Type(string name)
     {
-        return Game.GetType(name) ?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(t => t.Name == name)
-            ?? throw new ArgumentException("no type " + name);
+        return AnyType(name) ?? throw new ArgumentException("no type " + name);
     }
 
     static GameObject MakePath(string path)
