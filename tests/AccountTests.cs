@@ -94,7 +94,7 @@ public class AccountTests
     {
         // a new player who has explored chapter 1 once (the explore screen wrote it) logs in again at adventure level 1
         string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
-        foreach (string server in new[] { "-1", "1" })
+        foreach (string server in new[] { "2" })
         {
             string dir = Path.Combine(data, "persistent", "HotResource", server, "10001", "ExploreMap");
             Directory.CreateDirectory(dir);

@@ -323,7 +323,7 @@ public class ItemsShopTests
         Assert.Contains(CZ + "/titleTxt: 再儲值6NT$就可以到達", o);
         Assert.Contains(CZ + "/nextVipText: VIP1", o);
         Assert.Contains(CZ + "/yuekaTxt: 您不是尊貴的年卡用戶", o);
-        Assert.Contains("[OpenURL] index.php/AlipayJh/webAliPayForWap?WIDout_trade_no=JH202612100001", o);
+        Assert.Contains("[OpenURL] http://localhost/s2/index.php/AlipayJh/webAliPayForWap?WIDout_trade_no=JH202612100001", o);
         Assert.Contains("請在稍后彈出的網頁進行支付", o);
         Assert.Contains("正在處理，稍等3秒", o);                         // a second tap within 3 s
         Assert.Contains("WIDsubject=%e3%80%90%e5%b9%b4%e5%8d%a1%e3%80%91", o);  // 【年卡】

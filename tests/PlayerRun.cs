@@ -28,6 +28,6 @@ public static class PlayerRun
         return output.Result + err.Result;
     }
 
-    /// <summary>The lines a login from the start types: the boot, then account and password, then the login button.</summary>
-    public const string Login = "wait 60\ntype Window/login/uname tester\ntype Window/login/pwd secret\ncall Window/login Login.LoginGo\nwait 30\n";
+    /// <summary>The lines a login from the start types: the boot, the notice closed (the server list picks a server), then account and password, then the login button.</summary>
+    public const string Login = "wait 60\ncall Window/login/GG GongGao.close\nwait 10\ntype Window/login/uname tester\ntype Window/login/pwd secret\ncall Window/login Login.LoginGo\nwait 30\n";
 }

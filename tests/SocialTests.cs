@@ -56,7 +56,7 @@ public class SocialTests
         // the panel closed on success
         Assert.DoesNotContain("Window/dialog/changeHead/headList", o.Substring(o.IndexOf("> show Window/dialog")));
         // the second monster's head (石巨人, 1002) is now mine: my next private message carries it
-        string history = File.ReadAllText(Path.Combine(data, "persistent", "HotResource", "-1", "10001", "2"));
+        string history = File.ReadAllText(Path.Combine(data, "persistent", "HotResource", "2", "10001", "2"));
         Assert.Contains("\"headGid\":\"1002\",\"uid\":\"10001\"", history);
     }
 
@@ -136,7 +136,7 @@ public class SocialTests
         string shown = o.Substring(o.IndexOf("> show Window/Chat/content"));
         Assert.Contains("小紅<color=white>[世界]</color>", shown);
         Assert.DoesNotContain("大家好", shown);
-        Assert.Equal("[\"4\"]", File.ReadAllText(Path.Combine(data, "persistent", "-1", "10001", "black_uids")));
+        Assert.Equal("[\"4\"]", File.ReadAllText(Path.Combine(data, "persistent", "2", "10001", "black_uids")));
     }
 
     [Fact]
@@ -168,7 +168,7 @@ public class SocialTests
         string shown = o.Substring(o.IndexOf("> show Window/firents/contentParent"));
         Assert.Contains("firendSayItem(Clone)/content: 明天一起冒險吧", shown);
         Assert.Contains("meSayItem(Clone)/content: 好啊，明天見", shown);
-        string history = File.ReadAllText(Path.Combine(data, "persistent", "HotResource", "-1", "10001", "2"));
+        string history = File.ReadAllText(Path.Combine(data, "persistent", "HotResource", "2", "10001", "2"));
         Assert.Contains("\"content\":\"\\u597d\\u554a\\uff0c\\u660e\\u5929\\u898b\"", history);
         Assert.Contains("\"id\":\"501\"", history);
         // the duel: gold, rewards and both names from the answer and the chosen friend

@@ -53,7 +53,15 @@ public static class Program
             new[] { "Window/dialog/chongzhi!", "ChongZhi" },
             new[] { "Window/dialog/dati!", "DaTi" },
             new[] { "Window/dialog/kaoGu!", "KaoGu" },
+            new[] { "Window/dialog/kaoGu/anim", "Animator", "Bao" },   // the dig animation's event calls Bao.hideWp
             new[] { "Window/dialog/TalentSystem!", "TalentSystem" },
+            // A, B: start, account and player panels
+
+            // C, D: monster and item panels
+
+            // E, G, H: adventure, mini-games and activities
+
+            // I, J: arena, co-op and tribe panels
         } },
     };
 
@@ -150,6 +158,13 @@ public static class Program
         { "tile/gambler", new[] { "MonEvent" } },
         { "tile/magicOrgan", new[] { "MagicOrganEvent", "MagicOrganEvent.magicBallPre=@tile/magicBall" } },
         { "tile/magicBall", new[] { "MagicBall", "ball:ParticleSystem" } },
+        // A, B: start, account and player panels
+
+        // C, D: monster and item panels
+
+        // E, G, H: adventure, mini-games and activities
+
+        // I, J: arena, co-op and tribe panels
     };
 
     /// <summary>How many objects an inspector array or list of objects holds in the scene, by "Type.field" (10 when not named;
@@ -530,7 +545,7 @@ public static class Program
         Type type = Type(a[0].Substring(0, dot));
         string method = a[0].Substring(dot + 1);
         GameObject g = Find(path) ?? Find(path, false) ?? Need(path);   // a button may call a handler on a closed panel (an opener)
-        Component target = g.GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + path);
+        Component target = Held(g, type) ?? throw new ArgumentException("no " + type.Name + " at " + path);
         string[] args = a.Skip(1).ToArray();
         MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
@@ -540,12 +555,15 @@ public static class Program
         if (r is System.Collections.IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
     }
 
+    /// <summary>The component of that type the object holds; the player's commands never add one.</summary>
+    static Component Held(GameObject g, Type t) { return g.GetComponents<Component>().FirstOrDefault(t.IsInstanceOfType); }
+
     static object Parse(string s, Type t)
     {
         if (t == typeof(string)) return s;
         if (t == typeof(GameObject)) return Find(s) ?? Find(s, false) ?? Need(s);   // a closed panel the scene hands over too
         if (t == typeof(Transform)) return Need(s).transform;
-        if (typeof(Component).IsAssignableFrom(t)) return Need(s).GetComponent(t);
+        if (typeof(Component).IsAssignableFrom(t)) return Held(Need(s), t);
         if (t == typeof(LitJson.JsonData)) return LitJson.JsonMapper.ToObject(s);   // data a script hands on, written as JSON
         if (t.IsEnum) return Enum.Parse(t, s);
         return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);

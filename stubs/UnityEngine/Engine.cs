@@ -364,7 +364,7 @@ namespace UnityEngine
             GameObject root = roots.FirstOrDefault(r => r.name == parts[0] && !r.destroyed);
             Transform cur = root != null ? root.transform : MakePlaceholder(parts[0], null);
             if (!cur.go.activeInHierarchy) return null;
-            for (int i = 1; i < parts.Length; i++) cur = FindChild(cur, parts[i], true);
+            for (int i = 1; i < parts.Length && cur != null; i++) cur = FindChild(cur, parts[i], true);
             return cur != null && cur.go.activeInHierarchy ? cur.go : null;
         }
 
