@@ -56,6 +56,19 @@ public static class Program
             new[] { "Window/dialog/kaoGu/anim", "Animator", "Bao" },   // the dig animation's event calls Bao.hideWp
             new[] { "Window/dialog/TalentSystem!", "TalentSystem" },
             // A, B: start, account and player panels
+            new[] { "Window/Adventure/maps", "Button", "onClick=Window/Adventure:Adventure.openMaps" },   // the level panel's back button: the region map
+            new[] { "Window/ScenceWinowMain/itemScroll/tanSuo", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window", "onClick=MainCameraUM:UIUtilManager.instenceGm:dialog/ExploreChooseUI" },   // the explore button
+            new[] { "Window/dialog/userInfo/shulianParent/jingling/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/jingling/lv", "Text" },   // the race proficiency rows
+            new[] { "Window/dialog/userInfo/shulianParent/juyan/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/juyan/lv", "Text" },
+            new[] { "Window/dialog/userInfo/shulianParent/longzu/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/longzu/lv", "Text" },
+            new[] { "Window/dialog/userInfo/shulianParent/putong/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/putong/lv", "Text" },
+            new[] { "Window/dialog/userInfo/shulianParent/shouzu/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/shouzu/lv", "Text" },
+            new[] { "Window/dialog/userInfo/shulianParent/wangling/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/wangling/lv", "Text" },
+            new[] { "Window/dialog/userInfo/shulianParent/najia/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/najia/lv", "Text" },
+            new[] { "Window/dialog/userInfo/chenHao!", "UserChenHao" },
+            new[] { "Window/dialog/changeHead!", "ChangeHead" },
+            new[] { "Window/dialog/gaiMing!", "GaiMing" },
+            new[] { "Window/dialog/vip!", "VipDescription" },
 
             // C, D: monster and item panels
 
@@ -72,7 +85,7 @@ public static class Program
     /// and "child/path[:Type]", a child the prefab holds (with its component).
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
-        { "dialog/login", new[] { "LoginInit", "Login" } },
+        { "dialog/login", new[] { "LoginInit", "Login", "LgoinPanelAnim", "register:Register", "register inactive", "selectMonsterNew:FirstLogin", "selectMonsterNew inactive" } },   // the register panel and the role screen, closed
         { "dialog/mainTask", new[] { "MainTask" } },
         { "dialog/HuoDongPanel", new[] { "HuoDongCtrl" } },
         { "dialog/pumpingCard", new[] { "PumpingCard", "SzbEffect=Szhuangbei" } },
@@ -128,7 +141,7 @@ public static class Program
         { "dialog/DanTiao", new[] { "DanTiao" } },
         { "dialog/buluoboss", new[] { "TribalPeriphery" } },
         { "dialog/banpaiFight", new[] { "FightOfFaction" } },
-        { "dialog/ExploreChooseUI", new[] { "ExploreChooseUI", "ExploreChooseUI.sumZhangJie=1" } },
+        { "dialog/ExploreChooseUI", new[] { "ExploreChooseUI", "ExploreChooseUI.sumZhangJie=1", "exploreOption=ExploreOption", "close onClick ExploreChooseUI.Close" } },
         { "dialog/selectMo", new[] { "CoMonSelectUI", "CoMonSelectUI.seleItem=@dialog/selectMoItem" } },
         { "dialog/ExploreScence", new[] { "UILayer/UIPropCtrl:UIMZGPropCtrl", "UILayer/UIPropCtrl/grid/slot0:PropItem",
             "UILayer/UIPropCtrl/grid/slot1:PropItem", "UILayer/UIPropCtrl/grid/slot2:PropItem", "UILayer/UIPropCtrl/grid/slot3:PropItem", "Explore",
@@ -195,6 +208,10 @@ public static class Program
         { "OldLegion.monMap", "roomGm/monMap" },
         { "BuLuo.inbuluo", "bg/inbuluo" },
         { "BuLuo.notBuluo", "bg/notBuluo" },
+        { "ExploreChooseUI.parent", "chapter/bg2/content" },   // where the chapter option is put
+        { "Register.RegGm", "" },   // the register panel itself, over the login form (the login prefab)
+        { "Register.loginGm", ".." },
+        { "FirstLogin.loginGm", ".." },
     };
 
     /// <summary>Inspector fields of a project type that hold an item template (a prefab: open), by "Type.field".</summary>
@@ -224,9 +241,9 @@ public static class Program
             foreach (string c in comps)
             {
                 // "path active|inactive", "path size W H", "path pos X Y", "path rot X Y Z", "path scale S", "path tag T":
-                // what the prefab holds for the object at path ("." the prefab itself)
+                // what the prefab holds for the object at path ("." the prefab itself); "path onClick Type.Method": its button wired to the prefab's component
                 string[] w = c.Split(' ');
-                if (w.Length > 1 && new[] { "active", "inactive", "size", "pos", "rot", "scale", "tag" }.Contains(w[1]))
+                if (w.Length > 1 && new[] { "active", "inactive", "size", "pos", "rot", "scale", "tag", "onClick" }.Contains(w[1]))
                 {
                     Transform at = w[0] == "." ? g.transform : g.transform.Find(w[0]);
                     float F(int i) => float.Parse(w[i], System.Globalization.CultureInfo.InvariantCulture);
@@ -235,6 +252,12 @@ public static class Program
                     else if (w[1] == "rot") at.localEulerAngles = new Vector3(F(2), F(3), F(4));
                     else if (w[1] == "scale") at.localScale = new Vector3(F(2), F(2), F(2));
                     else if (w[1] == "tag") at.gameObject.tag = w[2];
+                    else if (w[1] == "onClick")
+                    {
+                        string[] m = w[2].Split('.');
+                        Component target = Engine.Walk(g.transform, true).SelectMany(o => o.GetComponents<Component>()).First(k => k.GetType().Name == m[0]);
+                        (at.GetComponent<Button>() ?? at.gameObject.AddComponent<Button>()).onClick.AddPersistentListener(target, k => k.GetType().GetMethod(m[1]).Invoke(k, null));
+                    }
                     else at.gameObject.SetActive(w[1] == "active");
                     continue;
                 }
@@ -355,7 +378,8 @@ public static class Program
             {
                 if (!t.Contains('=')) { last = g.AddComponent(Type(t)); continue; }
                 // "onClick=PATH:Type.Method": the button's handler that the scene wires (no arguments)
-                if (t.StartsWith("onClick=")) { string[] h = t.Substring(8).Split(':', '.'); ((Button)last).onClick.AddListener(() => Find(h[0], false).GetComponent(Type(h[1])).GetType().GetMethod(h[2]).Invoke(Find(h[0], false).GetComponent(Type(h[1])), null)); continue; }
+                // "onClick=PATH:Type.Method:ARG": with one argument, as an inspector's call holds it
+                if (t.StartsWith("onClick=")) { string[] h = t.Substring(8).Split(':'), m = h[1].Split('.'); ((Button)last).onClick.AddPersistentListener(() => { Component k = Find(h[0], false).GetComponent(Type(m[0])); MethodInfo mi = k.GetType().GetMethod(m[1]); mi.Invoke(k, h.Length > 2 ? new[] { Parse(h[2], mi.GetParameters()[0].ParameterType) } : null); }); continue; }
                 // "field=PATH": an inspector reference of the component before it to another scene object
                 FieldInfo fi = last.GetType().GetField(t.Substring(0, t.IndexOf('=')));
                 GameObject to = Find(t.Substring(t.IndexOf('=') + 1), false) ?? MakePath(t.Substring(t.IndexOf('=') + 1));

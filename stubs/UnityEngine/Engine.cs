@@ -501,7 +501,14 @@ namespace UnityEngine
                         foreach (object e in l) n.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
                         f.SetValue(c, n);
                     }
-                    else if (IsEvent(f.FieldType) && !f.IsInitOnly) f.SetValue(c, Activator.CreateInstance(v.GetType()));
+                    else if (IsEvent(f.FieldType) && !f.IsInitOnly)   // a copy keeps the scene's persistent calls only
+                    {
+                        object n = Activator.CreateInstance(v.GetType());
+                        if (v is Events.UnityEvent ue)
+                            foreach (var p in ue.persistent)
+                                ((Events.UnityEvent)n).persistent.Add(new KeyValuePair<Object, Action<Object>>(p.Key != null && map.TryGetValue(p.Key, out Object t) ? t : p.Key, p.Value));
+                        f.SetValue(c, n);
+                    }
                 }
         }
         static bool IsEvent(Type t) { for (; t != null; t = t.BaseType) if (t.Name == "UnityEventBase") return true; return false; }

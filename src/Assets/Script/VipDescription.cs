@@ -21,7 +21,7 @@ public class VipDescription : MonoBehaviour
             vipLv = 1;
         vipClick(vipLv);
         //VIP升级进度
-        if (UM.vipLevel > UserInfoJH.vipLvInfos.Count - 1)
+        if (UM.vipLevel >= UserInfoJH.vipLvInfos.Count - 1)
         {
             jdSlider.maxValue = 1;
         }
