@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>Section A after login: register, create role, main window, guide, settings, small assistant.</summary>
 public class AccountTests
 {
-    const string Reg = "wait 60\nadd Window/login/register Register\n";
+    const string Reg = "wait 60\ncall Window/login Login.ShowPanel Window/login/register\n";
 
     static string Fill(string name, string pwd1, string pwd2)
     {
@@ -35,14 +35,14 @@ public class AccountTests
         Assert.DoesNotContain("Window/login/uname: [input] newbie01", o);
     }
 
-    const string FirstLogin = "wait 60\nadd Window/login LgoinPanelAnim\ntype Window/login/uname tester\ntype Window/login/pwd secret\ncall Window/login Login.LoginGo\nwait 100\n";
+    const string FirstLogin = "wait 60\ntype Window/login/uname tester\ntype Window/login/pwd secret\ncall Window/login Login.LoginGo\nwait 100\n";
 
     [Fact]
     public void FirstLoginPlaysTheCutsceneThenCreatesTheRole()
     {
         string clicks = string.Concat(Enumerable.Repeat("click Window/login/firstAnim(Clone)/diaLogBt\nwait 200\n", 17));
         string o = PlayerRun.Run(FirstLogin + clicks
-            + "add Window/login/selectMonsterNew FirstLogin loginGm=Window/login\nwait 30\n"
+            + "wait 30\n"
             + "call Window/login/selectMonsterNew FirstLogin.selectMon 3\nwait 30\n"
             + "type Window/login/selectMonsterNew/nickNameTxt 阿\ncall Window/login/selectMonsterNew FirstLogin.submitNickName\n"
             + "call Window/login/selectMonsterNew FirstLogin.decideRandomName\ncall Window/login/selectMonsterNew FirstLogin.submitNickName\nwait 30\nquit\n", overlay: "FirstLogin");
@@ -53,7 +53,8 @@ public class AccountTests
         Match m = Regex.Match(o, @"nickNameTxt: \[input\] ((勇敢|神秘|快樂|沉默)(獵人|法師|騎士|旅者))");
         Assert.True(m.Success);
         Assert.Contains("[screen] MainCameraUM/nickName: " + m.Groups[1].Value, o);
-        Assert.Contains("Window/ScenceWinowMain/huifuTiLiTxt", o);
+        // the new player's guide then opens the explore screen by itself
+        Assert.Contains("Window/ExploreChooseUI(Clone)/chapter/bg2/content/ExploreOption/ChapterName: 1.迷霧森林", o);
         Assert.DoesNotContain("Exception", o);
     }
 
@@ -92,18 +93,18 @@ public class AccountTests
     [Fact]
     public void FirstGuideAtAdventureLevelOneLeadsToTheLab()
     {
-        // a new player who has explored chapter 1 once (the explore screen wrote it) logs in again at adventure level 1
-        string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
-        foreach (string server in new[] { "2" })
-        {
-            string dir = Path.Combine(data, "persistent", "HotResource", server, "10001", "ExploreMap");
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "ExploreMap.txt"), "1");
-        }
-        string o = PlayerRun.Run(PlayerRun.Login + "show MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/createMonster(Clone)\nwait 10\nshow MainCameraUM/newPlayerView\nquit\n", data, "NewPlayer");
-        Assert.Contains("當前探索關1", o);
-        Assert.Contains("MainCameraUM/newPlayerView/createMonster(Clone) [button]", o);
-        Assert.Contains("MainCameraUM/newPlayerView/yanjiu [button]", o);
+        // a new player at adventure level 1: the guide presses the explore button and lifts chapter 1's begin; back from the maze, the close, then the lab
+        string o = PlayerRun.Run(PlayerRun.Login + "show MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/begin\nwait 10\n"
+            + "click Window/ExploreChooseUI(Clone)/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall Window/ExploreChooseUI(Clone)/selectMo(Clone) CoMonSelectUI.okClick\nwait 40\n"
+            + "call ExploreScence(Clone) Explore.ExitGameBt\ncall ExploreScence(Clone)/UILayer/dialogOkLayer(Clone) EXDialogLayer.sure\nwait 60\nshow MainCameraUM/newPlayerView\n"
+            + "click MainCameraUM/newPlayerView/close\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\n"
+            + "click MainCameraUM/newPlayerView/createMonster(Clone)\nwait 10\nshow MainCameraUM/newPlayerView\nquit\n", overlay: "NewPlayer");
+        Assert.Contains("[screen] Window/ExploreChooseUI(Clone)/chapter/bg2/content/ExploreOption/ChapterName: 1.迷霧森林", o);
+        Assert.Contains("MainCameraUM/newPlayerView/begin [button]", o);
+        Assert.Contains("index.php/Explore/getMapBoxInfo", o);
+        Assert.Contains("MainCameraUM/newPlayerView/close [button]", o);
+        Assert.Contains("Model/content: 初次見面，請多指教！我叫洛怡。以后就由我帶你來了解這個世界噢！", o);
+        Assert.Contains("MainCameraUM/newPlayerView/yanjiu [button]", o.Substring(o.LastIndexOf("> show")));
     }
 
     [Fact]
@@ -113,7 +114,7 @@ public class AccountTests
         string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n"
             + "call MainCameraUM/newPlayerGuide NewPlayerGuide.maoXianOverTalk 2\nwait 10\n"
             + "call MainCameraUM/TK Talk.nextTk\ncall MainCameraUM/TK Talk.nextTk\nshow MainCameraUM/newPlayerView\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\n"
-            + "show MainCameraUM/newPlayerView\ncall Window/Adventure Adventure.openMaps\nclick MainCameraUM/newPlayerView/maps(Clone)\nwait 10\nclick MainCameraUM/newPlayerView/close\nwait 10\nshow MainCameraUM/newPlayerView\nquit\n", overlay: "NewPlayer2");
+            + "show MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/maps(Clone)\nwait 10\nclick MainCameraUM/newPlayerView/close\nwait 10\nshow MainCameraUM/newPlayerView\nquit\n", overlay: "NewPlayer2");
         Assert.Contains("播放配音vo_ly08", o);
         Assert.Contains("Model/nickName: 洛怡", o);
         Assert.Contains("Model/content: 哇噢！你獲得了3個細胞，現在就可以去組合<color=yellow>創造</color>出一只神奇的生物了", o);

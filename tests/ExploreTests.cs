@@ -10,12 +10,11 @@ public class ExploreTests
 
     /// <summary>Opens the chapter panel (the main window's explore button).</summary>
     const string Open = PlayerRun.Login
-        + "call MainCameraUM UIUtilManager.setParent Window\n"
-        + "call MainCameraUM UIUtilManager.instenceGm dialog/ExploreChooseUI\nwait 30\n";
+        + "click Window/ScenceWinowMain/itemScroll/tanSuo\nwait 30\n";
 
     /// <summary>Chapter 1, the second monster (石巨人), into the maze.</summary>
     const string Enter = Open
-        + "click Window/ExploreChooseUI(Clone)/parent/exploreOption/begin\nwait 5\nshow Window/ExploreChooseUI(Clone)/selectMo(Clone)\n"
+        + "click Window/ExploreChooseUI(Clone)/chapter/bg2/content/ExploreOption/begin\nwait 5\nshow Window/ExploreChooseUI(Clone)/selectMo(Clone)\n"
         + "click Window/ExploreChooseUI(Clone)/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n"
         + "call Window/ExploreChooseUI(Clone)/selectMo(Clone) CoMonSelectUI.okClick\nwait 40\n";
 
@@ -32,7 +31,7 @@ public class ExploreTests
     public void F1_ChapterFromTheMapDataThenTheChosenMonsterEntersTheMaze()
     {
         string o = PlayerRun.Run(Enter + "quit\n");
-        Assert.Contains("Window/ExploreChooseUI(Clone)/parent/exploreOption/ChapterName: 1.迷霧森林", o);
+        Assert.Contains("Window/ExploreChooseUI(Clone)/chapter/bg2/content/ExploreOption/ChapterName: 1.迷霧森林", o);
         Assert.Contains("selectMoItem(Clone)/moName: 火龍", o);
         Assert.Contains("selectMoItem(Clone)/moName: 石巨人", o);
         Assert.Contains("index.php/Explore/getMapBoxInfo: {", o);
@@ -47,7 +46,7 @@ public class ExploreTests
     {
         string o = PlayerRun.Run(Open
             + "call Window/ExploreChooseUI(Clone) ExploreChooseUI.ChoiceOption False\n"
-            + "click Window/ExploreChooseUI(Clone)/parent/exploreOption/begin\nwait 5\n"
+            + "click Window/ExploreChooseUI(Clone)/chapter/bg2/content/ExploreOption/begin\nwait 5\n"
             + "call Window/ExploreChooseUI(Clone)/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\nquit\n");
         Assert.Contains("新章節正在制作中，敬請期待", o);
         Assert.Contains("請先選擇寵物!", o);
@@ -60,7 +59,7 @@ public class ExploreTests
         string o = PlayerRun.Run(Enter + "show Window/ExploreChooseUI(Clone)\nquit\n", overlay: "ExploreEntryRefused");
         Assert.Contains("今日探索次數已用完", o);
         Assert.DoesNotContain("ExploreScence(Clone)", o);
-        Assert.Contains("Window/ExploreChooseUI(Clone)/parent/exploreOption/begin [button]", o.Substring(o.LastIndexOf("> show")));
+        Assert.Contains("Window/ExploreChooseUI(Clone)/chapter/bg2/content/ExploreOption/begin [button]", o.Substring(o.LastIndexOf("> show")));
     }
 
     [Fact]

@@ -11,9 +11,7 @@ public class SocialTests
     [Fact]
     public void B1_PlayerInfoShowsProficiencyAndSwapsTwoRaces()
     {
-        string o = PlayerRun.Run(PlayerRun.Login
-            + "add Window/dialog/userInfo/shulianParent/longzu/exp Text\nadd Window/dialog/userInfo/shulianParent/juyan/exp Text\n"
-            + OpenPanel("Window/dialog/userInfo")
+        string o = PlayerRun.Run(PlayerRun.Login + OpenPanel("Window/dialog/userInfo")
             + "call Window/dialog/userInfo UserScript.openJiaoHuanGm\ncall Window/dialog/userInfo UserScript.clickJiaoHuanZz 6\n"
             + "call Window/dialog/userInfo UserScript.clickJiaoHuanZz 3\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 3\nquit\n", overlay: "BSocial");
         Assert.Contains("userInfo/nickName: 魔谷勇者", o);
@@ -45,7 +43,7 @@ public class SocialTests
     public void B2_PickedHeadIsSubmittedAndBecomesMine()
     {
         string data = Path.Combine(Path.GetTempPath(), "player-" + System.Guid.NewGuid().ToString("N"));
-        string o = PlayerRun.Run(PlayerRun.Login + "add Window/dialog/changeHead ChangeHead\nwait 2\n"
+        string o = PlayerRun.Run(PlayerRun.Login + OpenPanel("Window/dialog/changeHead")
             + "call Window/dialog/changeHead ChangeHead.submit\n"
             + "click Window/dialog/changeHead/headList/headItem(Clone)[1]\ncall Window/dialog/changeHead ChangeHead.submit\nwait 3\n"
             + "show Window/dialog\n"
@@ -63,7 +61,7 @@ public class SocialTests
     [Fact]
     public void B3_RenameSpendsTheStone()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add Window/dialog/gaiMing GaiMing\n"
+        string o = PlayerRun.Run(PlayerRun.Login + OpenPanel("Window/dialog/gaiMing")
             + "type Window/dialog/gaiMing/newNickName 龍\ncall Window/dialog/gaiMing GaiMing.submit\n"
             + "type Window/dialog/gaiMing/newNickName 谷中龍王\ncall Window/dialog/gaiMing GaiMing.submit\nwait 3\n"
             + OpenPanel("Window/dialog/gaiMing") + "call Window/dialog/gaiMing GaiMing.submit\nwait 3\nquit\n", overlay: "BSocial");
@@ -79,7 +77,7 @@ public class SocialTests
     [Fact]
     public void B3_NameWithABannedWordIsRefused()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add Window/dialog/gaiMing GaiMing\n"
+        string o = PlayerRun.Run(PlayerRun.Login + OpenPanel("Window/dialog/gaiMing")
             + "type Window/dialog/gaiMing/newNickName 外掛龍王\ncall Window/dialog/gaiMing GaiMing.submit\nwait 3\nquit\n", overlay: "BSocial");
         Assert.Contains("操作失敗,含有違禁字:外掛", o);
         Assert.DoesNotContain("updateNickName", o);
@@ -89,7 +87,7 @@ public class SocialTests
     public void B4_TitlesUseAndCancel()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenPanel("Window/dialog/userInfo")
-            + "add Window/dialog/userInfo/chenHao UserChenHao\nwait 2\n"
+            + OpenPanel("Window/dialog/userInfo/chenHao")
             + "call Window/dialog/userInfo/chenHao UserChenHao.useCh\n"
             + "click Window/dialog/userInfo/chenHao/leftChItemParent/chItem(Clone)[1]\ncall Window/dialog/userInfo/chenHao UserChenHao.useCh\nwait 2\n"
             + "call Window/dialog/userInfo/chenHao UserChenHao.cancelCh\nwait 2\nquit\n");
@@ -106,12 +104,20 @@ public class SocialTests
     [Fact]
     public void B5_VipPageShowsProgressAndLevels()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add Window/dialog/vip VipDescription\n"
-            + "call Window/dialog/vip VipDescription.vipClick 2\nquit\n");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenPanel("Window/dialog/vip") + "call Window/dialog/vip VipDescription.vipClick 2\nquit\n");
         Assert.Contains("vip/currentVipTxt: VIP1", o);
         Assert.Contains("vip/titleTxt: 您當前VIP等級為VIP1,再儲值24NT$到達VIP2", o);
         Assert.Contains("vip/des: VIP1特權", o);
         Assert.Contains("vip/des: VIP2特權", o);
+    }
+
+    [Fact]
+    public void B5_TopVipLevelHasNoNextLevel()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + OpenPanel("Window/dialog/vip") + "quit\n", overlay: "TopVip");
+        Assert.Contains("vip/currentVipTxt: VIP2", o);
+        Assert.Contains("vip/des: VIP2特權", o);
+        Assert.DoesNotContain("KeyNotFoundException", o);
     }
 
     const string OpenChat = "call Window/Chat ChatGetMessage.open\nwait 2\n";
