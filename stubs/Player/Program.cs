@@ -377,8 +377,7 @@ public static class Program
             foreach (string t in o.Skip(1))
             {
                 if (!t.Contains('=')) { last = g.AddComponent(Type(t)); continue; }
-                // "onClick=PATH:Type.Method": the button's handler that the scene wires (no arguments)
-                // "onClick=PATH:Type.Method:ARG": with one argument, as an inspector's call holds it
+                // "onClick=PATH:Type.Method[:ARG]": a handler the scene wires to the button (a persistent call: a copy keeps it), at most one argument
                 if (t.StartsWith("onClick=")) { string[] h = t.Substring(8).Split(':'), m = h[1].Split('.'); ((Button)last).onClick.AddPersistentListener(() => { Component k = Find(h[0], false).GetComponent(Type(m[0])); MethodInfo mi = k.GetType().GetMethod(m[1]); mi.Invoke(k, h.Length > 2 ? new[] { Parse(h[2], mi.GetParameters()[0].ParameterType) } : null); }); continue; }
                 // "field=PATH": an inspector reference of the component before it to another scene object
                 FieldInfo fi = last.GetType().GetField(t.Substring(0, t.IndexOf('=')));
