@@ -190,7 +190,7 @@ public class SocialTests
             + "click Window/firents/firendItParent/firendItem(Clone)[2]/bt\ncall Window/firents FirendsControls.addFriend\nwait 2\n"
             + "click Window/firents/firendItParent/firendItem(Clone)[2]/bt\n"
             + "click Window/firents/firendItParent/firendItem(Clone)[1]/bt\ncall Window/firents FirendsControls.deleteFirend\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\n"
-            + "show Window/firents/firendItParent\nquit\n", overlay: "BStranger");
+            + "show Window/firents/firendItParent\nquit\n");
         Assert.Contains("firendName: 小芳(陌生人) 聊天中...", o);
         Assert.Contains("contentParent/firendSayItem(Clone)/content: 交個朋友吧", o);
         Assert.Contains("MainCameraUM/messageRect/txt: 添加好友成功", o);
