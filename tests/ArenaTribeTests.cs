@@ -3,20 +3,14 @@ using Xunit;
 /// <summary>Section I (arena, ranking, co-op) and J (tribe), from the player's start. Overlay "IJ" logs in at adventure level 40.</summary>
 public class ArenaTribeTests
 {
-    const string OpenPaiHang = "add Window/tools OpenTools\n" +
-        "call MainCameraUM UIUtilManager.setActiveForAnim Window/tools/paihangGm False 0 False False\nwait 10\n" +
-        "add Window/tools/paihangGm PaiHangBang\n" +
-        "add Window/tools/paihangGm/scondBtParent/b0 Button\nadd Window/tools/paihangGm/scondBtParent/b1 Button\n" +
-        "add Window/tools/paihangGm/scondBtParent/b2 Button\nadd Window/tools/paihangGm/scondBtParent/b3 Button\n" +
-        "add Window/tools/paihangGm/scondBtParent/b4 Button\nadd Window/tools/paihangGm/scondBtParent/b5 Button\n" +
-        "add Window/tools/paihangGm/scondBtParent/b6 Button\n";
+    const string OpenPaiHang = "call Window/dialog/tools OpenTools.openPaiHang\nwait 5\n";
 
     [Fact]
     public void I4_LeaderboardOpensTwiceAndSwitchesToTribes()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenPaiHang + "call Window/tools OpenTools.openPaiHang\nwait 5\n" +
-            "call MainCameraUM UIUtilManager.setActiveForAnim Window/tools/paihangGm False 0 False False\nwait 10\n" +
-            "call Window/tools OpenTools.openPaiHang\nwait 5\nclick Window/tools/paihangGm/firstLeftBts1\nwait 3\nquit\n", overlay: "IJ");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenPaiHang +
+            "call MainCameraUM/closeGmScritp CloseGameObject.closeGM Window/dialog/tools/paihangGm\nwait 10\n" +
+            OpenPaiHang + "click Window/dialog/tools/paihangGm/firstLeftBts1\nwait 3\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("paihangGm/itemParent/item(Clone)/val2: 小明", o);
         Assert.Contains("paihangGm/titleTxt: 部落", o);
@@ -27,7 +21,7 @@ public class ArenaTribeTests
     [Fact]
     public void I4_LeaderboardNeedsAdventureLevel15()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add Window/tools OpenTools\ncall Window/tools OpenTools.openPaiHang\nwait 5\nquit\n");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenPaiHang + "quit\n");
         Assert.Contains("冒險等級到15級，才可以查看排行數據", o);
         Assert.DoesNotContain("getPaiHangData", o);
     }

@@ -62,6 +62,33 @@ public static class Program
             // E, G, H: adventure, mini-games and activities
 
             // I, J: arena, co-op and tribe panels
+            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b0", "Button" },
+            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b1", "Button" },
+            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b2", "Button" },
+            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b3", "Button" },
+            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b4", "Button" },
+            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b5", "Button" },
+            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b6", "Button" },
+            new[] { "Window/dialog/tools/paihangGm!", "PaiHangBang" },   // the leaderboard, its seven second-row tabs
+            new[] { "Window/dialog/tools", "OpenTools" },   // the tools bar (leaderboard, forge)
+            new[] { "Window/dialog/jingjichang!", "JinJiChang" },
+            new[] { "Window/dialog/qianceng!", "QianChengTa" },
+            new[] { "Window/dialog/paiwei!", "PaiWei" },
+            new[] { "Window/dialog/ranshao/itemParent/p0", "Text" },
+            new[] { "Window/dialog/ranshao/itemParent/p1", "Text" },
+            new[] { "Window/dialog/ranshao/itemParent/p2", "Text" },
+            new[] { "Window/dialog/ranshao/itemParent/p3", "Text" },
+            new[] { "Window/dialog/ranshao/itemParent/p4", "Text" },
+            new[] { "Window/dialog/ranshao/itemParent/p5", "Text" },
+            new[] { "Window/dialog/ranshao/itemParent/p6", "Text" },
+            new[] { "Window/dialog/ranshao/itemParent/p7", "Text" },
+            new[] { "Window/dialog/ranshao/itemParent/p8", "Text" },
+            new[] { "Window/dialog/ranshao/itemParent/p9", "Text" },
+            new[] { "Window/dialog/ranshao!", "RanShaoJunTuan" },   // the world boss, its ten ranking rows
+            new[] { "Window/dialog/escort/item", "EscortPersonl" },   // the escort caravan template
+            new[] { "Window/dialog/escort/item/model", "Button" },
+            new[] { "Window/dialog/escort!", "Escort" },
+            new[] { "Window/dialog/lingdi!", "LingDi" },
         } },
     };
 
@@ -124,7 +151,8 @@ public static class Program
         { "dialog/jiaoPei", new[] { "JiaoPei" } },
         { "dialog/MoGongLv", new[] { "MonGongLve" } },
         { "dialog/defendUI", new[] { "JjDefend" } },
-        { "dialog/buluo", new[] { "BuLuo" } },
+        { "dialog/buluo", new[] { "BuLuo", "bg/notBuluo:NotBuluo", "bg/notBuluo inactive", "bg/notBuluo/zhongzu/jingling:Button", "bg/notBuluo/zhongzu/juyan:Button", "bg/notBuluo/zhongzu/longzu:Button", "bg/notBuluo/zhongzu/putong:Button", "bg/notBuluo/zhongzu/shouzu:Button", "bg/notBuluo/zhongzu/wangling:Button", "bg/notBuluo/zhongzu/najia:Button",
+            "bg/inbuluo:InBuLuo", "bg/inbuluo inactive", "bg/nociteUI/notice/InputField:InputField", "bg/nociteUI/notice/InputField inactive" } },
         { "dialog/DanTiao", new[] { "DanTiao" } },
         { "dialog/buluoboss", new[] { "TribalPeriphery" } },
         { "dialog/banpaiFight", new[] { "FightOfFaction" } },
@@ -165,6 +193,11 @@ public static class Program
         // E, G, H: adventure, mini-games and activities
 
         // I, J: arena, co-op and tribe panels
+        { "dialog/tongling", new[] { "TongLing" } },
+        { "dialog/sgjuntuan", new[] { "OldLegion", "roomGm/monMap:JtMonMap" } },
+        { "dialog/kuafu", new[] { "KuaFuZhan", "itemParent/t1", "itemParent/t2", "itemParent/t3", "itemParent/t4", "itemParent/t5" } },
+        { "dialog/kof", new[] { "KofFifger", "RoomContent/r1", "RoomContent/r2", "RoomContent/r3" } },
+        { "dialog/blck", new[] { "ckParent/c1:blckItem", "ckParent/c2:blckItem", "ckParent/c3:blckItem", "ckParent/c4:blckItem", "BlStore" } },
     };
 
     /// <summary>How many objects an inspector array or list of objects holds in the scene, by "Type.field" (10 when not named;
@@ -195,6 +228,10 @@ public static class Program
         { "OldLegion.monMap", "roomGm/monMap" },
         { "BuLuo.inbuluo", "bg/inbuluo" },
         { "BuLuo.notBuluo", "bg/notBuluo" },
+        { "NotBuluo.inBuLuo", "../inbuluo" },   // the tribe panel it opens after a tribe is made
+        { "InBuLuo.renMingP1", "renMing/renMingP1" },   // the appointment box
+        { "InBuLuo.renMingP2", "renMing/renMingP2" },
+        { "FightOfFaction.seleltRoomParent", "selectRoomGm/seleltRoomParent" },   // the room list inside the room chooser
     };
 
     /// <summary>Inspector fields of a project type that hold an item template (a prefab: open), by "Type.field".</summary>
