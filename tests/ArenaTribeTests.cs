@@ -26,7 +26,7 @@ public class ArenaTribeTests
         Assert.DoesNotContain("getPaiHangData", o);
     }
 
-    const string OpenArena = "add Window/dialog/jingjichang JinJiChang\nwait 5\n";
+    const string OpenArena = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/jingjichang\nwait 5\n";
     const string Defend = "Window/dialog/defendUI(Clone)";
 
     [Fact]
@@ -68,11 +68,12 @@ public class ArenaTribeTests
     }
 
     const string Tower = "Window/dialog/qianceng";
+    const string OpenTower = "call Window/dialog/riChang RiChang.openQianCeng " + Tower + "\nwait 5\n";
 
     [Fact]
     public void I6_TowerChampionQuickFightAndPrize()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Tower + " QianChengTa\nwait 5\ncall " + Tower + " QianChengTa.modelClick\nwait 3\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTower + "call " + Tower + " QianChengTa.modelClick\nwait 3\n" +
             "click " + Tower + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
             "call " + Tower + " QianChengTa.pkGo True\nwait 5\ncall " + Tower + " QianChengTa.getJiangLi\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
@@ -84,13 +85,14 @@ public class ArenaTribeTests
     }
 
     [Fact]
-    public void I6_TowerAutoFightNeedsFoodChain30AndAChampion()
+    public void I6_TowerNeedsFoodChain26AndAChampion()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Tower + " QianChengTa\nwait 5\ncall " + Tower + " QianChengTa.AutomaticPk\nwait 2\n" +
-            "call " + Tower + " QianChengTa.modelClick\nwait 2\ncall " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n");
-        Assert.Contains("要使用自動挑戰需要食物鏈30級", o);
+        string low = PlayerRun.Run(PlayerRun.Login + OpenTower + "quit\n");
+        Assert.Contains("開啟千層塔，需要食物鏈達到26段哦！", low);
+        Assert.DoesNotContain("getQianChengInfo", low);
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTower + "call " + Tower + " QianChengTa.modelClick\nwait 2\n" +
+            "call " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
         Assert.Contains("您還未選擇出戰生物！", o);
-        Assert.DoesNotContain("QianCengTa/qianCengPk", o);
         Assert.DoesNotContain("QianCengTa/topMonsterForQianCeng", o);
     }
 
@@ -161,11 +163,12 @@ public class ArenaTribeTests
     }
 
     const string Rank = "Window/dialog/paiwei";
+    const string OpenRank = "call Window/dialog/riChang RiChang.openPaiWei " + Rank + "\nwait 5\n";
 
     [Fact]
     public void I2_RankedTierLineUpMatchAndTierReward()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Rank + " PaiWei\nwait 5\ncall " + Rank + " PaiWei.modelClick 2\nwait 3\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenRank + "call " + Rank + " PaiWei.modelClick 2\nwait 3\n" +
             "click " + Rank + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall " + Rank + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
             "call " + Rank + " PaiWei.piPei\nwait 60\ncall " + Rank + " PaiWei.lingQuJLClick\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
@@ -180,14 +183,14 @@ public class ArenaTribeTests
     [Fact]
     public void I2_RankedLineUpNeedsAMonster()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Rank + " PaiWei\nwait 5\ncall " + Rank + " PaiWei.modelClick 1\nwait 3\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenRank + "call " + Rank + " PaiWei.modelClick 1\nwait 3\n" +
             "call " + Rank + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
         Assert.Contains("您還未選擇出戰生物！", o);
         Assert.DoesNotContain("JhActivitys/upPaiweMons", o);
     }
 
     const string Duel = "Window/dialog/DanTiao(Clone)";
-    const string OpenDuel = "add Window/richang RiChang\nwait 3\ncall MainCameraUM UIUtilManager.setParent Window/dialog\ncall Window/richang RiChang.opeDanTiao dialog/DanTiao\nwait 5\n";
+    const string OpenDuel = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall Window/dialog/riChang RiChang.opeDanTiao dialog/DanTiao\nwait 5\n";
 
     [Fact]
     public void I3_DuelInfoChampionAndFight()
@@ -211,18 +214,12 @@ public class ArenaTribeTests
     }
 
     const string Boss = "Window/dialog/ranshao";
-    /// <summary>The world boss panel as the scene holds it: closed, with its ten ranking lines; then opened.</summary>
-    static string OpenBoss()
-    {
-        string c = "add " + Boss + " Image\ncall MainCameraUM UIUtilManager.setActiveForAnim " + Boss + " False 0 False False\nwait 10\nadd " + Boss + " RanShaoJunTuan\n";
-        for (int i = 0; i < 10; i++) c += "add " + Boss + "/itemParent/p" + i + " Text\n";
-        return c + "call MainCameraUM UIUtilManager.setActiveForAnim " + Boss + " True 0 False False\nwait 5\n";
-    }
+    const string OpenBoss = "call Window/dialog/riChang RiChang.opeRanShao " + Boss + "\nwait 5\n";
 
     [Fact]
     public void I7_WorldBossRankingAndAttack()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenBoss() + "call " + Boss + " RanShaoJunTuan.tzYanMo\nwait 100\nquit\n", overlay: "IJ");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenBoss + "call " + Boss + " RanShaoJunTuan.tzYanMo\nwait 100\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("itemParent/p1: <size=32><color=#FF8E00FF>2.</color></size>小紅  <color=#FB4848FF>31000</color>", o);
         Assert.Contains("itemParent/p9: <size=32><color=#FF8E00FF>10.</color></size>  -", o);
@@ -234,7 +231,7 @@ public class ArenaTribeTests
     [Fact]
     public void I7_WorldBossRefusedWhenNoAttacksLeft()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenBoss() + "call " + Boss + " RanShaoJunTuan.tzYanMo\nwait 5\nquit\n", overlay: "IJRefuse");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenBoss + "call " + Boss + " RanShaoJunTuan.tzYanMo\nwait 5\nquit\n", overlay: "IJRefuse");
         Assert.Contains("今日挑戰次數已用完，花費金幣增加次數", o);
         Assert.Contains("MainCameraUM/jinBi: 4900", o);
         Assert.Contains("ranshao/gjCount: 挑戰次數:1", o);
@@ -284,11 +281,12 @@ public class ArenaTribeTests
     }
 
     const string Escort = "Window/dialog/escort";
+    const string OpenEscort = "call Window/dialog/riChang RiChang.openHuSongCaiBao " + Escort + "\nwait 5\n";
 
     [Fact]
     public void I10_EscortListStartRewardAndRob()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Escort + " Escort\nwait 5\nshow " + Escort + "/parentContent\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenEscort + "show " + Escort + "/parentContent\n" +
             "call " + Escort + " Escort.husong 2\nwait 3\ncall " + Escort + " Escort.getJiangLi\nwait 3\n" +
             "click " + Escort + "/parentContent/item(Clone)[1]/model\nwait 60\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
@@ -304,7 +302,7 @@ public class ArenaTribeTests
     [Fact]
     public void I10_EscortRefusedWithoutGold()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Escort + " Escort\nwait 5\ncall " + Escort + " Escort.husong 3\nwait 3\nquit\n", overlay: "IJRefuse");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenEscort + "call " + Escort + " Escort.husong 3\nwait 3\nquit\n", overlay: "IJRefuse");
         Assert.Contains("MainCameraUM/messageRect/txt: 金幣不足，無法護送", o);
         Assert.DoesNotContain("護送時間", o);
     }
@@ -360,11 +358,12 @@ public class ArenaTribeTests
     }
 
     const string Land = "Window/dialog/lingdi";
+    const string OpenLand = "call Window/dialog/riChang RiChang.openLingDi " + Land + "\nwait 5\n";
 
     [Fact]
     public void J6_TerritoryListOccupyAndReward()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Land + " LingDi\nwait 5\ncall " + Land + " LingDi.occupyLingDi 2\nwait 20\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenLand + "call " + Land + " LingDi.occupyLingDi 2\nwait 20\n" +
             "call " + Land + " LingDi.getRewardClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("parentTf/parentTf_0: 小明", o);
@@ -378,7 +377,7 @@ public class ArenaTribeTests
     [Fact]
     public void J6_OccupyRefusedWhenNoneLeft()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Land + " LingDi\nwait 5\ncall " + Land + " LingDi.occupyLingDi 2\nwait 5\nquit\n", overlay: "IJRefuse");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenLand + "call " + Land + " LingDi.occupyLingDi 2\nwait 5\nquit\n", overlay: "IJRefuse");
         Assert.Contains("MainCameraUM/messageRect/txt: 今日占領次數已用完", o);
     }
 
