@@ -102,22 +102,22 @@ public class ArenaTribeTests
     [Fact]
     public void J1_TribeListApplyAndCreate()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + NotBl + " NotBuluo\nwait 5\nshow " + NotBl + "/itemParent\n" +
-            "click " + NotBl + "/itemParent/item(Clone)[1]/val3\nwait 5\n" +
-            "type " + NotBl + "/blNameTxt 我的部落\nadd " + NotBl + "/zhongzu/shouren Button\n" +
-            "call " + NotBl + " NotBuluo.zhongzuClick " + NotBl + "/zhongzu/shouren\ncall " + NotBl + " NotBuluo.createBl\nwait 5\nquit\n");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "wait 5\nshow " + NotBl + "/itemParent\n" +
+            "click " + NotBl + "/itemParent/item(Clone)[1]/val3\nwait 5\ntype " + NotBl + "/blNameTxt 我的部落\n" +
+            "call " + NotBl + " NotBuluo.zhongzuClick " + NotBl + "/zhongzu/longzu\ncall " + NotBl + " NotBuluo.createBl\nwait 5\nquit\n");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("item(Clone)/mingci: 龍族", o);
         Assert.Contains("item(Clone)/val1: 巨岩堡", o);
         Assert.Contains("申請已發送，請等待審核", o);
         Assert.Contains("部落創建成功", o);
         Assert.Contains("MainCameraUM/zuanShi: 20", o);
+        Assert.Contains("inbuluo/dg/buLuoInfo/buLuoInfoTxt: 部落：龍之谷", o);   // the new tribe's panel
     }
 
     [Fact]
     public void J1_CreateTribeNeedsANameAndARace()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + NotBl + " NotBuluo\nwait 5\ncall " + NotBl + " NotBuluo.createBl\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "wait 5\ncall " + NotBl + " NotBuluo.createBl\n" +
             "type " + NotBl + "/blNameTxt 我的部落\ncall " + NotBl + " NotBuluo.createBl\nwait 2\nquit\n");
         Assert.Contains("部落的名字應該大于1個字符小于6位", o);
         Assert.Contains("請選擇你部落的種族", o);
@@ -129,8 +129,9 @@ public class ArenaTribeTests
     [Fact]
     public void J2_TribePanelInfoMembersDonateShopApplicationsRaidsWagesNotice()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\n" +
-            "call " + InBl + " InBuLuo.click 1\nwait 5\nshow " + InBl + "/itemParent\nclick " + InBl + "/itemParent/item(Clone)[1]\ncall " + InBl + " InBuLuo.tiChuBuLuo\nwait 5\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "wait 5\n" +
+            "call " + InBl + " InBuLuo.click 1\nwait 5\nshow " + InBl + "/itemParent\nclick " + InBl + "/itemParent/item(Clone)[1]\ncall " + InBl + " InBuLuo.renMing 2\nwait 5\n" +
+            "click " + InBl + "/itemParent/item(Clone)[1]\ncall " + InBl + " InBuLuo.tiChuBuLuo\nwait 5\n" +
             "call " + InBl + " InBuLuo.jianShe 1\ncall " + InBl + " InBuLuo.goJianShe longzu\nwait 5\n" +
             "call " + InBl + " InBuLuo.click 3\nwait 3\ncall " + InBl + " InBuLuo.buyGoods 2\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
             "call " + InBl + " InBuLuo.click 4\nwait 5\nclick " + InBl + "/addItemParent/shenQingItem(Clone)[1]\ncall " + InBl + " InBuLuo.optShenQing 1\nwait 5\n" +
@@ -142,6 +143,7 @@ public class ArenaTribeTests
         Assert.Contains("nociteUI/notice: 今晚八點部落戰", o);
         Assert.Contains("item(Clone)/val2: 酋長", o);
         Assert.Contains("inbuluo/zhuChuText: 小明", o);
+        Assert.Contains("任命成功", o);
         Assert.Contains("已將該成員踢出部落", o);
         Assert.Contains("MainCameraUM/jinBi: 4000", o);
         Assert.Contains("currentGongXianTxt: 當前可用貢獻度：<color=white>160</color>", o);
@@ -153,11 +155,13 @@ public class ArenaTribeTests
     }
 
     [Fact]
-    public void J2_KickOrAcceptWithNoOneChosen()
+    public void J2_KickOrAcceptWithNoOneChosenAndNoticeUnedited()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.tiChuBuLuo\nwait 2\n" +
-            "call " + InBl + " InBuLuo.optShenQing 1\nwait 2\nquit\n", overlay: "IJ");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "wait 5\ncall " + InBl + " InBuLuo.tiChuBuLuo\nwait 2\n" +
+            "call " + InBl + " InBuLuo.optShenQing 1\nwait 2\ncall " + InBl + " InBuLuo.tiJiaoNotice\nwait 2\nquit\n", overlay: "IJ");
         Assert.Contains("你還未選擇", o);
+        Assert.Contains("請先編輯公告！", o);
+        Assert.DoesNotContain("Option/tjNotice", o);
         Assert.DoesNotContain("Option/tiChuBuLuo", o);
         Assert.DoesNotContain("Option/optShenQing", o);
     }
