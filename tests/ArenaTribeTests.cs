@@ -311,20 +311,20 @@ public class ArenaTribeTests
         Assert.DoesNotContain("護送時間", o);
     }
 
-    const string Store = "Window/dialog/blck";
+    const string Store = "Window/dialog/blck(Clone)";
+    const string OpenStore = OpenTribe + "wait 5\ncall " + InBl + " InBuLuo.showWZCK Window/dialog\nwait 5\n";
 
     [Fact]
     public void J3_TribeWarehouseViewGiveDestroy()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Store, "BlStore", "ckParent/c1 ckParent/c2 ckParent/c3").Replace("ckParent/c1 Image", "ckParent/c1 blckItem")
-            .Replace("ckParent/c2 Image", "ckParent/c2 blckItem").Replace("ckParent/c3 Image", "ckParent/c3 blckItem") +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenStore +
             "click " + Store + "/ckParent/c1/btn\nwait 5\ncall " + Store + " BlStore.showJlUI\nwait 5\n" +
             "click " + Store + "/itemParent/item(Clone)[1]\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
             "click " + Store + "/ckParent/c1/btn\nwait 5\ncall " + Store + " BlStore.destroy\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
-        Assert.Contains("blck/bInfo/_name: 鐵劍", o);
-        Assert.Contains("blck/bInfo/type: 類型:裝備", o);
-        Assert.Contains("blck/itemParent/item(Clone)/val1: 小明", o);
+        Assert.Contains("blck(Clone)/bInfo/_name: 鐵劍", o);
+        Assert.Contains("blck(Clone)/bInfo/type: 類型:裝備", o);
+        Assert.Contains("blck(Clone)/itemParent/item(Clone)/val1: 小明", o);
         Assert.Contains("dialogisOK/titleTxt: 確定將<color=red>【鐵劍】</color>贈予<color=Yellow>小明</color>?", o);
         Assert.Contains("贈送成功", o);
         Assert.Contains("物品已銷毀", o);
@@ -333,7 +333,7 @@ public class ArenaTribeTests
     [Fact]
     public void J3_DestroyNeedsAnItemChosen()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Store, "BlStore", "ckParent/c1") + "call " + Store + " BlStore.destroy\nwait 2\nquit\n", overlay: "IJ");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenStore + "call " + Store + " BlStore.destroy\nwait 2\nquit\n", overlay: "IJ");
         Assert.Contains("請先選擇要銷毀的物品!", o);
         Assert.DoesNotContain("destroyCkwp", o);
     }
@@ -343,7 +343,7 @@ public class ArenaTribeTests
     [Fact]
     public void J4_TribeBossInfoAttackAndClose()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.click 7\nwait 5\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "wait 5\ncall " + InBl + " InBuLuo.click 7\nwait 5\n" +
             "call " + TribeBoss + " TribalPeriphery.tzBoss\nwait 30\ncall " + TribeBoss + " TribalPeriphery.close\nwait 3\nshow " + InBl + "\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("buluoboss(Clone)/shengMing: 當前生命值:45000", o);
@@ -356,7 +356,7 @@ public class ArenaTribeTests
     [Fact]
     public void J4_TribeBossRefusedWhenAttacksUsed()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.click 7\nwait 5\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "wait 5\ncall " + InBl + " InBuLuo.click 7\nwait 5\n" +
             "call " + TribeBoss + " TribalPeriphery.tzBoss\nwait 3\nquit\n", overlay: "IJRefuse");
         Assert.Contains("MainCameraUM/messageRect/txt: 今日挑戰次數已用完", o);
     }
@@ -454,12 +454,12 @@ public class ArenaTribeTests
     }
 
     const string War = "Window/dialog/banpaiFight(Clone)";
-    const string OpenWar = OpenTribe + "add " + InBl + " InBuLuo\nwait 5\ncall " + InBl + " InBuLuo.click 6\nwait 5\n";
+    const string OpenWar = OpenTribe + "wait 5\ncall " + InBl + " InBuLuo.click 6\nwait 5\n";
 
     [Fact]
     public void J5_TribeWarCreateRoomLineUpReadyMapChallengeAndPolledFight()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenWar + "call " + War + " FightOfFaction.selectRoom\nwait 5\nshow " + War + "/seleltRoomParent\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenWar + "call " + War + " FightOfFaction.selectRoom\nwait 5\nshow " + War + "/selectRoomGm/seleltRoomParent\n" +
             "call " + War + " FightOfFaction.createRoom\nwait 5\ncall " + War + " FightOfFaction.battle 1\ncall " + War + " FightOfFaction.showChoose\nwait 2\n" +
             "click " + War + "/selectMo(Clone)/seleParent/selectMoItem(Clone)/modelButtn\ncall " + War + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
             "call " + War + " FightOfFaction.ready\nwait 130\ncall " + War + " FightOfFaction.OpenMap\nwait 5\nshow " + War + "/facMap\n" +
@@ -481,9 +481,10 @@ public class ArenaTribeTests
     public void J5_TribeWarChallengeIsForTheLeaderOnly()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenWar + "call " + War + " FightOfFaction.selectRoom\nwait 5\n" +
-            "click " + War + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + War + " FightOfFaction.OpenMap\nwait 5\n" +
-            "click " + War + "/facMap/mapContent/facMonBtn(Clone)\nwait 2\nquit\n", overlay: "IJ");
+            "click " + War + "/selectRoomGm/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + War + " FightOfFaction.OpenMap\nwait 5\n" +
+            "click " + War + "/facMap/mapContent/facMonBtn(Clone)\nwait 2\nshow " + War + "\nquit\n", overlay: "IJ");
         Assert.Contains("banpaiFight(Clone)/roomTxt: 小明", o);
+        Assert.DoesNotContain("seleltRoomParent", o.Substring(o.LastIndexOf("> show")));   // the room list closed on joining
         Assert.Contains("你不是隊長,無法進行該操作!", o);
         Assert.DoesNotContain("FactionFight/goBlPK", o);
     }
