@@ -241,32 +241,27 @@ public class ArenaTribeTests
         Assert.Contains("ranshao/gjCount: 挑戰次數:1", o);
     }
 
-    /// <summary>A panel as the scene holds it: closed, with the children its code counts; then opened.</summary>
-    static string OpenClosed(string path, string type, string children)
-    {
-        string c = "add " + path + " Image\ncall MainCameraUM UIUtilManager.setActiveForAnim " + path + " False 0 False False\nwait 10\nadd " + path + " " + type + "\n";
-        foreach (string ch in children.Split(' ')) c += "add " + path + "/" + ch + " Image\n";
-        return c + "call MainCameraUM UIUtilManager.setActiveForAnim " + path + " True 0 False False\nwait 5\n";
-    }
-    const string Kuafu = "Window/dialog/kuafu", Kof = "Window/dialog/kof";
+    /// <summary>The main window's button for a prefab panel: it opens under Window/dialog.</summary>
+    static string Open(string prefab) { return "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/" + prefab + "\nwait 5\n"; }
+    const string Kuafu = "Window/dialog/kuafu(Clone)", Kof = "Window/dialog/kof(Clone)";
 
     [Fact]
     public void I5_CrossServerTop5AndKofLineUpMatchAndLastFight()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Kuafu, "KuaFuZhan", "itemParent/t1 itemParent/t2 itemParent/t3") +
+        string o = PlayerRun.Run(PlayerRun.Login + Open("kuafu") +
             "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 10\nquit\n", overlay: "IJ") + PlayerRun.Run(PlayerRun.Login +
-            OpenClosed(Kof, "KofFifger", "RoomContent/r1 RoomContent/r2 RoomContent/r3") +
+            Open("kof") +
             "call " + Kof + " KofFifger.modelClick 2\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n" +
             "call " + Kof + "/selectMo(Clone) CoMonSelectUI.okClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
             "call " + Kof + " KofFifger.ClickMatch\nwait 200\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
-        Assert.Contains("kuafu/itemParent/t2/name: <color=#48FF00FF>二區</color>\\n阿強", o);
-        Assert.Contains("kuafu/shengDianTxt: <size=38>12</size>\\n勝點", o);
-        Assert.Contains("kuafu/ctTxt: 挑戰次數:5", o);
+        Assert.Contains("kuafu(Clone)/itemParent/t2/name: <color=#48FF00FF>二區</color>\\n阿強", o);
+        Assert.Contains("kuafu(Clone)/shengDianTxt: <size=38>12</size>\\n勝點", o);
+        Assert.Contains("kuafu(Clone)/ctTxt: 挑戰次數:5", o);
         Assert.Contains("WorldSynPk/startWorldPk", o);
-        Assert.Contains("kof/RoomContent/r1/name: [10]火龍", o);
+        Assert.Contains("kof(Clone)/RoomContent/r1/name: [10]火龍", o);
         Assert.Contains("RemainingNumber: 剩余 3 次", o);
-        Assert.Contains("kof/RoomContent/r2/name: [8]石巨人", o);
+        Assert.Contains("kof(Clone)/RoomContent/r2/name: [8]石巨人", o);
         Assert.Contains("匹配成功，對手：二區 阿強", o);
         Assert.Contains("RemainingNumber: 剩余 2 次", o);
     }
@@ -274,8 +269,8 @@ public class ArenaTribeTests
     [Fact]
     public void I5_CrossServerNeedsFoodChain45AndKofSlotsStayFilled()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenClosed(Kuafu, "KuaFuZhan", "itemParent/t1") + "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 2\n" +
-            OpenClosed(Kof, "KofFifger", "RoomContent/r1 RoomContent/r2 RoomContent/r3") +
+        string o = PlayerRun.Run(PlayerRun.Login + Open("kuafu") + "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 2\n" +
+            Open("kof") +
             "call " + Kof + " KofFifger.modelClick 1\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n" +
             "call " + Kof + "/selectMo(Clone) CoMonSelectUI.okClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\nquit\n");
         Assert.Contains("食物鏈45才可以參加榮耀的跨服戰！", o);
@@ -385,57 +380,59 @@ public class ArenaTribeTests
         Assert.Contains("MainCameraUM/messageRect/txt: 今日占領次數已用完", o);
     }
 
-    const string Temple = "Window/dialog/tongling";
+    const string Temple = "Window/dialog/tongling(Clone)";
+    const string OpenTemple = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall Window/dialog/riChang RiChang.opeTongLing dialog/tongling\nwait 5\n";
 
     [Fact]
     public void I8_TempleJoinRoomLineUpReadyFightChestAndLeave()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Temple + " TongLing\nwait 5\nshow " + Temple + "/seleltRoomParent\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTemple + "show " + Temple + "/seleltRoomParent\n" +
             "click " + Temple + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + Temple + " TongLing.battle 2\ncall " + Temple + " TongLing.showChoose\nwait 2\n" +
             "click " + Temple + "/selectMo(Clone)/seleParent/selectMoItem(Clone)/modelButtn\ncall " + Temple + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
             "call " + Temple + " TongLing.ready\nwait 200\ncall " + Temple + " TongLing.openBaoXiang\nwait 5\ncall " + Temple + " TongLing.closeRoom\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("seletRoomTtem(Clone)/name: 小明的隊伍", o);
-        Assert.Contains("tongling/roomTitle: 當前第1關(普通)", o);
-        Assert.Contains("tongling/roomOwner: 小明", o);
+        Assert.Contains("tongling(Clone)/roomTitle: 當前第1關(普通)", o);
+        Assert.Contains("tongling(Clone)/roomOwner: 小明", o);
         Assert.Contains("selectRoomParent_0/name: [12]小明", o);
         Assert.Contains("selectRoomParent_1/name: [10]魔谷勇者", o);
-        Assert.Contains("tongling/readyText: 已準備", o);
+        Assert.Contains("tongling(Clone)/readyText: 已準備", o);
         Assert.Contains("TongLing/tlReLoad: {\"state\": \"3\"", o);
         Assert.Contains("MainCameraUM/jinBi: 5300", o);
         Assert.Contains("你打開終極寶箱獲得:生命藥水", o);
         Assert.Contains("已退出房間", o);
-        string c = PlayerRun.Run(PlayerRun.Login + "add " + Temple + " TongLing\nwait 5\ncall " + Temple + " TongLing.createTl 2\nwait 5\nquit\n", overlay: "IJ");
-        Assert.Contains("tongling/roomTitle: 當前第1關(困難)", c);
-        Assert.Contains("tongling/roomOwner: 魔谷勇者", c);
-        Assert.Contains("tongling/leftCountTxt: 剩余獎勵次數:3", c);
+        string c = PlayerRun.Run(PlayerRun.Login + OpenTemple + "call " + Temple + " TongLing.createTl 2\nwait 5\nquit\n", overlay: "IJ");
+        Assert.Contains("tongling(Clone)/roomTitle: 當前第1關(困難)", c);
+        Assert.Contains("tongling(Clone)/roomOwner: 魔谷勇者", c);
+        Assert.Contains("tongling(Clone)/leftCountTxt: 剩余獎勵次數:3", c);
     }
 
     [Fact]
     public void I8_TempleLineUpNeedsAMonster()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Temple + " TongLing\nwait 5\nclick " + Temple + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTemple + "click " + Temple + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\n" +
             "call " + Temple + " TongLing.battle 2\ncall " + Temple + " TongLing.showChoose\nwait 2\ncall " + Temple + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
         Assert.Contains("您還未選擇出戰生物！", o);
         Assert.DoesNotContain("TongLing/tlBattle", o);
     }
 
-    const string Legion = "Window/dialog/legion";
+    const string Legion = "Window/dialog/sgjuntuan(Clone)";
+    const string OpenLegion = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall Window/dialog/riChang RiChang.opeMoShou dialog/sgjuntuan\nwait 5\n";
 
     [Fact]
     public void I9_LegionCreateRoomLineUpReadyMapTargetAndPolledFight()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Legion + " OldLegion\nwait 5\nshow " + Legion + "/seleltRoomParent\ncall " + Legion + " OldLegion.createJT\nwait 5\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenLegion + "show " + Legion + "/seleltRoomParent\ncall " + Legion + " OldLegion.createJT\nwait 5\n" +
             "call " + Legion + " OldLegion.battle 1\ncall " + Legion + " OldLegion.showChoose\nwait 2\nclick " + Legion + "/selectMo(Clone)/seleParent/selectMoItem(Clone)/modelButtn\n" +
             "call " + Legion + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\ncall " + Legion + " OldLegion.ready\nwait 130\n" +
             "call " + Legion + " OldLegion.openMap\nwait 5\nshow " + Legion + "/roomGm/monMap\nclick " + Legion + "/roomGm/monMap/mapContent/monBtn(Clone)\nwait 200\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("seletRoomTtem(Clone)/name: 小明的軍團", o);
-        Assert.Contains("legion/roomTitle: 魔谷勇者", o);
-        Assert.Contains("legion/leftCountTxt: 剩余獎勵次數:3", o);
+        Assert.Contains("sgjuntuan(Clone)/roomTitle: 魔谷勇者", o);
+        Assert.Contains("sgjuntuan(Clone)/leftCountTxt: 剩余獎勵次數:3", o);
         Assert.Contains("RoomContent_0/name: [10]魔谷勇者", o);
         Assert.Contains("RoomContent_1/name: [12]小明", o);
-        Assert.Contains("legion/readyText: 已準備", o);
+        Assert.Contains("sgjuntuan(Clone)/readyText: 已準備", o);
         Assert.Contains("RoomContent_0/des: <size=30>(攻擊+10%)</size>", o);
         Assert.Contains("monBtn(Clone) [button]: 狼人首領<color=yellow>(2星)</color>", o);
         Assert.Contains("隊長選定目標,即將開始戰斗!", o);
@@ -446,9 +443,9 @@ public class ArenaTribeTests
     [Fact]
     public void I9_LegionMapTargetIsForTheLeaderOnly()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add " + Legion + " OldLegion\nwait 5\nclick " + Legion + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenLegion + "click " + Legion + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\n" +
             "call " + Legion + " OldLegion.openMap\nwait 5\nclick " + Legion + "/roomGm/monMap/mapContent/monBtn(Clone)\nwait 2\nquit\n", overlay: "IJ");
-        Assert.Contains("legion/roomTitle: 小明", o);
+        Assert.Contains("sgjuntuan(Clone)/roomTitle: 小明", o);
         Assert.Contains("你不是隊長,無法進行該操作!", o);
         Assert.DoesNotContain("JunTuan/goJTPK", o);
     }

@@ -150,12 +150,6 @@ public static class Program
         { "Game/MonsterFight/enemyPre5", new[] { "MAcceEnemy" } },
         { "dialog/jiaoPei", new[] { "JiaoPei" } },
         { "dialog/MoGongLv", new[] { "MonGongLve" } },
-        { "dialog/defendUI", new[] { "JjDefend" } },
-        { "dialog/buluo", new[] { "BuLuo", "bg/notBuluo:NotBuluo", "bg/notBuluo inactive", "bg/notBuluo/zhongzu/jingling:Button", "bg/notBuluo/zhongzu/juyan:Button", "bg/notBuluo/zhongzu/longzu:Button", "bg/notBuluo/zhongzu/putong:Button", "bg/notBuluo/zhongzu/shouzu:Button", "bg/notBuluo/zhongzu/wangling:Button", "bg/notBuluo/zhongzu/najia:Button",
-            "bg/inbuluo:InBuLuo", "bg/inbuluo inactive", "bg/nociteUI/notice/InputField:InputField", "bg/nociteUI/notice/InputField inactive" } },
-        { "dialog/DanTiao", new[] { "DanTiao" } },
-        { "dialog/buluoboss", new[] { "TribalPeriphery" } },
-        { "dialog/banpaiFight", new[] { "FightOfFaction" } },
         { "dialog/ExploreChooseUI", new[] { "ExploreChooseUI", "ExploreChooseUI.sumZhangJie=1" } },
         { "dialog/selectMo", new[] { "CoMonSelectUI", "CoMonSelectUI.seleItem=@dialog/selectMoItem" } },
         { "dialog/ExploreScence", new[] { "UILayer/UIPropCtrl:UIMZGPropCtrl", "UILayer/UIPropCtrl/grid/slot0:PropItem",
@@ -193,6 +187,13 @@ public static class Program
         // E, G, H: adventure, mini-games and activities
 
         // I, J: arena, co-op and tribe panels
+        { "dialog/defendUI", new[] { "JjDefend" } },
+        { "dialog/buluo", new[] { "BuLuo", "bg/notBuluo:NotBuluo", "bg/notBuluo inactive", "bg/notBuluo/zhongzu/jingling:Button", "bg/notBuluo/zhongzu/juyan:Button", "bg/notBuluo/zhongzu/longzu:Button", "bg/notBuluo/zhongzu/putong:Button", "bg/notBuluo/zhongzu/shouzu:Button", "bg/notBuluo/zhongzu/wangling:Button", "bg/notBuluo/zhongzu/najia:Button",
+            "bg/inbuluo:InBuLuo", "bg/inbuluo inactive", "bg/nociteUI/notice/InputField:InputField", "bg/nociteUI/notice/InputField inactive" } },
+        { "dialog/DanTiao", new[] { "DanTiao" } },
+        { "dialog/buluoboss", new[] { "TribalPeriphery" } },
+        { "dialog/banpaiFight", new[] { "FightOfFaction" } },
+        { "dialog/jiFenShop", new[] { "JiFenShop" } },
         { "dialog/tongling", new[] { "TongLing" } },
         { "dialog/sgjuntuan", new[] { "OldLegion", "roomGm/monMap:JtMonMap" } },
         { "dialog/kuafu", new[] { "KuaFuZhan", "itemParent/t1", "itemParent/t2", "itemParent/t3", "itemParent/t4", "itemParent/t5" } },
