@@ -104,14 +104,16 @@ public class ArenaTribeTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "wait 5\nshow " + NotBl + "/itemParent\n" +
             "click " + NotBl + "/itemParent/item(Clone)[1]/val3\nwait 5\ntype " + NotBl + "/blNameTxt 我的部落\n" +
-            "call " + NotBl + " NotBuluo.zhongzuClick " + NotBl + "/zhongzu/longzu\ncall " + NotBl + " NotBuluo.createBl\nwait 5\nquit\n");
+            "call " + NotBl + " NotBuluo.zhongzuClick " + NotBl + "/zhongzu/longzu\ncall " + NotBl + " NotBuluo.createBl\nwait 5\n" +
+            "call Window/dialog/buluo(Clone) BuLuo.exit\nwait 20\n" + OpenTribe + "wait 5\nquit\n");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("item(Clone)/mingci: 龍族", o);
         Assert.Contains("item(Clone)/val1: 巨岩堡", o);
         Assert.Contains("申請已發送，請等待審核", o);
         Assert.Contains("部落創建成功", o);
         Assert.Contains("MainCameraUM/zuanShi: 20", o);
-        Assert.Contains("inbuluo/dg/buLuoInfo/buLuoInfoTxt: 部落：龍之谷", o);   // the new tribe's panel
+        Assert.Contains("inbuluo/dg/buLuoInfo/buLuoInfoTxt: 部落：龍之谷", o);   // the new tribe's panel, again when reopened
+        Assert.Equal(2, o.Split("Option/buLuoInfo:").Length - 1);
     }
 
     [Fact]
