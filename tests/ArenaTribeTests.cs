@@ -67,7 +67,7 @@ public class ArenaTribeTests
         Assert.DoesNotContain("PkInfo/defendBattle", o);
     }
 
-    const string Tower = "Window/dialog/qianceng";
+    const string Tower = "Window/dialog/qianCengTa";
     const string OpenTower = "call Window/dialog/riChang RiChang.openQianCeng " + Tower + "\nwait 5\n";
 
     [Fact]
@@ -77,8 +77,8 @@ public class ArenaTribeTests
             "click " + Tower + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
             "call " + Tower + " QianChengTa.pkGo True\nwait 5\ncall " + Tower + " QianChengTa.getJiangLi\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
-        Assert.Contains("qianceng/infoTxt: 當前關卡:7\\n當前獎金:1400\\n最高記錄:12", o);
-        Assert.Contains("qianceng/shengyuTxt: 今日剩余次數:3", o);
+        Assert.Contains("qianCengTa/infoTxt: 當前關卡:7\\n當前獎金:1400\\n最高記錄:12", o);
+        Assert.Contains("qianCengTa/shengyuTxt: 今日剩余次數:3", o);
         Assert.Contains("QianCengTa/topMonsterForQianCeng", o);
         Assert.Contains("dialogisOK/titleTxt: 挑戰成功！獎金+200;生命藥水×2", o);
         Assert.Contains("MainCameraUM/jinBi: 6400", o);
@@ -219,7 +219,7 @@ public class ArenaTribeTests
         Assert.DoesNotContain("getDanTiaoZhiWangInfo", o);
     }
 
-    const string Boss = "Window/dialog/ranshao";
+    const string Boss = "Window/dialog/ranShaoJunTuan";
     const string OpenBoss = "call Window/dialog/riChang RiChang.opeRanShao " + Boss + "\nwait 5\n";
 
     [Fact]
@@ -229,8 +229,8 @@ public class ArenaTribeTests
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("itemParent/p1: <size=32><color=#FF8E00FF>2.</color></size>小紅  <color=#FB4848FF>31000</color>", o);
         Assert.Contains("itemParent/p9: <size=32><color=#FF8E00FF>10.</color></size>  -", o);
-        Assert.Contains("ranshao/shengMing: 炎魔剩余生命值:880000", o);
-        Assert.Contains("ranshao/gjCount: 挑戰次數:3", o);
+        Assert.Contains("ranShaoJunTuan/shengMing: 炎魔剩余生命值:880000", o);
+        Assert.Contains("ranShaoJunTuan/gjCount: 挑戰次數:3", o);
         Assert.Contains("MainCameraUM/jinBi: 5400", o);
     }
 
@@ -240,7 +240,7 @@ public class ArenaTribeTests
         string o = PlayerRun.Run(PlayerRun.Login + OpenBoss + "call " + Boss + " RanShaoJunTuan.tzYanMo\nwait 5\nquit\n", overlay: "IJRefuse");
         Assert.Contains("今日挑戰次數已用完，花費金幣增加次數", o);
         Assert.Contains("MainCameraUM/jinBi: 4900", o);
-        Assert.Contains("ranshao/gjCount: 挑戰次數:1", o);
+        Assert.Contains("ranShaoJunTuan/gjCount: 挑戰次數:1", o);
     }
 
     /// <summary>The main window's button for a prefab panel: it opens under Window/dialog.</summary>

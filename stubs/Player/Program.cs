@@ -71,20 +71,20 @@ public static class Program
             new[] { "Window/dialog/tools/paihangGm/scondBtParent/b6", "Button" },
             new[] { "Window/dialog/tools/paihangGm!", "PaiHangBang" },   // the leaderboard, its seven second-row tabs
             new[] { "Window/dialog/tools", "OpenTools" },   // the tools bar (leaderboard, forge)
-            new[] { "Window/dialog/jingjichang!", "JinJiChang" },
-            new[] { "Window/dialog/qianceng!", "QianChengTa" },
+            new[] { "Window/dialog/jingjichang!", "JinJiChang" },   // the arena; then the panels the daily hub opens (named as SmallAssistant finds them)
+            new[] { "Window/dialog/qianCengTa!", "QianChengTa" },
             new[] { "Window/dialog/paiwei!", "PaiWei" },
-            new[] { "Window/dialog/ranshao/itemParent/p0", "Text" },
-            new[] { "Window/dialog/ranshao/itemParent/p1", "Text" },
-            new[] { "Window/dialog/ranshao/itemParent/p2", "Text" },
-            new[] { "Window/dialog/ranshao/itemParent/p3", "Text" },
-            new[] { "Window/dialog/ranshao/itemParent/p4", "Text" },
-            new[] { "Window/dialog/ranshao/itemParent/p5", "Text" },
-            new[] { "Window/dialog/ranshao/itemParent/p6", "Text" },
-            new[] { "Window/dialog/ranshao/itemParent/p7", "Text" },
-            new[] { "Window/dialog/ranshao/itemParent/p8", "Text" },
-            new[] { "Window/dialog/ranshao/itemParent/p9", "Text" },
-            new[] { "Window/dialog/ranshao!", "RanShaoJunTuan" },   // the world boss, its ten ranking rows
+            new[] { "Window/dialog/ranShaoJunTuan/itemParent/p0", "Text" },
+            new[] { "Window/dialog/ranShaoJunTuan/itemParent/p1", "Text" },
+            new[] { "Window/dialog/ranShaoJunTuan/itemParent/p2", "Text" },
+            new[] { "Window/dialog/ranShaoJunTuan/itemParent/p3", "Text" },
+            new[] { "Window/dialog/ranShaoJunTuan/itemParent/p4", "Text" },
+            new[] { "Window/dialog/ranShaoJunTuan/itemParent/p5", "Text" },
+            new[] { "Window/dialog/ranShaoJunTuan/itemParent/p6", "Text" },
+            new[] { "Window/dialog/ranShaoJunTuan/itemParent/p7", "Text" },
+            new[] { "Window/dialog/ranShaoJunTuan/itemParent/p8", "Text" },
+            new[] { "Window/dialog/ranShaoJunTuan/itemParent/p9", "Text" },
+            new[] { "Window/dialog/ranShaoJunTuan!", "RanShaoJunTuan" },   // the world boss, its ten ranking rows
             new[] { "Window/dialog/escort/item", "EscortPersonl" },   // the escort caravan template
             new[] { "Window/dialog/escort/item/model", "Button" },
             new[] { "Window/dialog/escort!", "Escort" },
