@@ -358,7 +358,7 @@ public class ArenaTribeTests
         Assert.Contains("MainCameraUM/messageRect/txt: 今日挑戰次數已用完", o);
     }
 
-    const string Land = "Window/dialog/lingdi";
+    const string Land = "Window/dialog/lingDi";
     const string OpenLand = "call Window/dialog/riChang RiChang.openLingDi " + Land + "\nwait 5\n";
 
     [Fact]
@@ -369,7 +369,7 @@ public class ArenaTribeTests
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("parentTf/parentTf_0: 小明", o);
         Assert.Contains("parentTf/parentTf_2/shiwulian: 8", o);
-        Assert.Contains("lingdi/infoTxt: 區域:2區\\n今日剩余占領次數：3\\n你還未占領領地", o);
+        Assert.Contains("lingDi/infoTxt: 區域:2區\\n今日剩余占領次數：3\\n你還未占領領地", o);
         Assert.Contains("LingDi/occupyLingDi", o);
         Assert.Contains("MainCameraUM/jinBi: 5600", o);
         Assert.Contains("parentTf/parentTf_1: 【點擊占領】", o);

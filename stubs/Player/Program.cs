@@ -101,7 +101,7 @@ public static class Program
             new[] { "Window/dialog/escort/item", "EscortPersonl" },   // the escort caravan template
             new[] { "Window/dialog/escort/item/model", "Button" },
             new[] { "Window/dialog/escort!", "Escort" },
-            new[] { "Window/dialog/lingdi!", "LingDi" },
+            new[] { "Window/dialog/lingDi!", "LingDi" },
         } },
     };
 
