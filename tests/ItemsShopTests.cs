@@ -3,8 +3,9 @@ using Xunit;
 /// <summary>Section D: items, shop and recharge, from the player's start.</summary>
 public class ItemsShopTests
 {
-    // The bag is a scene panel: its item template (a prefab) and the panel itself are put where the scene holds them.
-    const string Bag = "add Window/dialog/beibao/wupinItem WuPinGmselect\nadd Window/dialog/beibao Backpacks\nwait 5\n";
+    // The panels are the scene's, closed, with their item templates: a main-window button opens them.
+    const string Show = "call MainCameraUM/showGmScritp ShowGameObject.showGM ";
+    const string Bag = Show + "Window/dialog/beibao\nwait 5\n";
     const string Slot = "Window/dialog/beibao/backPackParent/wupinItem(Clone)";
 
     [Fact]
@@ -50,8 +51,7 @@ public class ItemsShopTests
     [Fact]
     public void D1_LegendChangerPicksAMonsterThenARace()
     {
-        // the monster picker's row template (PaiWeiModel) is a prefab the scene holds
-        string o = PlayerRun.Run(PlayerRun.Login + "add Window/dialog/prefabs/paiWeiItem PaiWeiModel\n" + Bag +
+        string o = PlayerRun.Run(PlayerRun.Login + Bag +
             "click " + Slot + "[4]\ncall Window/dialog/beibao Backpacks.dialogOkClick\nwait 5\n" +
             "call Window/dialog/beibao/selectMo(Clone) CoMonSelectUI.okClick\n" +
             "click Window/dialog/beibao/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n" +
@@ -108,9 +108,7 @@ public class ItemsShopTests
         Assert.Contains("zhuangBeiXiLian(Clone)/hasCtTxt: 擁有:2個", o);
     }
 
-    // The warehouse is a scene panel; its item and monster slot templates are prefabs.
-    const string Store = "add Window/dialog/cangku/wupinItem WuPinGmselect\nadd Window/dialog/cangku/ckModel CkswModel\n" +
-        "add Window/dialog/cangku StoreHouse\nwait 5\n";
+    const string Store = Show + "Window/dialog/cangku\nwait 5\n";
     const string CK = "Window/dialog/cangku";
 
     [Fact]
@@ -150,35 +148,33 @@ public class ItemsShopTests
         Assert.DoesNotContain("Exception", o);
     }
 
-    // The shop is a scene panel: its row template is a prefab; the monster card holds one skill slot under sksParent.
-    const string Shop = "add Window/dialog/shop/shopItem ShopItemData\nadd Window/dialog/shop/SMI/sksParent/sk0 PKCanMoInfoDown\n" +
-        "add Window/dialog/shop/SMI ShopMonsterInfo\nadd Window/dialog/shop ShopManager\nwait 5\n";
-    const string Row = "Window/dialog/shop/itemContent/shopItem(Clone)";
+    const string Shop = Show + "Window/dialog/shops\nwait 5\n";
+    const string Row = "Window/dialog/shops/itemContent/shopItem(Clone)";
 
     [Fact]
     public void D4_ShopSellsItemsAndMonsters()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Shop +
-            "click " + Row + "[0]/bt\ntype Window/dialog/shop/wpCountTxt 101\ncall Window/dialog/shop ShopManager.goumai\n" +
-            "type Window/dialog/shop/wpCountTxt 1\ncall Window/dialog/shop ShopManager.goumai\nwait 5\n" +
-            "call Window/dialog/shop ShopManager.monsterItemClick\nwait 5\nclick " + Row + "[0]/bt\nwait 10\n" +
-            "call Window/dialog/shop ShopManager.goumaiMon\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
-            "call Window/dialog/shop ShopManager.lingQuPaiMaiMonsters\nwait 5\nquit\n");
+            "click " + Row + "[0]/bt\ntype Window/dialog/shops/wpCountTxt 101\ncall Window/dialog/shops ShopManager.goumai\n" +
+            "type Window/dialog/shops/wpCountTxt 1\ncall Window/dialog/shops ShopManager.goumai\nwait 5\n" +
+            "call Window/dialog/shops ShopManager.monsterItemClick\nwait 5\nclick " + Row + "[0]/bt\nwait 10\n" +
+            "call Window/dialog/shops ShopManager.goumaiMon\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
+            "call Window/dialog/shops ShopManager.lingQuPaiMaiMonsters\nwait 5\nquit\n");
         Assert.Contains(Row + "/maichu: 240", o);                     // 300 x 0.8
-        Assert.Contains("Window/dialog/shop/itName: 洗練符", o);
+        Assert.Contains("Window/dialog/shops/itName: 洗練符", o);
         Assert.Contains("數量錯誤，應該在1-100", o);                   // 101 asked
         Assert.Contains("MainCameraUM/jinBi: 4500", o);
         Assert.Contains(Row + "/nameTxt: 沙蠍<color=#00ABFFFF>↑2</color>", o);
         Assert.Contains(Row + "/maichu: <color=yellow>系統</color>", o);
-        Assert.Contains("Window/dialog/shop/SMI/nameJh: 雷鳥", o);
-        Assert.Contains("Window/dialog/shop/SMI/monsterGouMaiBt: 購買", o);
+        Assert.Contains("Window/dialog/shops/SMI/nameJh: 雷鳥", o);
+        Assert.Contains("Window/dialog/shops/SMI/monsterGouMaiBt: 購買", o);
         Assert.Contains("購買成功，雷鳥已加入你的生物", o);
         Assert.Contains("MainCameraUM/zuanShi: 20", o);
         Assert.Contains("領取了1隻拍賣生物", o);
         Assert.DoesNotContain("Exception", o);
     }
 
-    const string Sell = "add Window/dialog/chuShouMon/monItem MonsterItemScript\nadd Window/dialog/chuShouMon ShopChuShouMon\nwait 5\n";
+    const string Sell = Show + "Window/dialog/chuShouMon\nwait 5\n";
 
     [Fact]
     public void D4_SellsAMonsterFromLevel22()
@@ -198,10 +194,9 @@ public class ItemsShopTests
         Assert.Contains("MainCameraUM/zuanShi: 110", o);
     }
 
-    // The forge panel (zhuZhaoGm of the tools bar's OpenTools) with its item template, as the scene holds them.
+    // The forge is zhuZhaoGm of the tools bar's OpenTools.
     const string Z = "Window/dialog/tools/zhuZhaoGm";
-    const string Forge = "add " + Z + "/wpItem WuPinGmselect\nadd " + Z + " ZhuZao\nadd Window/dialog/tools OpenTools\nwait 2\n" +
-        "call Window/dialog/tools OpenTools.openZhuZao\nwait 2\n";
+    const string Forge = "call Window/dialog/tools OpenTools.openZhuZao\nwait 2\n";
     static string Pick(int i) { return "click " + Z + "/wuPinParent/wpItem(Clone)[" + i + "]/wpBt\n"; }
 
     [Fact]

@@ -4,14 +4,16 @@ using Xunit;
 public class MonsterTests
 {
     // Every run logs in with an overlay login of this section's own (tests/data/*/Command): two monsters, the items the jobs use.
-    const string Open = "add Window/dialog/Monsters MonsterSelect\nwait 5\n";
+    // a main-window button opens a panel the scene holds closed
+    const string Show = "call MainCameraUM/showGmScritp ShowGameObject.showGM ";
+    const string Open = Show + "Window/dialog/Monsters\nwait 5\n";
     const string Ok = "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 3\n";
     const string MS = "call Window/dialog/Monsters MonsterSelect.";
 
     [Fact]
     public void C1_MonsterScreenShowsStatsAndAppliesEachAction()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add Window/dialog/Monsters/xingGeLabel MonCanXingGe\n" + Open
+        string o = PlayerRun.Run(PlayerRun.Login + Open
             + "click Window/dialog/Monsters/monsItemParent/monsterItem(Clone)[1]\n"
             + "click Window/dialog/Monsters/monsItemParent/monsterItem(Clone)[0]\n"
             + MS + "xingGeConvet\n" + Ok
@@ -47,13 +49,13 @@ public class MonsterTests
         string o = PlayerRun.Run(PlayerRun.Login + Open
             + MS + "yuanFenClick\nwait 2\n" + MS + "reloadYuanFenClick\n" + Ok
             + MS + "OpenBianSe\nclick Window/dialog/BianSe/sumbitBt\n" + Ok + "wait 20\n"   // the colour it has, slider untouched
-            + MS + "OpenBianSe\n"
-            + "call Window/dialog/BianSe/bianSeSlider Slider.set_maxValue 360\ncall Window/dialog/BianSe/bianSeSlider Slider.set_value 120\n"
+            + MS + "OpenBianSe\ncall Window/dialog/BianSe/bianSeSlider Slider.set_value 120\n"
             + "click Window/dialog/BianSe/sumbitBt\n" + Ok + "wait 20\nshow Window/dialog\nquit\n", overlay: "MonsterLv50");
         Assert.Contains("yuanFenGm_0/des: 火龍與鐵劍", o);
         Assert.Contains("yuanFenGm_1/att: 生命+50", o);
         Assert.Contains("緣分已重置", o);
         Assert.Contains("yuanFenGm_0/att: 敏捷+8", o);
+        Assert.Contains("Window/dialog/BianSe/colorText: 顏色值:30", o);   // the slider runs to 360: it opens at the monster's colour
         Assert.Contains("Window/dialog/BianSe/colorText: 顏色值:120", o);
         Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(o, "index.php/Monster/bianSe:").Count);
         Assert.Contains("變色成功", o);
@@ -81,19 +83,12 @@ public class MonsterTests
         Assert.DoesNotContain("changeMonName", o);
     }
 
-    static string Buttons(string parent, int n)
-    {
-        string s = "";
-        for (int i = 0; i < n; i++) s += "add " + parent + "/b" + i + " Button\n";
-        return s;
-    }
-
     const string WS = "call Window/dialog/Monsters/wpSelect WupinSelect.";
 
     [Fact]
     public void C2_EquipUnequipGeneListAndSkillStone()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + Buttons("Window/dialog/Monsters/wpSelect/wupinParent", 12) + Open
+        string o = PlayerRun.Run(PlayerRun.Login + Open
             + WS + "OpenZhuangbeiPanel 0\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\nwait 3\n"
             + WS + "zhuangbeiUP 0\n" + WS + "zhuangbeiZb\nwait 3\n"
             + WS + "OpenZhuangbeiPanel 1\nwait 5\n"
@@ -115,7 +110,7 @@ public class MonsterTests
     [Fact]
     public void C2_EmptySlotAndServerRefusals()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + Buttons("Window/dialog/Monsters/wpSelect/wupinParent", 12) + Open
+        string o = PlayerRun.Run(PlayerRun.Login + Open
             + WS + "OpenZhuangbeiPanel 0\nwait 5\n" + WS + "zhuangBeiClickItem 3\n" + WS + "zhuangbeiUP 0\n"
             + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\nwait 3\n"
             + WS + "OpenPanGuShi\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n", overlay: "MonsterRefuse");
@@ -128,19 +123,19 @@ public class MonsterTests
     }
 
     const string CM = "call Window/dialog/createMoester/xibaoMons CreateMoester.";
-    const string OpenCreate = "add Window/dialog/createMoester/xibaoMons CreateMoester\nadd Window/dialog/createMoester/xibaoMons/resultGm CreateMoResult\nwait 5\n";
+    const string OpenCreate = Show + "Window/dialog/createMoester\nwait 5\n";
 
     [Fact]
     public void C3_CreateAMonsterFromThreeCellsThenSacrificeIt()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenCreate + "add Window/dialog/createMoester/xibaoMons/cell1 CreateItemDown\n"
-            + "press Window/dialog/createMoester/xibaoMons/cell1 25\n"
+        string o = PlayerRun.Run(PlayerRun.Login + OpenCreate
+            + "press Window/dialog/createMoester/xibaoMons/source/0 25\n"
             + CM + "addYs 0\n" + CM + "addYs 0\n" + CM + "addYs 1\n" + CM + "submit\nwait 200\n"
             + Open + "call Window/dialog/createMoester/xibaoMons/resultGm CreateMoResult.xianjiMos\n" + Ok
             + "show Window/dialog/createMoester\nquit\n", overlay: "Monsters");
         Assert.Contains("xibaoMons/txtCount0: 5", o);
         Assert.Contains("xibaoMons/txtCount1: 3", o);
-        Assert.Contains("cell1/txt: 普通細胞\\n普通的細胞", o);
+        Assert.Contains("source/0/txt: 普通細胞\\n普通的細胞", o);
         Assert.Contains("xibaoMons/txtCount0: 3", o);
         Assert.Contains("xibaoMons/txtCount1: 2", o);
         Assert.Contains("xibaoMons/pjTxt: SSS", o);
@@ -167,7 +162,7 @@ public class MonsterTests
     }
 
     const string JP = "Window/dialog/jiaoPei(Clone)";
-    const string OpenTraining = "add Window/dialog/createMoester/xibaoMons CreateMoester\nwait 3\n" + CM + "OpenXunLian\nwait 5\n";
+    const string OpenTraining = OpenCreate + CM + "OpenXunLian\nwait 5\n";
     const string HangUp = Ok + "click " + JP + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\ncall " + JP + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 20\n";
 
     [Fact]
@@ -213,7 +208,7 @@ public class MonsterTests
     }
 
     const string BZ = "call Window/dialog/Monsters/baozi BaoZi.";
-    const string OpenSpores = Open + "add Window/dialog/Monsters/baozi BaoZi\nwait 3\n" + BZ + "showBaoZi\nwait 3\n";
+    const string OpenSpores = Open + BZ + "showBaoZi\nwait 3\n";
 
     [Fact]
     public void C5_SporesShowImplantUpgradeDestroy()
@@ -251,7 +246,7 @@ public class MonsterTests
 
     const string HB = "Window/dialog/handbook";
     const string GL = "Window/dialog/MoGongLv(Clone)";
-    const string OpenGuide = "add " + HB + " HandBook\nwait 3\nclick " + HB + "/monParent/monItem(Clone)[0]\nwait 3\ncall " + HB + " HandBook.ShowMonRecommend\nwait 3\n";
+    const string OpenGuide = Show + HB + "\nwait 3\nclick " + HB + "/monParent/monItem(Clone)[0]\nwait 3\ncall " + HB + " HandBook.ShowMonRecommend\nwait 3\n";
 
     [Fact]
     public void C6_HandbookEntryCommentsAndWrittenStrategy()
@@ -295,28 +290,18 @@ public class MonsterTests
 
     const string BZN = "Window/dialog/buzhen";
 
-    /// <summary>The formation panel as the scene holds it: 8 draggable picks, 9 slots (button, name) that take drops, the formation list.</summary>
-    static string OpenFormation()
-    {
-        string s = "";
-        for (int i = 0; i < 8; i++) s += "add " + BZN + "/select/parentGw/s" + i + "/" + i + " BuZhenDragMe\n";
-        s += "add " + BZN + "/select BuZhenSelectMonster\n";
-        for (int i = 1; i <= 9; i++) s += "add " + BZN + "/pk/" + i + "/btn Button\nadd " + BZN + "/pk/" + i + "/name Text\n";
-        s += "add " + BZN + "/pk PkPostion\n";
-        for (int i = 1; i <= 9; i++) s += "add " + BZN + "/pk/" + i + " BuZhenDropMe\n";
-        return s + "wait 3\n";
-    }
+    const string OpenFormation = Show + BZN + "\nwait 3\n";
 
     [Fact]
     public void C7_FormationDragOntoASlotRemoveAndSwitchFormations()
     {
-        const string D = "Window/dialog/defend";
-        string o = PlayerRun.Run(PlayerRun.Login + OpenFormation()
+        const string D = "Window/dialog/defendUI(Clone)";
+        string o = PlayerRun.Run(PlayerRun.Login + OpenFormation
             + "call " + BZN + "/select BuZhenSelectMonster.showMonsterInfo 1\n"
             + "drag " + BZN + "/select/parentGw/s1/1 " + BZN + "/pk/3\nwait 3\n"
             + "click " + BZN + "/pk/1/btn\nwait 3\n"
             + "click " + BZN + "/pk/zFContent/zfBtn(Clone)[2]\nwait 3\nclick " + BZN + "/pk/zFContent/zfBtn(Clone)[2]\n"
-            + "add " + D + " JjDefend\nwait 3\ncall " + D + " JjDefend.openComZfUI\nwait 3\n"
+            + "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/defendUI\nwait 3\ncall " + D + " JjDefend.openComZfUI\nwait 3\n"
             + "click " + D + "/zhenfaChoose(Clone)/zFContent/zfBtn(Clone)[0]\nwait 2\nclick " + D + "/zhenfaChoose(Clone)/zFContent/zfBtn(Clone)[2]\nwait 2\nquit\n", overlay: "Monsters");
         Assert.Contains(BZN + "/pk/1/name: 火龍", o);
         Assert.Contains(BZN + "/pk/1/des: (暴擊+10%)", o);
@@ -341,7 +326,7 @@ public class MonsterTests
     [Fact]
     public void C7_EmptyPickEmptySlotAndLockedFormation()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenFormation()
+        string o = PlayerRun.Run(PlayerRun.Login + OpenFormation
             + "drag " + BZN + "/select/parentGw/s5/5 " + BZN + "/pk/4\nclick " + BZN + "/pk/6/btn\n"
             + "call " + BZN + "/select BuZhenSelectMonster.showMonsterInfo 5\n"
             + "click " + BZN + "/pk/zFContent/zfBtn(Clone)[2]\nwait 3\nquit\n", overlay: "MonsterRefuse");
@@ -354,9 +339,7 @@ public class MonsterTests
     }
 
     const string TS = "Window/dialog/TalentSystem";
-    const string OpenTalents = "add " + TS + "/itemParent/atk ItemModel\nset " + TS + "/itemParent/atk ItemModel.itemFd gongji\nset " + TS + "/itemParent/atk ItemModel.itemName 攻擊\n"
-        + "add " + TS + "/itemParent/def ItemModel\nset " + TS + "/itemParent/def ItemModel.itemFd fangyu\nset " + TS + "/itemParent/def ItemModel.itemName 防禦\n"
-        + "call " + TS + " TalentSystem.OpenTalentSystem\nwait 20\n";
+    const string OpenTalents = "call " + TS + " TalentSystem.OpenTalentSystem\nwait 20\n";
 
     [Fact]
     public void C8_TalentsShowAndLevelUp()
@@ -419,7 +402,7 @@ public class MonsterTests
     {
         const string Slot = "Window/dialog/beibao/backPackParent/wupinItem(Clone)";
         const string Evo = "Window/dialog/EnhancedAnim(Clone)";
-        string o = PlayerRun.Run(PlayerRun.Login + "add Window/dialog/beibao/wupinItem WuPinGmselect\nadd Window/dialog/beibao Backpacks\nwait 5\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Show + "Window/dialog/beibao\nwait 5\n"
             + "click " + Slot + "[1]\ncall Window/dialog/beibao Backpacks.dialogOkClick\nwait 5\n"
             + "click Window/dialog/beibao/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\ncall Window/dialog/beibao/selectMo(Clone) CoMonSelectUI.okClick\nwait 150\n"
             + "show " + Evo + "\nclick " + Evo + "/Close\nwait 2\nshow Window/dialog\nquit\n", overlay: "Evolve");

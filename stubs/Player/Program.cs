@@ -58,6 +58,47 @@ public static class Program
             // A, B: start, account and player panels
 
             // C, D: monster and item panels
+            new[] { "Window/dialog/Monsters/xingGeLabel", "MonCanXingGe" },
+            new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b0", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b1", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b2", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b3", "Button" },
+            new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b4", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b5", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b6", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b7", "Button" },
+            new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b8", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b9", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b10", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b11", "Button" },
+            new[] { "Window/dialog/Monsters/wpSelect!", "WupinSelect" },   // the equipment, gene and stone picker with its 12 item slots
+            new[] { "Window/dialog/Monsters/baozi!", "BaoZi" },
+            new[] { "Window/dialog/Monsters!", "MonsterSelect" },   // the monster screen
+            new[] { "Window/dialog/createMoester/xibaoMons/source/0", "CreateItemDown", "CreateItemDown.index=0" }, new[] { "Window/dialog/createMoester/xibaoMons/source/1", "CreateItemDown", "CreateItemDown.index=1" }, new[] { "Window/dialog/createMoester/xibaoMons/source/2", "CreateItemDown", "CreateItemDown.index=2" }, new[] { "Window/dialog/createMoester/xibaoMons/source/3", "CreateItemDown", "CreateItemDown.index=3" },
+            new[] { "Window/dialog/createMoester/xibaoMons/source/4", "CreateItemDown", "CreateItemDown.index=4" }, new[] { "Window/dialog/createMoester/xibaoMons/source/5", "CreateItemDown", "CreateItemDown.index=5" }, new[] { "Window/dialog/createMoester/xibaoMons/source/6", "CreateItemDown", "CreateItemDown.index=6" },
+            new[] { "Window/dialog/createMoester/xibaoMons/resultGm!", "CreateMoResult" },
+            new[] { "Window/dialog/createMoester/xibaoMons", "CreateMoester" },
+            new[] { "Window/dialog/createMoester!" },   // the cell tray (its seven cell slots), the creation result
+            new[] { "Window/dialog/handbook!", "HandBook" },
+            new[] { "Window/dialog/buzhen/select/parentGw/s0/0", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s1/1", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s2/2", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s3/3", "BuZhenDragMe" },
+            new[] { "Window/dialog/buzhen/select/parentGw/s4/4", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s5/5", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s6/6", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s7/7", "BuZhenDragMe" },
+            new[] { "Window/dialog/buzhen/select", "BuZhenSelectMonster" },
+            new[] { "Window/dialog/buzhen/pk/1/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/1/name", "Text" }, new[] { "Window/dialog/buzhen/pk/1", "BuZhenDropMe" },
+            new[] { "Window/dialog/buzhen/pk/2/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/2/name", "Text" }, new[] { "Window/dialog/buzhen/pk/2", "BuZhenDropMe" },
+            new[] { "Window/dialog/buzhen/pk/3/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/3/name", "Text" }, new[] { "Window/dialog/buzhen/pk/3", "BuZhenDropMe" },
+            new[] { "Window/dialog/buzhen/pk/4/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/4/name", "Text" }, new[] { "Window/dialog/buzhen/pk/4", "BuZhenDropMe" },
+            new[] { "Window/dialog/buzhen/pk/5/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/5/name", "Text" }, new[] { "Window/dialog/buzhen/pk/5", "BuZhenDropMe" },
+            new[] { "Window/dialog/buzhen/pk/6/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/6/name", "Text" }, new[] { "Window/dialog/buzhen/pk/6", "BuZhenDropMe" },
+            new[] { "Window/dialog/buzhen/pk/7/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/7/name", "Text" }, new[] { "Window/dialog/buzhen/pk/7", "BuZhenDropMe" },
+            new[] { "Window/dialog/buzhen/pk/8/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/8/name", "Text" }, new[] { "Window/dialog/buzhen/pk/8", "BuZhenDropMe" },
+            new[] { "Window/dialog/buzhen/pk/9/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/9/name", "Text" }, new[] { "Window/dialog/buzhen/pk/9", "BuZhenDropMe" },
+            new[] { "Window/dialog/buzhen/pk", "PkPostion" },
+            new[] { "Window/dialog/buzhen!" },   // the formation: 8 draggable picks, 9 slots that take drops
+            new[] { "Window/dialog/TalentSystem/itemParent/atk", "ItemModel", "ItemModel.itemFd=gongji", "ItemModel.itemName=攻擊" },   // the talent rows
+            new[] { "Window/dialog/TalentSystem/itemParent/def", "ItemModel", "ItemModel.itemFd=fangyu", "ItemModel.itemName=防禦" },
+            new[] { "Window/dialog/beibao/wupinItem!", "WuPinGmselect" },   // the bag's slot template
+            new[] { "Window/dialog/beibao/selectShuLianGm!", "SelectShuLianDu" },
+            new[] { "Window/dialog/beibao!", "Backpacks", "monsterDG=Window/dialog/Monsters", "createMoester=Window/dialog/createMoester", "chongzhiGm=Window/dialog/chongzhi" },   // the bag
+            new[] { "Window/dialog/cangku/wupinItem!", "WuPinGmselect" }, new[] { "Window/dialog/cangku/ckModel!", "CkswModel" }, new[] { "Window/dialog/cangku/sDialog!", "StoreDialog" },
+            new[] { "Window/dialog/cangku!", "StoreHouse" },   // the warehouse, its item and monster slot templates
+            new[] { "Window/dialog/shops/shopItem!", "ShopItemData" }, new[] { "Window/dialog/shops/SMI/sksParent/sk0", "PKCanMoInfoDown" }, new[] { "Window/dialog/shops/SMI", "ShopMonsterInfo" },
+            new[] { "Window/dialog/shops!", "ShopManager" },   // the shop, its row template and monster card
+            new[] { "Window/dialog/chuShouMon/monItem!", "MonsterItemScript" },
+            new[] { "Window/dialog/chuShouMon!", "ShopChuShouMon" },   // the monster sale
+            new[] { "Window/dialog/tools/zhuZhaoGm/wpItem!", "WuPinGmselect" },
+            new[] { "Window/dialog/tools/zhuZhaoGm!", "ZhuZao" },   // the forge and gene fusion
+            new[] { "Window/dialog/tools", "OpenTools" },   // the tools bar (leaderboard, forge; the I, J section holds it too)
 
             // E, G, H: adventure, mini-games and activities
 
@@ -82,7 +123,7 @@ public static class Program
         { "dialog/assistant", new[] { "SmallAssistant" } },
         { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
         { "dialog/chatSelectMos", new[] { "ChatSelectMos", "skParent/sk0", "skParent/sk1", "skParent/sk2", "skParent/sk3" } },
-        { "dialog/zhuangBeiXiLian", new[] { "XiLian" } },
+        { "dialog/zhuangBeiXiLian", new[] { "wupinItem:WuPinGmselect", "XiLian" } },   // the re-roll panel with its own slot template
         { "dialog/jiYinTiQu", new[] { "imageGroup/i0", "imageGroup/i1", "imageGroup/i2", "imageGroup/i3", "imageGroup/i4", "imageGroup/i5", "imageGroup/i6", "imageGroup/i7", "imageGroup/i8", "imageGroup/i9", "Extract" } },
         { "dialog/EquipsHandBook", new[] { "EquipsHandBook" } },
         { "dialog/shouChong", new[] { "ShouChongGm" } },
@@ -161,6 +202,8 @@ public static class Program
         // A, B: start, account and player panels
 
         // C, D: monster and item panels
+        { "dialog/BianSe", new[] { "BianSe", "bianSeSlider/Slider.maxValue=360" } },   // the hue slider runs 0..360
+        { "dialog/EnhancedAnim", new[] { "evolution", "BlackView:Image", "stone:Image", "monImage:Image", "burstEffect inactive", "MonEffect inactive", "Close:Button", "Skill:Image", "Text:Text" } },
 
         // E, G, H: adventure, mini-games and activities
 
@@ -186,6 +229,7 @@ public static class Program
         { "ResearchXiBao.beakers", 3 },   // the three test beakers the scene holds
         { "CreateMoester.txtCount", 7 },
         { "BombGameCtrl.enemyPrefab", 6 },   // the bomb game's six monster templates (closed: the game opens their clones)
+        { "evolution.Fragments", 4 },   // the evolution animation's four fragments
     };
 
     /// <summary>Inspector fields whose object the scene holds deeper down, where the code reads its parents: "Type.field" → path under the component's object.</summary>
@@ -287,6 +331,8 @@ public static class Program
             {
                 var f = comp.GetType().GetField(c.Substring(dot + 1, eq - dot - 1));
                 string v = c.Substring(eq + 1);
+                var pr = f == null ? comp.GetType().GetProperty(c.Substring(dot + 1, eq - dot - 1)) : null;   // an engine component's property (Slider.maxValue)
+                if (pr != null) { pr.SetValue(comp, Convert.ChangeType(v, pr.PropertyType, System.Globalization.CultureInfo.InvariantCulture)); continue; }
                 if (v.Contains('x') && (f.FieldType == typeof(Sprite) || f.FieldType == typeof(Sprite[])))   // "Type.sprites=WxH": the size of the art the field holds
                 {
                     string[] wh = v.Split('x');
@@ -355,6 +401,7 @@ public static class Program
             {
                 if (!t.Contains('=')) { last = g.AddComponent(Type(t)); continue; }
                 // "onClick=PATH:Type.Method": the button's handler that the scene wires (no arguments)
+                if (t.Substring(0, t.IndexOf('=')).Contains('.')) { SetValue(g, t); continue; }   // "Type.field=value": an inspector value the scene holds
                 if (t.StartsWith("onClick=")) { string[] h = t.Substring(8).Split(':', '.'); ((Button)last).onClick.AddListener(() => Find(h[0], false).GetComponent(Type(h[1])).GetType().GetMethod(h[2]).Invoke(Find(h[0], false).GetComponent(Type(h[1])), null)); continue; }
                 // "field=PATH": an inspector reference of the component before it to another scene object
                 FieldInfo fi = last.GetType().GetField(t.Substring(0, t.IndexOf('=')));

@@ -295,7 +295,9 @@ namespace UnityEngine
                         Component held = p.gameObject.components.FirstOrDefault(k => t.IsInstanceOfType(k) && !k.destroyed);
                         if (held != null) return held;
                     }
-                    Object[] all = FindObjectsOfType(t, true).ToArray();
+                    // one the object holds below it (a panel's own template), else one anywhere in the scene
+                    Object[] all = Walk(owner.transform, true).SelectMany(g => g.components).Where(k => t.IsInstanceOfType(k) && !k.destroyed).ToArray();
+                    if (all.Length == 0) all = FindObjectsOfType(t, true).ToArray();
                     Object found = all.FirstOrDefault(o => o.name == name) ?? all.FirstOrDefault();   // the one named after the field, else the first
                     if (found != null) return found;
                 }
