@@ -213,7 +213,7 @@ public class ItemsShopTests
             "call " + Z + " ZhuZao.addWuPin 0\n" + Pick(0) + Pick(1) + "call " + Z + " ZhuZao.enterClick\ncall " + Z + " ZhuZao.goHeCheng\n" +
             "call " + Z + " ZhuZao.addWuPin 2\n" + Pick(0) + Pick(1) + Pick(2) + "call " + Z + " ZhuZao.enterClick\ncall " + Z + " ZhuZao.goHeCheng\nwait 80\n" +
             "click " + Z + "/Synthesis/fuseBt\ncall " + Z + " ZhuZao.addWuPin 0\n" + Pick(2) + Pick(0) + Pick(1) +
-            "call " + Z + " ZhuZao.enterClick\ncall " + Z + " ZhuZao.goHeCheng\nwait 80\nquit\n", overlay: "Veteran");
+            "call " + Z + " ZhuZao.enterClick\ncall " + Z + " ZhuZao.goHeCheng\nwait 80\n" + Bag + "quit\n", overlay: "Veteran");
         Assert.DoesNotContain("開啟鑄造功能", o);
         Assert.Contains(Z + "/nameTxt: 木盾", o);
         Assert.Contains(Z + "/needGodTxt: 需要:500金幣", o);              // grade C
@@ -227,6 +227,7 @@ public class ItemsShopTests
         Assert.Contains("融合成功", o);
         Assert.Contains("MainCameraUM/jinBi: 9500", o);
         Assert.Contains(Z + "/Synthesis/ShuXing/ShuXing: <color=yellow>火焰基因</color>\\n攻擊力+15", o);
+        Assert.Contains(Slot + "/wpName: ", o);   // the bag opened after the forge has its own slots, not the forge's wpItem(Clone)
     }
 
     // The draw panel is a prefab the main window's 提取 button instantiates under Window/dialog.

@@ -123,19 +123,20 @@ public class MonsterTests
     }
 
     const string CM = "call Window/dialog/createMoester/xibaoMons CreateMoester.";
-    const string OpenCreate = Show + "Window/dialog/createMoester\nwait 5\n";
+    const string OpenCreate = "click Window/ScenceWinowMain/itemScroll/createMonster\nwait 5\n";   // the main window's lab button
 
     [Fact]
     public void C3_CreateAMonsterFromThreeCellsThenSacrificeIt()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenCreate
-            + "press Window/dialog/createMoester/xibaoMons/source/0 25\n"
+            + "press Window/dialog/createMoester/xibaoMons/source/0 25\npress Window/dialog/createMoester/xibaoMons/source/1 25\n"
             + CM + "addYs 0\n" + CM + "addYs 0\n" + CM + "addYs 1\n" + CM + "submit\nwait 200\n"
             + Open + "call Window/dialog/createMoester/xibaoMons/resultGm CreateMoResult.xianjiMos\n" + Ok
             + "show Window/dialog/createMoester\nquit\n", overlay: "Monsters");
         Assert.Contains("xibaoMons/txtCount0: 5", o);
         Assert.Contains("xibaoMons/txtCount1: 3", o);
         Assert.Contains("source/0/txt: 普通細胞\\n普通的細胞", o);
+        Assert.Contains("source/1/txt: 獸族細胞\\n獸族的細胞", o);
         Assert.Contains("xibaoMons/txtCount0: 3", o);
         Assert.Contains("xibaoMons/txtCount1: 2", o);
         Assert.Contains("xibaoMons/pjTxt: SSS", o);
@@ -158,7 +159,7 @@ public class MonsterTests
         Assert.Contains("xunLianBt_0: 訓練\\n<size=25>冒險等級22解鎖</size>", o);
         Assert.Contains("開啟訓練功能，需要冒險等級到達22級！", o);
         Assert.Contains("開啟融合功能，需食物鏈到達29級！", o);
-        Assert.DoesNotContain("createMonster", o);
+        Assert.DoesNotContain("Monster/createMonster", o);
     }
 
     const string JP = "Window/dialog/jiaoPei(Clone)";

@@ -98,6 +98,7 @@ public static class Program
             new[] { "Window/dialog/chuShouMon!", "ShopChuShouMon" },   // the monster sale
             new[] { "Window/dialog/tools/zhuZhaoGm/wpItem!", "WuPinGmselect" },
             new[] { "Window/dialog/tools/zhuZhaoGm!", "ZhuZao" },   // the forge and gene fusion
+            new[] { "Window/ScenceWinowMain/itemScroll/createMonster", "Button", "onClick=MainCameraUM/showGmScritp:ShowGameObject.showGM:Window/dialog/createMoester" },   // the main window's lab button
             new[] { "Window/dialog/tools", "OpenTools" },   // the tools bar (leaderboard, forge; the I, J section holds it too)
 
             // E, G, H: adventure, mini-games and activities
@@ -203,6 +204,7 @@ public static class Program
 
         // C, D: monster and item panels
         { "dialog/BianSe", new[] { "BianSe", "bianSeSlider/Slider.maxValue=360" } },   // the hue slider runs 0..360
+        { "dialog/selectZhonZu", new[] { "SelectZhongZu" } },   // the legend changer's race picker
         { "dialog/EnhancedAnim", new[] { "evolution", "BlackView:Image", "stone:Image", "monImage:Image", "burstEffect inactive", "MonEffect inactive", "Close:Button", "Skill:Image", "Text:Text" } },
 
         // E, G, H: adventure, mini-games and activities
@@ -400,9 +402,9 @@ public static class Program
             foreach (string t in o.Skip(1))
             {
                 if (!t.Contains('=')) { last = g.AddComponent(Type(t)); continue; }
-                // "onClick=PATH:Type.Method": the button's handler that the scene wires (no arguments)
                 if (t.Substring(0, t.IndexOf('=')).Contains('.')) { SetValue(g, t); continue; }   // "Type.field=value": an inspector value the scene holds
-                if (t.StartsWith("onClick=")) { string[] h = t.Substring(8).Split(':', '.'); ((Button)last).onClick.AddListener(() => Find(h[0], false).GetComponent(Type(h[1])).GetType().GetMethod(h[2]).Invoke(Find(h[0], false).GetComponent(Type(h[1])), null)); continue; }
+                // "onClick=PATH:Type.Method[:ARG]": the button's handler that the scene wires (an object argument by its path)
+                if (t.StartsWith("onClick=")) { string[] h = t.Substring(8).Split(':', '.'); ((Button)last).onClick.AddListener(() => { MethodInfo m = Type(h[1]).GetMethods().First(x => x.Name == h[2] && x.GetParameters().Length == h.Length - 3); m.Invoke(Find(h[0], false).GetComponent(Type(h[1])), h.Length > 3 ? new[] { Parse(h[3], m.GetParameters()[0].ParameterType) } : null); }); continue; }
                 // "field=PATH": an inspector reference of the component before it to another scene object
                 FieldInfo fi = last.GetType().GetField(t.Substring(0, t.IndexOf('=')));
                 GameObject to = Find(t.Substring(t.IndexOf('=') + 1), false) ?? MakePath(t.Substring(t.IndexOf('=') + 1));

@@ -197,6 +197,7 @@ namespace UnityEngine
         static List<Component> deferred;
         /// <summary>A scene load: the components added until EndScene get their references together at its end, so scene objects find each other whatever their order.</summary>
         public static void BeginScene() { deferred = new List<Component>(); }
+        internal static bool Building { get { return deferred != null; } }
         public static void EndScene() { List<Component> l = deferred; deferred = null; foreach (Component c in l) Fill(c); }
 
         /// <summary>A game component that an object above already carries: a placeholder asked for it is a part of that panel, not another one.</summary>
@@ -295,8 +296,9 @@ namespace UnityEngine
                         Component held = p.gameObject.components.FirstOrDefault(k => t.IsInstanceOfType(k) && !k.destroyed);
                         if (held != null) return held;
                     }
-                    // one the object holds below it (a panel's own template), else one anywhere in the scene
-                    Object[] all = Walk(owner.transform, true).SelectMany(g => g.components).Where(k => t.IsInstanceOfType(k) && !k.destroyed).ToArray();
+                    // one a child of the object holds that no other field of it holds (a panel's own template), else one anywhere in the scene
+                    var taken = Fields(owner.GetType()).Select(x => x.GetValue(owner)).OfType<Object>().ToList();
+                    Object[] all = owner.transform.children.SelectMany(ch => ch.go.components).Where(k => t.IsInstanceOfType(k) && !k.destroyed && !taken.Contains(k)).ToArray();
                     if (all.Length == 0) all = FindObjectsOfType(t, true).ToArray();
                     Object found = all.FirstOrDefault(o => o.name == name) ?? all.FirstOrDefault();   // the one named after the field, else the first
                     if (found != null) return found;
@@ -503,7 +505,12 @@ namespace UnityEngine
                         foreach (object e in l) n.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
                         f.SetValue(c, n);
                     }
-                    else if (IsEvent(f.FieldType) && !f.IsInitOnly) f.SetValue(c, Activator.CreateInstance(v.GetType()));
+                    else if (IsEvent(f.FieldType) && !f.IsInitOnly)
+                    {
+                        object e = Activator.CreateInstance(v.GetType());
+                        if (v is Events.UnityEvent ue) ((Events.UnityEvent)e).KeepPersistent(ue);   // the scene's wiring is copied, run-time listeners are not
+                        f.SetValue(c, e);
+                    }
                 }
         }
         static bool IsEvent(Type t) { for (; t != null; t = t.BaseType) if (t.Name == "UnityEventBase") return true; return false; }

@@ -7,7 +7,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    /// <summary>A list of listeners added at run time; no scene wires persistent ones.</summary>
+    /// <summary>A list of listeners added at run time; those the scene wires (added while it loads) are persistent: a copy keeps them.</summary>
     public abstract class UnityEventBase
     {
         public abstract void RemoveAllListeners();
@@ -15,9 +15,10 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        List<UnityAction> calls = new List<UnityAction>();
+        List<UnityAction> calls = new List<UnityAction>(), persistent = new List<UnityAction>();
 
-        public void AddListener(UnityAction call) { if (call != null) calls.Add(call); }
+        public void AddListener(UnityAction call) { if (call != null) { calls.Add(call); if (Engine.Building) persistent.Add(call); } }
+        internal void KeepPersistent(UnityEvent from) { calls.AddRange(from.persistent); persistent.AddRange(from.persistent); }
         public void RemoveListener(UnityAction call) { calls.RemoveAll(c => c.Equals(call)); }
         public override void RemoveAllListeners() { calls.Clear(); }
         public void Invoke()
