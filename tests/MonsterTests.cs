@@ -8,39 +8,39 @@ public class MonsterTests
     const string Show = "call MainCameraUM/showGmScritp ShowGameObject.showGM ";
     const string Open = Show + "Window/dialog/Monsters\nwait 5\n";
     const string Ok = "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 3\n";
-    const string MS = "call Window/dialog/Monsters MonsterSelect.";
+    const string MS = "call Window/dialog/Monsters/bg/monsterSelect MonsterSelect.";
 
     [Fact]
     public void C1_MonsterScreenShowsStatsAndAppliesEachAction()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Open
-            + "click Window/dialog/Monsters/monsItemParent/monsterItem(Clone)[1]\n"
-            + "click Window/dialog/Monsters/monsItemParent/monsterItem(Clone)[0]\n"
+            + "click Window/dialog/Monsters/bg/monsterSelect/monsItemParent/monsterItem(Clone)[1]\n"
+            + "click Window/dialog/Monsters/bg/monsterSelect/monsItemParent/monsterItem(Clone)[0]\n"
             + MS + "xingGeConvet\n" + Ok
-            + "call Window/dialog/Monsters/xingGeLabel MonCanXingGe.skillClick\n"
+            + "call Window/dialog/Monsters/bg/monsterSelect/xingGeLabel MonCanXingGe.skillClick\n"
             + MS + "showHuiGenDia\n" + MS + "huigenClickAdd 0\n" + MS + "huigenClickAdd 0\n" + MS + "feiPeiClick\nwait 3\n"
-            + MS + "bangDingSKillClick\nclick Window/dialog/Monsters/bangDingSkillDg/bg/sks/sks_0\n" + Ok
+            + MS + "bangDingSKillClick\nclick Window/dialog/Monsters/bg/monsterSelect/bangDingSkillDg/bg/sks/sks_0\n" + Ok
             + MS + "reloadAttClick\n" + Ok + MS + "doNewAtt\n" + Ok
-            + MS + "gaiMingClick\ntype Window/dialog/Monsters/MGM/newNickName 小火\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\nwait 3\n"
+            + MS + "gaiMingClick\ntype Window/dialog/Monsters/bg/monsterSelect/MGM/newNickName 小火\ncall Window/dialog/Monsters/bg/monsterSelect/MGM MonGaiMing.submit\nwait 3\n"
             + MS + "zhuanSheng\n" + Ok
             + MS + "xianjiMos\n" + Ok + "quit\n", overlay: "Monsters");
-        Assert.Contains("Window/dialog/Monsters/nameJh: 石巨人", o);
-        Assert.Contains("Window/dialog/Monsters/JiaCheng/Text: 生命值+10%", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/nameJh: 石巨人", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/JiaCheng/Text: 生命值+10%", o);
         Assert.Contains("成功轉換為：【膽小】性格", o);
-        Assert.Contains("Window/dialog/Monsters/xingGe: 膽小", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/xingGe: 膽小", o);
         Assert.Contains("descriptionGm: 【膽小】\\n速度提高", o);
-        Assert.Contains("Window/dialog/Monsters/hgLiLiang: 力量:2", o);
-        Assert.Contains("Window/dialog/Monsters/hgHuiGen: 當前慧根:1", o);
-        Assert.Contains("Window/dialog/Monsters/huigenTxt: 0", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/hgLiLiang: 力量:2", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/hgHuiGen: 當前慧根:1", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/huigenTxt: 0", o);
         Assert.Contains("是否確定綁定【堅甲】", o);
         Assert.Contains("綁定成功", o);
         Assert.Contains("strengthInfo/cg: (<color=#38F94AFF>↑0.3</color>)", o);
         Assert.Contains("quickInfo/cg: (<color=#DF7171FF>↓0.2</color>)", o);
-        Assert.Contains("Window/dialog/Monsters/minji: 30 (<color='#FFFFFFFF'>+0.2</color>)", o);
-        Assert.Contains("Window/dialog/Monsters/nameJh: 小火", o);
-        Assert.Contains("Window/dialog/Monsters/level: 1(<size=20>0/100</size>)", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/minji: 30 (<color='#FFFFFFFF'>+0.2</color>)", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/nameJh: 小火", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/level: 1(<size=20>0/100</size>)", o);
         Assert.Contains("wpGmItem(Clone)/name: 生命藥水", o);
-        Assert.Contains("Window/dialog/Monsters/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(1/22)</color></size>", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(1/22)</color></size>", o);
     }
 
     [Fact]
@@ -48,19 +48,19 @@ public class MonsterTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + Open
             + MS + "yuanFenClick\nwait 2\n" + MS + "reloadYuanFenClick\n" + Ok
-            + MS + "OpenBianSe\nclick Window/dialog/BianSe/sumbitBt\n" + Ok + "wait 20\n"   // the colour it has, slider untouched
-            + MS + "OpenBianSe\ncall Window/dialog/BianSe/bianSeSlider Slider.set_value 120\n"
-            + "click Window/dialog/BianSe/sumbitBt\n" + Ok + "wait 20\nshow Window/dialog\nquit\n", overlay: "MonsterLv50");
+            + MS + "OpenBianSe\nclick Window/dialog/Monsters/bg/BianSe/sumbitBt\n" + Ok + "wait 20\n"   // the colour it has, slider untouched
+            + MS + "OpenBianSe\ncall Window/dialog/Monsters/bg/BianSe/bianSeSlider Slider.set_value 120\n"
+            + "click Window/dialog/Monsters/bg/BianSe/sumbitBt\n" + Ok + "wait 20\nshow Window/dialog\nquit\n", overlay: "MonsterLv50");
         Assert.Contains("yuanFenGm_0/des: 火龍與鐵劍", o);
         Assert.Contains("yuanFenGm_1/att: 生命+50", o);
         Assert.Contains("緣分已重置", o);
         Assert.Contains("yuanFenGm_0/att: 敏捷+8", o);
-        Assert.Contains("Window/dialog/BianSe/colorText: 顏色值:30", o);   // the slider runs to 360: it opens at the monster's colour
-        Assert.Contains("Window/dialog/BianSe/colorText: 顏色值:120", o);
+        Assert.Contains("Window/dialog/Monsters/bg/BianSe/colorText: 顏色值:30", o);   // the slider runs to 360: it opens at the monster's colour
+        Assert.Contains("Window/dialog/Monsters/bg/BianSe/colorText: 顏色值:120", o);
         Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(o, "index.php/Monster/bianSe:").Count);
         Assert.Contains("變色成功", o);
         Assert.DoesNotContain("Exception", o);
-        Assert.DoesNotContain("Window/dialog/BianSe/sumbitBt", o.Substring(o.LastIndexOf("> show")));
+        Assert.DoesNotContain("Window/dialog/Monsters/bg/BianSe/sumbitBt", o.Substring(o.LastIndexOf("> show")));
     }
 
     [Fact]
@@ -69,8 +69,8 @@ public class MonsterTests
         string o = PlayerRun.Run(PlayerRun.Login + Open
             + MS + "OpenBianSe\n" + MS + "yuanFenClick\n"
             + MS + "showHuiGenDia\n" + MS + "feiPeiClick\n"
-            + MS + "gaiMingClick\ntype Window/dialog/Monsters/MGM/newNickName 火\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\n"
-            + "type Window/dialog/Monsters/MGM/newNickName 官方客服\ncall Window/dialog/Monsters/MGM MonGaiMing.submit\n"
+            + MS + "gaiMingClick\ntype Window/dialog/Monsters/bg/monsterSelect/MGM/newNickName 火\ncall Window/dialog/Monsters/bg/monsterSelect/MGM MonGaiMing.submit\n"
+            + "type Window/dialog/Monsters/bg/monsterSelect/MGM/newNickName 官方客服\ncall Window/dialog/Monsters/bg/monsterSelect/MGM MonGaiMing.submit\n"
             + MS + "zhuanSheng\n" + Ok + MS + "zhuanSheng\nquit\n", overlay: "Monsters");
         Assert.Contains("該生物不是異形不能變色", o);
         Assert.Contains("怪物等級達到50級解鎖緣分", o);
@@ -83,7 +83,7 @@ public class MonsterTests
         Assert.DoesNotContain("changeMonName", o);
     }
 
-    const string WS = "call Window/dialog/Monsters/wpSelect WupinSelect.";
+    const string WS = "call Window/dialog/Monsters/bg/rightZhuangBei WupinSelect.";
 
     [Fact]
     public void C2_EquipUnequipGeneListAndSkillStone()
@@ -92,17 +92,18 @@ public class MonsterTests
             + WS + "OpenZhuangbeiPanel 0\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\nwait 3\n"
             + WS + "zhuangbeiUP 0\n" + WS + "zhuangbeiZb\nwait 3\n"
             + WS + "OpenZhuangbeiPanel 1\nwait 5\n"
-            + "call Window/dialog/Monsters MonsterSelect.OpenPanGuShi\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n", overlay: "Monsters");
-        Assert.Contains("wupinParent/b0/name: 鐵劍", o);
-        Assert.Contains("wpSelect/pageTxt: 1/1", o);
-        Assert.Contains("wpSelect/zbShuxing: 攻擊力+5\\n護甲+3", o);
+            + Show + "Window/dialog/beibao\nwait 5\nclick Window/dialog/beibao/backPackParent/wupinItem(Clone)[7]\ncall Window/dialog/beibao Backpacks.dialogOkClick\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n", overlay: "Monsters");
+        Assert.Contains("selectWupin/0/name: 鐵劍", o);
+        Assert.Contains("rightZhuangBei/pageTxt: 1/1", o);
+        Assert.Contains("rightZhuangBei/zbShuxing: 攻擊力+5\\n護甲+3", o);
         Assert.Contains("裝備成功", o);
-        Assert.Contains("Window/dialog/Monsters/ack: 86", o);
-        Assert.Contains("wpSelect/dialogSuTxt: 卸下", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/ack: 86", o);
+        Assert.Contains("rightZhuangBei/dialogSuTxt: 卸下", o);
         Assert.Contains("操作成功", o);
-        Assert.Contains("Window/dialog/Monsters/ack: 81", o);
-        Assert.Contains("wupinParent/b0/name: 火焰基因", o);
-        Assert.Contains("wpSelect/dialogSuTxt: 學習", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/ack: 81", o);
+        Assert.Contains("selectWupin/0/name: 火焰基因", o);
+        Assert.Contains("請在技能面板進行學習！", o);   // the bag's stone opens the monster screen's stone list
+        Assert.Contains("rightZhuangBei/dialogSuTxt: 學習", o);
         Assert.Contains("<color=#00AAFFFF>【火球】</color><color=#CCF6FFFF>(longzu)</color>\\n噴出火球", o);
         Assert.Contains("恭喜你,你的火龍聰慧的學會了火球", o);
     }
@@ -117,7 +118,7 @@ public class MonsterTests
         Assert.Contains("空", o);
         Assert.Contains("沒有裝備", o);
         Assert.Contains("生物等級不足,不能裝備", o);
-        Assert.DoesNotContain("Window/dialog/Monsters/ack: 86", o);
+        Assert.DoesNotContain("Window/dialog/Monsters/bg/monsterSelect/ack: 86", o);
         Assert.Contains("已學會該技能", o);
         Assert.DoesNotContain("學會了", o);
     }
@@ -143,7 +144,7 @@ public class MonsterTests
         Assert.Contains("resultTitle: 恭喜創造出萬中無一的異形寵  <color=#00FF0CFF>幽靈貓</color>", o);
         Assert.Contains("resultSuxin: 力量:27(<color=#FFED00FF>+4.2</color>)", o);
         Assert.Contains("resultDesTxt: \\n單屬性大于4(強力)\\n總屬性大于10(稀有)\\n異形！！！(超級極品)", o);
-        Assert.Contains("Window/dialog/Monsters/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(3/22)</color></size>", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(3/22)</color></size>", o);
         Assert.Contains("獻祭成功", o);
         Assert.DoesNotContain("resultDesTxt", o.Substring(o.LastIndexOf("> show")));
     }
@@ -223,11 +224,11 @@ public class MonsterTests
         Assert.Contains("selectBaoZiParent_0_0: 攻擊×2", o);
         Assert.Contains("selectBaoZiParent_1_0: 防御×1", o);
         Assert.Contains("植入成功", o);
-        Assert.Contains("Window/dialog/Monsters/huJia: 41", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/huJia: 41", o);
         Assert.Contains("baozi/baoziTitle: 攻擊孢子", o);
         Assert.Contains("是否升級攻擊孢子？", o);
         Assert.Contains("升級成功", o);
-        Assert.Contains("Window/dialog/Monsters/ack: 84", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/ack: 84", o);
         Assert.Contains("是否【銷毀】！！！攻擊孢子？", o);
         Assert.Contains("孢子已銷毀", o);
     }
@@ -242,7 +243,7 @@ public class MonsterTests
         Assert.DoesNotContain("addBaoZi", o);
         Assert.Contains("是否升級防御孢子？", o);
         Assert.Contains("孢子已達最高等級", o);
-        Assert.DoesNotContain("Window/dialog/Monsters/ack:", o.Substring(o.IndexOf("孢子已達最高等級")));
+        Assert.DoesNotContain("Window/dialog/Monsters/bg/monsterSelect/ack:", o.Substring(o.IndexOf("孢子已達最高等級")));
     }
 
     const string HB = "Window/dialog/handbook";
@@ -386,7 +387,7 @@ public class MonsterTests
         Assert.Contains("MainCameraUM/dialogisOK/bt2Txt: 繼續捕捉", o);
         Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 恭喜你捕抓成功", o);
         Assert.Contains("MainCameraUM/messageRect/txt: 捕捉到了冰狐", o);
-        Assert.Contains("Window/dialog/Monsters/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(3/22)</color></size>", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(3/22)</color></size>", o);
     }
 
     [Fact]
@@ -395,7 +396,7 @@ public class MonsterTests
         string o = PlayerRun.Run(PlayerRun.Login + FightOver + "call " + BZD + " BuZhuo.buzhuo\nwait 150\n" + Ok + Open + "quit\n", overlay: "MonsterRefuse");
         Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 冰狐掙脫了鎖鏈逃跑了", o);
         Assert.DoesNotContain("恭喜你捕抓成功", o);
-        Assert.Contains("Window/dialog/Monsters/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(2/22)</color></size>", o);
+        Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(2/22)</color></size>", o);
     }
 
     [Fact]

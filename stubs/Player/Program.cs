@@ -58,13 +58,13 @@ public static class Program
             // A, B: start, account and player panels
 
             // C, D: monster and item panels
-            new[] { "Window/dialog/Monsters/xingGeLabel", "MonCanXingGe" },
-            new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b0", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b1", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b2", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b3", "Button" },
-            new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b4", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b5", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b6", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b7", "Button" },
-            new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b8", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b9", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b10", "Button" }, new[] { "Window/dialog/Monsters/wpSelect/wupinParent/b11", "Button" },
-            new[] { "Window/dialog/Monsters/wpSelect!", "WupinSelect" },   // the equipment, gene and stone picker with its 12 item slots
+            new[] { "Window/dialog/Monsters/bg/monsterSelect/xingGeLabel", "MonCanXingGe" },
+            new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/0", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/1", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/2", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/3", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/4", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/5", "Button" },
+            new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/6", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/7", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/8", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/9", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/10", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/11", "Button" },
+            new[] { "Window/dialog/Monsters/bg/rightZhuangBei!", "WupinSelect", "wupinParent=Window/dialog/Monsters/bg/rightZhuangBei/selectWupin" },   // the equipment, gene and stone picker with its 12 item slots
             new[] { "Window/dialog/Monsters/baozi!", "BaoZi" },
-            new[] { "Window/dialog/Monsters!", "MonsterSelect" },   // the monster screen
+            new[] { "Window/dialog/Monsters/bg/monsterSelect", "MonsterSelect" },
+            new[] { "Window/dialog/Monsters!" },   // the monster screen (the bag finds its script at bg/monsterSelect)
             new[] { "Window/dialog/createMoester/xibaoMons/source/0", "CreateItemDown", "CreateItemDown.index=0" }, new[] { "Window/dialog/createMoester/xibaoMons/source/1", "CreateItemDown", "CreateItemDown.index=1" }, new[] { "Window/dialog/createMoester/xibaoMons/source/2", "CreateItemDown", "CreateItemDown.index=2" }, new[] { "Window/dialog/createMoester/xibaoMons/source/3", "CreateItemDown", "CreateItemDown.index=3" },
             new[] { "Window/dialog/createMoester/xibaoMons/source/4", "CreateItemDown", "CreateItemDown.index=4" }, new[] { "Window/dialog/createMoester/xibaoMons/source/5", "CreateItemDown", "CreateItemDown.index=5" }, new[] { "Window/dialog/createMoester/xibaoMons/source/6", "CreateItemDown", "CreateItemDown.index=6" },
             new[] { "Window/dialog/createMoester/xibaoMons/resultGm!", "CreateMoResult" },
