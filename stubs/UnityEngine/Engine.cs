@@ -295,7 +295,10 @@ namespace UnityEngine
                         Component held = p.gameObject.components.FirstOrDefault(k => t.IsInstanceOfType(k) && !k.destroyed);
                         if (held != null) return held;
                     }
-                    Object[] all = FindObjectsOfType(t, true).ToArray();
+                    // one a child of the object holds that no other field of it holds (a panel's own template), else one anywhere in the scene
+                    var taken = Fields(owner.GetType()).Select(x => x.GetValue(owner)).OfType<Object>().ToList();
+                    Object[] all = owner.transform.children.SelectMany(ch => ch.go.components).Where(k => t.IsInstanceOfType(k) && !k.destroyed && !taken.Contains(k)).ToArray();
+                    if (all.Length == 0) all = FindObjectsOfType(t, true).ToArray();
                     Object found = all.FirstOrDefault(o => o.name == name) ?? all.FirstOrDefault();   // the one named after the field, else the first
                     if (found != null) return found;
                 }
