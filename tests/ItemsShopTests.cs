@@ -5,18 +5,18 @@ public class ItemsShopTests
 {
     // The panels are the scene's, closed, with their item templates: a main-window button opens them.
     const string Show = "call MainCameraUM/showGmScritp ShowGameObject.showGM ";
-    const string Bag = Show + "Window/dialog/beibao\nwait 5\n";
-    const string Slot = "Window/dialog/beibao/backPackParent/wupinItem(Clone)";
+    const string Bag = Show + "Window/dialog/backpacks\nwait 5\n";
+    const string Slot = "Window/dialog/backpacks/backPackParent/wupinItem(Clone)";
 
     [Fact]
     public void D1_BagUsesAndSellsItems()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Bag +
-            "click " + Slot + "[2]\ncall Window/dialog/beibao Backpacks.dialogOkClick\n" +
-            "type Window/dialog/beibao/useCtNumTxt 5\ncall Window/dialog/beibao Backpacks.dialogOkClickOk\n" +
-            "type Window/dialog/beibao/useCtNumTxt 1\ncall Window/dialog/beibao Backpacks.dialogOkClickOk\nwait 5\nshow " + Slot + "[2]\n" +
-            "click " + Slot + "[0]\ncall Window/dialog/beibao Backpacks.chushou\nwait 5\n" +
-            "call Window/dialog/beibao Backpacks.sellOutAllForC\nquit\n");
+            "click " + Slot + "[2]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\n" +
+            "type Window/dialog/backpacks/useCtNumTxt 5\ncall Window/dialog/backpacks Backpacks.dialogOkClickOk\n" +
+            "type Window/dialog/backpacks/useCtNumTxt 1\ncall Window/dialog/backpacks Backpacks.dialogOkClickOk\nwait 5\nshow " + Slot + "[2]\n" +
+            "click " + Slot + "[0]\ncall Window/dialog/backpacks Backpacks.chushou\nwait 5\n" +
+            "call Window/dialog/backpacks Backpacks.sellOutAllForC\nquit\n");
         Assert.Contains("useCtTitle: 請設置要使用<color=yellow>體力藥水</color>的數量", o);
         Assert.Contains("你沒有這么多道具噢！", o);           // 5 asked, 3 owned
         Assert.Contains("useCtNumTxt: [input] 3", o);
@@ -32,8 +32,8 @@ public class ItemsShopTests
     public void D1_RacePickerUsesThePotionOnTheChosenRace()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Bag +
-            "click " + Slot + "[3]\ncall Window/dialog/beibao Backpacks.dialogOkClick\nwait 5\n" +
-            "call Window/dialog/beibao/selectShuLianGm SelectShuLianDu.click 6\nwait 5\nquit\n", overlay: "UseShuLian");
+            "click " + Slot + "[3]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n" +
+            "call Window/dialog/backpacks/selectShuLianGm SelectShuLianDu.click 6\nwait 5\nquit\n", overlay: "UseShuLian");
         Assert.Contains("selectShuLianGm/titleTxt: 選擇你需要增加熟練度的種族", o);
         Assert.Contains("龍族熟練度+100", o);
     }
@@ -41,7 +41,7 @@ public class ItemsShopTests
     [Fact]
     public void D1_SellsAllCGradeEquipmentFromLevel30()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + Bag + "call Window/dialog/beibao Backpacks.sellOutAllForC\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + Bag + "call Window/dialog/backpacks Backpacks.sellOutAllForC\n" +
             "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "Veteran");
         Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 該功能可以一件賣出C級裝備,確定全部賣出嗎？", o);
         Assert.Contains("已賣出1件C級裝備", o);
@@ -52,11 +52,11 @@ public class ItemsShopTests
     public void D1_LegendChangerPicksAMonsterThenARace()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Bag +
-            "click " + Slot + "[4]\ncall Window/dialog/beibao Backpacks.dialogOkClick\nwait 5\n" +
-            "call Window/dialog/beibao/selectMo(Clone) CoMonSelectUI.okClick\n" +
-            "click Window/dialog/beibao/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n" +
-            "call Window/dialog/beibao/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
-            "call Window/dialog/beibao/selectZhonZu(Clone) SelectZhongZu.click 6\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n",
+            "click " + Slot + "[4]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n" +
+            "call Window/dialog/backpacks/selectMo(Clone) CoMonSelectUI.okClick\n" +
+            "click Window/dialog/backpacks/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n" +
+            "call Window/dialog/backpacks/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "call Window/dialog/backpacks/selectZhonZu(Clone) SelectZhongZu.click 6\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n",
             overlay: "ChuanQi");
         Assert.Contains("desName: 傳奇會無", o);
         Assert.Contains("selectMo(Clone)/seleParent/selectMoItem(Clone)/lv: 等\\n級\\n6", o);
@@ -69,7 +69,7 @@ public class ItemsShopTests
 
     // The re-roll panel opens from the bag's 洗練符 (item 1021), as the bag's "use" does.
     const string Wash = "Window/dialog/zhuangBeiXiLian(Clone)";
-    const string OpenWash = Bag + "click " + Slot + "[1]\ncall Window/dialog/beibao Backpacks.dialogOkClick\nwait 5\n" +
+    const string OpenWash = Bag + "click " + Slot + "[1]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n" +
         "call " + Wash + " XiLian.selectZb\nwait 2\n";
 
     [Fact]

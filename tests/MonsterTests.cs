@@ -92,7 +92,7 @@ public class MonsterTests
             + WS + "OpenZhuangbeiPanel 0\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\nwait 3\n"
             + WS + "zhuangbeiUP 0\n" + WS + "zhuangbeiZb\nwait 3\n"
             + WS + "OpenZhuangbeiPanel 1\nwait 5\n"
-            + Show + "Window/dialog/beibao\nwait 5\nclick Window/dialog/beibao/backPackParent/wupinItem(Clone)[7]\ncall Window/dialog/beibao Backpacks.dialogOkClick\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n", overlay: "Monsters");
+            + Show + "Window/dialog/backpacks\nwait 5\nclick Window/dialog/backpacks/backPackParent/wupinItem(Clone)[7]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n", overlay: "Monsters");
         Assert.Contains("selectWupin/0/name: 鐵劍", o);
         Assert.Contains("rightZhuangBei/pageTxt: 1/1", o);
         Assert.Contains("rightZhuangBei/zbShuxing: 攻擊力+5\\n護甲+3", o);
@@ -290,7 +290,7 @@ public class MonsterTests
         Assert.DoesNotContain("upMonsterRaiders", o);
     }
 
-    const string BZN = "Window/dialog/buzhen";
+    const string BZN = "Window/dialog/buZhens";
 
     const string OpenFormation = Show + BZN + "\nwait 3\n";
 
@@ -402,11 +402,11 @@ public class MonsterTests
     [Fact]
     public void C1_AdvancementAnimationAfterAnElementItem()
     {
-        const string Slot = "Window/dialog/beibao/backPackParent/wupinItem(Clone)";
+        const string Slot = "Window/dialog/backpacks/backPackParent/wupinItem(Clone)";
         const string Evo = "Window/dialog/EnhancedAnim(Clone)";
-        string o = PlayerRun.Run(PlayerRun.Login + Show + "Window/dialog/beibao\nwait 5\n"
-            + "click " + Slot + "[1]\ncall Window/dialog/beibao Backpacks.dialogOkClick\nwait 5\n"
-            + "click Window/dialog/beibao/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\ncall Window/dialog/beibao/selectMo(Clone) CoMonSelectUI.okClick\nwait 150\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Show + "Window/dialog/backpacks\nwait 5\n"
+            + "click " + Slot + "[1]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n"
+            + "click Window/dialog/backpacks/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\ncall Window/dialog/backpacks/selectMo(Clone) CoMonSelectUI.okClick\nwait 150\n"
             + "show " + Evo + "\nclick " + Evo + "/Close\nwait 2\nshow Window/dialog\nquit\n", overlay: "Evolve");
         Assert.Contains("播放進階動畫 怪物1001 物品7001 技能1", o);
         Assert.Contains(Evo + "/resultTxt: 火龍進階成功,習得火球", o);

@@ -84,25 +84,25 @@ public static class Program
             new[] { "Window/dialog/createMoester/xibaoMons", "CreateMoester" },
             new[] { "Window/dialog/createMoester!" },   // the cell tray (its seven cell slots), the creation result
             new[] { "Window/dialog/handbook!", "HandBook" },
-            new[] { "Window/dialog/buzhen/select/parentGw/s0/0", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s1/1", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s2/2", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s3/3", "BuZhenDragMe" },
-            new[] { "Window/dialog/buzhen/select/parentGw/s4/4", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s5/5", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s6/6", "BuZhenDragMe" }, new[] { "Window/dialog/buzhen/select/parentGw/s7/7", "BuZhenDragMe" },
-            new[] { "Window/dialog/buzhen/select", "BuZhenSelectMonster" },
-            new[] { "Window/dialog/buzhen/pk/1/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/1/name", "Text" }, new[] { "Window/dialog/buzhen/pk/1", "BuZhenDropMe" },
-            new[] { "Window/dialog/buzhen/pk/2/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/2/name", "Text" }, new[] { "Window/dialog/buzhen/pk/2", "BuZhenDropMe" },
-            new[] { "Window/dialog/buzhen/pk/3/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/3/name", "Text" }, new[] { "Window/dialog/buzhen/pk/3", "BuZhenDropMe" },
-            new[] { "Window/dialog/buzhen/pk/4/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/4/name", "Text" }, new[] { "Window/dialog/buzhen/pk/4", "BuZhenDropMe" },
-            new[] { "Window/dialog/buzhen/pk/5/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/5/name", "Text" }, new[] { "Window/dialog/buzhen/pk/5", "BuZhenDropMe" },
-            new[] { "Window/dialog/buzhen/pk/6/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/6/name", "Text" }, new[] { "Window/dialog/buzhen/pk/6", "BuZhenDropMe" },
-            new[] { "Window/dialog/buzhen/pk/7/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/7/name", "Text" }, new[] { "Window/dialog/buzhen/pk/7", "BuZhenDropMe" },
-            new[] { "Window/dialog/buzhen/pk/8/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/8/name", "Text" }, new[] { "Window/dialog/buzhen/pk/8", "BuZhenDropMe" },
-            new[] { "Window/dialog/buzhen/pk/9/btn", "Button" }, new[] { "Window/dialog/buzhen/pk/9/name", "Text" }, new[] { "Window/dialog/buzhen/pk/9", "BuZhenDropMe" },
-            new[] { "Window/dialog/buzhen/pk", "PkPostion" },
-            new[] { "Window/dialog/buzhen!" },   // the formation: 8 draggable picks, 9 slots that take drops
+            new[] { "Window/dialog/buZhens/select/parentGw/s0/0", "BuZhenDragMe" }, new[] { "Window/dialog/buZhens/select/parentGw/s1/1", "BuZhenDragMe" }, new[] { "Window/dialog/buZhens/select/parentGw/s2/2", "BuZhenDragMe" }, new[] { "Window/dialog/buZhens/select/parentGw/s3/3", "BuZhenDragMe" },
+            new[] { "Window/dialog/buZhens/select/parentGw/s4/4", "BuZhenDragMe" }, new[] { "Window/dialog/buZhens/select/parentGw/s5/5", "BuZhenDragMe" }, new[] { "Window/dialog/buZhens/select/parentGw/s6/6", "BuZhenDragMe" }, new[] { "Window/dialog/buZhens/select/parentGw/s7/7", "BuZhenDragMe" },
+            new[] { "Window/dialog/buZhens/select", "BuZhenSelectMonster" },
+            new[] { "Window/dialog/buZhens/pk/1/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/1/name", "Text" }, new[] { "Window/dialog/buZhens/pk/1", "BuZhenDropMe" },
+            new[] { "Window/dialog/buZhens/pk/2/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/2/name", "Text" }, new[] { "Window/dialog/buZhens/pk/2", "BuZhenDropMe" },
+            new[] { "Window/dialog/buZhens/pk/3/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/3/name", "Text" }, new[] { "Window/dialog/buZhens/pk/3", "BuZhenDropMe" },
+            new[] { "Window/dialog/buZhens/pk/4/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/4/name", "Text" }, new[] { "Window/dialog/buZhens/pk/4", "BuZhenDropMe" },
+            new[] { "Window/dialog/buZhens/pk/5/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/5/name", "Text" }, new[] { "Window/dialog/buZhens/pk/5", "BuZhenDropMe" },
+            new[] { "Window/dialog/buZhens/pk/6/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/6/name", "Text" }, new[] { "Window/dialog/buZhens/pk/6", "BuZhenDropMe" },
+            new[] { "Window/dialog/buZhens/pk/7/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/7/name", "Text" }, new[] { "Window/dialog/buZhens/pk/7", "BuZhenDropMe" },
+            new[] { "Window/dialog/buZhens/pk/8/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/8/name", "Text" }, new[] { "Window/dialog/buZhens/pk/8", "BuZhenDropMe" },
+            new[] { "Window/dialog/buZhens/pk/9/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/9/name", "Text" }, new[] { "Window/dialog/buZhens/pk/9", "BuZhenDropMe" },
+            new[] { "Window/dialog/buZhens/pk", "PkPostion" },
+            new[] { "Window/dialog/buZhens!" },   // the formation: 8 draggable picks, 9 slots that take drops
             new[] { "Window/dialog/TalentSystem/itemParent/atk", "ItemModel", "ItemModel.itemFd=gongji", "ItemModel.itemName=攻擊" },   // the talent rows
             new[] { "Window/dialog/TalentSystem/itemParent/def", "ItemModel", "ItemModel.itemFd=fangyu", "ItemModel.itemName=防禦" },
-            new[] { "Window/dialog/beibao/wupinItem!", "WuPinGmselect" },   // the bag's slot template
-            new[] { "Window/dialog/beibao/selectShuLianGm!", "SelectShuLianDu" },
-            new[] { "Window/dialog/beibao!", "Backpacks", "monsterDG=Window/dialog/Monsters", "createMoester=Window/dialog/createMoester", "chongzhiGm=Window/dialog/chongzhi" },   // the bag
+            new[] { "Window/dialog/backpacks/wupinItem!", "WuPinGmselect" },   // the bag's slot template
+            new[] { "Window/dialog/backpacks/selectShuLianGm!", "SelectShuLianDu" },
+            new[] { "Window/dialog/backpacks!", "Backpacks", "monsterDG=Window/dialog/Monsters", "createMoester=Window/dialog/createMoester", "chongzhiGm=Window/dialog/chongzhi" },   // the bag
             new[] { "Window/dialog/cangku/wupinItem!", "WuPinGmselect" }, new[] { "Window/dialog/cangku/ckModel!", "CkswModel" }, new[] { "Window/dialog/cangku/sDialog!", "StoreDialog" },
             new[] { "Window/dialog/cangku!", "StoreHouse" },   // the warehouse, its item and monster slot templates
             new[] { "Window/dialog/shops/shopItem!", "ShopItemData" }, new[] { "Window/dialog/shops/SMI/sksParent/sk0", "PKCanMoInfoDown" }, new[] { "Window/dialog/shops/SMI", "ShopMonsterInfo" },
