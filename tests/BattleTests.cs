@@ -21,6 +21,10 @@ public class BattleTests
         // round two's skill name, then the round counter past the last round
         Assert.Contains("skillNameGm(Clone)/skName: 火球", o);
         Assert.Contains("[screen] Window/PkEvent/huiheTxt: 第 3 回合", o);
+        // the first hit of the record: 70 damage as digit art, the right monster's HP bar 150 -> 80
+        Assert.Contains("MC/rightParent/rightParent_0/gw/shengming: [slider] 150/150", o);
+        Assert.Contains("[screen] Window/PkEvent/MC/rightParent/rightParent_0/gw/shengming: [slider] 80/150", o);
+        Assert.Contains("[screen] Window/PkEvent/MC/skillsView/shanghaiTxt(Clone)/numImg(Clone): [image] shNumbers7 shNumbers0", o);
         // result: level stars summed again (3 + 2 from login, 3 for level 4), rewards, the two monsters' experience rows
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
         Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+50", o);
@@ -28,6 +32,19 @@ public class BattleTests
         Assert.Contains("monsterExpItem(Clone)/mName: 火龍", o);
         Assert.Contains("monsterExpItem(Clone)/lv: 9", o);
         Assert.Contains("MainCameraUM/jinBi: 5230", o);
+    }
+
+    [Fact]
+    public void AWonFightOnTheSecondMapStarsItsLevel()
+    {
+        // a player at adventure level 30 (overlay login) fights level 15 of the second map
+        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\n"
+            + "call Window/Adventure Adventure.openLevel 2\nwait 10\ncall Window/Adventure LevelControl.goLevel 15\n" + Waits(14)
+            + "call Window/PkEvent PKControl.ClosePk True\nwait 5\nquit\n", overlay: "Adventure30");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 0", o);
+        Assert.Contains("Window/PkEvent/nameTxts1/left: 冒險:15", o);
+        Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 3", o);
     }
 
     const string RewardRow = "Window/Adventure/rewardPanel/Bg/Black/GetRewardItem/content/getRewardItem(Clone)";

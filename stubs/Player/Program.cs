@@ -206,12 +206,17 @@ public static class Program
         "MoveControl.lefts", "MoveControl.rights", "MoveControl.moveImgs", "MoveControl.leftXueTiaos", "MoveControl.leftMoTiaos", "MoveControl.rightXueTiaos", "MoveControl.rightMoTiaos",
     };
 
-    /// <summary>The adventure panel (closed), before the header that refers to it: the level buttons of its first map,
-    /// three stars each, its difficulty bar, the four reward icons of a star reward row, then its scripts (LevelControl, which refers to the main window, comes after that).</summary>
+    /// <summary>The adventure panel (closed), before the header that refers to it: each map's level list (Adventure.levelList, MaoXianControl.lv),
+    /// its level buttons with three stars each and its closed mini-game button (the launcher), its difficulty bar, the four reward icons of a star
+    /// reward row, then its scripts (LevelControl, which refers to the main window, comes after that).</summary>
     static IEnumerable<string[]> AdventurePanel()
     {
-        for (int lv = 1; lv <= 10; lv++)
-            for (int s = 0; s < 3; s++) yield return new[] { "Window/Adventure/lv0/" + lv + "/Grade/star" + s, "Image" };
+        for (int m = 0; m < 10; m++)
+        {
+            for (int lv = 1; lv <= 10; lv++)
+                for (int s = 0; s < 3; s++) yield return new[] { "Window/Adventure/levelList" + m + "/" + lv + "/Grade/star" + s, "Image" };
+            yield return new[] { "Window/Adventure/levelList" + m + "/gm!", "Button", "OtherGameManager" };
+        }
         yield return new[] { "Window/Adventure/levelDifficulty" };
         for (int i = 0; i < 4; i++) yield return new[] { "Window/Adventure/getRewardItem/RewardImagePanel/" + i, "Image" };
         yield return new[] { "Window/Adventure!", "Adventure", "maps=Window/maps", "MaoXianControl" };
@@ -314,6 +319,7 @@ public static class Program
         foreach (string f in EmptyLists) Engine.ArraySizes[f] = 0;
         foreach (string f in OpenTemplates) Engine.OpenTemplates.Add(f);
         Engine.ArrayNames["MapControl.lands"] = new[] { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };
+        Engine.ArrayNames["MaoXianControl.lv"] = Enumerable.Range(0, 10).Select(i => "levelList" + i).ToArray();   // the adventure's level lists are one set
         Scenes["main"] = AdventurePanel().Concat(Scenes["main"]).ToArray();
         Engine.ArrayFields["PkPostion.pkMonsters"] = Enumerable.Range(1, 9).Select(i => i + "/btn").ToArray();
         Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
@@ -584,8 +590,10 @@ public static class Program
         foreach (GameObject r in Engine.Roots)
             foreach (Transform t in Active(r.transform))
             {
-                string s = Describe(t);
-                if (s != null) d[PathOf(t)] = s;
+                string s = Describe(t), k = PathOf(t);
+                // same-named art side by side (the digits of a number) shows in order
+                if (s != null && s.StartsWith("[image] ") && d.TryGetValue(k, out string prev) && prev.StartsWith("[image] ")) s = prev + " " + s.Substring(8);
+                if (s != null) d[k] = s;
             }
         return d;
     }
@@ -596,6 +604,11 @@ public static class Program
         InputField f = t.GetComponents<InputField>().FirstOrDefault();
         if (f != null) return "[input] " + f.text;
         if (x != null && !string.IsNullOrEmpty(x.text)) return x.text.Replace("\n", "\\n");
+        // a bar the code set (HP, MP ...) as value/max; art the code set by its sprite's name (blank default art shows nothing)
+        Slider sl = t.GetComponents<Slider>().FirstOrDefault();
+        if (sl != null && (sl.value != 0 || sl.maxValue != 1)) return "[slider] " + sl.value.ToString(CultureInfo.InvariantCulture) + "/" + sl.maxValue.ToString(CultureInfo.InvariantCulture);
+        string art = t.GetComponents<Image>().FirstOrDefault(i => i.enabled)?.overrideSprite?.name;
+        if (!string.IsNullOrEmpty(art)) return "[image] " + art;
         return null;
     }
 
