@@ -4,7 +4,9 @@ using Xunit;
 /// <summary>G0 launcher and score upload, G1–G10 mini-games, from the player's start.</summary>
 public class GameTests
 {
-    const string Launcher = "add Window/ScenceWinowMain/xyx OtherGameManager\n";
+    /// <summary>The region map and the first map's levels, whose mini-game button (gm) holds the launcher.</summary>
+    const string Launcher = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n";
+    const string Gm = "call Window/Adventure/levelList0/gm OtherGameManager.";
 
     /// <summary>Swipes every diamond of the match-3 board to the right, <paramref name="rounds"/> times over.</summary>
     static string Swipes(int rounds)
@@ -20,7 +22,7 @@ public class GameTests
     public void MatchThreeIsPaidPlayedToTimeOutAndItsScoreUploaded()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Launcher
-            + "call Window/ScenceWinowMain/xyx OtherGameManager.openSanXiao\nwait 10\n"
+            + Gm + "openSanXiao\nwait 10\n"
             + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 60\n"
             + Swipes(3) + "wait 900\n"
             + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
@@ -41,36 +43,34 @@ public class GameTests
     public void WithoutAGameCoinNoGameOpensAndTheExchangeIsOffered()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Launcher
-            + "call Window/ScenceWinowMain/xyx OtherGameManager.openSanXiao\nwait 10\nshow Window/dialog\nquit\n", overlay: "GameNoCoin");
+            + Gm + "openSanXiao\nwait 10\nshow Window/dialog\nquit\n", overlay: "GameNoCoin");
         Assert.Contains("MainCameraUM/messageRect/txt: 遊戲幣不足", o);
         Assert.Contains("index.php/Shop/getPriceZuanShi", o);
         Assert.DoesNotContain("clearScene(Clone)", o);
     }
 
-    static string RiskPanel()
-    {
-        var sb = new StringBuilder();
-        for (int i = 0; i < 10; i++) sb.Append("add Window/dialog/riskGame/itemParent/p" + i + " Text\n");
-        return sb + "add Window/dialog/riskGame RiskGame\nset Window/dialog/riskGame/managerBtn OtherGameManager.g_type 2\nwait 10\n";
-    }
+    /// <summary>The daily hub, its mini-game challenge opened under the dialogs.</summary>
+    const string RiskPanel = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/riChang\nwait 5\ncall MainCameraUM UIUtilManager.setParent Window/dialog\n"
+        + "call Window/dialog/riChang RiChang.opeMinGame dialog/riskGame\nwait 10\n";
+    const string Risk = "Window/dialog/riskGame(Clone)";
 
     [Fact]
     public void DailyChallengeShowsTheRankingPlaysTheDaysGameAndPostsItsScore()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + RiskPanel()
-            + "call Window/dialog/riskGame RiskGame.risk\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + RiskPanel
+            + "call " + Risk + " RiskGame.risk\nwait 10\n"
             + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 60\n" + Swipes(1) + "wait 2400\n"
-            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
-        Assert.Contains("riskGame/itemParent/p0: <size=30>1.小明</size><color=#31C3FFFF>2400</color>", o);
-        Assert.Contains("riskGame/itemParent/p2: <size=30>3.</size>  -", o);
-        Assert.Contains("riskGame/leftTxt: 次數:3次", o);
-        Assert.Contains("riskGame/leftTxt: 次數:2次", o);
+            + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n", overlay: "Veteran");   // food chain 30
+        Assert.Contains("riskGame(Clone)/itemParent/p0: <size=30>1.小明</size><color=#31C3FFFF>2400</color>", o);
+        Assert.Contains("riskGame(Clone)/itemParent/p2: <size=30>3.</size>  -", o);
+        Assert.Contains("riskGame(Clone)/leftTxt: 次數:3次", o);
+        Assert.Contains("riskGame(Clone)/leftTxt: 次數:2次", o);
         var end = System.Text.RegularExpressions.Regex.Match(o, @"遊戲結束，你的得分是(\d+)");
         Assert.True(end.Success && int.Parse(end.Groups[1].Value) > 0, o);
         Assert.Contains("index.php/XiaoYouXi/postYXScore", o);
         Assert.DoesNotContain("updateLoadScore", o);
         Assert.Contains("MainCameraUM/messageRect/txt: 挑戰成績已提交", o);
-        Assert.Contains("riskGame/itemParent/p0: <size=30>1.魔谷勇者</size><color=#31C3FFFF>1500</color>", o);
+        Assert.Contains("riskGame(Clone)/itemParent/p0: <size=30>1.魔谷勇者</size><color=#31C3FFFF>1500</color>", o);
         Assert.Contains("wpGmItem(Clone)/name: 鐵劍", o);
         Assert.DoesNotContain("clearScene(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
         Assert.DoesNotContain("Exception", o);
@@ -79,13 +79,14 @@ public class GameTests
     [Fact]
     public void DailyChallengeWithNoCountLeftStartsNoGame()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + RiskPanel() + "call Window/dialog/riskGame RiskGame.risk\nwait 10\nquit\n", overlay: "RiskNoCount");
+        string o = PlayerRun.Run(PlayerRun.Login + RiskPanel + "call " + Risk + " RiskGame.risk\nwait 10\nquit\n", overlay: "RiskNoCount");
         Assert.Contains("MainCameraUM/messageRect/txt: 今日挑戰次數已用完", o);
         Assert.DoesNotContain("clearScene(Clone)", o);
         Assert.DoesNotContain("次數:2次", o);
     }
 
-    const string OpenQuiz = "add Window/ScenceWinowMain/richang RiChang\ncall Window/ScenceWinowMain/richang RiChang.openDaTi Window/dialog/dati\nwait 30\n";
+    const string OpenHub = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/riChang\nwait 5\n";
+    const string OpenQuiz = OpenHub + "call Window/dialog/riChang RiChang.openDaTi Window/dialog/dati\nwait 30\n";
 
     [Fact]
     public void DailyQuizAnswersTwoQuestionsAndAddsTheRewards()
@@ -116,7 +117,7 @@ public class GameTests
         Assert.DoesNotContain("MainCameraUM/jinBi: 5200", o);
     }
 
-    const string OpenKaoGu = "add Window/ScenceWinowMain/richang RiChang\ncall Window/ScenceWinowMain/richang RiChang.openDaoMu Window/dialog/kaoGu\nwait 60\n";
+    const string OpenKaoGu = OpenHub + "call Window/dialog/riChang RiChang.openDaoMu Window/dialog/kaoGu\nwait 60\n";
 
     [Fact]
     public void ArchaeologyShowsTheMapsDigsTwoTombsAndReloads()
@@ -142,35 +143,31 @@ public class GameTests
         Assert.DoesNotContain("getDaoMuData", o);
     }
 
-    /// <summary>The research window as the prefab holds it (six cells under xibaoParent), opened.</summary>
-    static string OpenResearch()
-    {
-        var sb = new StringBuilder();
-        for (int i = 1; i <= 6; i++) sb.Append("add Window/dialog/xiBaoResearch/xibaoParent/" + i + " Image\n");
-        return sb + "add Window/dialog/xiBaoResearch ResearchXiBao\nwait 60\n";
-    }
+    /// <summary>The research window, opened by the activity panel's unfinished research task (its third row).</summary>
+    const string OpenResearch = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/huoyue\nwait 10\nclick Window/dialog/huoyue/itemParent/item(Clone)[2]/bt\nwait 60\n";
+    const string R = "Window/dialog/xiBaoResearch(Clone)";
 
     [Fact]
     public void CellResearchPicksACellFollowsTheShuffledBeakerAndGetsTheItem()
     {
         // the beaker the cell goes into is drawn at random (the stand-in's fixed seed makes it beaker 0): pick 1, 2, then 0
-        string o = PlayerRun.Run(PlayerRun.Login + OpenResearch() + "click Window/dialog/xiBaoResearch/xibaoParent/3\nwait 200\n"
-            + "click Window/dialog/xiBaoResearch/beakers1\nwait 150\nclick Window/dialog/xiBaoResearch/beakers2\nwait 150\n"
-            + "click Window/dialog/xiBaoResearch/beakers0\nwait 150\nquit\n");
-        Assert.Contains("xiBaoResearch/beakerTip: 請選擇今天要進行研究的細胞", o);
-        Assert.Contains("xiBaoResearch/beakerTip: 請點擊裝有細胞的試驗瓶進行研究", o);
-        Assert.Contains("xiBaoResearch/beakerTip: 選擇錯誤，請重新選取試驗瓶", o);
+        string o = PlayerRun.Run(PlayerRun.Login + OpenResearch + "click " + R + "/bg/xibaoPanel/3\nwait 200\n"
+            + "click " + R + "/beakers1\nwait 150\nclick " + R + "/beakers2\nwait 150\n"
+            + "click " + R + "/beakers0\nwait 150\nquit\n");
+        Assert.Contains("xiBaoResearch(Clone)/beakerTip: 請選擇今天要進行研究的細胞", o);
+        Assert.Contains("xiBaoResearch(Clone)/beakerTip: 請點擊裝有細胞的試驗瓶進行研究", o);
+        Assert.Contains("xiBaoResearch(Clone)/beakerTip: 選擇錯誤，請重新選取試驗瓶", o);
         Assert.Contains("MainCameraUM/messageRect/txt: 研究成功", o);
-        Assert.Contains("xiBaoResearch/beakerTip: 恭喜你研究出了【進化精華】×2", o);
+        Assert.Contains("xiBaoResearch(Clone)/beakerTip: 恭喜你研究出了【進化精華】×2", o);
         Assert.DoesNotContain("Exception", o);
     }
 
     [Fact]
     public void CellResearchOnceADay()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenResearch() + "click Window/dialog/xiBaoResearch/xibaoParent/3\nwait 200\nquit\n", overlay: "ResearchDone");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenResearch + "click " + R + "/bg/xibaoPanel/3\nwait 200\nquit\n", overlay: "ResearchDone");
         Assert.Contains("MainCameraUM/messageRect/txt: 今日已研究", o);
-        Assert.Contains("xiBaoResearch/beakerTip: 你今天已經研究過了，明天再來吧", o);
+        Assert.Contains("xiBaoResearch(Clone)/beakerTip: 你今天已經研究過了，明天再來吧", o);
         Assert.DoesNotContain("請點擊裝有細胞的試驗瓶進行研究", o);
     }
 
@@ -181,7 +178,7 @@ public class GameTests
         const string play = "key UpArrow 1\nkey LeftArrow 1\nwait 29\nkey UpArrow 1\nwait 17\nkey RightArrow 1\nwait 65\nkey DownArrow 1\nwait 11\n"
             + "key LeftArrow 1\nwait 47\nkey DownArrow 1\nwait 47\nkey RightArrow 1\nwait 77\nkey UpArrow 1\nwait 11\nkey LeftArrow 1\nwait 5\n"
             + "key DownArrow 1\nwait 5\nkey RightArrow 1\nwait 5\nkey UpArrow 1\nwait 14\n";
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openTanChiShe\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openTanChiShe\nwait 10\n"
             + "click Window/dialog/SnakeGame(Clone)/startPanel/BeginButton\n" + play
             + "click Window/dialog/SnakeGame(Clone)/startPanel/BeginButton\nwait 30\nshow Window/dialog\nquit\n");
         Assert.Contains("SnakeGame(Clone)/scoreText: 當前得分:150", o);
@@ -196,7 +193,7 @@ public class GameTests
     [Fact]
     public void TestLauncherOpensTheFlyEatAndTankGamesUnderItsWindow()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "add Window/testGames TestOpenSmallGame\n"
+        string o = PlayerRun.Run(PlayerRun.Login
             + "call Window/testGames TestOpenSmallGame.ShowFlyGame\nwait 10\ncall Window/testGames TestOpenSmallGame.ShowGame\nwait 10\n"
             + "call Window/testGames TestOpenSmallGame.ShowTankeGame\nwait 10\nshow Window/testGames\nquit\n");
         string shown = o.Substring(o.LastIndexOf("> show Window/testGames"));
@@ -210,7 +207,7 @@ public class GameTests
     [Fact]
     public void RefusedScoreUploadGivesNoRewardAndKeepsTheGameOpen()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openSanXiao\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openSanXiao\nwait 10\n"
             + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 3000\n"
             + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n", overlay: "UploadRefused");
         Assert.Contains("clearScene(Clone)/startUI/TipsText: 遊戲結束，你的得分是0", o);
@@ -224,7 +221,7 @@ public class GameTests
     public void FlyGameShootsOneEnemyIsHitByTheNextAndUploadsItsScore()
     {
         // the first enemy comes level with the player after 7 s: attack (K) just before it arrives, then fly on until hit
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openFlyGame\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openFlyGame\nwait 10\n"
             + "click Window/dialog/FlyGame(Clone)/startPanel/BeginButton\nwait 211\nkey K 1\nwait 900\n"
             + "click Window/dialog/FlyGame(Clone)/startPanel/BeginButton\nwait 30\nshow Window/dialog\nquit\n");
         Assert.Contains("FlyGame(Clone)/scoreText: 20", o);
@@ -240,7 +237,7 @@ public class GameTests
     public void BombGameBlowsUpAStoneThenDiesToTheMonstersAndUploadsItsScore()
     {
         // from the top-left corner: two cells down, one right, drop a bomb by the stone at row 3 col 3 (the fixed seed's map), step back out of its cross
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openBom\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openBom\nwait 10\n"
             + "click Window/dialog/BombGame(Clone)/startAndExitBtn\nwait 5\nkey S 13\nwait 2\nkey D 7\nwait 2\n"
             + "call Window/dialog/BombGame(Clone) BombGameCtrl.dropBomb\nkey A 7\nwait 2\nkey W 7\nwait 3000\n"
             + "click Window/dialog/BombGame(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
@@ -259,7 +256,7 @@ public class GameTests
     {
         var waits = new StringBuilder();
         for (int i = 0; i < 15; i++) waits.Append("wait 100\n");
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openYingXiongWuDi\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openYingXiongWuDi\nwait 10\n"
             // the arrow keys steer (the desktop branch): up, then right along a row into an item that arms the player
             + "click Window/dialog/MonsterFight(Clone)/startAndExitBtn\nwait 60\nkey UpArrow 1\nwait 40\nkey RightArrow 1\n" + waits
             + "click Window/dialog/MonsterFight(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
@@ -279,7 +276,7 @@ public class GameTests
     public void EatGameEatsASmallerCreatureIsEatenByABiggerOneAndUploadsTheTotal()
     {
         // the arrow keys steer (the desktop branch): left into the small creature coming from the left, then back right into the crowd
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openShiZheShengCun\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openShiZheShengCun\nwait 10\n"
             + "click Window/dialog/EatEnemy(Clone)/StartPanel/BeginBt\nwait 140\nkey LeftArrow 1\nwait 100\nkey RightArrow 1\nwait 200\nwait 200\n"
             + "click Window/dialog/EatEnemy(Clone)/StartPanel/BeginBt\nwait 30\nshow Window/dialog\nquit\n");
         Assert.Contains("EatEnemy(Clone)/bornLeft/enemy(Clone): Lv:1", o);
@@ -297,7 +294,7 @@ public class GameTests
     [Fact]
     public void TankGamePlayerShootsMonstersDownUntilTheBaseFallsAndUploadsItsScore()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + "call Window/ScenceWinowMain/xyx OtherGameManager.openShouHuGame\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openShouHuGame\nwait 10\n"
             + "click Window/dialog/TankGame(Clone)\nwait 600\n"
             // the shoot button held a charge (its pointer down/up the scene wires to shootPointDown/Up), twelve times, then the base falls
             + string.Concat(System.Linq.Enumerable.Repeat("call Window/dialog/TankGame(Clone) TankGameCtrl.shootPointDown\nwait 70\ncall Window/dialog/TankGame(Clone) TankGameCtrl.shootPointUp\nwait 60\n", 12))

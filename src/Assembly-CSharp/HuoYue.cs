@@ -53,7 +53,7 @@ public class HuoYue : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        riChangPanel = GameObject.Find("Window/dialog/riChang");
+        riChangPanel = GameObject.Find("Window/dialog").transform.Find("riChang").gameObject;
         rewardTipsPanel = transform.Find("bg/rewardTipsPanel").gameObject;
         window = GameObject.Find("Window").transform;
         boxParent = transform.Find("bg/heshuo");

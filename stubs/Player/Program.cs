@@ -60,6 +60,7 @@ public static class Program
             // C, D: monster and item panels
 
             // E, G, H: adventure, mini-games and activities
+            new[] { "Window/testGames", "TestOpenSmallGame" },   // the editor's mini-game test launcher
 
             // I, J: arena, co-op and tribe panels
         } },
@@ -74,7 +75,7 @@ public static class Program
     {
         { "dialog/login", new[] { "LoginInit", "Login" } },
         { "dialog/mainTask", new[] { "MainTask" } },
-        { "dialog/HuoDongPanel", new[] { "HuoDongCtrl" } },
+        { "dialog/HuoDongPanel", new[] { "HuoDongCtrl", "rightLunchUI>rightMask", "rightChargeUI>rightMask", "xianShiChonZhiUI>rightMask", "rightExchangeUI>rightMask", "rightWishUI>rightMask", "aggUI>rightMask", "huiShouUI>rightMask", "danBiUI>rightMask", "LJXHUI>rightMask", "SWLUI>rightMask", "MXUI>rightMask", "XSBZUI>rightMask", "duiHuanPanel>rightMask", "hd_DuiHuanItem/DemandObject#4" } },   // the pages sit under rightMask; an exchange row's four material slots
         { "dialog/pumpingCard", new[] { "PumpingCard", "SzbEffect=Szhuangbei" } },
         { "dialog/SignSystem", new[] { "SignSystem" } },
         { "dialog/KaiFuSignSystem", new[] { "KaiFuSignSys" } },
@@ -163,6 +164,9 @@ public static class Program
         // C, D: monster and item panels
 
         // E, G, H: adventure, mini-games and activities
+        { "dialog/riskGame", new[] { "itemParent/p0:Text", "itemParent/p1:Text", "itemParent/p2:Text", "itemParent/p3:Text", "itemParent/p4:Text", "itemParent/p5:Text",
+            "itemParent/p6:Text", "itemParent/p7:Text", "itemParent/p8:Text", "itemParent/p9:Text", "managerBtn:OtherGameManager", "managerBtn/OtherGameManager.g_type=2", "RiskGame" } },
+        { "dialog/xiBaoResearch", new[] { "bg/xibaoPanel/1:Image", "bg/xibaoPanel/2:Image", "bg/xibaoPanel/3:Image", "bg/xibaoPanel/4:Image", "bg/xibaoPanel/5:Image", "bg/xibaoPanel/6:Image", "ResearchXiBao" } },
 
         // I, J: arena, co-op and tribe panels
     };
@@ -195,6 +199,8 @@ public static class Program
         { "OldLegion.monMap", "roomGm/monMap" },
         { "BuLuo.inbuluo", "bg/inbuluo" },
         { "BuLuo.notBuluo", "bg/notBuluo" },
+        { "ResearchXiBao.xibaoParent", "bg/xibaoPanel" },   // the six cells (NewPlayerGuide reads bg/xibaoPanel/1)
+        { "HuoYue.rewardNum", "bg/rewardBadge/rewardNum" },   // the pending rewards' count sits in its own badge
     };
 
     /// <summary>Inspector fields of a project type that hold an item template (a prefab: open), by "Type.field".</summary>
