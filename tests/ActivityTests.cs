@@ -95,25 +95,36 @@ public class ActivityTests
     }
 
     [Fact]
+    public void AnUnfinishedActivityTaskGoesToItsPanelWithNoRewardPending()
+    {
+        // no red point (overlay): the activity panel stays open; the dig task's "go" reaches the closed daily hub
+        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/huoyue\nwait 10\n"
+            + "click Window/dialog/huoyue/itemParent/item(Clone)[1]/bt\nwait 5\nquit\n", overlay: "NoRedPoints");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("[screen] Window/dialog/huoyue/titleTxt: 40", o);
+        Assert.Contains("messageRect/txt: 開啟考古，需要冒險等級達到9級哦！", o);
+    }
+
+    [Fact]
     public void WelfarePanelFreeLunchAndExchange()
     {
         const string P = "Window/dialog/HuoDongPanel(Clone)";
         string o = PlayerRun.Run(PlayerRun.Login + "call Window/ScenceWinowMain/fuLi ShowFuli.showFuliPanel 0\nwait 10\n"
-            + "click " + P + "/rightLunchUI/GetLunch\nwait 5\nclick " + P + "/leftParent/hd_leftButton(Clone)[1]\nwait 10\n"
-            + "click " + P + "/rightExchangeUI/Item1/Button\nwait 10\nquit\n");
+            + "click " + P + "/rightMask/rightLunchUI/GetLunch\nwait 5\nclick " + P + "/leftParent/hd_leftButton(Clone)[1]\nwait 10\n"
+            + "click " + P + "/rightMask/rightExchangeUI/Item1/Button\nwait 10\nquit\n");
         Assert.DoesNotContain("Exception", o);
         // three open activities of four; the first (free lunch) opens at once
         Assert.Contains(P + "/leftParent/hd_leftButton(Clone)/Text: 生物回收", o);
         Assert.DoesNotContain("hd_leftButton(Clone)/Text: 累計充值", o);
-        Assert.Contains(P + "/rightLunchUI/GetLunch: 領取食物", o);
-        Assert.Contains(P + "/rightLunchUI/GetLunch: 已經領取", o);
+        Assert.Contains(P + "/rightMask/rightLunchUI/GetLunch: 領取食物", o);
+        Assert.Contains(P + "/rightMask/rightLunchUI/GetLunch: 已經領取", o);
         Assert.Contains("[screen] MainCameraUM/tiliTxt: 110/70", o);
         Assert.Contains("dialogisOK/titleTxt: 享用了免費大餐，體力+30", o);
         // the exchange page: header from the player's purse, one item sold out, one bought
-        Assert.Contains(P + "/rightExchangeUI/Diamond/Button/Text: 120", o);
-        Assert.Contains(P + "/rightExchangeUI/Item1/title: 生命藥水禮包", o);
-        Assert.Contains(P + "/rightExchangeUI/Item2/diamondNum: 已經售完", o);
-        Assert.Contains("[screen] " + P + "/rightExchangeUI/Item1/diamondNum: 已經售完", o);
+        Assert.Contains(P + "/rightMask/rightExchangeUI/Diamond/Button/Text: 120", o);
+        Assert.Contains(P + "/rightMask/rightExchangeUI/Item1/title: 生命藥水禮包", o);
+        Assert.Contains(P + "/rightMask/rightExchangeUI/Item2/diamondNum: 已經售完", o);
+        Assert.Contains("[screen] " + P + "/rightMask/rightExchangeUI/Item1/diamondNum: 已經售完", o);
         Assert.Contains("[screen] MainCameraUM/zuanShi: 70", o);
     }
 
@@ -147,14 +158,14 @@ public class ActivityTests
             + "call Window/dialog/selectMo(Clone) CoMonSelectUI.okClick\nwait 10\nquit\n");
         Assert.DoesNotContain("Exception", o);
         // the wanted monster's skills are named from the player's skill list
-        Assert.Contains(P + "/huiShouUI/needBg/need: 需求:\\n類型：<color=yellow>石巨人</color>\\n技能：<color=yellow>【火球】【堅甲】</color>\\n是否為異形：否\\n等級大于：5", o);
-        Assert.Contains(P + "/huiShouUI/needBg/jlTxt: 獎勵:鑽石20", o);
+        Assert.Contains(P + "/rightMask/huiShouUI/needBg/need: 需求:\\n類型：<color=yellow>石巨人</color>\\n技能：<color=yellow>【火球】【堅甲】</color>\\n是否為異形：否\\n等級大于：5", o);
+        Assert.Contains(P + "/rightMask/huiShouUI/needBg/jlTxt: 獎勵:鑽石20", o);
         Assert.Contains("dialogisOK/titleTxt: 刷新需要10鑽石!", o);
-        Assert.Contains(P + "/huiShouUI/needBg/jlTxt: 獎勵:魔票50", o);
+        Assert.Contains(P + "/rightMask/huiShouUI/needBg/jlTxt: 獎勵:魔票50", o);
         Assert.Contains("[screen] MainCameraUM/zuanShi: 110", o);
         Assert.Contains("selectMo(Clone)/titleText: 選擇提交的生物", o);
         Assert.Contains("messageRect/txt: 回收成功，獲得魔票50", o);
-        Assert.Contains(P + "/huiShouUI/shengyu: 今日剩余:2", o);
+        Assert.Contains(P + "/rightMask/huiShouUI/shengyu: 今日剩余:2", o);
     }
 
     const string Fuli = "call Window/ScenceWinowMain/fuLi ShowFuli.showFuliPanel 0\nwait 10\n";
@@ -183,7 +194,7 @@ public class ActivityTests
     [Fact]
     public void WelfareCumulativeRechargeRewardIsTakenAndAHigherOneLeadsToTheUnpaidRechargePanel()
     {
-        const string C = "Window/dialog/HuoDongPanel(Clone)/rightChargeUI";
+        const string C = "Window/dialog/HuoDongPanel(Clone)/rightMask/rightChargeUI";
         const string Row = C + "/scrollRect/content/hd_rightChargeItem(Clone)";
         // all welfare pages are open (overlay list); 100 NT$ paid so far: 30 taken, 60 to take, 300 out of reach
         string o = PlayerRun.Run(PlayerRun.Login + Fuli + "click Window/dialog/HuoDongPanel(Clone)/leftParent/hd_leftButton(Clone)[3]\nwait 10\n"
@@ -202,7 +213,7 @@ public class ActivityTests
     [Fact]
     public void WelfareDailyRechargeTakesThePaidOrderAndSendsTheUnpaidOneToRecharge()
     {
-        const string Row = "Window/dialog/HuoDongPanel(Clone)/danBiUI/GameObject/content/hd_DanBiCZItem(Clone)";
+        const string Row = "Window/dialog/HuoDongPanel(Clone)/rightMask/danBiUI/GameObject/content/hd_DanBiCZItem(Clone)";
         string o = PlayerRun.Run(PlayerRun.Login + Fuli + "click Window/dialog/HuoDongPanel(Clone)/leftParent/hd_leftButton(Clone)[5]\nwait 10\n"
             + "click " + Row + "[0]/Button\nwait 10\nshow " + Row + "[0]\nclick " + Row + "[1]/Button\nwait 10\nquit\n", overlay: "WelfarePages");
         Assert.DoesNotContain("Exception", o);
@@ -219,7 +230,7 @@ public class ActivityTests
     [Fact]
     public void WelfareLimitedRechargeRewardWithinReachIsTaken()
     {
-        const string X = "Window/dialog/HuoDongPanel(Clone)/xianShiChonZhiUI";
+        const string X = "Window/dialog/HuoDongPanel(Clone)/rightMask/xianShiChonZhiUI";
         const string Row = X + "/scrollRect/content/hd_rightChargeItem(Clone)";
         string o = PlayerRun.Run(PlayerRun.Login + Fuli + "click Window/dialog/HuoDongPanel(Clone)/leftParent/hd_leftButton(Clone)[6]\nwait 10\n"
             + "click " + Row + "[0]/Button\nwait 10\nclick " + Row + "[1]/Button\nwait 10\nquit\n", overlay: "WelfarePages");
@@ -238,7 +249,7 @@ public class ActivityTests
     [Fact]
     public void WelfareExchangeShowsItsLastItemAndARefusedBuyChangesNothing()
     {
-        const string E = "Window/dialog/HuoDongPanel(Clone)/rightExchangeUI";
+        const string E = "Window/dialog/HuoDongPanel(Clone)/rightMask/rightExchangeUI";
         string o = PlayerRun.Run(PlayerRun.Login + Fuli + "click Window/dialog/HuoDongPanel(Clone)/leftParent/hd_leftButton(Clone)[1]\nwait 10\n"
             + "click " + E + "/Item3/Button\nwait 10\nquit\n", overlay: "ExchangeRefused");
         Assert.DoesNotContain("Exception", o);
@@ -247,5 +258,53 @@ public class ActivityTests
         Assert.Contains(E + "/Item3/diamondNum: 800", o);
         Assert.Contains("messageRect/txt: 金幣不足，無法兌換", o);
         Assert.DoesNotContain("[screen] " + E + "/Item3/diamondNum: 已經售完", o);
+    }
+
+    const string Pages = "Window/dialog/HuoDongPanel(Clone)/rightMask";
+    static string Page(int k) { return "click Window/dialog/HuoDongPanel(Clone)/leftParent/hd_leftButton(Clone)[" + k + "]\nwait 10\n"; }
+
+    [Fact]
+    public void WelfareSpendingFoodChainAndAdventurePagesEachGiveTheirReward()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + Fuli + Page(8) + "click " + Pages + "/LJXHUI/GameObject/content/hd_LJXHItem(Clone)[0]/Button\nwait 10\n"
+            + Page(9) + "click " + Pages + "/SWLUI/GameObject/content/hd_SWLItem(Clone)[0]/Button\nwait 10\n"
+            + Page(10) + "click " + Pages + "/MXUI/GameObject/content/hd_MXItem(Clone)[0]/Button\nwait 10\nshow " + Pages + "\nquit\n", overlay: "WelfarePages");
+        Assert.DoesNotContain("Exception", o);
+        Assert.DoesNotContain("服務器連接失敗", o);
+        // 150 diamonds spent: the 100 reward taken, the 500 one out of reach
+        Assert.Contains(Pages + "/LJXHUI/Explain/dia/Button/Text: 150", o);
+        Assert.Contains(Pages + "/LJXHUI/GameObject/content/hd_LJXHItem(Clone)/Button: 消耗不夠", o);
+        Assert.Contains("FuLi/getHdXhzsLq", o);
+        // food chain 10: rank 5 taken, rank 20 out of reach; adventure 5 taken, 20 out of reach
+        Assert.Contains(Pages + "/SWLUI/GameObject/content/hd_SWLItem(Clone)/Button: 食物鏈不足", o);
+        Assert.Contains("FuLi/getSWLLq", o);
+        Assert.Contains(Pages + "/MXUI/GameObject/content/hd_MXItem(Clone)/Button: 冒險不足", o);
+        Assert.Contains("wpGmItem(Clone)/name: 鐵劍", o);
+        string shown = o.Substring(o.LastIndexOf("> show"));
+        Assert.Contains(Pages + "/MXUI/GameObject/content/hd_MXItem(Clone)/Button [button]: 已領取", shown);
+        // one page shows at a time
+        Assert.Contains("/MXUI/", shown);
+        Assert.DoesNotContain("/LJXHUI/", shown);
+        Assert.DoesNotContain("/SWLUI/", shown);
+    }
+
+    [Fact]
+    public void WelfareEggCatchTimeAndEquipmentExchange()
+    {
+        const string Row = Pages + "/duiHuanPanel/GameObject/content/hd_DuiHuanItem(Clone)";
+        string o = PlayerRun.Run(PlayerRun.Login + Fuli + Page(7) + "call Window/dialog/HuoDongPanel(Clone) HuoDongCtrl.fuHuaEggClick\nwait 5\n"
+            + Page(11) + "wait 30\n" + Page(12) + "click " + Row + "[0]/Button\nwait 5\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 10\nquit\n", overlay: "WelfarePages");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("messageRect/txt: 孵化成功，獲得了火龍", o);
+        // the catch runs 23:00-24:00; the login's clock is 23:20
+        Assert.Contains(Pages + "/XSBZUI/Explain/TipsTime: (每天23點00分—24點00分）", o);
+        Assert.Contains(Pages + "/XSBZUI/Explain/leftTime: 本輪活動剩余時間<color=green>:</color>00<color=green>:</color>39", o);
+        // the helmet for two potions and three blue cells, which the bag holds; the shield wants three of an item held once
+        Assert.Contains(Row + "/DemandObject/2/num: <color=#08FF00FF>滿足3個</color>", o);
+        Assert.Contains(Row + "/Button: 材料不足", o);
+        Assert.Contains("dialogisOK/titleTxt: 是否兌換裝備，你將會失去所有兌換材料", o);
+        Assert.Contains("FuLi/sureBzdh", o);
+        Assert.Contains("wpGmItem(Clone)/name: 鋼盔", o);
+        Assert.Contains("[screen] " + Row + "/DemandObject/2/num: <color=#F0FF00FF>需3</color>", o);
     }
 }
