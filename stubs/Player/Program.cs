@@ -325,12 +325,12 @@ public static class Program
         foreach (string f in EmptyLists) Engine.ArraySizes[f] = 0;
         foreach (string f in OpenTemplates) Engine.OpenTemplates.Add(f);
         Engine.ArrayNames["MapControl.lands"] = new[] { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };
-        Engine.ArrayNames["MaoXianControl.lv"] = Enumerable.Range(0, 10).Select(i => "levelList" + i).ToArray();   // the adventure's level lists are one set
         Scenes["main"] = AdventurePanel().Concat(Scenes["main"]).ToArray();
         Engine.ArrayFields["PkPostion.pkMonsters"] = Enumerable.Range(1, 9).Select(i => i + "/btn").ToArray();
         Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
         Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };
         foreach (var kv in FieldPaths) Engine.FieldPaths[kv.Key] = kv.Value;
+        Engine.ArrayNames["MaoXianControl.lv"] = Enumerable.Range(0, 10).Select(i => "levelList" + i).ToArray();   // the adventure's level lists are one set
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();
