@@ -114,6 +114,7 @@ public static class Program
             new[] { "Window/ScenceWinowMain/itemScroll/createMonster", "Button", "onClick=MainCameraUM/showGmScritp:ShowGameObject.showGM:Window/dialog/createMoester" },   // the main window's lab button
 
             // E, G, H: adventure, mini-games and activities
+            new[] { "Window/testGames", "TestOpenSmallGame" },   // the editor's mini-game test launcher
 
             // I, J: arena, co-op and tribe panels
             new[] { "Window/dialog/tools/paihangGm/scondBtParent/b0", "Button" },
@@ -155,7 +156,7 @@ public static class Program
     {
         { "dialog/login", new[] { "LoginInit", "Login", "LgoinPanelAnim", "register:Register", "register inactive", "selectMonsterNew:FirstLogin", "selectMonsterNew inactive" } },   // the register panel and the role screen, closed
         { "dialog/mainTask", new[] { "MainTask" } },
-        { "dialog/HuoDongPanel", new[] { "HuoDongCtrl" } },
+        { "dialog/HuoDongPanel", new[] { "HuoDongCtrl", "rightLunchUI>rightMask", "rightChargeUI>rightMask", "xianShiChonZhiUI>rightMask", "rightExchangeUI>rightMask", "rightWishUI>rightMask", "aggUI>rightMask", "huiShouUI>rightMask", "danBiUI>rightMask", "LJXHUI>rightMask", "SWLUI>rightMask", "MXUI>rightMask", "XSBZUI>rightMask", "duiHuanPanel>rightMask", "hd_DuiHuanItem/DemandObject#4" } },   // the pages sit under rightMask; an exchange row's four material slots
         { "dialog/pumpingCard", new[] { "PumpingCard", "SzbEffect=Szhuangbei" } },
         { "dialog/SignSystem", new[] { "SignSystem" } },
         { "dialog/KaiFuSignSystem", new[] { "KaiFuSignSys" } },
@@ -242,6 +243,9 @@ public static class Program
         { "dialog/EnhancedAnim", new[] { "evolution", "BlackView:Image", "stone:Image", "monImage:Image", "burstEffect inactive", "MonEffect inactive", "Close:Button", "Skill:Image", "Text:Text" } },
 
         // E, G, H: adventure, mini-games and activities
+        { "dialog/riskGame", new[] { "itemParent/p0:Text", "itemParent/p1:Text", "itemParent/p2:Text", "itemParent/p3:Text", "itemParent/p4:Text", "itemParent/p5:Text",
+            "itemParent/p6:Text", "itemParent/p7:Text", "itemParent/p8:Text", "itemParent/p9:Text", "managerBtn:OtherGameManager", "managerBtn/OtherGameManager.g_type=2", "RiskGame" } },
+        { "dialog/xiBaoResearch", new[] { "bg/xibaoPanel/1:Image", "bg/xibaoPanel/2:Image", "bg/xibaoPanel/3:Image", "bg/xibaoPanel/4:Image", "bg/xibaoPanel/5:Image", "bg/xibaoPanel/6:Image", "ResearchXiBao" } },
 
         // I, J: arena, co-op and tribe panels
         { "dialog/defendUI", new[] { "JjDefend" } },
@@ -295,6 +299,8 @@ public static class Program
         { "InBuLuo.renMingP1", "renMing/renMingP1" },   // the appointment box
         { "InBuLuo.renMingP2", "renMing/renMingP2" },
         { "FightOfFaction.seleltRoomParent", "selectRoomGm/seleltRoomParent" },   // the room list inside the room chooser
+        { "ResearchXiBao.xibaoParent", "bg/xibaoPanel" },   // the six cells (NewPlayerGuide reads bg/xibaoPanel/1)
+        { "HuoYue.rewardNum", "bg/rewardBadge/rewardNum" },   // the pending rewards' count sits in its own badge
     };
 
     /// <summary>Inspector fields of a project type that hold an item template (a prefab: open), by "Type.field".</summary>
@@ -306,12 +312,17 @@ public static class Program
         "MoveControl.lefts", "MoveControl.rights", "MoveControl.moveImgs", "MoveControl.leftXueTiaos", "MoveControl.leftMoTiaos", "MoveControl.rightXueTiaos", "MoveControl.rightMoTiaos",
     };
 
-    /// <summary>The adventure panel (closed), before the header that refers to it: the level buttons of its first map,
-    /// three stars each, its difficulty bar, the four reward icons of a star reward row, then its scripts (LevelControl, which refers to the main window, comes after that).</summary>
+    /// <summary>The adventure panel (closed), before the header that refers to it: each map's level list (Adventure.levelList, MaoXianControl.lv),
+    /// its level buttons with three stars each and its closed mini-game button (the launcher), its difficulty bar, the four reward icons of a star
+    /// reward row, then its scripts (LevelControl, which refers to the main window, comes after that).</summary>
     static IEnumerable<string[]> AdventurePanel()
     {
-        for (int lv = 1; lv <= 10; lv++)
-            for (int s = 0; s < 3; s++) yield return new[] { "Window/Adventure/lv0/" + lv + "/Grade/star" + s, "Image" };
+        for (int m = 0; m < 10; m++)
+        {
+            for (int lv = 1; lv <= 10; lv++)
+                for (int s = 0; s < 3; s++) yield return new[] { "Window/Adventure/levelList" + m + "/" + lv + "/Grade/star" + s, "Image" };
+            yield return new[] { "Window/Adventure/levelList" + m + "/gm!", "Button", "OtherGameManager" };
+        }
         yield return new[] { "Window/Adventure/levelDifficulty" };
         for (int i = 0; i < 4; i++) yield return new[] { "Window/Adventure/getRewardItem/RewardImagePanel/" + i, "Image" };
         yield return new[] { "Window/Adventure!", "Adventure", "maps=Window/maps", "MaoXianControl" };
@@ -427,6 +438,7 @@ public static class Program
         Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
         Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };
         foreach (var kv in FieldPaths) Engine.FieldPaths[kv.Key] = kv.Value;
+        Engine.ArrayNames["MaoXianControl.lv"] = Enumerable.Range(0, 10).Select(i => "levelList" + i).ToArray();   // the adventure's level lists are one set
         Engine.SceneLoader = BuildScene;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
         Engine.Step();
@@ -693,8 +705,10 @@ public static class Program
         foreach (GameObject r in Engine.Roots)
             foreach (Transform t in Active(r.transform))
             {
-                string s = Describe(t);
-                if (s != null) d[PathOf(t)] = s;
+                string s = Describe(t), k = PathOf(t);
+                // same-named art side by side (the digits of a number) shows in order
+                if (s != null && s.StartsWith("[image] ") && d.TryGetValue(k, out string prev) && prev.StartsWith("[image] ")) s = prev + " " + s.Substring(8);
+                if (s != null) d[k] = s;
             }
         return d;
     }
@@ -705,6 +719,11 @@ public static class Program
         InputField f = t.GetComponents<InputField>().FirstOrDefault();
         if (f != null) return "[input] " + f.text;
         if (x != null && !string.IsNullOrEmpty(x.text)) return x.text.Replace("\n", "\\n");
+        // a bar the code set (HP, MP ...) as value/max; art the code set by its sprite's name (blank default art shows nothing)
+        Slider sl = t.GetComponents<Slider>().FirstOrDefault();
+        if (sl != null && (sl.value != 0 || sl.maxValue != 1)) return "[slider] " + sl.value.ToString(CultureInfo.InvariantCulture) + "/" + sl.maxValue.ToString(CultureInfo.InvariantCulture);
+        string art = t.GetComponents<Image>().FirstOrDefault(i => i.enabled)?.overrideSprite?.name;
+        if (!string.IsNullOrEmpty(art)) return "[image] " + art;
         return null;
     }
 
