@@ -570,32 +570,7 @@ public static class Program
                     break;
                 }
             case "call": Call(w[1], w.Length > 2 ? w[2] : ""); Frames(1); break;
-            case "add":
-                {
-                    GameObject g = Find(w[1], false) ?? MakePath(w[1]);
-                    string[] a = w[2].Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    Component c = g.AddComponent(Type(a[0]));
-                    foreach (string f in a.Skip(1))   // "field=PATH": an inspector reference the scene would set
-                    {
-                        FieldInfo fi = c.GetType().GetField(f.Substring(0, f.IndexOf('=')), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-                        fi.SetValue(c, Parse(f.Substring(f.IndexOf('=') + 1), fi.FieldType));
-                    }
-                    Frames(1);
-                    break;
-                }
-            case "set":
-                {
-                    // set PATH TYPE.FIELD VALUE: an inspector value the scene holds (int, string, bool, enum)
-                    string[] a = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
-                    int dot = a[2].LastIndexOf('.');
-                    Type type = Type(a[2].Substring(0, dot));
-                    Component c = (Find(a[1], false) ?? MakePath(a[1])).GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " at " + a[1]);
-                    FieldInfo f = type.GetField(a[2].Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) ?? throw new ArgumentException("no field " + a[2]);
-                    f.SetValue(c, Parse(a[3], f.FieldType));
-                    break;
-                }
             case "show": Show(w.Length > 1 ? Need(w[1]).transform : null); break;
-            case "scene": SceneManager.LoadScene(w[1]); Frames(1); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command " + cmd); break;
         }
