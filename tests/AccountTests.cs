@@ -93,15 +93,18 @@ public class AccountTests
     [Fact]
     public void FirstGuideAtAdventureLevelOneLeadsToTheLab()
     {
-        // a new player at adventure level 1: the guide presses the explore button and lifts chapter 1's begin; back from the maze, the close, then the lab
+        // a new player at adventure level 1: the guide presses the explore button and lifts chapter 1's begin, then a monster and the picker's ok; back from the maze, the close, then the lab
         string o = PlayerRun.Run(PlayerRun.Login + "show MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/begin\nwait 10\n"
-            + "click Window/ExploreChooseUI(Clone)/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall Window/ExploreChooseUI(Clone)/selectMo(Clone) CoMonSelectUI.okClick\nwait 40\n"
+            + "show MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/head\nwait 10\nshow MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/ok\nwait 40\n"
             + "call ExploreScence(Clone) Explore.ExitGameBt\ncall ExploreScence(Clone)/UILayer/dialogOkLayer(Clone) EXDialogLayer.sure\nwait 60\nshow MainCameraUM/newPlayerView\n"
             + "click MainCameraUM/newPlayerView/close\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\n"
             + "click MainCameraUM/newPlayerView/createMonster(Clone)\nwait 10\nshow MainCameraUM/newPlayerView\nquit\n", overlay: "NewPlayer");
         Assert.Contains("[screen] Window/ExploreChooseUI(Clone)/chapter/bg2/content/ExploreOption/ChapterName: 1.迷霧森林", o);
         Assert.Contains("MainCameraUM/newPlayerView/begin [button]", o);
         Assert.Contains("index.php/Explore/getMapBoxInfo", o);
+        Assert.Contains("MainCameraUM/newPlayerView/head [button]", o);   // the guide lifts the first monster's head, then the picker's ok
+        Assert.Contains("MainCameraUM/newPlayerView/ok [button]", o);
+        Assert.DoesNotContain("Exception", o);
         Assert.Contains("MainCameraUM/newPlayerView/close [button]", o);
         Assert.Contains("Model/content: 初次見面，請多指教！我叫洛怡。以后就由我帶你來了解這個世界噢！", o);
         Assert.Contains("MainCameraUM/newPlayerView/yanjiu [button]", o.Substring(o.LastIndexOf("> show")));

@@ -154,8 +154,8 @@ public class ActivityTests
         const string P = "Window/dialog/HuoDongPanel(Clone)";
         string o = PlayerRun.Run(PlayerRun.Login + "call Window/ScenceWinowMain/fuLi ShowFuli.showFuliPanel 0\nwait 10\n"
             + "click " + P + "/leftParent/hd_leftButton(Clone)[2]\nwait 10\ncall " + P + " HuoDongCtrl.reXiTongHuiShou\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 10\n"
-            + "call " + P + " HuoDongCtrl.lqHuiShou\nwait 5\nclick Window/dialog/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\n"
-            + "call Window/dialog/selectMo(Clone) CoMonSelectUI.okClick\nwait 10\nquit\n");
+            + "call " + P + " HuoDongCtrl.lqHuiShou\nwait 5\nclick Window/dialog/selectMo(Clone)/selectMo/mask/content/item(Clone)[0]/head\n"
+            + "click Window/dialog/selectMo(Clone)/selectMo/ok\nwait 10\nquit\n");
         Assert.DoesNotContain("Exception", o);
         // the wanted monster's skills are named from the player's skill list
         Assert.Contains(P + "/rightMask/huiShouUI/needBg/need: 需求:\\n類型：<color=yellow>石巨人</color>\\n技能：<color=yellow>【火球】【堅甲】</color>\\n是否為異形：否\\n等級大于：5", o);

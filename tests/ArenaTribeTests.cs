@@ -38,7 +38,7 @@ public class ArenaTribeTests
             "click Window/dialog/jiFenShop(Clone)/shopItemParent/shopItem(Clone)\nwait 5\nclick Window/dialog/jiFenShop(Clone)/exchangeBt\nwait 5\n" +
             "call Window/dialog/jingjichang JinJiChang.showDefendUI Window/dialog\nwait 5\n" +
             "call " + Defend + " JjDefend.battle 2\ncall " + Defend + " JjDefend.showChoose\nwait 5\n" +
-            "click " + Defend + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall " + Defend + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\nquit\n", overlay: "IJ");
+            "click " + Defend + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\nclick " + Defend + "/selectMo(Clone)/selectMo/ok\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("tiaoZhanParent_4/nameTxt: 小明", o);
         Assert.Contains("Window/PkEvent/nameTxts1/left: 小明", o);
@@ -60,7 +60,7 @@ public class ArenaTribeTests
         Assert.DoesNotContain("getJinJiChangInfo", low);
         string o = PlayerRun.Run(PlayerRun.Login + OpenArena + "call Window/dialog/jingjichang JinJiChang.showDefendUI Window/dialog\nwait 5\n" +
             "call " + Defend + " JjDefend.battle 3\ncall " + Defend + " JjDefend.downBattleEnter\nwait 2\n" +
-            "call " + Defend + " JjDefend.showChoose\nwait 2\ncall " + Defend + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
+            "call " + Defend + " JjDefend.showChoose\nwait 2\nclick " + Defend + "/selectMo(Clone)/selectMo/ok\nwait 2\nquit\n", overlay: "IJ");
         Assert.Contains("該位置沒有生物!", o);
         Assert.Contains("您還未選擇出戰生物！", o);
         Assert.DoesNotContain("PkInfo/downBattle", o);
@@ -74,7 +74,7 @@ public class ArenaTribeTests
     public void I6_TowerChampionQuickFightAndPrize()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenTower + "call " + Tower + " QianChengTa.modelClick\nwait 3\n" +
-            "click " + Tower + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "click " + Tower + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\nclick " + Tower + "/selectMo(Clone)/selectMo/ok\nwait 5\n" +
             "call " + Tower + " QianChengTa.pkGo True\nwait 5\ncall " + Tower + " QianChengTa.getJiangLi\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("qianCengTa/infoTxt: 當前關卡:7\\n當前獎金:1400\\n最高記錄:12", o);
@@ -91,7 +91,7 @@ public class ArenaTribeTests
         Assert.Contains("開啟千層塔，需要食物鏈達到26段哦！", low);
         Assert.DoesNotContain("getQianChengInfo", low);
         string o = PlayerRun.Run(PlayerRun.Login + OpenTower + "call " + Tower + " QianChengTa.modelClick\nwait 2\n" +
-            "call " + Tower + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
+            "click " + Tower + "/selectMo(Clone)/selectMo/ok\nwait 2\nquit\n", overlay: "IJ");
         Assert.Contains("您還未選擇出戰生物！", o);
         Assert.DoesNotContain("QianCengTa/topMonsterForQianCeng", o);
     }
@@ -175,7 +175,7 @@ public class ArenaTribeTests
     public void I2_RankedTierLineUpMatchAndTierReward()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenRank + "call " + Rank + " PaiWei.modelClick 2\nwait 3\n" +
-            "click " + Rank + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall " + Rank + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "click " + Rank + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\nclick " + Rank + "/selectMo(Clone)/selectMo/ok\nwait 5\n" +
             "call " + Rank + " PaiWei.piPei\nwait 60\ncall " + Rank + " PaiWei.lingQuJLClick\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("paiwei/duanWeiTxt: 當前段位:白銀3", o);
@@ -190,7 +190,7 @@ public class ArenaTribeTests
     public void I2_RankedLineUpNeedsAMonster()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenRank + "call " + Rank + " PaiWei.modelClick 1\nwait 3\n" +
-            "call " + Rank + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
+            "click " + Rank + "/selectMo(Clone)/selectMo/ok\nwait 2\nquit\n", overlay: "IJ");
         Assert.Contains("您還未選擇出戰生物！", o);
         Assert.DoesNotContain("JhActivitys/upPaiweMons", o);
     }
@@ -202,7 +202,7 @@ public class ArenaTribeTests
     public void I3_DuelInfoChampionAndFight()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenDuel + "call " + Duel + " DanTiao.modelClick\nwait 3\n" +
-            "click " + Duel + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall " + Duel + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "click " + Duel + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\nclick " + Duel + "/selectMo(Clone)/selectMo/ok\nwait 5\n" +
             "call " + Duel + " DanTiao.Fight\nwait 30\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("DanTiao(Clone)/shengyuTxt: 今日剩余:4(勝點:2)", o);
@@ -253,8 +253,8 @@ public class ArenaTribeTests
         string o = PlayerRun.Run(PlayerRun.Login + Open("kuafu") +
             "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 10\nquit\n", overlay: "IJ") + PlayerRun.Run(PlayerRun.Login +
             Open("kof") +
-            "call " + Kof + " KofFifger.modelClick 2\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n" +
-            "call " + Kof + "/selectMo(Clone) CoMonSelectUI.okClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
+            "call " + Kof + " KofFifger.modelClick 2\nwait 2\nclick " + Kof + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\n" +
+            "click " + Kof + "/selectMo(Clone)/selectMo/ok\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
             "call " + Kof + " KofFifger.ClickMatch\nwait 200\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("kuafu(Clone)/itemParent/t2/name: <color=#48FF00FF>二區</color>\\n阿強", o);
@@ -273,8 +273,8 @@ public class ArenaTribeTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + Open("kuafu") + "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 2\n" +
             Open("kof") +
-            "call " + Kof + " KofFifger.modelClick 1\nwait 2\nclick " + Kof + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n" +
-            "call " + Kof + "/selectMo(Clone) CoMonSelectUI.okClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\nquit\n");
+            "call " + Kof + " KofFifger.modelClick 1\nwait 2\nclick " + Kof + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\n" +
+            "click " + Kof + "/selectMo(Clone)/selectMo/ok\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\nquit\n");
         Assert.Contains("食物鏈45才可以參加榮耀的跨服戰！", o);
         Assert.DoesNotContain("WorldSynPk/startWorldPk", o);
         Assert.Contains("上陣完畢后不能更換生物，每日零點重置陣容", o);
@@ -390,7 +390,7 @@ public class ArenaTribeTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenTemple + "show " + Temple + "/seleltRoomParent\n" +
             "click " + Temple + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + Temple + " TongLing.battle 2\ncall " + Temple + " TongLing.showChoose\nwait 2\n" +
-            "click " + Temple + "/selectMo(Clone)/seleParent/selectMoItem(Clone)/modelButtn\ncall " + Temple + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "click " + Temple + "/selectMo(Clone)/selectMo/mask/content/item(Clone)/head\nclick " + Temple + "/selectMo(Clone)/selectMo/ok\nwait 5\n" +
             "call " + Temple + " TongLing.ready\nwait 200\ncall " + Temple + " TongLing.openBaoXiang\nwait 5\ncall " + Temple + " TongLing.closeRoom\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("seletRoomTtem(Clone)/name: 小明的隊伍", o);
@@ -413,7 +413,7 @@ public class ArenaTribeTests
     public void I8_TempleLineUpNeedsAMonster()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenTemple + "click " + Temple + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\n" +
-            "call " + Temple + " TongLing.battle 2\ncall " + Temple + " TongLing.showChoose\nwait 2\ncall " + Temple + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 2\nquit\n", overlay: "IJ");
+            "call " + Temple + " TongLing.battle 2\ncall " + Temple + " TongLing.showChoose\nwait 2\nclick " + Temple + "/selectMo(Clone)/selectMo/ok\nwait 2\nquit\n", overlay: "IJ");
         Assert.Contains("您還未選擇出戰生物！", o);
         Assert.DoesNotContain("TongLing/tlBattle", o);
     }
@@ -425,8 +425,8 @@ public class ArenaTribeTests
     public void I9_LegionCreateRoomLineUpReadyMapTargetAndPolledFight()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenLegion + "show " + Legion + "/seleltRoomParent\ncall " + Legion + " OldLegion.createJT\nwait 5\n" +
-            "call " + Legion + " OldLegion.battle 1\ncall " + Legion + " OldLegion.showChoose\nwait 2\nclick " + Legion + "/selectMo(Clone)/seleParent/selectMoItem(Clone)/modelButtn\n" +
-            "call " + Legion + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\ncall " + Legion + " OldLegion.ready\nwait 130\n" +
+            "call " + Legion + " OldLegion.battle 1\ncall " + Legion + " OldLegion.showChoose\nwait 2\nclick " + Legion + "/selectMo(Clone)/selectMo/mask/content/item(Clone)/head\n" +
+            "click " + Legion + "/selectMo(Clone)/selectMo/ok\nwait 5\ncall " + Legion + " OldLegion.ready\nwait 130\n" +
             "call " + Legion + " OldLegion.openMap\nwait 5\nshow " + Legion + "/roomGm/monMap\nclick " + Legion + "/roomGm/monMap/mapContent/monBtn(Clone)\nwait 200\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("seletRoomTtem(Clone)/name: 小明的軍團", o);
@@ -460,7 +460,7 @@ public class ArenaTribeTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenWar + "call " + War + " FightOfFaction.selectRoom\nwait 5\nshow " + War + "/selectRoomGm/seleltRoomParent\n" +
             "call " + War + " FightOfFaction.createRoom\nwait 5\ncall " + War + " FightOfFaction.battle 1\ncall " + War + " FightOfFaction.showChoose\nwait 2\n" +
-            "click " + War + "/selectMo(Clone)/seleParent/selectMoItem(Clone)/modelButtn\ncall " + War + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "click " + War + "/selectMo(Clone)/selectMo/mask/content/item(Clone)/head\nclick " + War + "/selectMo(Clone)/selectMo/ok\nwait 5\n" +
             "call " + War + " FightOfFaction.ready\nwait 130\ncall " + War + " FightOfFaction.OpenMap\nwait 5\nshow " + War + "/facMap\n" +
             "click " + War + "/facMap/mapContent/facMonBtn(Clone)\nwait 300\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);

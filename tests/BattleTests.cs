@@ -93,14 +93,14 @@ public class BattleTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 5\n"
             + "click Window/Adventure/ChoiceYiYu/Bg/scrollRect/content/shiZheItem(Clone)[1]/GetBt\nwait 5\n"
-            + "click Window/dialog/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\ncall Window/dialog/selectMo(Clone) CoMonSelectUI.okClick\n"
+            + "click Window/dialog/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\nclick Window/dialog/selectMo(Clone)/selectMo/ok\n"
             + Waits(14) + "call Window/PkEvent PKControl.ClosePk True\nwait 10\n"
             + "call MainCameraUM/baoXiang BaoXiang.openBaoXiang 1\nwait 10\nclick MainCameraUM/baoXiang/baoxiangs1\nquit\n", overlay: "Envoy");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("你正準備挑戰冒險，異域使者突然出現擋住去路，請選擇一個擊敗他們吧！", o);
         Assert.Contains("shiZheItem(Clone)/monFames/monImage/Text: 狼人使者", o);
         Assert.Contains("selectMo(Clone)/titleText: 選擇要出戰的生物", o);
-        Assert.Contains("selectMoItem(Clone)/moName: 水精靈\\n(評分:15)", o);
+        Assert.Contains("content/item(Clone)/moName: 水精靈\\n(評分:15)", o);
         Assert.Contains("Window/PkEvent/nameTxts1/left: 異域使者", o);
         Assert.Contains("異域挑戰者接受了你單挑的申請", o);
         Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+40", o);
@@ -189,7 +189,7 @@ public class BattleTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 5\n"
             + "click Window/Adventure/ChoiceYiYu/Bg/scrollRect/content/shiZheItem(Clone)[1]/GetBt\nwait 5\n"
-            + "click Window/dialog/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\ncall Window/dialog/selectMo(Clone) CoMonSelectUI.okClick\nwait 10\nquit\n", overlay: "EnvoyGone");
+            + "click Window/dialog/selectMo(Clone)/selectMo/mask/content/item(Clone)[0]/head\nclick Window/dialog/selectMo(Clone)/selectMo/ok\nwait 10\nquit\n", overlay: "EnvoyGone");
         Assert.Contains("messageRect/txt: 該使者已被其他人擊敗，請另選一位", o);
         Assert.DoesNotContain("huiheTxt", o);
         Assert.DoesNotContain("異域挑戰者接受了你單挑的申請", o);

@@ -15,8 +15,8 @@ public class ExploreTests
     /// <summary>Chapter 1, the second monster (石巨人), into the maze.</summary>
     const string Enter = Open
         + "click Window/ExploreChooseUI(Clone)/chapter/bg2/content/ExploreOption/begin\nwait 5\nshow Window/ExploreChooseUI(Clone)/selectMo(Clone)\n"
-        + "click Window/ExploreChooseUI(Clone)/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n"
-        + "call Window/ExploreChooseUI(Clone)/selectMo(Clone) CoMonSelectUI.okClick\nwait 40\n";
+        + "click Window/ExploreChooseUI(Clone)/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\n"
+        + "click Window/ExploreChooseUI(Clone)/selectMo(Clone)/selectMo/ok\nwait 40\n";
 
     static string Tap(string tile, int frames) { return "tap " + tile + "\nwait " + frames + "\n"; }
     const string Next = "wait 30\ncall ExploreScence(Clone)/UILayer/dialogBox DialogMZGBox.nextTk\n";
@@ -32,8 +32,8 @@ public class ExploreTests
     {
         string o = PlayerRun.Run(Enter + "quit\n");
         Assert.Contains("Window/ExploreChooseUI(Clone)/chapter/bg2/content/ExploreOption/ChapterName: 1.迷霧森林", o);
-        Assert.Contains("selectMoItem(Clone)/moName: 火龍", o);
-        Assert.Contains("selectMoItem(Clone)/moName: 石巨人", o);
+        Assert.Contains("content/item(Clone)/moName: 火龍", o);
+        Assert.Contains("content/item(Clone)/moName: 石巨人", o);
         Assert.Contains("index.php/Explore/getMapBoxInfo: {", o);
         Assert.Contains(Ui + "mapName/mapName: 迷霧森林", o);
         Assert.Contains(Ui + "mapName/layer: 1/2層", o);
@@ -47,7 +47,7 @@ public class ExploreTests
         string o = PlayerRun.Run(Open
             + "call Window/ExploreChooseUI(Clone) ExploreChooseUI.ChoiceOption False\n"
             + "click Window/ExploreChooseUI(Clone)/chapter/bg2/content/ExploreOption/begin\nwait 5\n"
-            + "call Window/ExploreChooseUI(Clone)/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\nquit\n");
+            + "click Window/ExploreChooseUI(Clone)/selectMo(Clone)/selectMo/ok\nwait 5\nquit\n");
         Assert.Contains("新章節正在制作中，敬請期待", o);
         Assert.Contains("請先選擇寵物!", o);
         Assert.DoesNotContain("getMapBoxInfo", o);
@@ -79,7 +79,7 @@ public class ExploreTests
     {
         string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90) + Tap(L1 + "7", 60)
             + "call ExploreScence(Clone) Explore.ExitGameBt\n" + Sure + "wait 60\n"
-            + Enter.Substring(Open.Length).Replace("CoMonSelectUI.okClick\nwait 40\n", "CoMonSelectUI.okClick\nwait 5\n")
+            + Enter.Substring(Open.Length).Replace("selectMo/ok\nwait 40\n", "selectMo/ok\nwait 5\n")
             + "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 60\nshow ExploreScence(Clone)/UILayer\nquit\n");
         Assert.Contains(Dialog + "/exText: 是否退出冒險？系統將為你保存當前進度", o);
         Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 系統檢測到你有存檔，是否讀取上次存檔？", o);

@@ -53,13 +53,13 @@ public class ItemsShopTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + Bag +
             "click " + Slot + "[4]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n" +
-            "call Window/dialog/backpacks/selectMo(Clone) CoMonSelectUI.okClick\n" +
-            "click Window/dialog/backpacks/selectMo(Clone)/seleParent/selectMoItem(Clone)[1]/modelButtn\n" +
-            "call Window/dialog/backpacks/selectMo(Clone) CoMonSelectUI.okClick\nwait 5\n" +
+            "click Window/dialog/backpacks/selectMo(Clone)/selectMo/ok\n" +
+            "click Window/dialog/backpacks/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\n" +
+            "click Window/dialog/backpacks/selectMo(Clone)/selectMo/ok\nwait 5\n" +
             "call Window/dialog/backpacks/selectZhonZu(Clone) SelectZhongZu.click 6\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n",
             overlay: "ChuanQi");
         Assert.Contains("desName: 傳奇會無", o);
-        Assert.Contains("selectMo(Clone)/seleParent/selectMoItem(Clone)/lv: 等\\n級\\n6", o);
+        Assert.Contains("selectMo(Clone)/selectMo/mask/content/item(Clone)/lv: 等\\n級\\n6", o);
         Assert.Contains("您還未選擇生物！", o);                          // OK before picking
         Assert.Contains("selectZhonZu(Clone)/titleTxt: 請選擇一個要轉換的目標種族！", o);
         Assert.Contains("確定要轉換傳奇生物嗎？目標種族:龍族", o);          // race 6

@@ -165,7 +165,7 @@ public class MonsterTests
 
     const string JP = "Window/dialog/jiaoPei(Clone)";
     const string OpenTraining = OpenCreate + CM + "OpenXunLian\nwait 5\n";
-    const string HangUp = Ok + "click " + JP + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\ncall " + JP + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 20\n";
+    const string HangUp = Ok + "click " + JP + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[0]/head\nclick " + JP + "/selectMo(Clone)/selectMo/ok\nwait 20\n";
 
     [Fact]
     public void C4_TrainingHangUpPairCollectAndTakeBack()
@@ -174,7 +174,7 @@ public class MonsterTests
             + "click " + JP + "/jpParent/jiaoPeiItem(Clone)[1]/jiaoPei\nwait 35\ncall " + JP + " JiaoPei.lQSW\nwait 3\nquit\n", overlay: "Adventure30");
         Assert.Contains(JP + "/jpParent/jiaoPeiItem(Clone)/name: 小紅的冰狐", o);
         Assert.Contains("你暫未選擇生物訓練，是否掛上生物選擇訓練對象？", o);
-        Assert.Contains("selectMoItem(Clone)/moName: 石巨人\\n(評分:15)", o);
+        Assert.Contains("content/item(Clone)/moName: 石巨人\\n(評分:15)", o);
         Assert.Contains("發布成功", o);
         Assert.Contains(JP + "/bg/playerMon/li: 力量成長:0.5", o);
         Assert.Contains(JP + "/bg/jiaopeitu/title: 等待訓練", o);
@@ -197,7 +197,7 @@ public class MonsterTests
         Assert.DoesNotContain("selectJiaoPeiInfo", o);
 
         o = PlayerRun.Run(PlayerRun.Login + OpenTraining + "call " + JP + " JiaoPei.lQSW\ncall " + JP + " JiaoPei.getBackSW\ncall " + JP + " JiaoPei.nextPage\nwait 3\n"
-            + Ok + "call " + JP + "/selectMo(Clone) CoMonSelectUI.okClick\n" + "click " + JP + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\ncall " + JP + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 20\n"
+            + Ok + "click " + JP + "/selectMo(Clone)/selectMo/ok\n" + "click " + JP + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[0]/head\nclick " + JP + "/selectMo(Clone)/selectMo/ok\nwait 20\n"
             + "call " + JP + " JiaoPei.jpWithMonIdIsOk\n" + Ok + "call " + JP + " JiaoPei.lQSW\nwait 3\nquit\n", overlay: "TrainingWait");
         Assert.Contains("沒有發布生物,無法領取生物!", o);
         Assert.Contains("沒有發布生物,無法取回生物!", o);
@@ -256,7 +256,7 @@ public class MonsterTests
         string o = PlayerRun.Run(PlayerRun.Login + OpenGuide
             + "call " + HB + "/skPrentGm/skPrentGm_0/Image PKCanMoInfoDown.skillClick\n"
             + "click " + GL + "/parentContent/playersItem(Clone)[1]\ncall " + GL + " MonGongLve.doGood\nwait 2\n"
-            + "call " + GL + " MonGongLve.editGongLv\nclick " + GL + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\ncall " + GL + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 20\n"
+            + "call " + GL + " MonGongLve.editGongLv\nclick " + GL + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[0]/head\nclick " + GL + "/selectMo(Clone)/selectMo/ok\nwait 20\n"
             + "type " + GL + "/contentTxt 先放火球再用堅甲\ncall " + GL + " MonGongLve.upGongLv\nwait 5\n"
             + "call " + HB + " HandBook.checkDm\nquit\n", overlay: "Adventure30");
         Assert.Contains(HB + "/sumPfTxt: 圖鑒評分:14.5", o);
@@ -282,8 +282,8 @@ public class MonsterTests
         Assert.Contains("食物鏈達到24并擁有該生物才能寫攻略", o);
         Assert.DoesNotContain("selectMo(Clone)", o);
 
-        o = PlayerRun.Run(PlayerRun.Login + OpenGuide + "call " + GL + " MonGongLve.editGongLv\ncall " + GL + "/selectMo(Clone) CoMonSelectUI.okClick\n"
-            + "click " + GL + "/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\ncall " + GL + "/selectMo(Clone) CoMonSelectUI.okClick\nwait 20\n"
+        o = PlayerRun.Run(PlayerRun.Login + OpenGuide + "call " + GL + " MonGongLve.editGongLv\nclick " + GL + "/selectMo(Clone)/selectMo/ok\n"
+            + "click " + GL + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[0]/head\nclick " + GL + "/selectMo(Clone)/selectMo/ok\nwait 20\n"
             + "type " + GL + "/contentTxt 火球\ncall " + GL + " MonGongLve.upGongLv\nquit\n", overlay: "Adventure30");
         Assert.Contains("請選擇你要推薦的技能搭配生物", o);
         Assert.Contains("攻略至少需要5個字符,當前：2", o);
@@ -406,7 +406,7 @@ public class MonsterTests
         const string Evo = "Window/dialog/EnhancedAnim(Clone)";
         string o = PlayerRun.Run(PlayerRun.Login + Show + "Window/dialog/backpacks\nwait 5\n"
             + "click " + Slot + "[1]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n"
-            + "click Window/dialog/backpacks/selectMo(Clone)/seleParent/selectMoItem(Clone)[0]/modelButtn\ncall Window/dialog/backpacks/selectMo(Clone) CoMonSelectUI.okClick\nwait 150\n"
+            + "click Window/dialog/backpacks/selectMo(Clone)/selectMo/mask/content/item(Clone)[0]/head\nclick Window/dialog/backpacks/selectMo(Clone)/selectMo/ok\nwait 150\n"
             + "show " + Evo + "\nclick " + Evo + "/Close\nwait 2\nshow Window/dialog\nquit\n", overlay: "Evolve");
         Assert.Contains("播放進階動畫 怪物1001 物品7001 技能1", o);
         Assert.Contains(Evo + "/resultTxt: 火龍進階成功,習得火球", o);

@@ -206,7 +206,8 @@ public static class Program
         { "dialog/jiaoPei", new[] { "JiaoPei" } },
         { "dialog/MoGongLv", new[] { "MonGongLve" } },
         { "dialog/ExploreChooseUI", new[] { "ExploreChooseUI", "ExploreChooseUI.sumZhangJie=1", "exploreOption=ExploreOption", "close onClick ExploreChooseUI.Close" } },
-        { "dialog/selectMo", new[] { "CoMonSelectUI", "CoMonSelectUI.seleItem=@dialog/selectMoItem" } },
+        { "dialog/selectMo", new[] { "CoMonSelectUI", "CoMonSelectUI.seleItem=@dialog/selectMoItem/item", "selectMo/ok onClick CoMonSelectUI.okClick", "selectMo/close onClick CoMonSelectUI.noClick" } },
+        { "dialog/selectMoItem/item", new[] { "PaiWeiModel", "modelButtn=head" } },   // the picker's row (an asset named item): its button is head (as NewPlayerGuide finds it)
         { "dialog/ExploreScence", new[] { "UILayer/UIPropCtrl:UIMZGPropCtrl", "UILayer/UIPropCtrl/grid/slot0:PropItem",
             "UILayer/UIPropCtrl/grid/slot1:PropItem", "UILayer/UIPropCtrl/grid/slot2:PropItem", "UILayer/UIPropCtrl/grid/slot3:PropItem", "Explore",
             "Explore.atkFwCtrlPre=@dialog/AttackfwCtrl", "Explore.gambling=@dialog/GamBling",
@@ -301,6 +302,7 @@ public static class Program
         { "FightOfFaction.seleltRoomParent", "selectRoomGm/seleltRoomParent" },   // the room list inside the room chooser
         { "ResearchXiBao.xibaoParent", "bg/xibaoPanel" },   // the six cells (NewPlayerGuide reads bg/xibaoPanel/1)
         { "HuoYue.rewardNum", "bg/rewardBadge/rewardNum" },   // the pending rewards' count sits in its own badge
+        { "CoMonSelectUI.seleParent", "selectMo/mask/content" },   // the monster picker's rows (NewPlayerGuide reads selectMo/mask/content/item(Clone))
     };
 
     /// <summary>Inspector fields of a project type that hold an item template (a prefab: open), by "Type.field".</summary>
