@@ -14,8 +14,8 @@ public class MonsterTests
     public void C1_MonsterScreenShowsStatsAndAppliesEachAction()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Open
-            + "click Window/dialog/Monsters/bg/monsterSelect/monsItemParent/monsterItem(Clone)[1]\n"
             + "click Window/dialog/Monsters/bg/monsterSelect/monsItemParent/monsterItem(Clone)[0]\n"
+            + "click Window/dialog/Monsters/bg/monsterSelect/monsItemParent/monsterItem(Clone)[1]\n"
             + MS + "xingGeConvet\n" + Ok
             + "call Window/dialog/Monsters/bg/monsterSelect/xingGeLabel MonCanXingGe.skillClick\n"
             + MS + "showHuiGenDia\n" + MS + "huigenClickAdd 0\n" + MS + "huigenClickAdd 0\n" + MS + "feiPeiClick\nwait 3\n"
@@ -41,6 +41,7 @@ public class MonsterTests
         Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/level: 1(<size=20>0/100</size>)", o);
         Assert.Contains("wpGmItem(Clone)/name: 生命藥水", o);
         Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/shengWuTxt: 生物<size=30><color=#9FD7FFFF>(1/22)</color></size>", o);
+        Assert.DoesNotContain("Exception", o);   // the answers name the monster the user picked (the second), not the first
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the game's PHP server (not rebuilt). Each action a job posts is answered from one file
 // under actions/, named after the URL's path (index.php/Controller/action -> actions/Controller/action.json),
-// in the shape the client's handler reads. "{{field}}" in a file is replaced by that field of the request.
+// in the shape the client's handler reads. "{{field}}" in a file is replaced by that field of the request (in plain, where the client encrypted it).
 // "{{>name}}" is replaced by the members of actions/_parts/name.json (a JSON object, its outer braces dropped),
 // so one answer part serves many actions: e.g. every battle's fight record, {"state": "1", {{>fight}}, "exp": "30"}.
 // Any other URL is a download: actions/<host>/<path>, sent as it is.
@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -57,7 +58,8 @@ namespace GameServer
                 return new Response { Status = 404, Reason = "Not Found" };
             if (i < 0) return new Response { Status = 200, Reason = "OK", Body = File.ReadAllBytes(file) };
             string text = Regex.Replace(File.ReadAllText(file), @"\{\{>([\w/]+)\}\}", m => Part(m.Groups[1].Value));
-            text = Regex.Replace(text, @"\{\{(\w+)\}\}", m => fields.TryGetValue(m.Groups[1].Value, out string v) ? v.Replace("\\", "\\\\").Replace("\"", "\\\"") : "");
+            headers.TryGetValue("Cookie", out string cookie);
+            text = Regex.Replace(text, @"\{\{(\w+)\}\}", m => fields.TryGetValue(m.Groups[1].Value, out string v) ? Plain(v, cookie).Replace("\\", "\\\\").Replace("\"", "\\\"") : "");
             var r = new Response { Status = 200, Reason = "OK", Body = Encoding.UTF8.GetBytes(text) };
             string hf = Path.ChangeExtension(file, ".headers");
             if (File.Exists(hf))
@@ -67,6 +69,20 @@ namespace GameServer
                     if (c > 0) r.Headers[line.Substring(0, c).Trim()] = line.Substring(c + 1).Trim();
                 }
             return r;
+        }
+
+        /// <summary>A field the client encrypted with its session key (the last 16 characters of the cookie the server set), read in plain; else as sent.</summary>
+        static string Plain(string v, string cookie)
+        {
+            if (cookie == null || cookie.Length < 16) return v;
+            try
+            {
+                using var aes = Aes.Create();
+                aes.Key = Encoding.UTF8.GetBytes(cookie.Substring(cookie.Length - 16));
+                aes.IV = Encoding.UTF8.GetBytes("CHANGE_ME_16CHAR");
+                return Encoding.UTF8.GetString(aes.DecryptCbc(Convert.FromBase64String(v), aes.IV));
+            }
+            catch (Exception) { return v; }
         }
 
         static string Part(string name)
