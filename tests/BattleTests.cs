@@ -39,12 +39,13 @@ public class BattleTests
     {
         // a player at adventure level 30 (overlay login) fights level 15 of the second map
         string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\n"
-            + "call Window/Adventure Adventure.openLevel 2\nwait 10\nshow Window/Adventure/levelList1\ncall Window/Adventure LevelControl.goLevel 15\n" + Waits(14)
+            + "click Window/maps/daLaRan\nwait 10\nshow Window/Adventure\ncall Window/Adventure LevelControl.goLevel 15\n" + Waits(14)
             + "call Window/PkEvent PKControl.ClosePk True\nwait 5\nquit\n", overlay: "Adventure30");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 0", o);
         // the map shown is the one whose mini-game the level controls opened (past level 20)
         Assert.Contains("Window/Adventure/levelList1/gm [button]", o);
+        Assert.DoesNotContain("Window/Adventure/levelList0/", o);   // the other maps' level lists stay closed
         Assert.Contains("Window/PkEvent/nameTxts1/left: 冒險:15", o);
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 3", o);
     }

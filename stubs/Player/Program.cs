@@ -317,6 +317,7 @@ public static class Program
     /// <summary>The adventure panel (closed), before the header that refers to it: each map's level list (Adventure.levelList, MaoXianControl.lv),
     /// its level buttons with three stars each and its closed mini-game button (the launcher), its difficulty bar, the four reward icons of a star
     /// reward row, then its scripts (LevelControl, which refers to the main window, comes after that).</summary>
+    static readonly string[] Lands = { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };
     static IEnumerable<string[]> AdventurePanel()
     {
         for (int m = 0; m < 10; m++)
@@ -324,7 +325,9 @@ public static class Program
             for (int lv = 1; lv <= 10; lv++)
                 for (int s = 0; s < 3; s++) yield return new[] { "Window/Adventure/levelList" + m + "/" + lv + "/Grade/star" + s, "Image" };
             yield return new[] { "Window/Adventure/levelList" + m + "/gm!", "Button", "OtherGameManager" };
+            yield return new[] { "Window/Adventure/levelList" + m + "!" };   // closed until its map is opened
         }
+        for (int i = 0; i < 7; i++) yield return new[] { "Window/maps/" + Lands[i], "Image", "Button", "onClick=Window/Adventure:Adventure.openLevel:" + (i + 1) };   // the region map's lands open their maps
         yield return new[] { "Window/Adventure/levelDifficulty" };
         for (int i = 0; i < 4; i++) yield return new[] { "Window/Adventure/getRewardItem/RewardImagePanel/" + i, "Image" };
         yield return new[] { "Window/Adventure!", "Adventure", "maps=Window/maps", "MaoXianControl" };
@@ -434,7 +437,7 @@ public static class Program
         Engine.PrefabBuilder = BuildPrefab;
         foreach (string f in EmptyLists) Engine.ArraySizes[f] = 0;
         foreach (string f in OpenTemplates) Engine.OpenTemplates.Add(f);
-        Engine.ArrayNames["MapControl.lands"] = new[] { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };
+        Engine.ArrayNames["MapControl.lands"] = Lands;
         Scenes["main"] = AdventurePanel().Concat(Scenes["main"]).ToArray();
         Engine.ArrayFields["PkPostion.pkMonsters"] = Enumerable.Range(1, 9).Select(i => i + "/btn").ToArray();
         Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
