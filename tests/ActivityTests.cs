@@ -97,12 +97,17 @@ public class ActivityTests
     [Fact]
     public void AnUnfinishedActivityTaskGoesToItsPanelWithNoRewardPending()
     {
-        // no red point (overlay): the activity panel stays open; the dig task's "go" reaches the closed daily hub
-        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/huoyue\nwait 10\n"
-            + "click Window/dialog/huoyue/itemParent/item(Clone)[1]/bt\nwait 5\nquit\n", overlay: "NoRedPoints");
+        // no red point (overlay): the activity panel stays open; the dig task's "go" reaches the closed daily hub,
+        // the escort task's "go" opens the scene's escort panel (food chain 10 of the 7 it needs)
+        const string Open = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/huoyue\nwait 10\n";
+        string o = PlayerRun.Run(PlayerRun.Login + Open + "click Window/dialog/huoyue/itemParent/item(Clone)[1]/bt\nwait 5\n"
+            + Open + "click Window/dialog/huoyue/itemParent/item(Clone)[3]/bt\nwait 10\nquit\n", overlay: "NoRedPoints");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("[screen] Window/dialog/huoyue/titleTxt: 40", o);
         Assert.Contains("messageRect/txt: 開啟考古，需要冒險等級達到9級哦！", o);
+        Assert.Contains("JhActivitys/getHuSongList", o);
+        Assert.Contains("[screen] Window/dialog/escort/timeTxt: 您還未開始護送", o);
+        Assert.Contains("[screen] Window/dialog/escort/parentContent/item(Clone)/name: [8]小紅", o);
     }
 
     [Fact]

@@ -49,7 +49,8 @@ public static class Program
             new[] { "Window/dialog/huoyue/bg/heshuo/box0" }, new[] { "Window/dialog/huoyue/bg/heshuo/box1" }, new[] { "Window/dialog/huoyue/bg/heshuo/box2" },
             new[] { "Window/dialog/huoyue/bg/heshuo/box3" }, new[] { "Window/dialog/huoyue/bg/heshuo/box4" },
             new[] { "Window/dialog/huoyue/guaJi!", "MZG_GuaJi" },
-            new[] { "Window/dialog/huoyue!", "HuoYue" },
+            new[] { "Window/dialog/huoyue!", "HuoYue", "firendGm=Window/firents", "daoMuGm=Window/dialog/kaoGu", "daTiGm=Window/dialog/dati", "huSongGm=Window/dialog/escort", "lingDiGm=Window/dialog/lingDi",
+                "paiWeiGm=Window/dialog/paiwei", "qianCengTaGm=Window/dialog/qianCengTa", "ranshaoGm=Window/dialog/ranShaoJunTuan", "chuangZaoGm=Window/dialog/createMoester", "MapGm=Window/maps", "huSong=Window/dialog/escort" },   // the panels its tasks' "go" opens (robbing a caravan too: the escort panel)
             new[] { "Window/dialog/chongzhi!", "ChongZhi" },
             new[] { "Window/dialog/dati!", "DaTi" },
             new[] { "Window/dialog/kaoGu!", "KaoGu" },
