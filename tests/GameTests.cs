@@ -1,3 +1,4 @@
+using System;
 using System.Text;
 using Xunit;
 
@@ -6,7 +7,9 @@ public class GameTests
 {
     /// <summary>The region map and the first map's levels, whose mini-game button (gm) holds the launcher.</summary>
     const string Launcher = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n";
-    const string Gm = "call Window/Adventure/levelList0/gm OtherGameManager.";
+    static readonly string[] Games = { "openShouHuGame", "openShiZheShengCun", "openFlyGame", "openYingXiongWuDi", "openTanChiShe", "openSanXiao", "openBom" };
+    /// <summary>The handler the map's mini-game button (levelList i/gm) is wired to.</summary>
+    static string Gm(string game) { return "call Window/Adventure/levelList" + Array.IndexOf(Games, game) + "/gm OtherGameManager." + game + "\n"; }
 
     /// <summary>Swipes every diamond of the match-3 board to the right, <paramref name="rounds"/> times over.</summary>
     static string Swipes(int rounds)
@@ -22,7 +25,7 @@ public class GameTests
     public void MatchThreeIsPaidPlayedToTimeOutAndItsScoreUploaded()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Launcher
-            + Gm + "openSanXiao\nwait 10\n"
+            + Gm("openSanXiao") + "wait 10\n"
             + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 60\n"
             + Swipes(3) + "wait 900\n"
             + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
@@ -43,7 +46,7 @@ public class GameTests
     public void WithoutAGameCoinNoGameOpensAndTheExchangeIsOffered()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Launcher
-            + Gm + "openSanXiao\nwait 10\nshow Window/dialog\nquit\n", overlay: "GameNoCoin");
+            + Gm("openSanXiao") + "wait 10\nshow Window/dialog\nquit\n", overlay: "GameNoCoin");
         Assert.Contains("MainCameraUM/messageRect/txt: 遊戲幣不足", o);
         Assert.Contains("index.php/Shop/getPriceZuanShi", o);
         Assert.DoesNotContain("clearScene(Clone)", o);
@@ -178,7 +181,7 @@ public class GameTests
         const string play = "key UpArrow 1\nkey LeftArrow 1\nwait 29\nkey UpArrow 1\nwait 17\nkey RightArrow 1\nwait 65\nkey DownArrow 1\nwait 11\n"
             + "key LeftArrow 1\nwait 47\nkey DownArrow 1\nwait 47\nkey RightArrow 1\nwait 77\nkey UpArrow 1\nwait 11\nkey LeftArrow 1\nwait 5\n"
             + "key DownArrow 1\nwait 5\nkey RightArrow 1\nwait 5\nkey UpArrow 1\nwait 14\n";
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openTanChiShe\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm("openTanChiShe") + "wait 10\n"
             + "click Window/dialog/SnakeGame(Clone)/startPanel/BeginButton\n" + play
             + "click Window/dialog/SnakeGame(Clone)/startPanel/BeginButton\nwait 30\nshow Window/dialog\nquit\n");
         Assert.Contains("SnakeGame(Clone)/scoreText: 當前得分:150", o);
@@ -207,7 +210,7 @@ public class GameTests
     [Fact]
     public void RefusedScoreUploadGivesNoRewardAndKeepsTheGameOpen()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openSanXiao\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm("openSanXiao") + "wait 10\n"
             + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 3000\n"
             + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n", overlay: "UploadRefused");
         Assert.Contains("clearScene(Clone)/startUI/TipsText: 遊戲結束，你的得分是0", o);
@@ -221,7 +224,7 @@ public class GameTests
     public void FlyGameShootsOneEnemyIsHitByTheNextAndUploadsItsScore()
     {
         // the first enemy comes level with the player after 7 s: attack (K) just before it arrives, then fly on until hit
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openFlyGame\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm("openFlyGame") + "wait 10\n"
             + "click Window/dialog/FlyGame(Clone)/startPanel/BeginButton\nwait 211\nkey K 1\nwait 900\n"
             + "click Window/dialog/FlyGame(Clone)/startPanel/BeginButton\nwait 30\nshow Window/dialog\nquit\n");
         Assert.Contains("FlyGame(Clone)/scoreText: 20", o);
@@ -237,7 +240,7 @@ public class GameTests
     public void BombGameBlowsUpAStoneThenDiesToTheMonstersAndUploadsItsScore()
     {
         // from the top-left corner: two cells down, one right, drop a bomb by the stone at row 3 col 3 (the fixed seed's map), step back out of its cross
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openBom\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm("openBom") + "wait 10\n"
             + "click Window/dialog/BombGame(Clone)/startAndExitBtn\nwait 5\nkey S 13\nwait 2\nkey D 7\nwait 2\n"
             + "call Window/dialog/BombGame(Clone) BombGameCtrl.dropBomb\nkey A 7\nwait 2\nkey W 7\nwait 3000\n"
             + "click Window/dialog/BombGame(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
@@ -256,7 +259,7 @@ public class GameTests
     {
         var waits = new StringBuilder();
         for (int i = 0; i < 15; i++) waits.Append("wait 100\n");
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openYingXiongWuDi\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm("openYingXiongWuDi") + "wait 10\n"
             // the arrow keys steer (the desktop branch): up, then right along a row into an item that arms the player
             + "click Window/dialog/MonsterFight(Clone)/startAndExitBtn\nwait 60\nkey UpArrow 1\nwait 40\nkey RightArrow 1\n" + waits
             + "click Window/dialog/MonsterFight(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n");
@@ -276,7 +279,7 @@ public class GameTests
     public void EatGameEatsASmallerCreatureIsEatenByABiggerOneAndUploadsTheTotal()
     {
         // the arrow keys steer (the desktop branch): left into the small creature coming from the left, then back right into the crowd
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openShiZheShengCun\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm("openShiZheShengCun") + "wait 10\n"
             + "click Window/dialog/EatEnemy(Clone)/StartPanel/BeginBt\nwait 140\nkey LeftArrow 1\nwait 100\nkey RightArrow 1\nwait 200\nwait 200\n"
             + "click Window/dialog/EatEnemy(Clone)/StartPanel/BeginBt\nwait 30\nshow Window/dialog\nquit\n");
         Assert.Contains("EatEnemy(Clone)/bornLeft/enemy(Clone): Lv:1", o);
@@ -294,7 +297,7 @@ public class GameTests
     [Fact]
     public void TankGamePlayerShootsMonstersDownUntilTheBaseFallsAndUploadsItsScore()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm + "openShouHuGame\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + Launcher + Gm("openShouHuGame") + "wait 10\n"
             + "click Window/dialog/TankGame(Clone)\nwait 600\n"
             // the shoot button held a charge (its pointer down/up the scene wires to shootPointDown/Up), twelve times, then the base falls
             + string.Concat(System.Linq.Enumerable.Repeat("call Window/dialog/TankGame(Clone) TankGameCtrl.shootPointDown\nwait 70\ncall Window/dialog/TankGame(Clone) TankGameCtrl.shootPointUp\nwait 60\n", 12))
@@ -309,6 +312,6 @@ public class GameTests
         Assert.Contains("index.php/OtherGames/updateLoadScore", o);
         Assert.Contains("MainCameraUM/jinBi: 5150", o);
         Assert.DoesNotContain("TankGame(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
-        Assert.DoesNotContain("NullReferenceException", o);
+        Assert.DoesNotContain("Exception", o);
     }
 }

@@ -130,7 +130,14 @@ namespace DG.Tweening
         {
             if (cb == null) return;
             try { cb(); }
-            catch (Exception e) { Engine.LogException(e); }
+            catch (Exception e) { Caught(e); }
+        }
+
+        /// <summary>As DOTween's safe mode: a destroyed object touched by a tween or its callback is a warning, anything else an error.</summary>
+        internal static void Caught(Exception e)
+        {
+            if (e is MissingReferenceException) Debug.LogWarning("DOTween safe mode: a tween touched a destroyed object and was killed (" + e.Message + ")");
+            else Engine.LogException(e);
         }
     }
 
@@ -146,7 +153,7 @@ namespace DG.Tweening
         {
             if (TargetDead()) { KillQuiet(); return false; }
             try { Capture(); }
-            catch (Exception ex) { Engine.LogException(ex); KillQuiet(); return false; }
+            catch (Exception ex) { Caught(ex); KillQuiet(); return false; }
             return true;
         }
 
@@ -159,7 +166,7 @@ namespace DG.Tweening
             float e = EaseCurve.Evaluate(ease, t);
             if (loopType == LoopType.Incremental) e += loop;
             try { Apply(e); }
-            catch (Exception ex) { Engine.LogException(ex); KillQuiet(); return false; }
+            catch (Exception ex) { Caught(ex); KillQuiet(); return false; }
             return true;
         }
     }

@@ -319,13 +319,16 @@ public static class Program
     /// its level buttons with three stars each and its closed mini-game button (the launcher), its difficulty bar, the four reward icons of a star
     /// reward row, then its scripts (LevelControl, which refers to the main window, comes after that).</summary>
     static readonly string[] Lands = { "luoSenDe", "daLaRan", "chaoXi", "bianYuan", "wenYi", "baiYangGu", "hanYu" };
+    /// <summary>Each map's mini-game, in the order OtherGameManager lists them (the tank's intro names the first map's plain).</summary>
+    static readonly string[] Games = { "openShouHuGame", "openShiZheShengCun", "openFlyGame", "openYingXiongWuDi", "openTanChiShe", "openSanXiao", "openBom" };
     static IEnumerable<string[]> AdventurePanel()
     {
         for (int m = 0; m < 10; m++)
         {
             for (int lv = 1; lv <= 10; lv++)
                 for (int s = 0; s < 3; s++) yield return new[] { "Window/Adventure/levelList" + m + "/" + lv + "/Grade/star" + s, "Image" };
-            yield return new[] { "Window/Adventure/levelList" + m + "/gm!", "Button", "OtherGameManager" };
+            yield return m < 7 ? new[] { "Window/Adventure/levelList" + m + "/gm!", "Button", "onClick=Window/Adventure/levelList" + m + "/gm:OtherGameManager." + Games[m], "OtherGameManager" }
+                : new[] { "Window/Adventure/levelList" + m + "/gm!", "Button", "OtherGameManager" };
             yield return new[] { "Window/Adventure/levelList" + m + "!" };   // closed until its map is opened
         }
         for (int i = 0; i < 7; i++) yield return new[] { "Window/maps/" + Lands[i], "Image", "Button", "onClick=Window/Adventure:Adventure.openLevel:" + (i + 1) };   // the region map's lands open their maps
