@@ -14,6 +14,7 @@ public class ActivityTests
         Assert.Contains("[screen] mainTask(Clone)/bg/sumbit/sumbit_0: 可領取", o);
         Assert.Contains("messageRect/txt: 主線獎勵領取成功", o);
         Assert.Contains("wpGmItem(Clone)/name: 生命藥水", o);
+        Assert.Contains("wpGmItem(Clone)/nm: ×3", o);   // the quest's three potions
         // the achievement it earned pops up (H4's toast)
         Assert.Contains("[screen] MainCameraUM/chengJiuDg/nameTxt: 主線先鋒", o);
         Assert.Contains("[screen] mainTask(Clone)/bg/jindu: 進度:10/11", o);
