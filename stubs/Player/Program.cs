@@ -294,6 +294,7 @@ public static class Program
         { "BuLuo.inbuluo", "bg/inbuluo" },
         { "BuLuo.notBuluo", "bg/notBuluo" },
         { "ExploreChooseUI.parent", "chapter/bg2/content" },   // where the chapter option is put
+        { "Login.loginGm", "" },   // the login prefab itself, destroyed once the player is in
         { "Register.RegGm", "" },   // the register panel itself, over the login form (the login prefab)
         { "Register.loginGm", ".." },
         { "FirstLogin.loginGm", ".." },
