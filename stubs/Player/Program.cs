@@ -141,9 +141,7 @@ public static class Program
             new[] { "Window/dialog/ranShaoJunTuan/itemParent/p8", "Text" },
             new[] { "Window/dialog/ranShaoJunTuan/itemParent/p9", "Text" },
             new[] { "Window/dialog/ranShaoJunTuan!", "RanShaoJunTuan" },   // the world boss, its ten ranking rows
-            new[] { "Window/dialog/escort/item", "EscortPersonl" },   // the escort caravan template
-            new[] { "Window/dialog/escort/item/model", "Button" },
-            new[] { "Window/dialog/escort!", "Escort" },
+            new[] { "Window/dialog/escort!", "Escort", "Escort.item=@dialog/escort/item" },   // the escort caravan template: an asset
             new[] { "Window/dialog/lingDi!", "LingDi" },
         } },
     };
@@ -251,14 +249,18 @@ public static class Program
 
         // I, J: arena, co-op and tribe panels
         { "dialog/defendUI", new[] { "JjDefend" } },
-        { "dialog/buluo", new[] { "BuLuo", "bg/notBuluo:NotBuluo", "bg/notBuluo inactive", "bg/notBuluo/zhongzu/jingling:Button", "bg/notBuluo/zhongzu/juyan:Button", "bg/notBuluo/zhongzu/longzu:Button", "bg/notBuluo/zhongzu/putong:Button", "bg/notBuluo/zhongzu/shouzu:Button", "bg/notBuluo/zhongzu/wangling:Button", "bg/notBuluo/zhongzu/najia:Button",
+        { "dialog/buluo", new[] { "BuLuo", "bg/notBuluo:NotBuluo", "bg/notBuluo inactive",
+            "bg/notBuluo/zhongzu/jingling onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/jingling", "bg/notBuluo/zhongzu/juyan onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/juyan", "bg/notBuluo/zhongzu/longzu onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/longzu",
+            "bg/notBuluo/zhongzu/putong onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/putong", "bg/notBuluo/zhongzu/shouzu onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/shouzu", "bg/notBuluo/zhongzu/wangling onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/wangling", "bg/notBuluo/zhongzu/najia onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/najia",   // each race button hands itself to the pick
             "bg/inbuluo:InBuLuo", "bg/inbuluo inactive", "bg/nociteUI/notice/InputField:InputField", "bg/nociteUI/notice/InputField inactive" } },
         { "dialog/DanTiao", new[] { "DanTiao" } },
         { "dialog/buluoboss", new[] { "TribalPeriphery" } },
-        { "dialog/banpaiFight", new[] { "FightOfFaction" } },
+        { "dialog/banpaiFight", new[] { "FightOfFaction", "fightRoom inactive", "FightOfFaction.seletRoomTtem=@dialog/banpaiFight/seletRoomTtem" } },
         { "dialog/jiFenShop", new[] { "JiFenShop" } },
-        { "dialog/tongling", new[] { "TongLing" } },
-        { "dialog/sgjuntuan", new[] { "OldLegion", "roomGm/monMap:JtMonMap" } },
+        { "dialog/tongling", new[] { "TongLing", "roomGm inactive", "TongLing.seletRoomTtem=@dialog/tongling/seletRoomTtem" } },   // the room list's row: an asset
+        { "dialog/sgjuntuan", new[] { "OldLegion", "roomGm/monMap:JtMonMap", "roomGm inactive", "OldLegion.seletRoomTtem=@dialog/sgjuntuan/seletRoomTtem" } },
+        { "dialog/escort/item", new[] { "EscortPersonl", "model:Button" } },
+        { "dialog/zhenfaChoose", new[] { "ComZfChoose", "ComZfChoose.zfBtn=@dialog/zhenfaChoose/zfBtn" } },   // the formation picker: its button template an asset
         { "dialog/kuafu", new[] { "KuaFuZhan", "itemParent/t1", "itemParent/t2", "itemParent/t3", "itemParent/t4", "itemParent/t5" } },
         { "dialog/kof", new[] { "KofFifger", "RoomContent/r1", "RoomContent/r2", "RoomContent/r3" } },
         { "dialog/blck", new[] { "ckParent/c1:blckItem", "ckParent/c2:blckItem", "ckParent/c3:blckItem", "ckParent/c4:blckItem", "BlStore" } },
@@ -304,6 +306,29 @@ public static class Program
         { "ResearchXiBao.xibaoParent", "bg/xibaoPanel" },   // the six cells (NewPlayerGuide reads bg/xibaoPanel/1)
         { "HuoYue.rewardNum", "bg/rewardBadge/rewardNum" },   // the pending rewards' count sits in its own badge
         { "CoMonSelectUI.seleParent", "selectMo/mask/content" },   // the monster picker's rows (NewPlayerGuide reads selectMo/mask/content/item(Clone))
+        { "TongLing.roomTitle", "roomGm/roomTitle" },   // the room's parts sit in the room (leaving it closes them)
+        { "TongLing.roomOwner", "roomGm/roomOwner" },
+        { "TongLing.selectRoomParent", "roomGm/selectRoomParent" },
+        { "TongLing.readyText", "roomGm/readyText" },
+        { "TongLing.leftCountTxt", "roomGm/leftCountTxt" },
+        { "TongLing.zfText", "roomGm/zfText" },
+        { "TongLing.baoxiang", "roomGm/baoxiang" },
+        { "TongLing.battleOrTR", "roomGm/battleOrTR" },
+        { "TongLing.tRBtn", "roomGm/battleOrTR/tRBtn" },
+        { "OldLegion.roomTitle", "roomGm/roomTitle" },
+        { "OldLegion.RoomContent", "roomGm/RoomContent" },
+        { "OldLegion.readyText", "roomGm/readyText" },
+        { "OldLegion.leftCountTxt", "roomGm/leftCountTxt" },
+        { "OldLegion.zfText", "roomGm/zfText" },
+        { "OldLegion.battleOrTR", "roomGm/battleOrTR" },
+        { "OldLegion.tRBtn", "roomGm/battleOrTR/tRBtn" },
+        { "FightOfFaction.roomTxt", "fightRoom/roomTxt" },
+        { "FightOfFaction.RoomContent", "fightRoom/RoomContent" },
+        { "FightOfFaction.readyText", "fightRoom/readyText" },
+        { "FightOfFaction.leftPkCountText", "fightRoom/leftPkCountText" },
+        { "FightOfFaction.zfText", "fightRoom/zfText" },
+        { "FightOfFaction.battleOrTR", "fightRoom/battleOrTR" },
+        { "FightOfFaction.tRBtn", "fightRoom/battleOrTR/tRBtn" },
     };
 
     /// <summary>Inspector fields of a project type that hold an item template (a prefab: open), by "Type.field".</summary>
@@ -341,7 +366,8 @@ public static class Program
             foreach (string c in comps)
             {
                 // "path active|inactive", "path size W H", "path pos X Y", "path rot X Y Z", "path scale S", "path tag T":
-                // what the prefab holds for the object at path ("." the prefab itself); "path onClick Type.Method": its button wired to the prefab's component
+                // what the prefab holds for the object at path ("." the prefab itself); "path onClick Type.Method [ARG]": its button wired to the prefab's component
+                // (ARG: an object of the prefab, by path, handed to the handler)
                 string[] w = c.Split(' ');
                 if (w.Length > 1 && new[] { "active", "inactive", "size", "pos", "rot", "scale", "tag", "onClick" }.Contains(w[1]))
                 {
@@ -356,7 +382,14 @@ public static class Program
                     {
                         string[] m = w[2].Split('.');
                         Component target = Engine.Walk(g.transform, true).SelectMany(o => o.GetComponents<Component>()).First(k => k.GetType().Name == m[0]);
-                        (at.GetComponent<Button>() ?? at.gameObject.AddComponent<Button>()).onClick.AddPersistentListener(target, k => k.GetType().GetMethod(m[1]).Invoke(k, null));
+                        string arg = null;   // the argument's path from the component's object (a copy's call finds the copy's)
+                        if (w.Length > 3) { arg = w[3] == "." ? "" : w[3]; for (Transform t = target.transform; t != g.transform; t = t.parent) arg = "../" + arg; }
+                        (at.GetComponent<Button>() ?? at.gameObject.AddComponent<Button>()).onClick.AddPersistentListener(target, k =>
+                        {
+                            MethodInfo mi = k.GetType().GetMethod(m[1]);
+                            Transform a = arg == null ? null : ((Component)k).transform.Find(arg);
+                            mi.Invoke(k, a == null ? null : new object[] { mi.GetParameters()[0].ParameterType == typeof(GameObject) ? a.gameObject : (object)a });
+                        });
                     }
                     else at.gameObject.SetActive(w[1] == "active");
                     continue;
@@ -427,6 +460,8 @@ public static class Program
                     f.SetValue(comp, arr);
                     continue;
                 }
+                GameObject made = f.GetValue(comp) as GameObject ?? (f.GetValue(comp) as Component)?.gameObject;   // the child the inspector field made: not the prefab's
+                if (v.StartsWith("@") && made != null && made.transform.parent == comp.transform && made.name == f.Name) UnityEngine.Object.DestroyImmediate(made);
                 f.SetValue(comp, v == "" && !f.FieldType.IsValueType ? null : v.StartsWith("@") ? Resources.Load(v.Substring(1), f.FieldType) : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, v)
                     : Convert.ChangeType(v, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
