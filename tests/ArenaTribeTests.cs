@@ -104,7 +104,7 @@ public class ArenaTribeTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "wait 5\nshow " + NotBl + "/itemParent\n" +
             "click " + NotBl + "/itemParent/item(Clone)[1]/val3\nwait 5\ntype " + NotBl + "/blNameTxt 我的部落\n" +
-            "call " + NotBl + " NotBuluo.zhongzuClick " + NotBl + "/zhongzu/longzu\ncall " + NotBl + " NotBuluo.createBl\nwait 5\n" +
+            "click " + NotBl + "/zhongzu/longzu\ncall " + NotBl + " NotBuluo.createBl\nwait 5\n" +
             "call Window/dialog/buluo(Clone) BuLuo.exit\nwait 20\n" + OpenTribe + "wait 5\nquit\n");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("item(Clone)/mingci: 龍族", o);
@@ -391,22 +391,25 @@ public class ArenaTribeTests
         string o = PlayerRun.Run(PlayerRun.Login + OpenTemple + "show " + Temple + "/seleltRoomParent\n" +
             "click " + Temple + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + Temple + " TongLing.battle 2\ncall " + Temple + " TongLing.showChoose\nwait 2\n" +
             "click " + Temple + "/selectMo(Clone)/selectMo/mask/content/item(Clone)/head\nclick " + Temple + "/selectMo(Clone)/selectMo/ok\nwait 5\n" +
-            "call " + Temple + " TongLing.ready\nwait 200\ncall " + Temple + " TongLing.openBaoXiang\nwait 5\ncall " + Temple + " TongLing.closeRoom\nwait 5\nquit\n", overlay: "IJ");
+            "call " + Temple + " TongLing.ready\nwait 200\ncall " + Temple + " TongLing.openBaoXiang\nwait 5\ncall " + Temple + " TongLing.closeRoomClick\n" +
+            "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nshow " + Temple + "\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("seletRoomTtem(Clone)/name: 小明的隊伍", o);
-        Assert.Contains("tongling(Clone)/roomTitle: 當前第1關(普通)", o);
-        Assert.Contains("tongling(Clone)/roomOwner: 小明", o);
+        Assert.Contains("tongling(Clone)/roomGm/roomTitle: 當前第1關(普通)", o);
+        Assert.Contains("tongling(Clone)/roomGm/roomOwner: 小明", o);
         Assert.Contains("selectRoomParent_0/name: [12]小明", o);
         Assert.Contains("selectRoomParent_1/name: [10]魔谷勇者", o);
-        Assert.Contains("tongling(Clone)/readyText: 已準備", o);
+        Assert.Contains("tongling(Clone)/roomGm/readyText: 已準備", o);
         Assert.Contains("TongLing/tlReLoad: {\"state\": \"3\"", o);
         Assert.Contains("MainCameraUM/jinBi: 5300", o);
         Assert.Contains("你打開終極寶箱獲得:生命藥水", o);
         Assert.Contains("已退出房間", o);
+        Assert.DoesNotContain("roomGm/", o.Substring(o.LastIndexOf("> show")));   // the room's texts left with it
         string c = PlayerRun.Run(PlayerRun.Login + OpenTemple + "call " + Temple + " TongLing.createTl 2\nwait 5\nquit\n", overlay: "IJ");
-        Assert.Contains("tongling(Clone)/roomTitle: 當前第1關(困難)", c);
-        Assert.Contains("tongling(Clone)/roomOwner: 魔谷勇者", c);
-        Assert.Contains("tongling(Clone)/leftCountTxt: 剩余獎勵次數:3", c);
+        Assert.Contains("tongling(Clone)/roomGm/roomTitle: 當前第1關(困難)", c);
+        Assert.Contains("tongling(Clone)/roomGm/roomOwner: 魔谷勇者", c);
+        Assert.Contains("tongling(Clone)/roomGm/leftCountTxt: 剩余獎勵次數:3", c);
+        Assert.DoesNotContain("房主變更", c);
     }
 
     [Fact]
@@ -430,11 +433,11 @@ public class ArenaTribeTests
             "call " + Legion + " OldLegion.openMap\nwait 5\nshow " + Legion + "/roomGm/monMap\nclick " + Legion + "/roomGm/monMap/mapContent/monBtn(Clone)\nwait 200\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("seletRoomTtem(Clone)/name: 小明的軍團", o);
-        Assert.Contains("sgjuntuan(Clone)/roomTitle: 魔谷勇者", o);
-        Assert.Contains("sgjuntuan(Clone)/leftCountTxt: 剩余獎勵次數:3", o);
+        Assert.Contains("sgjuntuan(Clone)/roomGm/roomTitle: 魔谷勇者", o);
+        Assert.Contains("sgjuntuan(Clone)/roomGm/leftCountTxt: 剩余獎勵次數:3", o);
         Assert.Contains("RoomContent_0/name: [10]魔谷勇者", o);
         Assert.Contains("RoomContent_1/name: [12]小明", o);
-        Assert.Contains("sgjuntuan(Clone)/readyText: 已準備", o);
+        Assert.Contains("sgjuntuan(Clone)/roomGm/readyText: 已準備", o);
         Assert.Contains("RoomContent_0/des: <size=30>(攻擊+10%)</size>", o);
         Assert.Contains("monBtn(Clone) [button]: 狼人首領<color=yellow>(2星)</color>", o);
         Assert.Contains("隊長選定目標,即將開始戰斗!", o);
@@ -447,7 +450,7 @@ public class ArenaTribeTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenLegion + "click " + Legion + "/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\n" +
             "call " + Legion + " OldLegion.openMap\nwait 5\nclick " + Legion + "/roomGm/monMap/mapContent/monBtn(Clone)\nwait 2\nquit\n", overlay: "IJ");
-        Assert.Contains("sgjuntuan(Clone)/roomTitle: 小明", o);
+        Assert.Contains("sgjuntuan(Clone)/roomGm/roomTitle: 小明", o);
         Assert.Contains("你不是隊長,無法進行該操作!", o);
         Assert.DoesNotContain("JunTuan/goJTPK", o);
     }
@@ -466,11 +469,11 @@ public class ArenaTribeTests
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("seletRoomTtem(Clone)/name: 小明", o);
         Assert.Contains("banpaiFight(Clone)/buluoNameText: 龍之谷", o);
-        Assert.Contains("banpaiFight(Clone)/roomTxt: 魔谷勇者", o);
+        Assert.Contains("banpaiFight(Clone)/fightRoom/roomTxt: 魔谷勇者", o);
         Assert.Contains("banpaiFight(Clone)/bljf: 120", o);
         Assert.Contains("banpaiFight(Clone)/blzyText: 3000", o);
         Assert.Contains("RoomContent_1/name: [12]小明", o);
-        Assert.Contains("banpaiFight(Clone)/readyText: 已準備", o);
+        Assert.Contains("banpaiFight(Clone)/fightRoom/readyText: 已準備", o);
         Assert.Contains("facMonBtn(Clone) [button]: 火焰部落(小酋長)\\n<color=yellow>(3人隊伍)</color>", o);
         Assert.Contains("banpaiFight(Clone)/daoshijiText: 已向火焰部落發起挑戰", o);
         Assert.Contains("banpaiFight(Clone)/daoshijiText: 即將開始戰斗!", o);
@@ -482,7 +485,7 @@ public class ArenaTribeTests
         string o = PlayerRun.Run(PlayerRun.Login + OpenWar + "call " + War + " FightOfFaction.selectRoom\nwait 5\n" +
             "click " + War + "/selectRoomGm/seleltRoomParent/seletRoomTtem(Clone)\nwait 5\ncall " + War + " FightOfFaction.OpenMap\nwait 5\n" +
             "click " + War + "/facMap/mapContent/facMonBtn(Clone)\nwait 2\nshow " + War + "\nquit\n", overlay: "IJ");
-        Assert.Contains("banpaiFight(Clone)/roomTxt: 小明", o);
+        Assert.Contains("banpaiFight(Clone)/fightRoom/roomTxt: 小明", o);
         Assert.DoesNotContain("seleltRoomParent", o.Substring(o.LastIndexOf("> show")));   // the room list closed on joining
         Assert.Contains("你不是隊長,無法進行該操作!", o);
         Assert.DoesNotContain("FactionFight/goBlPK", o);

@@ -129,15 +129,15 @@ public class SocialTests
         string data = Path.Combine(Path.GetTempPath(), "player-" + System.Guid.NewGuid().ToString("N"));
         string o = PlayerRun.Run(PlayerRun.Login + OpenChat
             + "click Window/Chat/content/chatItemOther(Clone)[2]/head\nwait 2\n"
-            + "call MainCameraUM/SUI SeeUserInfo.pingBi\ncall MainCameraUM/dialogisOK DialogisOK.okClick\n"
+            + "call Window/useInfo SeeUserInfo.pingBi\ncall MainCameraUM/dialogisOK DialogisOK.okClick\n"
             + "call Window/Chat ChatGetMessage.leftClick Window/Chat/btns1\nwait 3\nshow Window/Chat/content\nquit\n", data, "BSocial");
-        Assert.Contains("SUI/nickNameTxt: 阿強", o);
-        Assert.Contains("SUI/buluoTxt: 部落:魔谷聯盟(酋長)", o);
-        Assert.Contains("SUI/maoxianTxt: 冒險:28<color=#FF3AB0FF>★70</color>", o);
-        Assert.Contains("SUI/chengHaoTxt: 谷中霸主", o);
-        Assert.Contains("SUI/pingBiText: 屏蔽此人", o);
+        Assert.Contains("useInfo/nickNameTxt: 阿強", o);
+        Assert.Contains("useInfo/buluoTxt: 部落:魔谷聯盟(酋長)", o);
+        Assert.Contains("useInfo/maoxianTxt: 冒險:28<color=#FF3AB0FF>★70</color>", o);
+        Assert.Contains("useInfo/chengHaoTxt: 谷中霸主", o);
+        Assert.Contains("useInfo/pingBiText: 屏蔽此人", o);
         Assert.Contains("dialogisOK/titleTxt: 你確定要屏蔽該玩家？", o);
-        Assert.Contains("SUI/pingBiText: 取消屏蔽", o);
+        Assert.Contains("useInfo/pingBiText: 取消屏蔽", o);
         // the world channel fetched again leaves out the blocked player's words
         string shown = o.Substring(o.IndexOf("> show Window/Chat/content"));
         Assert.Contains("小紅<color=white>[世界]</color>", shown);
@@ -149,7 +149,7 @@ public class SocialTests
     public void B6_AddFriendFromTheProfile()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenChat
-            + "click Window/Chat/content/chatItemOther(Clone)[2]/head\nwait 2\ncall MainCameraUM/SUI SeeUserInfo.addFriend\nwait 3\n"
+            + "click Window/Chat/content/chatItemOther(Clone)[2]/head\nwait 2\ncall Window/useInfo SeeUserInfo.addFriend\nwait 3\n"
             + "call MainCameraUM UIUtilManager.setActiveForAnim Window/firents True 0 True True\nwait 2\nshow Window/firents/firendItParent\nquit\n", overlay: "BSocial");
         Assert.Contains("MainCameraUM/messageRect/txt: 添加好友成功", o);
         Assert.Contains("firendItem(Clone)/nickName: 阿強", o.Substring(o.IndexOf("> show Window/firents/firendItParent")));
@@ -280,7 +280,7 @@ public class SocialTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenChat
             + "type Window/Chat/contxt 大家好\ncall Window/Chat ChatGetMessage.sendMessageJH\n"
-            + "click Window/Chat/content/chatItemOther(Clone)[2]/head\nwait 2\ncall MainCameraUM/SUI SeeUserInfo.addFriend\n"
+            + "click Window/Chat/content/chatItemOther(Clone)[2]/head\nwait 2\ncall Window/useInfo SeeUserInfo.addFriend\n"
             + OpenFriends + "call MainCameraUM UIUtilManager.setActiveForAnim Window/firents/bg/selectFirendWindow True 0 True True\nwait 2\n"
             + "type Window/firents/sendContxt 在嗎\ncall Window/firents FirendsControls.sendMsg\n"
             + "click Window/firents/firendItParent/firendItem(Clone)[0]/bt\ncall Window/firents FirendsControls.attackFirend\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\nquit\n", overlay: "BLowLevel");

@@ -21,13 +21,14 @@ public static class Program
         { "loading", new[] { new[] { "loading", "VersionUpdate" } } },
         { "main", new[] {
             new[] { "Window/dialog/getMsg", "HttpGetMsg" },
-            new[] { "MainCameraUM", "UIUtilManager" },
+            new[] { "Window/useInfo!", "SeeUserInfo" },   // the player profile (PaiHangBang finds it here; the SUI fields hold it)
+            new[] { "MainCameraUM", "UIUtilManager", "SUI=Window/useInfo" },
             new[] { "MainCameraUM/newPlayerGuide", "NewPlayerGuide" },
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain/scrollDialog", "ScrollDialog" },
-            new[] { "Window/Chat!", "ChatGetMessage" },
-            new[] { "Window/firents!", "FirendsControls" },
+            new[] { "Window/Chat!", "ChatGetMessage", "SUI=Window/useInfo" },
+            new[] { "Window/firents!", "FirendsControls", "SUI=Window/useInfo" },
             new[] { "Window/firents/bg/selectFirendWindow!", "AddFriend" },
             new[] { "Window/Chat/chatItemMe", "CharItem" },
             new[] { "Window/Chat/chatItemOther", "CharItem" },
@@ -118,14 +119,7 @@ public static class Program
             new[] { "Window/testGames", "TestOpenSmallGame" },   // the editor's mini-game test launcher
 
             // I, J: arena, co-op and tribe panels
-            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b0", "Button" },
-            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b1", "Button" },
-            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b2", "Button" },
-            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b3", "Button" },
-            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b4", "Button" },
-            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b5", "Button" },
-            new[] { "Window/dialog/tools/paihangGm/scondBtParent/b6", "Button" },
-            new[] { "Window/dialog/tools/paihangGm!", "PaiHangBang" },   // the leaderboard, its seven second-row tabs
+            new[] { "Window/dialog/tools/paihangGm!", "PaiHangBang", "PaiHangBang.leftBtItem=@dialog/paihang/leftBtItem" },   // the leaderboard (its second-row tabs are made by the code)
             new[] { "Window/dialog/tools", "OpenTools" },   // the tools bar (leaderboard, forge)
             new[] { "Window/dialog/jingjichang!", "JinJiChang" },   // the arena; then the panels the daily hub opens (named as SmallAssistant finds them)
             new[] { "Window/dialog/qianCengTa!", "QianChengTa" },
@@ -286,6 +280,7 @@ public static class Program
         { "CreateMoester.txtCount", 7 },
         { "BombGameCtrl.enemyPrefab", 6 },   // the bomb game's six monster templates (closed: the game opens their clones)
         { "evolution.Fragments", 4 },   // the evolution animation's four fragments
+        { "PaiHangBang.firstLeftBts", 4 },   // the leaderboard's four first-row tabs
     };
 
     /// <summary>Inspector fields whose object the scene holds deeper down, where the code reads its parents: "Type.field" → path under the component's object.</summary>
