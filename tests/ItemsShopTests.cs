@@ -155,15 +155,16 @@ public class ItemsShopTests
     public void D4_ShopSellsItemsAndMonsters()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Shop +
-            "click " + Row + "[0]/bt\ntype Window/dialog/shops/wpCountTxt 101\ncall Window/dialog/shops ShopManager.goumai\n" +
-            "type Window/dialog/shops/wpCountTxt 1\ncall Window/dialog/shops ShopManager.goumai\nwait 5\n" +
+            "click " + Row + "[1]/bt\ntype Window/dialog/shops/wpCountTxt 101\ncall Window/dialog/shops ShopManager.goumai\n" +
+            "type Window/dialog/shops/wpCountTxt 3\ncall Window/dialog/shops ShopManager.goumai\nwait 5\n" + Bag + "show " + Slot + "[2]\n" +
             "call Window/dialog/shops ShopManager.monsterItemClick\nwait 5\nclick " + Row + "[0]/bt\nwait 10\n" +
             "call Window/dialog/shops ShopManager.goumaiMon\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
             "call Window/dialog/shops ShopManager.lingQuPaiMaiMonsters\nwait 5\nquit\n");
         Assert.Contains(Row + "/maichu: 240", o);                     // 300 x 0.8
-        Assert.Contains("Window/dialog/shops/itName: 洗練符", o);
+        Assert.Contains("Window/dialog/shops/itName: 體力藥水", o);
         Assert.Contains("數量錯誤，應該在1-100", o);                   // 101 asked
-        Assert.Contains("MainCameraUM/jinBi: 4500", o);
+        Assert.Contains("MainCameraUM/jinBi: 4100", o);               // 5000 - 3 x 300
+        Assert.Contains(Slot + "/wpNum: 6\n" + Slot + "/wpName: 體力藥水", o);   // the bag's 3 potions and the 3 bought
         Assert.Contains(Row + "/nameTxt: 沙蠍<color=#00ABFFFF>↑2</color>", o);
         Assert.Contains(Row + "/maichu: <color=yellow>系統</color>", o);
         Assert.Contains("Window/dialog/shops/SMI/nameJh: 雷鳥", o);
@@ -238,13 +239,13 @@ public class ItemsShopTests
     public void D7_HandbookDetailAndReceivedItemViews()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Draw + "call " + X + " Extract.openZbTuJian\nwait 10\n" +
-            "click Window/dialog/EquipsHandBook(Clone)/Bg/scollView/content/equipItem(Clone)[0]\nwait 10\n" +
+            "click Window/dialog/EquipsHandBook(Clone)/Bg/scollView/content/equipItem(Clone)[1]\nwait 10\n" +
             "call Window/dialog/EquipsHandBook(Clone) EquipsHandBook.GetEquipsInfo 4\nwait 10\n" +
             "call " + X + " Extract.Open1Extract True\nwait 150\nclick " + X + "/ok\nwait 10\n" +
             "click MainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)\nwait 10\nquit\n", overlay: "Veteran");
         Assert.Contains("EquipsHandBook(Clone)/Bg/PanelName/PanelName: C 裝備圖鑒", o);
         Assert.Contains("content/equipItem(Clone)/nameAndLevel: 布帽", o);
-        Assert.Contains("Window/zhuangBeiDes/wpName: 鐵劍", o);
+        Assert.Contains("Window/zhuangBeiDes/wpName: 木盾", o);                 // the second of the list
         Assert.Contains("Window/zhuangBeiDes/wpPingJia: C", o);
         Assert.Contains("EquipsHandBook(Clone)/Bg/PanelName/PanelName: S 裝備圖鑒", o);
         Assert.Contains("MainCameraUM/wuPinJLDig/wpParent/wpGmItem(Clone)/name: 經驗藥水", o);

@@ -283,7 +283,7 @@ public class SocialTests
             + "click Window/Chat/content/chatItemOther(Clone)[2]/head\nwait 2\ncall MainCameraUM/SUI SeeUserInfo.addFriend\n"
             + OpenFriends + "call MainCameraUM UIUtilManager.setActiveForAnim Window/firents/bg/selectFirendWindow True 0 True True\nwait 2\n"
             + "type Window/firents/sendContxt 在嗎\ncall Window/firents FirendsControls.sendMsg\n"
-            + "click Window/firents/firendItParent/firendItem(Clone)[0]/bt\ncall Window/firents FirendsControls.attackFirend\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\nquit\n", overlay: "BLowLevel");
+            + "click Window/firents/firendItParent/firendItem(Clone)[0]/bt\ncall Window/firents FirendsControls.attackFirend\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 2\nquit\n");
         Assert.Contains("食物鏈達到18級才可以發言噢！", o);
         Assert.Contains("開啟好友功能需要食物鏈達到19段，快去提升食物鏈吧！", o);
         Assert.Contains("開啟好友功能需要食物鏈達到20段，快去提升食物鏈吧！", o);

@@ -3,6 +3,10 @@
 // in the shape the client's handler reads. "{{field}}" in a file is replaced by that field of the request (in plain, where the client encrypted it).
 // "{{>name}}" is replaced by the members of actions/_parts/name.json (a JSON object, its outer braces dropped),
 // so one answer part serves many actions: e.g. every battle's fight record, {"state": "1", {{>fight}}, "exp": "30"}.
+// A part's name may hold a field of the request and a part may splice parts: {{>wp/{{wpId}}}} is the item the request names,
+// from the item table actions/_parts/wp/<item id>.json (the item with its shop prices and the player's stack of it after
+// a purchase: the default bag's 3 stamina potions and 3 bought, one more of any other), _parts/uwp/<the player's item id>
+// splices the item it is; a part that does not exist answers an HTTP error.
 // Any other URL is a download: actions/<host>/<path>, sent as it is.
 // "action.after-other.json" answers the first "action" posted after "other" instead (a room's poll after "ready").
 // An optional action.headers file holds response headers, one "Name: value" a line.
@@ -57,9 +61,12 @@ namespace GameServer
             if (action == "" || !File.Exists(file))
                 return new Response { Status = 404, Reason = "Not Found" };
             if (i < 0) return new Response { Status = 200, Reason = "OK", Body = File.ReadAllBytes(file) };
-            string text = Regex.Replace(File.ReadAllText(file), @"\{\{>([\w/]+)\}\}", m => Part(m.Groups[1].Value));
             headers.TryGetValue("Cookie", out string cookie);
-            text = Regex.Replace(text, @"\{\{(\w+)\}\}", m => fields.TryGetValue(m.Groups[1].Value, out string v) ? Plain(v, cookie).Replace("\\", "\\\\").Replace("\"", "\\\"") : "");
+            Func<string, string> field = k => fields.TryGetValue(k, out string v) ? Plain(v, cookie) : "";
+            string text;
+            try { text = Parts(File.ReadAllText(file), field); }
+            catch (IOException) { return new Response { Status = 404, Reason = "Not Found" }; }   // a part the request names that does not exist
+            text = Regex.Replace(text, @"\{\{(\w+)\}\}", m => field(m.Groups[1].Value).Replace("\\", "\\\\").Replace("\"", "\\\""));
             var r = new Response { Status = 200, Reason = "OK", Body = Encoding.UTF8.GetBytes(text) };
             string hf = Path.ChangeExtension(file, ".headers");
             if (File.Exists(hf))
@@ -85,8 +92,15 @@ namespace GameServer
             catch (Exception) { return v; }
         }
 
+        /// <summary>Splices the parts a text names, "{{>name}}" or "{{>name{{field}}}}" (the part named by a field of the request), and the parts they name.</summary>
+        static string Parts(string text, Func<string, string> field)
+        {
+            return Regex.Replace(text, @"\{\{>([\w/]*)(?:\{\{(\w+)\}\})?\}\}", m => Parts(Part(m.Groups[1].Value + (m.Groups[2].Success ? field(m.Groups[2].Value) : "")), field));
+        }
+
         static string Part(string name)
         {
+            if (!Regex.IsMatch(name, @"^[\w/]+$")) throw new FileNotFoundException(name);
             string f = Path.Combine("_parts", name + ".json");
             string t = File.ReadAllText(Overlay != null && File.Exists(Path.Combine(Overlay, f)) ? Path.Combine(Overlay, f) : Path.Combine(Root, f)).Trim();
             return t.Substring(1, t.Length - 2);
