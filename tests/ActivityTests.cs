@@ -70,8 +70,8 @@ public class ActivityTests
     public void DailyHubActivityRowChestAndIdleReward()
     {
         const string H = "Window/dialog/huoyue";
-        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/riChang\nwait 5\n"
-            + "call Window/dialog/riChang RiChang.openQianCeng " + H + "\ncall MainCameraUM/showGmScritp ShowGameObject.showGM " + H + "\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + "click Window/ScenceWinowMain/richang\nwait 5\n"
+            + "click Window/dialog/riChang/bg/content/qianCengTa/Image\ncall MainCameraUM/showGmScritp ShowGameObject.showGM " + H + "\nwait 10\n"
             + "click " + H + "/itemParent/item(Clone)[0]/bt\nwait 5\n"
             + "click " + H + "/bg/heshuo/box0\nwait 5\nclick " + H + "/bg/BoxRewardShow/bg/close\nwait 10\n"
             + "click " + H + "/bg/heshuo/box1\nwait 5\nclick " + H + "/bg/BoxRewardShow/bg/close\nwait 10\n"

@@ -68,7 +68,8 @@ public class ArenaTribeTests
     }
 
     const string Tower = "Window/dialog/qianCengTa";
-    const string OpenTower = "call Window/dialog/riChang RiChang.openQianCeng " + Tower + "\nwait 5\n";
+    const string Hub = "click Window/ScenceWinowMain/richang\nwait 5\nclick Window/dialog/riChang/bg/content/";   // the daily hub, then an activity's tile
+    const string OpenTower = Hub + "qianCengTa/Image\nwait 5\n";
 
     [Fact]
     public void I6_TowerChampionQuickFightAndPrize()
@@ -169,7 +170,7 @@ public class ArenaTribeTests
     }
 
     const string Rank = "Window/dialog/paiwei";
-    const string OpenRank = "call Window/dialog/riChang RiChang.openPaiWei " + Rank + "\nwait 5\n";
+    const string OpenRank = Hub + "paiwei/Image\nwait 5\n";
 
     [Fact]
     public void I2_RankedTierLineUpMatchAndTierReward()
@@ -196,7 +197,7 @@ public class ArenaTribeTests
     }
 
     const string Duel = "Window/dialog/DanTiao(Clone)";
-    const string OpenDuel = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall Window/dialog/riChang RiChang.opeDanTiao dialog/DanTiao\nwait 5\n";
+    const string OpenDuel = Hub + "danTiao/Image\nwait 5\n";
 
     [Fact]
     public void I3_DuelInfoChampionAndFight()
@@ -220,7 +221,7 @@ public class ArenaTribeTests
     }
 
     const string Boss = "Window/dialog/ranShaoJunTuan";
-    const string OpenBoss = "call Window/dialog/riChang RiChang.opeRanShao " + Boss + "\nwait 5\n";
+    const string OpenBoss = Hub + "ransaojuntuan/Image\nwait 5\n";
 
     [Fact]
     public void I7_WorldBossRankingAndAttack()
@@ -282,7 +283,7 @@ public class ArenaTribeTests
     }
 
     const string Escort = "Window/dialog/escort";
-    const string OpenEscort = "call Window/dialog/riChang RiChang.openHuSongCaiBao " + Escort + "\nwait 5\n";
+    const string OpenEscort = Hub + "husong/Image\nwait 5\n";
 
     [Fact]
     public void I10_EscortListStartRewardAndRob()
@@ -359,7 +360,7 @@ public class ArenaTribeTests
     }
 
     const string Land = "Window/dialog/lingDi";
-    const string OpenLand = "call Window/dialog/riChang RiChang.openLingDi " + Land + "\nwait 5\n";
+    const string OpenLand = Hub + "lingDi/Image\nwait 5\n";
 
     [Fact]
     public void J6_TerritoryListOccupyAndReward()
@@ -383,7 +384,7 @@ public class ArenaTribeTests
     }
 
     const string Temple = "Window/dialog/tongling(Clone)";
-    const string OpenTemple = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall Window/dialog/riChang RiChang.opeTongLing dialog/tongling\nwait 5\n";
+    const string OpenTemple = Hub + "tongling/Image\nwait 5\n";
 
     [Fact]
     public void I8_TempleJoinRoomLineUpReadyFightChestAndLeave()
@@ -422,7 +423,7 @@ public class ArenaTribeTests
     }
 
     const string Legion = "Window/dialog/sgjuntuan(Clone)";
-    const string OpenLegion = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall Window/dialog/riChang RiChang.opeMoShou dialog/sgjuntuan\nwait 5\n";
+    const string OpenLegion = Hub + "moShou/Image\nwait 5\n";
 
     [Fact]
     public void I9_LegionCreateRoomLineUpReadyMapTargetAndPolledFight()

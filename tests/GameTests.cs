@@ -53,8 +53,7 @@ public class GameTests
     }
 
     /// <summary>The daily hub, its mini-game challenge opened under the dialogs.</summary>
-    const string RiskPanel = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/riChang\nwait 5\ncall MainCameraUM UIUtilManager.setParent Window/dialog\n"
-        + "call Window/dialog/riChang RiChang.opeMinGame dialog/riskGame\nwait 10\n";
+    const string RiskPanel = OpenHub + "click Window/dialog/riChang/bg/content/minGame/Image\nwait 10\n";
     const string Risk = "Window/dialog/riskGame(Clone)";
 
     [Fact]
@@ -88,8 +87,8 @@ public class GameTests
         Assert.DoesNotContain("次數:2次", o);
     }
 
-    const string OpenHub = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/riChang\nwait 5\n";
-    const string OpenQuiz = OpenHub + "call Window/dialog/riChang RiChang.openDaTi Window/dialog/dati\nwait 30\n";
+    const string OpenHub = "click Window/ScenceWinowMain/richang\nwait 5\n";   // the main window's daily hub button
+    const string OpenQuiz = OpenHub + "click Window/dialog/riChang/bg/content/dati/Image\nwait 30\n";
 
     [Fact]
     public void DailyQuizAnswersTwoQuestionsAndAddsTheRewards()
@@ -120,7 +119,7 @@ public class GameTests
         Assert.DoesNotContain("MainCameraUM/jinBi: 5200", o);
     }
 
-    const string OpenKaoGu = OpenHub + "call Window/dialog/riChang RiChang.openDaoMu Window/dialog/kaoGu\nwait 60\n";
+    const string OpenKaoGu = OpenHub + "click Window/dialog/riChang/bg/content/daomu/Image\nwait 60\n";
 
     [Fact]
     public void ArchaeologyShowsTheMapsDigsTwoTombsAndReloads()
