@@ -54,7 +54,7 @@ public class GameTests
 
     /// <summary>The daily hub, its mini-game challenge opened under the dialogs.</summary>
     const string RiskPanel = OpenHub + "click Window/dialog/riChang/bg/content/minGame/Image\nwait 10\n";
-    const string Risk = "Window/dialog/riskGame(Clone)";
+    const string Risk = "Window/dialog/everyDayGame(Clone)";
 
     [Fact]
     public void DailyChallengeShowsTheRankingPlaysTheDaysGameAndPostsItsScore()
@@ -63,16 +63,16 @@ public class GameTests
             + "call " + Risk + " RiskGame.risk\nwait 10\n"
             + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 60\n" + Swipes(1) + "wait 2400\n"
             + "click Window/dialog/clearScene(Clone)/startAndExitBtn\nwait 30\nshow Window/dialog\nquit\n", overlay: "Veteran");   // food chain 30
-        Assert.Contains("riskGame(Clone)/itemParent/p0: <size=30>1.小明</size><color=#31C3FFFF>2400</color>", o);
-        Assert.Contains("riskGame(Clone)/itemParent/p2: <size=30>3.</size>  -", o);
-        Assert.Contains("riskGame(Clone)/leftTxt: 次數:3次", o);
-        Assert.Contains("riskGame(Clone)/leftTxt: 次數:2次", o);
+        Assert.Contains("everyDayGame(Clone)/itemParent/p0: <size=30>1.小明</size><color=#31C3FFFF>2400</color>", o);
+        Assert.Contains("everyDayGame(Clone)/itemParent/p2: <size=30>3.</size>  -", o);
+        Assert.Contains("everyDayGame(Clone)/leftTxt: 次數:3次", o);
+        Assert.Contains("everyDayGame(Clone)/leftTxt: 次數:2次", o);
         var end = System.Text.RegularExpressions.Regex.Match(o, @"遊戲結束，你的得分是(\d+)");
         Assert.True(end.Success && int.Parse(end.Groups[1].Value) > 0, o);
         Assert.Contains("index.php/XiaoYouXi/postYXScore", o);
         Assert.DoesNotContain("updateLoadScore", o);
         Assert.Contains("MainCameraUM/messageRect/txt: 挑戰成績已提交", o);
-        Assert.Contains("riskGame(Clone)/itemParent/p0: <size=30>1.魔谷勇者</size><color=#31C3FFFF>1500</color>", o);
+        Assert.Contains("everyDayGame(Clone)/itemParent/p0: <size=30>1.魔谷勇者</size><color=#31C3FFFF>1500</color>", o);
         Assert.Contains("wpGmItem(Clone)/name: 鐵劍", o);
         Assert.DoesNotContain("clearScene(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
         Assert.DoesNotContain("Exception", o);

@@ -53,7 +53,7 @@ public static class Program
             new[] { "Window/dialog/riChang/bg/content/dati/Image", "Button", "onClick=Window/dialog/riChang:RiChang.openDaTi:Window/dialog/dati" },
             new[] { "Window/dialog/riChang/bg/content/husong/Image", "Button", "onClick=Window/dialog/riChang:RiChang.openHuSongCaiBao:Window/dialog/escort" },
             new[] { "Window/dialog/riChang/bg/content/ransaojuntuan/Image", "Button", "onClick=Window/dialog/riChang:RiChang.opeRanShao:Window/dialog/ranShaoJunTuan" },
-            new[] { "Window/dialog/riChang/bg/content/minGame/Image", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window/dialog", "onClick=Window/dialog/riChang:RiChang.opeMinGame:dialog/riskGame" },
+            new[] { "Window/dialog/riChang/bg/content/minGame/Image", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window/dialog", "onClick=Window/dialog/riChang:RiChang.opeMinGame:dialog/everyDayGame" },
             new[] { "Window/dialog/riChang/bg/content/tongling/Image", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window/dialog", "onClick=Window/dialog/riChang:RiChang.opeTongLing:dialog/tongling" },
             new[] { "Window/dialog/riChang/bg/content/paiwei/Image", "Button", "onClick=Window/dialog/riChang:RiChang.openPaiWei:Window/dialog/paiwei" },
             new[] { "Window/dialog/riChang/bg/content/pk3v3/Image", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window/dialog", "onClick=Window/dialog/riChang:RiChang.opPk3V3:dialog/pk3v3" },   // (no script of src/ holds this activity's panel)
@@ -254,7 +254,7 @@ public static class Program
         { "dialog/EnhancedAnim", new[] { "evolution", "BlackView:Image", "stone:Image", "monImage:Image", "burstEffect inactive", "MonEffect inactive", "Close:Button", "Skill:Image", "Text:Text" } },
 
         // E, G, H: adventure, mini-games and activities
-        { "dialog/riskGame", new[] { "itemParent/p0:Text", "itemParent/p1:Text", "itemParent/p2:Text", "itemParent/p3:Text", "itemParent/p4:Text", "itemParent/p5:Text",
+        { "dialog/everyDayGame", new[] { "itemParent/p0:Text", "itemParent/p1:Text", "itemParent/p2:Text", "itemParent/p3:Text", "itemParent/p4:Text", "itemParent/p5:Text",
             "itemParent/p6:Text", "itemParent/p7:Text", "itemParent/p8:Text", "itemParent/p9:Text", "managerBtn:OtherGameManager", "managerBtn/OtherGameManager.g_type=2", "RiskGame" } },
         { "dialog/xiBaoResearch", new[] { "bg/xibaoPanel/1:Image", "bg/xibaoPanel/2:Image", "bg/xibaoPanel/3:Image", "bg/xibaoPanel/4:Image", "bg/xibaoPanel/5:Image", "bg/xibaoPanel/6:Image", "ResearchXiBao" } },
 
