@@ -253,7 +253,7 @@ public class ArenaTribeTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + Open("kuafu") +
             "call " + Kuafu + " KuaFuZhan.worldPk 1\nwait 10\nquit\n", overlay: "IJ") + PlayerRun.Run(PlayerRun.Login +
-            Open("kof") +
+            Hub + "pk3v3/Image\nwait 5\n" +
             "call " + Kof + " KofFifger.modelClick 2\nwait 2\nclick " + Kof + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\n" +
             "click " + Kof + "/selectMo(Clone)/selectMo/ok\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
             "call " + Kof + " KofFifger.ClickMatch\nwait 200\nquit\n", overlay: "IJ");

@@ -56,7 +56,7 @@ public static class Program
             new[] { "Window/dialog/riChang/bg/content/minGame/Image", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window/dialog", "onClick=Window/dialog/riChang:RiChang.opeMinGame:dialog/everyDayGame" },
             new[] { "Window/dialog/riChang/bg/content/tongling/Image", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window/dialog", "onClick=Window/dialog/riChang:RiChang.opeTongLing:dialog/tongling" },
             new[] { "Window/dialog/riChang/bg/content/paiwei/Image", "Button", "onClick=Window/dialog/riChang:RiChang.openPaiWei:Window/dialog/paiwei" },
-            new[] { "Window/dialog/riChang/bg/content/pk3v3/Image", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window/dialog", "onClick=Window/dialog/riChang:RiChang.opPk3V3:dialog/pk3v3" },   // (no script of src/ holds this activity's panel)
+            new[] { "Window/dialog/riChang/bg/content/pk3v3/Image", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window/dialog", "onClick=Window/dialog/riChang:RiChang.opPk3V3:dialog/kof" },   // 戰斗到底: the three-monster KOF match
             new[] { "Window/dialog/riChang/bg/content/qianCengTa/Image", "Button", "onClick=Window/dialog/riChang:RiChang.openQianCeng:Window/dialog/qianCengTa" },
             new[] { "Window/dialog/riChang/bg/content/lingDi/Image", "Button", "onClick=Window/dialog/riChang:RiChang.openLingDi:Window/dialog/lingDi" },
             new[] { "Window/dialog/riChang/bg/content/danTiao/Image", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window/dialog", "onClick=Window/dialog/riChang:RiChang.opeDanTiao:dialog/DanTiao" },
