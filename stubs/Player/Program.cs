@@ -588,12 +588,12 @@ public static class Program
     static bool Run(string line)
     {
         string[] w = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-        string cmd = w[0];
+        string cmd = w[0], path = line.Substring(cmd.Length).Trim();   // click, tap, show: the rest of the line is the path (a name may hold spaces, "close (1)")
         switch (cmd)
         {
             case "wait": Frames(int.Parse(w[1])); break;
-            case "click": Click(Need(w[1])); Frames(1); break;
-            case "tap": Tap(Need(w[1])); break;
+            case "click": Click(Need(path)); Frames(1); break;
+            case "tap": Tap(Need(path)); break;
             case "drag":
                 {
                     string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -627,7 +627,7 @@ public static class Program
                     break;
                 }
             case "call": Call(w[1], w.Length > 2 ? w[2] : ""); Frames(1); break;
-            case "show": Show(w.Length > 1 ? Need(w[1]).transform : null); break;
+            case "show": Show(path != "" ? Need(path).transform : null); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command " + cmd); break;
         }
