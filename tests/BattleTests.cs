@@ -135,23 +135,23 @@ public class BattleTests
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, "Option2/upGongLv"));
     }
 
-    const string OpenFoodChain = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/shiwulian\nwait 10\n";
+    const string OpenFoodChain = "click Window/ScenceWinowMain/itemScroll/shiwulian\nwait 10\n";
 
     [Fact]
     public void FoodChainRankUpFightRaisesTheRankThenPracticeFights()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenFoodChain + "call Window/dialog/shiwulian ShiWuLian.tiaoZhan\n" + Waits(14)
-            + "call Window/PkEvent PKControl.ClosePk True\nwait 10\ncall Window/dialog/shiwulian ShiWuLian.shiwulianStudy\n" + Waits(14)
+        string o = PlayerRun.Run(PlayerRun.Login + OpenFoodChain + "click Window/dialog/shiWuLian/tiaozhan\n" + Waits(14)
+            + "call Window/PkEvent PKControl.ClosePk True\nwait 10\ncall Window/dialog/shiWuLian ShiWuLian.shiwulianStudy\n" + Waits(14)
             + "call Window/PkEvent PKControl.ClosePk True\nwait 10\nquit\n");
         Assert.DoesNotContain("Exception", o);
-        Assert.Contains("shiwulian/MWNSlider/MingWangText: 名望滿足 允許挑戰\\n100/100", o);
+        Assert.Contains("shiWuLian/MWNSlider/MingWangText: 名望滿足 允許挑戰\\n100/100", o);
         Assert.Contains("Window/PkEvent/nameTxts1/left: 食物鏈Lv10", o);
         Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+60", o);
         Assert.Contains("[screen] MainCameraUM/level: 11", o);
         // the rank-up result after the replay, and the next rank's needs
         Assert.Contains("dialogisOK/titleTxt: 恭喜你，成功達到食物鏈:11 ,生物等級上限+2   生物出戰數+1,可以上陣<color=yellow>6</color>只生物拉", o);
-        Assert.Contains("shiwulian/currentShiwuLeve: 當前食物鏈:<color=yellow>11</color>段\\n下一段生物等級上限:24", o);
-        Assert.Contains("shiwulian/MWNSlider/MingWangText: 名望不足 無法挑戰\\n100/400", o);
+        Assert.Contains("shiWuLian/currentShiwuLeve: 當前食物鏈:<color=yellow>11</color>段\\n下一段生物等級上限:24", o);
+        Assert.Contains("shiWuLian/MWNSlider/MingWangText: 名望不足 無法挑戰\\n100/400", o);
         // practice against the rank's guard
         Assert.Contains("Window/PkEvent/nameTxts0/left: 食物鏈守衛", o);
         Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(o, "huiheTxt: 第 3 回合").Count);
@@ -160,7 +160,7 @@ public class BattleTests
     [Fact]
     public void FoodChainFightWithoutEnoughFameIsRefused()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenFoodChain + "call Window/dialog/shiwulian ShiWuLian.tiaoZhan\nwait 10\nquit\n", overlay: "NoFame");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenFoodChain + "click Window/dialog/shiWuLian/tiaozhan\nwait 10\nquit\n", overlay: "NoFame");
         Assert.Contains("messageRect/txt: 名望不足，無法挑戰", o);
         Assert.DoesNotContain("huiheTxt", o);
         Assert.DoesNotContain("[screen] MainCameraUM/level: 11", o);

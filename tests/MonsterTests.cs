@@ -85,15 +85,16 @@ public class MonsterTests
     }
 
     const string WS = "call Window/dialog/Monsters/bg/rightZhuangBei WupinSelect.";
+    const string Slot = "click Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/";   // the picker's item slots
 
     [Fact]
     public void C2_EquipUnequipGeneListAndSkillStone()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Open
-            + WS + "OpenZhuangbeiPanel 0\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\nwait 3\n"
+            + WS + "OpenZhuangbeiPanel 0\nwait 5\n" + Slot + "0\n" + WS + "zhuangbeiZb\nwait 3\n"
             + WS + "zhuangbeiUP 0\n" + WS + "zhuangbeiZb\nwait 3\n"
             + WS + "OpenZhuangbeiPanel 1\nwait 5\n"
-            + Show + "Window/dialog/backpacks\nwait 5\nclick Window/dialog/backpacks/backPackParent/wupinItem(Clone)[7]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n", overlay: "Monsters");
+            + Show + "Window/dialog/backpacks\nwait 5\nclick Window/dialog/backpacks/backPackParent/wupinItem(Clone)[7]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n" + Slot + "0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n", overlay: "Monsters");
         Assert.Contains("selectWupin/0/name: 鐵劍", o);
         Assert.Contains("rightZhuangBei/pageTxt: 1/1", o);
         Assert.Contains("rightZhuangBei/zbShuxing: 攻擊力+5\\n護甲+3", o);
@@ -113,9 +114,9 @@ public class MonsterTests
     public void C2_EmptySlotAndServerRefusals()
     {
         string o = PlayerRun.Run(PlayerRun.Login + Open
-            + WS + "OpenZhuangbeiPanel 0\nwait 5\n" + WS + "zhuangBeiClickItem 3\n" + WS + "zhuangbeiUP 0\n"
-            + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\nwait 3\n"
-            + WS + "OpenPanGuShi\nwait 5\n" + WS + "zhuangBeiClickItem 0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n", overlay: "MonsterRefuse");
+            + WS + "OpenZhuangbeiPanel 0\nwait 5\n" + Slot + "3\n" + WS + "zhuangbeiUP 0\n"
+            + Slot + "0\n" + WS + "zhuangbeiZb\nwait 3\n"
+            + WS + "OpenPanGuShi\nwait 5\n" + Slot + "0\n" + WS + "zhuangbeiZb\n" + Ok + "quit\n", overlay: "MonsterRefuse");
         Assert.Contains("空", o);
         Assert.Contains("沒有裝備", o);
         Assert.Contains("生物等級不足,不能裝備", o);
