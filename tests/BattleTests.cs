@@ -96,7 +96,7 @@ public class BattleTests
             + "click Window/Adventure/ChoiceYiYu/Bg/scrollRect/content/shiZheItem(Clone)[1]/GetBt\nwait 5\n"
             + "click Window/dialog/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\nclick Window/dialog/selectMo(Clone)/selectMo/ok\n"
             + Waits(14) + "call Window/PkEvent PKControl.ClosePk True\nwait 10\n"
-            + "call MainCameraUM/baoXiang BaoXiang.openBaoXiang 1\nwait 10\nclick MainCameraUM/baoXiang/baoxiangs1\nquit\n", overlay: "Envoy");
+            + "click MainCameraUM/baoXiang/baoxiangs1\nwait 10\nclick MainCameraUM/baoXiang/baoxiangs1\nquit\n", overlay: "Envoy");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("你正準備挑戰冒險，異域使者突然出現擋住去路，請選擇一個擊敗他們吧！", o);
         Assert.Contains("shiZheItem(Clone)/monFames/monImage/Text: 狼人使者", o);

@@ -137,6 +137,10 @@ public static class Program
 
             // E, G, H: adventure, mini-games and activities
             new[] { "Window/testGames", "TestOpenSmallGame" },   // the editor's mini-game test launcher
+            new[] { "MainCameraUM/baoXiang/baoxiangs0", "Image", "Button", "onClick=MainCameraUM/baoXiang:BaoXiang.openBaoXiang:0" },   // the chest panel's three chests, each opening with its index
+            new[] { "MainCameraUM/baoXiang/baoxiangs1", "Image", "Button", "onClick=MainCameraUM/baoXiang:BaoXiang.openBaoXiang:1" },
+            new[] { "MainCameraUM/baoXiang/baoxiangs2", "Image", "Button", "onClick=MainCameraUM/baoXiang:BaoXiang.openBaoXiang:2" },
+            new[] { "MainCameraUM/baoXiang!", "BaoXiang" },
 
             // I, J: arena, co-op and tribe panels
             new[] { "Window/dialog/tools/paihangGm!", "PaiHangBang", "PaiHangBang.leftBtItem=@dialog/paihang/leftBtItem" },   // the leaderboard (its second-row tabs are made by the code)
