@@ -104,11 +104,11 @@ public class SocialTests
     [Fact]
     public void B5_VipPageShowsProgressAndLevels()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenPanel("Window/dialog/vip") + "call Window/dialog/vip VipDescription.vipClick 2\nquit\n");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenPanel("Window/dialog/vip") + "click Window/dialog/vip/levels/vip3\nquit\n");
         Assert.Contains("vip/currentVipTxt: VIP1", o);
         Assert.Contains("vip/titleTxt: 您當前VIP等級為VIP1,再儲值24NT$到達VIP2", o);
         Assert.Contains("vip/des: VIP1特權", o);
-        Assert.Contains("vip/des: VIP2特權", o);
+        Assert.Contains("vip/des: VIP3特權", o);   // a level button past the first ones
     }
 
     [Fact]
