@@ -27,15 +27,11 @@ public static class Program
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain/scrollDialog", "ScrollDialog" },
-            new[] { "Window/Chat!", "ChatGetMessage", "SUI=Window/useInfo" },
-            new[] { "Window/firents!", "FirendsControls", "SUI=Window/useInfo" },
+            new[] { "Window/Chat!", "ChatGetMessage", "SUI=Window/useInfo", "ChatGetMessage.chatItemMe=@dialog/Chat/chatItemMe", "ChatGetMessage.chatItemOther=@dialog/Chat/chatItemOther" },   // its row templates: assets
+            new[] { "Window/firents!", "FirendsControls", "SUI=Window/useInfo", "FirendsControls.firendItem=@dialog/firents/firendItem", "FirendsControls.firendSayItem=@dialog/firents/firendSayItem",
+                "FirendsControls.meSayItem=@dialog/firents/meSayItem" },
             new[] { "Window/firents/bg/selectFirendWindow!", "AddFriend" },
-            new[] { "Window/Chat/chatItemMe", "CharItem" },
-            new[] { "Window/Chat/chatItemOther", "CharItem" },
-            new[] { "Window/firents/firendItem", "FirendItem" },
             new[] { "Window/firents/firendItParent/sysMsg", "Button" },
-            new[] { "Window/firents/firendSayItem", "CharItem" },
-            new[] { "Window/firents/meSayItem", "CharItem" },
             new[] { "Window/dialog/userInfo!", "UserScript" },
             new[] { "Window/PkEvent", "PKControl" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
@@ -87,8 +83,8 @@ public static class Program
             new[] { "Window/dialog/userInfo/shulianParent/shouzu/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/shouzu/lv", "Text" },
             new[] { "Window/dialog/userInfo/shulianParent/wangling/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/wangling/lv", "Text" },
             new[] { "Window/dialog/userInfo/shulianParent/najia/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/najia/lv", "Text" },
-            new[] { "Window/dialog/userInfo/chenHao!", "UserChenHao" },
-            new[] { "Window/dialog/changeHead!", "ChangeHead" },
+            new[] { "Window/dialog/userInfo/chenHao!", "UserChenHao", "UserChenHao.chItem=@dialog/chenHao/chItem" },   // the title row template: an asset
+            new[] { "Window/dialog/changeHead!", "ChangeHead", "ChangeHead.headItem=@dialog/changeHead/headItem" },   // the head button template: an asset
             new[] { "Window/dialog/gaiMing!", "GaiMing" },
             new[] { "Window/dialog/vip/levels/vip1", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:1" }, new[] { "Window/dialog/vip/levels/vip2", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:2" }, new[] { "Window/dialog/vip/levels/vip3", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:3" }, new[] { "Window/dialog/vip/levels/vip4", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:4" }, new[] { "Window/dialog/vip/levels/vip5", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:5" },   // the VIP page's level buttons (VIP1..15), each showing its level's privileges
             new[] { "Window/dialog/vip/levels/vip6", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:6" }, new[] { "Window/dialog/vip/levels/vip7", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:7" }, new[] { "Window/dialog/vip/levels/vip8", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:8" }, new[] { "Window/dialog/vip/levels/vip9", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:9" }, new[] { "Window/dialog/vip/levels/vip10", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:10" },
@@ -121,7 +117,7 @@ public static class Program
             new[] { "Window/dialog/buZhens/pk/7/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/7/name", "Text" }, new[] { "Window/dialog/buZhens/pk/7", "BuZhenDropMe" },
             new[] { "Window/dialog/buZhens/pk/8/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/8/name", "Text" }, new[] { "Window/dialog/buZhens/pk/8", "BuZhenDropMe" },
             new[] { "Window/dialog/buZhens/pk/9/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/9/name", "Text" }, new[] { "Window/dialog/buZhens/pk/9", "BuZhenDropMe" },
-            new[] { "Window/dialog/buZhens/pk", "PkPostion" },
+            new[] { "Window/dialog/buZhens/pk", "PkPostion", "PkPostion.zfBtn=@dialog/buZhens/zfBtn" },   // the formation button template: an asset
             new[] { "Window/dialog/buZhens!" },   // the formation: 8 draggable picks, 9 slots that take drops
             new[] { "Window/dialog/TalentSystem/itemParent/atk", "ItemModel", "ItemModel.itemFd=gongji", "ItemModel.itemName=攻擊" },   // the talent rows
             new[] { "Window/dialog/TalentSystem/itemParent/def", "ItemModel", "ItemModel.itemFd=fangyu", "ItemModel.itemName=防禦" },
@@ -174,19 +170,23 @@ public static class Program
     /// and "child/path[:Type]", a child the prefab holds (with its component).
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
-        { "dialog/login", new[] { "LoginInit", "Login", "LgoinPanelAnim", "register:Register", "register inactive", "selectMonsterNew:FirstLogin", "selectMonsterNew inactive" } },   // the register panel and the role screen, closed
+        { "dialog/login", new[] { "LoginInit", "Login", "LgoinPanelAnim", "register:Register", "register inactive", "selectMonsterNew:FirstLogin", "selectMonsterNew inactive",
+            "GongGao.gonggaoItem=@dialog/loginItem/gonggaoItem" } },   // the register panel and the role screen, closed; the notice row template an asset
         { "dialog/mainTask", new[] { "MainTask" } },
         { "dialog/HuoDongPanel", new[] { "HuoDongCtrl", "rightLunchUI>rightMask", "rightChargeUI>rightMask", "xianShiChonZhiUI>rightMask", "rightExchangeUI>rightMask", "rightWishUI>rightMask", "aggUI>rightMask", "huiShouUI>rightMask", "danBiUI>rightMask", "LJXHUI>rightMask", "SWLUI>rightMask", "MXUI>rightMask", "XSBZUI>rightMask", "duiHuanPanel>rightMask", "hd_DuiHuanItem/DemandObject#4" } },   // the pages sit under rightMask; an exchange row's four material slots
         { "dialog/pumpingCard", new[] { "PumpingCard", "SzbEffect=Szhuangbei" } },
         { "dialog/SignSystem", new[] { "SignSystem" } },
         { "dialog/KaiFuSignSystem", new[] { "KaiFuSignSys" } },
-        { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
+        { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel", "openServiceActivities.activitiesBt=@dialog/openServiceActivitiesItem/activitiesBt" } },
+        { "dialog/openServiceActivitiesItem/activitiesBt", new[] { "Text:Text" } },   // its tab button template: an asset
         { "dialog/assistant", new[] { "SmallAssistant" } },
         { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
         { "dialog/chatSelectMos", new[] { "ChatSelectMos", "skParent/sk0", "skParent/sk1", "skParent/sk2", "skParent/sk3" } },
-        { "dialog/zhuangBeiXiLian", new[] { "wupinItem:WuPinGmselect", "XiLian" } },   // the re-roll panel with its own slot template
+        { "dialog/zhuangBeiXiLian", new[] { "XiLian", "XiLian.wpItem=@dialog/zhuangBeiXiLianItem/wupinItem" } },   // the re-roll panel with its own slot template (an asset)
+        { "dialog/zhuangBeiXiLianItem/wupinItem", new[] { "WuPinGmselect" } },
         { "dialog/jiYinTiQu", new[] { "imageGroup/i0", "imageGroup/i1", "imageGroup/i2", "imageGroup/i3", "imageGroup/i4", "imageGroup/i5", "imageGroup/i6", "imageGroup/i7", "imageGroup/i8", "imageGroup/i9", "Extract" } },
-        { "dialog/EquipsHandBook", new[] { "EquipsHandBook" } },
+        { "dialog/EquipsHandBook", new[] { "EquipsHandBook", "EquipsHandBook.equipItem=@dialog/EquipsHandBookItem/equipItem" } },   // its item template: an asset
+        { "dialog/EquipsHandBookItem/equipItem", new[] { "img:Image", "nameAndLevel:Text" } },
         { "dialog/shouChong", new[] { "ShouChongGm" } },
         { "Game/SnakeGame", new[] { "Snake_JoyStick", "SnakeGameCtrl" } },
         { "Game/FlyGame", new[] { "FlyPlayerController", ". scale 0.01", "FlyPlayerController.jumpSpeed=3", "player=Player", "Player pos -422 0", "Player/Attack:BoxCollider2D", "Player/Attack inactive", "Player/fanghuzhao:BoxCollider2D", "Player/fanghuzhao inactive",
@@ -257,6 +257,13 @@ public static class Program
         { "tile/magicOrgan", new[] { "MagicOrganEvent", "MagicOrganEvent.magicBallPre=@tile/magicBall" } },
         { "tile/magicBall", new[] { "MagicBall", "ball:ParticleSystem" } },
         // A, B: start, account and player panels
+        { "dialog/loginItem/gonggaoItem", new[] { "Text:Text" } },   // item templates (assets): the notice row, the chat and friend rows, the title row
+        { "dialog/Chat/chatItemMe", new[] { "CharItem" } },
+        { "dialog/Chat/chatItemOther", new[] { "CharItem" } },
+        { "dialog/firents/firendItem", new[] { "FirendItem" } },
+        { "dialog/firents/firendSayItem", new[] { "CharItem" } },
+        { "dialog/firents/meSayItem", new[] { "CharItem" } },
+        { "dialog/chenHao/chItem", new[] { "select:Text" } },
 
         // C, D: monster and item panels
         { "dialog/BianSe", new[] { "BianSe", "bianSeSlider/Slider.maxValue=360" } },   // the hue slider runs 0..360
@@ -264,6 +271,8 @@ public static class Program
         { "dialog/EnhancedAnim", new[] { "evolution", "BlackView:Image", "stone:Image", "monImage:Image", "burstEffect inactive", "MonEffect inactive", "Close:Button", "Skill:Image", "Text:Text" } },
 
         // E, G, H: adventure, mini-games and activities
+        { "dialog/maoXianGongLv", new[] { "MaoXianGongLv", "MaoXianGongLv.maoXianItem=@dialog/maoXianGongLvItem/maoXianItem" } },   // the level guides, their row template an asset
+        { "dialog/maoXianGongLvItem/maoXianItem", new[] { "Text:Text", "good/zan:Text" } },
         { "dialog/everyDayGame", new[] { "itemParent/p0:Text", "itemParent/p1:Text", "itemParent/p2:Text", "itemParent/p3:Text", "itemParent/p4:Text", "itemParent/p5:Text",
             "itemParent/p6:Text", "itemParent/p7:Text", "itemParent/p8:Text", "itemParent/p9:Text", "managerBtn:OtherGameManager", "managerBtn/OtherGameManager.g_type=2", "RiskGame" } },
         { "dialog/xiBaoResearch", new[] { "bg/xibaoPanel/1:Image", "bg/xibaoPanel/2:Image", "bg/xibaoPanel/3:Image", "bg/xibaoPanel/4:Image", "bg/xibaoPanel/5:Image", "bg/xibaoPanel/6:Image", "ResearchXiBao" } },
