@@ -317,6 +317,7 @@ public static class Program
         { "BombGameCtrl.enemyPrefab", 6 },   // the bomb game's six monster templates (closed: the game opens their clones)
         { "evolution.Fragments", 4 },   // the evolution animation's four fragments
         { "PaiHangBang.firstLeftBts", 4 },   // the leaderboard's four first-row tabs
+        { "ShiWuLian.getFameList", 3 },   // the food chain's three ways to fame
     };
 
     /// <summary>Inspector fields whose object the scene holds deeper down, where the code reads its parents: "Type.field" → path under the component's object.</summary>
