@@ -27,15 +27,11 @@ public static class Program
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain/scrollDialog", "ScrollDialog" },
-            new[] { "Window/Chat!", "ChatGetMessage", "SUI=Window/useInfo" },
-            new[] { "Window/firents!", "FirendsControls", "SUI=Window/useInfo" },
+            new[] { "Window/Chat!", "ChatGetMessage", "SUI=Window/useInfo", "ChatGetMessage.chatItemMe=@dialog/Chat/chatItemMe", "ChatGetMessage.chatItemOther=@dialog/Chat/chatItemOther" },   // its row templates: assets
+            new[] { "Window/firents!", "FirendsControls", "SUI=Window/useInfo", "FirendsControls.firendItem=@dialog/firents/firendItem", "FirendsControls.firendSayItem=@dialog/firents/firendSayItem",
+                "FirendsControls.meSayItem=@dialog/firents/meSayItem" },
             new[] { "Window/firents/bg/selectFirendWindow!", "AddFriend" },
-            new[] { "Window/Chat/chatItemMe", "CharItem" },
-            new[] { "Window/Chat/chatItemOther", "CharItem" },
-            new[] { "Window/firents/firendItem", "FirendItem" },
             new[] { "Window/firents/firendItParent/sysMsg", "Button" },
-            new[] { "Window/firents/firendSayItem", "CharItem" },
-            new[] { "Window/firents/meSayItem", "CharItem" },
             new[] { "Window/dialog/userInfo!", "UserScript" },
             new[] { "Window/PkEvent", "PKControl" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
@@ -43,7 +39,10 @@ public static class Program
             new[] { "Window/PkEvent/gongLvBt!", "Button", "onClick=Window/PkEvent:PKControl.openGongLv" },   // the level-guide button of an adventure fight
             new[] { "Window/Adventure!", "LevelControl" },
             new[] { "Window/maps!", "MapControl" },
-            new[] { "Window/dialog/shiwulian!", "ShiWuLian" },
+            new[] { "Window/dialog/shiWuLian/tiaozhan", "Button", "onClick=Window/dialog/shiWuLian:ShiWuLian.tiaoZhan" },   // the food chain's challenge button (the guide finds it by name) and its close
+            new[] { "Window/dialog/shiWuLian/close", "Button", "onClick=MainCameraUM/closeGmScritp:CloseGameObject.closeGM:Window/dialog/shiWuLian" },
+            new[] { "Window/dialog/shiWuLian!", "ShiWuLian", "tiaoZhanBt=Window/dialog/shiWuLian/tiaozhan" },
+            new[] { "Window/ScenceWinowMain/itemScroll/shiwulian", "Button", "onClick=MainCameraUM/showGmScritp:ShowGameObject.showGM:Window/dialog/shiWuLian" },   // the main window's food chain button
             new[] { "Window/dialog/chengJiu!", "ChengJiu" },
             new[] { "Window/dialog/riChang!", "RiChang", "daoMuMask=Window/dialog/riChang/bg/content/daomu/mask", "daTiMask=Window/dialog/riChang/bg/content/dati/mask", "husonMask=Window/dialog/riChang/bg/content/husong/mask",
                 "ranShaoMask=Window/dialog/riChang/bg/content/ransaojuntuan/mask", "minGameMask=Window/dialog/riChang/bg/content/minGame/mask", "tongLingMask=Window/dialog/riChang/bg/content/tongling/mask", "paiWeiMask=Window/dialog/riChang/bg/content/paiwei/mask",
@@ -84,16 +83,19 @@ public static class Program
             new[] { "Window/dialog/userInfo/shulianParent/shouzu/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/shouzu/lv", "Text" },
             new[] { "Window/dialog/userInfo/shulianParent/wangling/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/wangling/lv", "Text" },
             new[] { "Window/dialog/userInfo/shulianParent/najia/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/najia/lv", "Text" },
-            new[] { "Window/dialog/userInfo/chenHao!", "UserChenHao" },
-            new[] { "Window/dialog/changeHead!", "ChangeHead" },
+            new[] { "Window/dialog/userInfo/chenHao!", "UserChenHao", "UserChenHao.chItem=@dialog/chenHao/chItem" },   // the title row template: an asset
+            new[] { "Window/dialog/changeHead!", "ChangeHead", "ChangeHead.headItem=@dialog/changeHead/headItem" },   // the head button template: an asset
             new[] { "Window/dialog/gaiMing!", "GaiMing" },
+            new[] { "Window/dialog/vip/levels/vip1", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:1" }, new[] { "Window/dialog/vip/levels/vip2", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:2" }, new[] { "Window/dialog/vip/levels/vip3", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:3" }, new[] { "Window/dialog/vip/levels/vip4", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:4" }, new[] { "Window/dialog/vip/levels/vip5", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:5" },   // the VIP page's level buttons (VIP1..15), each showing its level's privileges
+            new[] { "Window/dialog/vip/levels/vip6", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:6" }, new[] { "Window/dialog/vip/levels/vip7", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:7" }, new[] { "Window/dialog/vip/levels/vip8", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:8" }, new[] { "Window/dialog/vip/levels/vip9", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:9" }, new[] { "Window/dialog/vip/levels/vip10", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:10" },
+            new[] { "Window/dialog/vip/levels/vip11", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:11" }, new[] { "Window/dialog/vip/levels/vip12", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:12" }, new[] { "Window/dialog/vip/levels/vip13", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:13" }, new[] { "Window/dialog/vip/levels/vip14", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:14" }, new[] { "Window/dialog/vip/levels/vip15", "Button", "onClick=Window/dialog/vip:VipDescription.vipClick:15" },
             new[] { "Window/dialog/vip!", "VipDescription" },
 
             // C, D: monster and item panels
             new[] { "Window/dialog/Monsters/bg/monsterSelect/xingGeLabel", "MonCanXingGe" },
-            new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/0", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/1", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/2", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/3", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/4", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/5", "Button" },
-            new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/6", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/7", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/8", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/9", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/10", "Button" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/11", "Button" },
-            new[] { "Window/dialog/Monsters/bg/rightZhuangBei!", "WupinSelect", "wupinParent=Window/dialog/Monsters/bg/rightZhuangBei/selectWupin" },   // the equipment, gene and stone picker with its 12 item slots
+            new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/0", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:0" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/1", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:1" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/2", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:2" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/3", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:3" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/4", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:4" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/5", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:5" },
+            new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/6", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:6" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/7", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:7" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/8", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:8" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/9", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:9" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/10", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:10" }, new[] { "Window/dialog/Monsters/bg/rightZhuangBei/selectWupin/11", "Button", "onClick=Window/dialog/Monsters/bg/rightZhuangBei:WupinSelect.zhuangBeiClickItem:11" },
+            new[] { "Window/dialog/Monsters/bg/rightZhuangBei!", "WupinSelect", "wupinParent=Window/dialog/Monsters/bg/rightZhuangBei/selectWupin" },   // the equipment, gene and stone picker with its 12 item slots (each wired to zhuangBeiClickItem with its index)
             new[] { "Window/dialog/Monsters/baozi!", "BaoZi" },
             new[] { "Window/dialog/Monsters/bg/monsterSelect", "MonsterSelect" },
             new[] { "Window/dialog/Monsters!" },   // the monster screen (the bag finds its script at bg/monsterSelect)
@@ -115,7 +117,7 @@ public static class Program
             new[] { "Window/dialog/buZhens/pk/7/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/7/name", "Text" }, new[] { "Window/dialog/buZhens/pk/7", "BuZhenDropMe" },
             new[] { "Window/dialog/buZhens/pk/8/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/8/name", "Text" }, new[] { "Window/dialog/buZhens/pk/8", "BuZhenDropMe" },
             new[] { "Window/dialog/buZhens/pk/9/btn", "Button" }, new[] { "Window/dialog/buZhens/pk/9/name", "Text" }, new[] { "Window/dialog/buZhens/pk/9", "BuZhenDropMe" },
-            new[] { "Window/dialog/buZhens/pk", "PkPostion" },
+            new[] { "Window/dialog/buZhens/pk", "PkPostion", "PkPostion.zfBtn=@dialog/buZhens/zfBtn" },   // the formation button template: an asset
             new[] { "Window/dialog/buZhens!" },   // the formation: 8 draggable picks, 9 slots that take drops
             new[] { "Window/dialog/TalentSystem/itemParent/atk", "ItemModel", "ItemModel.itemFd=gongji", "ItemModel.itemName=攻擊" },   // the talent rows
             new[] { "Window/dialog/TalentSystem/itemParent/def", "ItemModel", "ItemModel.itemFd=fangyu", "ItemModel.itemName=防禦" },
@@ -134,6 +136,10 @@ public static class Program
 
             // E, G, H: adventure, mini-games and activities
             new[] { "Window/testGames", "TestOpenSmallGame" },   // the editor's mini-game test launcher
+            new[] { "MainCameraUM/baoXiang/baoxiangs0", "Image", "Button", "onClick=MainCameraUM/baoXiang:BaoXiang.openBaoXiang:0" },   // the chest panel's three chests, each opening with its index
+            new[] { "MainCameraUM/baoXiang/baoxiangs1", "Image", "Button", "onClick=MainCameraUM/baoXiang:BaoXiang.openBaoXiang:1" },
+            new[] { "MainCameraUM/baoXiang/baoxiangs2", "Image", "Button", "onClick=MainCameraUM/baoXiang:BaoXiang.openBaoXiang:2" },
+            new[] { "MainCameraUM/baoXiang!", "BaoXiang" },
 
             // I, J: arena, co-op and tribe panels
             new[] { "Window/dialog/tools/paihangGm!", "PaiHangBang", "PaiHangBang.leftBtItem=@dialog/paihang/leftBtItem" },   // the leaderboard (its second-row tabs are made by the code)
@@ -164,19 +170,23 @@ public static class Program
     /// and "child/path[:Type]", a child the prefab holds (with its component).
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
-        { "dialog/login", new[] { "LoginInit", "Login", "LgoinPanelAnim", "register:Register", "register inactive", "selectMonsterNew:FirstLogin", "selectMonsterNew inactive" } },   // the register panel and the role screen, closed
+        { "dialog/login", new[] { "LoginInit", "Login", "LgoinPanelAnim", "register:Register", "register inactive", "selectMonsterNew:FirstLogin", "selectMonsterNew inactive",
+            "GongGao.gonggaoItem=@dialog/loginItem/gonggaoItem" } },   // the register panel and the role screen, closed; the notice row template an asset
         { "dialog/mainTask", new[] { "MainTask" } },
         { "dialog/HuoDongPanel", new[] { "HuoDongCtrl", "rightLunchUI>rightMask", "rightChargeUI>rightMask", "xianShiChonZhiUI>rightMask", "rightExchangeUI>rightMask", "rightWishUI>rightMask", "aggUI>rightMask", "huiShouUI>rightMask", "danBiUI>rightMask", "LJXHUI>rightMask", "SWLUI>rightMask", "MXUI>rightMask", "XSBZUI>rightMask", "duiHuanPanel>rightMask", "hd_DuiHuanItem/DemandObject#4" } },   // the pages sit under rightMask; an exchange row's four material slots
         { "dialog/pumpingCard", new[] { "PumpingCard", "SzbEffect=Szhuangbei" } },
         { "dialog/SignSystem", new[] { "SignSystem" } },
         { "dialog/KaiFuSignSystem", new[] { "KaiFuSignSys" } },
-        { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel" } },
+        { "dialog/openServiceActivities", new[] { "openServiceActivities", "Info>infoPanel", "InfoImage>imagePanel", "openServiceActivities.activitiesBt=@dialog/openServiceActivitiesItem/activitiesBt" } },
+        { "dialog/openServiceActivitiesItem/activitiesBt", new[] { "Text:Text" } },   // its tab button template: an asset
         { "dialog/assistant", new[] { "SmallAssistant" } },
         { "dialog/firstAnim", new[] { "MZG_FirstAnim", "AnimPart1/xiBaoBg#7", "AnimPart3/Pk#6", "monFish=MonFish", "monLoong=MonLong" } },
         { "dialog/chatSelectMos", new[] { "ChatSelectMos", "skParent/sk0", "skParent/sk1", "skParent/sk2", "skParent/sk3" } },
-        { "dialog/zhuangBeiXiLian", new[] { "wupinItem:WuPinGmselect", "XiLian" } },   // the re-roll panel with its own slot template
+        { "dialog/zhuangBeiXiLian", new[] { "XiLian", "XiLian.wpItem=@dialog/zhuangBeiXiLianItem/wupinItem" } },   // the re-roll panel with its own slot template (an asset)
+        { "dialog/zhuangBeiXiLianItem/wupinItem", new[] { "WuPinGmselect" } },
         { "dialog/jiYinTiQu", new[] { "imageGroup/i0", "imageGroup/i1", "imageGroup/i2", "imageGroup/i3", "imageGroup/i4", "imageGroup/i5", "imageGroup/i6", "imageGroup/i7", "imageGroup/i8", "imageGroup/i9", "Extract" } },
-        { "dialog/EquipsHandBook", new[] { "EquipsHandBook" } },
+        { "dialog/EquipsHandBook", new[] { "EquipsHandBook", "EquipsHandBook.equipItem=@dialog/EquipsHandBookItem/equipItem" } },   // its item template: an asset
+        { "dialog/EquipsHandBookItem/equipItem", new[] { "img:Image", "nameAndLevel:Text" } },
         { "dialog/shouChong", new[] { "ShouChongGm" } },
         { "Game/SnakeGame", new[] { "Snake_JoyStick", "SnakeGameCtrl" } },
         { "Game/FlyGame", new[] { "FlyPlayerController", ". scale 0.01", "FlyPlayerController.jumpSpeed=3", "player=Player", "Player pos -422 0", "Player/Attack:BoxCollider2D", "Player/Attack inactive", "Player/fanghuzhao:BoxCollider2D", "Player/fanghuzhao inactive",
@@ -247,6 +257,13 @@ public static class Program
         { "tile/magicOrgan", new[] { "MagicOrganEvent", "MagicOrganEvent.magicBallPre=@tile/magicBall" } },
         { "tile/magicBall", new[] { "MagicBall", "ball:ParticleSystem" } },
         // A, B: start, account and player panels
+        { "dialog/loginItem/gonggaoItem", new[] { "Text:Text" } },   // item templates (assets): the notice row, the chat and friend rows, the title row
+        { "dialog/Chat/chatItemMe", new[] { "CharItem" } },
+        { "dialog/Chat/chatItemOther", new[] { "CharItem" } },
+        { "dialog/firents/firendItem", new[] { "FirendItem" } },
+        { "dialog/firents/firendSayItem", new[] { "CharItem" } },
+        { "dialog/firents/meSayItem", new[] { "CharItem" } },
+        { "dialog/chenHao/chItem", new[] { "select:Text" } },
 
         // C, D: monster and item panels
         { "dialog/BianSe", new[] { "BianSe", "bianSeSlider/Slider.maxValue=360" } },   // the hue slider runs 0..360
@@ -254,6 +271,8 @@ public static class Program
         { "dialog/EnhancedAnim", new[] { "evolution", "BlackView:Image", "stone:Image", "monImage:Image", "burstEffect inactive", "MonEffect inactive", "Close:Button", "Skill:Image", "Text:Text" } },
 
         // E, G, H: adventure, mini-games and activities
+        { "dialog/maoXianGongLv", new[] { "MaoXianGongLv", "MaoXianGongLv.maoXianItem=@dialog/maoXianGongLvItem/maoXianItem" } },   // the level guides, their row template an asset
+        { "dialog/maoXianGongLvItem/maoXianItem", new[] { "Text:Text", "good/zan:Text" } },
         { "dialog/everyDayGame", new[] { "itemParent/p0:Text", "itemParent/p1:Text", "itemParent/p2:Text", "itemParent/p3:Text", "itemParent/p4:Text", "itemParent/p5:Text",
             "itemParent/p6:Text", "itemParent/p7:Text", "itemParent/p8:Text", "itemParent/p9:Text", "managerBtn:OtherGameManager", "managerBtn/OtherGameManager.g_type=2", "RiskGame" } },
         { "dialog/xiBaoResearch", new[] { "bg/xibaoPanel/1:Image", "bg/xibaoPanel/2:Image", "bg/xibaoPanel/3:Image", "bg/xibaoPanel/4:Image", "bg/xibaoPanel/5:Image", "bg/xibaoPanel/6:Image", "ResearchXiBao" } },
@@ -298,6 +317,7 @@ public static class Program
         { "BombGameCtrl.enemyPrefab", 6 },   // the bomb game's six monster templates (closed: the game opens their clones)
         { "evolution.Fragments", 4 },   // the evolution animation's four fragments
         { "PaiHangBang.firstLeftBts", 4 },   // the leaderboard's four first-row tabs
+        { "ShiWuLian.getFameList", 3 },   // the food chain's three ways to fame
     };
 
     /// <summary>Inspector fields whose object the scene holds deeper down, where the code reads its parents: "Type.field" → path under the component's object.</summary>
