@@ -41,7 +41,7 @@ public class ArenaTribeTests
             "click " + Defend + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\nclick " + Defend + "/selectMo(Clone)/selectMo/ok\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("tiaoZhanParent_4/nameTxt: 小明", o);
-        Assert.Contains("Window/PkEvent/nameTxts1/left: 小明", o);
+        Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 小明", o);
         Assert.Contains("jingjichang/pkCount: 本日剩余挑戰次數：4", o);
         Assert.Contains("MainCameraUM/jinBi: 5150", o);
         Assert.Contains("jiFenShop(Clone)/exchangeIntegral: 消耗50魔票", o);
@@ -133,12 +133,12 @@ public class ArenaTribeTests
     public void J2_TribePanelInfoMembersDonateShopApplicationsRaidsWagesNotice()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "wait 5\n" +
-            "call " + InBl + " InBuLuo.click 1\nwait 5\nshow " + InBl + "/itemParent\nclick " + InBl + "/itemParent/item(Clone)[1]\ncall " + InBl + " InBuLuo.renMing 2\nwait 5\n" +
-            "click " + InBl + "/itemParent/item(Clone)[1]\ncall " + InBl + " InBuLuo.tiChuBuLuo\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 1\nwait 5\nshow " + InBl + "/chengyuanGm/itemParent\nclick " + InBl + "/chengyuanGm/itemParent/item(Clone)[1]\ncall " + InBl + " InBuLuo.renMing 2\nwait 5\n" +
+            "click " + InBl + "/chengyuanGm/itemParent/item(Clone)[1]\ncall " + InBl + " InBuLuo.tiChuBuLuo\nwait 5\n" +
             "call " + InBl + " InBuLuo.jianShe 1\ncall " + InBl + " InBuLuo.goJianShe longzu\nwait 5\n" +
             "call " + InBl + " InBuLuo.click 3\nwait 3\ncall " + InBl + " InBuLuo.buyGoods 2\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
-            "call " + InBl + " InBuLuo.click 4\nwait 5\nclick " + InBl + "/addItemParent/shenQingItem(Clone)[1]\ncall " + InBl + " InBuLuo.optShenQing 1\nwait 5\n" +
-            "call " + InBl + " InBuLuo.click 5\nwait 5\nshow " + InBl + "/qiangduoItemParent\n" +
+            "call " + InBl + " InBuLuo.click 4\nwait 5\nclick " + InBl + "/shenQingGm/addItemParent/shenQingItem(Clone)[1]\ncall " + InBl + " InBuLuo.optShenQing 1\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 5\nwait 5\nshow " + InBl + "\n" +
             "call " + InBl + " InBuLuo.lqxsOk\nwait 5\n" +
             "call " + InBl + " InBuLuo.bianJiNotice\ntype Window/dialog/buluo(Clone)/bg/nociteUI/notice/InputField 明天集合\ncall " + InBl + " InBuLuo.tiJiaoNotice\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
@@ -152,7 +152,10 @@ public class ArenaTribeTests
         Assert.Contains("currentGongXianTxt: 當前可用貢獻度：<color=white>160</color>", o);
         Assert.Contains("shenQingItemTitle: 阿強", o);
         Assert.Contains("已同意加入", o);
-        Assert.Contains("qiangduoItem(Clone)/val1: 火焰部落", o);
+        string raids = o.Substring(o.LastIndexOf("> show"));   // the raid tab alone: the other tabs' lists are hidden
+        Assert.Contains("ziyuanQiangDuo/qiangduoItemParent/qiangduoItem(Clone)/val1: 火焰部落", raids);
+        Assert.DoesNotContain("chengyuanGm/itemParent", raids);
+        Assert.DoesNotContain("shenQingGm/addItemParent", raids);
         Assert.Contains("MainCameraUM/jinBi: 5600", o);
         Assert.Contains("nociteUI/notice: 明天集合", o);
     }

@@ -39,8 +39,8 @@ public static class Program
             new[] { "Window/dialog/userInfo!", "UserScript" },
             new[] { "Window/PkEvent", "PKControl" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
-            new[] { "Window/PkEvent/MC" },   // the fight field (MoveControl) is open: its coroutines play the replay
-            new[] { "Window/PkEvent/gongLvBt!", "Button", "onClick=Window/PkEvent:PKControl.openGongLv" },   // the level-guide button of an adventure fight
+            new[] { "Window/PkEvent/pkView/MC", "MoveControl" },   // the fight field (MoveControl) is open in the fight's view: its coroutines play the replay
+            new[] { "Window/PkEvent/pkView/gongLvBt!", "Button", "onClick=Window/PkEvent:PKControl.openGongLv" },   // the level-guide button of an adventure fight
             new[] { "Window/Adventure!", "LevelControl" },
             new[] { "Window/maps!", "MapControl" },
             new[] { "Window/dialog/shiwulian!", "ShiWuLian" },
@@ -67,6 +67,7 @@ public static class Program
             new[] { "Window/dialog/huoyue/bg/heshuo/box0" }, new[] { "Window/dialog/huoyue/bg/heshuo/box1" }, new[] { "Window/dialog/huoyue/bg/heshuo/box2" },
             new[] { "Window/dialog/huoyue/bg/heshuo/box3" }, new[] { "Window/dialog/huoyue/bg/heshuo/box4" },
             new[] { "Window/dialog/huoyue/guaJi!", "MZG_GuaJi" },
+            new[] { "Window/dialog/huoyue/sl", "Slider", "Slider.maxValue=150" },   // the points bar: five chests of 30 points each
             new[] { "Window/dialog/huoyue!", "HuoYue", "firendGm=Window/firents", "daoMuGm=Window/dialog/kaoGu", "daTiGm=Window/dialog/dati", "huSongGm=Window/dialog/escort", "lingDiGm=Window/dialog/lingDi",
                 "paiWeiGm=Window/dialog/paiwei", "qianCengTaGm=Window/dialog/qianCengTa", "ranshaoGm=Window/dialog/ranShaoJunTuan", "chuangZaoGm=Window/dialog/createMoester", "MapGm=Window/maps", "huSong=Window/dialog/escort" },   // the panels its tasks' "go" opens (robbing a caravan too: the escort panel)
             new[] { "Window/dialog/chongzhi!", "ChongZhi" },
@@ -166,7 +167,7 @@ public static class Program
     {
         { "dialog/login", new[] { "LoginInit", "Login", "LgoinPanelAnim", "register:Register", "register inactive", "selectMonsterNew:FirstLogin", "selectMonsterNew inactive" } },   // the register panel and the role screen, closed
         { "dialog/mainTask", new[] { "MainTask" } },
-        { "dialog/HuoDongPanel", new[] { "HuoDongCtrl", "rightLunchUI>rightMask", "rightChargeUI>rightMask", "xianShiChonZhiUI>rightMask", "rightExchangeUI>rightMask", "rightWishUI>rightMask", "aggUI>rightMask", "huiShouUI>rightMask", "danBiUI>rightMask", "LJXHUI>rightMask", "SWLUI>rightMask", "MXUI>rightMask", "XSBZUI>rightMask", "duiHuanPanel>rightMask", "hd_DuiHuanItem/DemandObject#4" } },   // the pages sit under rightMask; an exchange row's four material slots
+        { "dialog/HuoDongPanel", new[] { "HuoDongCtrl", "rightLunchUI>rightMask", "rightChargeUI>rightMask", "xianShiChonZhiUI>rightMask", "rightExchangeUI>rightMask", "rightWishUI>rightMask", "aggUI>rightMask", "huiShouUI>rightMask", "danBiUI>rightMask", "LJXHUI>rightMask", "SWLUI>rightMask", "MXUI>rightMask", "XSBZUI>rightMask", "duiHuanPanel>rightMask", "hd_DuiHuanItem/DemandObject#4", "panelColseButton onClick HuoDongCtrl.ExitPanel" } },   // the pages sit under rightMask; an exchange row's four material slots; the close button
         { "dialog/pumpingCard", new[] { "PumpingCard", "SzbEffect=Szhuangbei" } },
         { "dialog/SignSystem", new[] { "SignSystem" } },
         { "dialog/KaiFuSignSystem", new[] { "KaiFuSignSys" } },
@@ -221,7 +222,8 @@ public static class Program
         { "dialog/ExploreScence", new[] { "UILayer/UIPropCtrl:UIMZGPropCtrl", "UILayer/UIPropCtrl/grid/slot0:PropItem",
             "UILayer/UIPropCtrl/grid/slot1:PropItem", "UILayer/UIPropCtrl/grid/slot2:PropItem", "UILayer/UIPropCtrl/grid/slot3:PropItem", "Explore",
             "Explore.atkFwCtrlPre=@dialog/AttackfwCtrl", "Explore.gambling=@dialog/GamBling",
-            "UILayer/Settlement:SettleMent", "SettleMent.rewardItem=@dialog/RewardItem" } },
+            "UILayer/Settlement:SettleMent", "SettleMent.rewardItem=@dialog/RewardItem",
+            "UILayer/Settlement/exitBtn onClick Explore.DestoryExplore", "UILayer/Settlement/loadLastBtn onClick Explore.loadLastArchive" } },   // the settlement's exit and reload buttons
         { "map/map", new[] { "MapInfo", "EXTouchLayer", "Maps", "gameLayer/clickPos/press", "gameLayer/clickPos/go", "gameLayer/clickPos/pressBlocked", "gameLayer/clickPos/blocked" } },
         { "player/player", new[] { "playerMzgMove", "Fire/fire:ParticleSystem" } },
         { "tile/floor", new[] { "mapTile" } },
@@ -263,7 +265,8 @@ public static class Program
         { "dialog/buluo", new[] { "BuLuo", "bg/notBuluo:NotBuluo", "bg/notBuluo inactive",
             "bg/notBuluo/zhongzu/jingling onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/jingling", "bg/notBuluo/zhongzu/juyan onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/juyan", "bg/notBuluo/zhongzu/longzu onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/longzu",
             "bg/notBuluo/zhongzu/putong onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/putong", "bg/notBuluo/zhongzu/shouzu onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/shouzu", "bg/notBuluo/zhongzu/wangling onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/wangling", "bg/notBuluo/zhongzu/najia onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/najia",   // each race button hands itself to the pick
-            "bg/inbuluo:InBuLuo", "bg/inbuluo inactive", "bg/nociteUI/notice/InputField:InputField", "bg/nociteUI/notice/InputField inactive" } },
+            "bg/inbuluo:InBuLuo", "bg/inbuluo inactive", "bg/inbuluo/chengyuanGm inactive", "bg/inbuluo/jianSheGm inactive", "bg/inbuluo/shopGm inactive", "bg/inbuluo/shenQingGm inactive", "bg/inbuluo/ziyuanQiangDuo inactive",   // the tabs but the info closed
+            "bg/nociteUI/notice/InputField:InputField", "bg/nociteUI/notice/InputField inactive" } },
         { "dialog/DanTiao", new[] { "DanTiao" } },
         { "dialog/buluoboss", new[] { "TribalPeriphery" } },
         { "dialog/banpaiFight", new[] { "FightOfFaction", "fightRoom inactive", "FightOfFaction.seletRoomTtem=@dialog/banpaiFight/seletRoomTtem" } },
@@ -315,6 +318,11 @@ public static class Program
         { "NotBuluo.inBuLuo", "../inbuluo" },   // the tribe panel it opens after a tribe is made
         { "InBuLuo.renMingP1", "renMing/renMingP1" },   // the appointment box
         { "InBuLuo.renMingP2", "renMing/renMingP2" },
+        { "InBuLuo.itemParent", "chengyuanGm/itemParent" },   // each tab's list and texts sit in its tab (a tab switch hides them)
+        { "InBuLuo.currentGongXianTxt", "shopGm/currentGongXianTxt" },   // the shop's goods (content) beside it
+        { "InBuLuo.addItemParent", "shenQingGm/addItemParent" },
+        { "InBuLuo.qiangduoItemParent", "ziyuanQiangDuo/qiangduoItemParent" },
+        { "InBuLuo.blQiangTitleTxt", "ziyuanQiangDuo/blQiangTitleTxt" },
         { "FightOfFaction.seleltRoomParent", "selectRoomGm/seleltRoomParent" },   // the room list inside the room chooser
         { "ResearchXiBao.xibaoParent", "bg/xibaoPanel" },   // the six cells (NewPlayerGuide reads bg/xibaoPanel/1)
         { "HuoYue.rewardNum", "bg/rewardBadge/rewardNum" },   // the pending rewards' count sits in its own badge
@@ -342,6 +350,12 @@ public static class Program
         { "FightOfFaction.zfText", "fightRoom/zfText" },
         { "FightOfFaction.battleOrTR", "fightRoom/battleOrTR" },
         { "FightOfFaction.tRBtn", "fightRoom/battleOrTR/tRBtn" },
+        { "PKControl.gongLvBt", "pkView/gongLvBt" },   // the fight's parts sit in its view (ClosePk hides them)
+        { "PKControl.huiheTxt", "pkView/huiheTxt" },
+        { "PKControl.bgView", "pkView/bgView" },
+        { "PKControl.jiaSuTxt", "pkView/jiaSuTxt" },
+        { "PKControl.nameTxts0", "pkView/nameTxts0" },
+        { "PKControl.nameTxts1", "pkView/nameTxts1" },
     };
 
     /// <summary>Inspector fields of a project type that hold an item template (a prefab: open), by "Type.field".</summary>
