@@ -80,6 +80,7 @@ public class ActivityTests
         Assert.Contains("開啟千層塔，需要食物鏈達到26段哦！", o);
         // activity points: two done tasks of 20 each
         Assert.Contains("[screen] " + H + "/titleTxt: 40", o);
+        Assert.Contains("[screen] " + H + "/sl: [slider] 40/150", o);   // five chests of 30 points
         Assert.Contains(H + "/itemParent/item(Clone)/bt/bt_0: 已領取", o);
         Assert.Contains("messageRect/txt: 活躍獎勵領取成功", o);
         Assert.Contains("[screen] MainCameraUM/jinBi: 5500", o);
@@ -117,7 +118,7 @@ public class ActivityTests
         const string P = "Window/dialog/HuoDongPanel(Clone)";
         string o = PlayerRun.Run(PlayerRun.Login + "call Window/ScenceWinowMain/fuLi ShowFuli.showFuliPanel 0\nwait 10\n"
             + "click " + P + "/rightMask/rightLunchUI/GetLunch\nwait 5\nclick " + P + "/leftParent/hd_leftButton(Clone)[1]\nwait 10\n"
-            + "click " + P + "/rightMask/rightExchangeUI/Item1/Button\nwait 10\nquit\n");
+            + "click " + P + "/rightMask/rightExchangeUI/Item1/Button\nwait 10\nclick " + P + "/panelColseButton\nwait 5\nshow Window/dialog\nquit\n");
         Assert.DoesNotContain("Exception", o);
         // three open activities of four; the first (free lunch) opens at once
         Assert.Contains(P + "/leftParent/hd_leftButton(Clone)/Text: 生物回收", o);
@@ -132,6 +133,7 @@ public class ActivityTests
         Assert.Contains(P + "/rightMask/rightExchangeUI/Item2/diamondNum: 已經售完", o);
         Assert.Contains("[screen] " + P + "/rightMask/rightExchangeUI/Item1/diamondNum: 已經售完", o);
         Assert.Contains("[screen] MainCameraUM/zuanShi: 70", o);
+        Assert.DoesNotContain("HuoDongPanel", o.Substring(o.LastIndexOf("> show")));   // its close button closes it
     }
 
     [Fact]

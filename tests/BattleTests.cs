@@ -12,19 +12,19 @@ public class BattleTests
     public void AdventureBattleReplaysBothRoundsToTheResult()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\n" + Waits(14)
-            + "show Window/PkEvent\ncall Window/PkEvent PKControl.ClosePk True\nwait 5\nquit\n");
+            + "show Window/PkEvent\ncall Window/PkEvent PKControl.ClosePk True\nwait 5\nshow Window/PkEvent\nquit\n");
         Assert.DoesNotContain("Exception", o);
         // both teams of the fight record on the field, with the names and formations
-        Assert.Contains("Window/PkEvent/nameTxts0/left2: 鋒矢陣", o);
-        Assert.Contains("Window/PkEvent/nameTxts1/left: 冒險:4", o);
-        Assert.Contains("Window/PkEvent/MC/rightParent/rightParent_1/gw/info/nameTxt: 狼人", o);
+        Assert.Contains("Window/PkEvent/pkView/nameTxts0/left2: 鋒矢陣", o);
+        Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 冒險:4", o);
+        Assert.Contains("Window/PkEvent/pkView/MC/rightParent/rightParent_1/gw/info/nameTxt: 狼人", o);
         // round two's skill name, then the round counter past the last round
         Assert.Contains("skillNameGm(Clone)/skName: 火球", o);
-        Assert.Contains("[screen] Window/PkEvent/huiheTxt: 第 3 回合", o);
+        Assert.Contains("[screen] Window/PkEvent/pkView/huiheTxt: 第 3 回合", o);
         // the first hit of the record: 70 damage as digit art, the right monster's HP bar 150 -> 80
         Assert.Contains("MC/rightParent/rightParent_0/gw/shengming: [slider] 150/150", o);
-        Assert.Contains("[screen] Window/PkEvent/MC/rightParent/rightParent_0/gw/shengming: [slider] 80/150", o);
-        Assert.Contains("[screen] Window/PkEvent/MC/skillsView/shanghaiTxt(Clone)/numImg(Clone): [image] shNumbers7 shNumbers0", o);
+        Assert.Contains("[screen] Window/PkEvent/pkView/MC/rightParent/rightParent_0/gw/shengming: [slider] 80/150", o);
+        Assert.Contains("[screen] Window/PkEvent/pkView/MC/skillsView/shanghaiTxt(Clone)/numImg(Clone): [image] shNumbers7 shNumbers0", o);
         // result: level stars summed again (3 + 2 from login, 3 for level 4), rewards, the two monsters' experience rows
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
         Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+50", o);
@@ -32,6 +32,7 @@ public class BattleTests
         Assert.Contains("monsterExpItem(Clone)/mName: 火龍", o);
         Assert.Contains("monsterExpItem(Clone)/lv: 9", o);
         Assert.Contains("MainCameraUM/jinBi: 5230", o);
+        Assert.DoesNotContain("pkView", o.Substring(o.LastIndexOf("> show")));   // closed: the field, round and names are gone
     }
 
     [Fact]
@@ -46,7 +47,7 @@ public class BattleTests
         // the map shown is the one whose mini-game the level controls opened (past level 20)
         Assert.Contains("Window/Adventure/levelList1/gm [button]", o);
         Assert.DoesNotContain("Window/Adventure/levelList0/", o);   // the other maps' level lists stay closed
-        Assert.Contains("Window/PkEvent/nameTxts1/left: 冒險:15", o);
+        Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 冒險:15", o);
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 3", o);
     }
 
@@ -67,7 +68,7 @@ public class BattleTests
         Assert.Contains(RewardRow + "/TipsBlack/tips: 總星級達到30可領取", o);
         Assert.Contains(RewardRow + "/RewardImagePanel/0/Text: ×2", o);
         Assert.Contains("MainCameraUM/TK/leftModel/content: 你可以用智慧在這里創造出無限的可能性！", o);
-        Assert.Contains("Window/PkEvent/nameTxts1/left: 冒險:5", o);
+        Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 冒險:5", o);
         // 5 stars from login, 3 each from levels 5 and 4
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 11", o);
@@ -102,11 +103,11 @@ public class BattleTests
         Assert.Contains("shiZheItem(Clone)/monFames/monImage/Text: 狼人使者", o);
         Assert.Contains("selectMo(Clone)/titleText: 選擇要出戰的生物", o);
         Assert.Contains("content/item(Clone)/moName: 水精靈\\n(評分:15)", o);
-        Assert.Contains("Window/PkEvent/nameTxts1/left: 異域使者", o);
+        Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 異域使者", o);
         Assert.Contains("異域挑戰者接受了你單挑的申請", o);
         Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+40", o);
         Assert.Contains("MainCameraUM/jinBi: 5300", o);
-        Assert.Contains("[screen] Window/PkEvent/huiheTxt: 第 3 回合", o);
+        Assert.Contains("[screen] Window/PkEvent/pkView/huiheTxt: 第 3 回合", o);
         // closing the won fight asks where the envoy stands now and shows the chest; the chosen chest holds item 201
         Assert.Contains("Option2/getYiYuPos", o);
         Assert.Contains("TongLing/openBaoXiang", o);
@@ -125,7 +126,7 @@ public class BattleTests
             + "type " + G + "/contentTxt 太短了\ncall " + G + " MaoXianGongLv.upGongLv\n"
             + "type " + G + "/contentTxt 第二十五關先上石巨人擋住，火龍在後排放火球。\ncall " + G + " MaoXianGongLv.upGongLv\nwait 5\nquit\n", overlay: "GuideLevel");
         Assert.DoesNotContain("Exception", o);
-        Assert.Contains("Window/PkEvent/nameTxts1/left: 冒險:25", o);
+        Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 冒險:25", o);
         Assert.Contains(G + "/parentContent/maoXianItem(Clone)/Text: 新手丙", o);
         Assert.Contains(G + "/parentContent/maoXianItem(Clone)/good/zan: ×0", o);
         Assert.Contains(G + "/currentTxt: 先用火龍的火球打毒蛙，再集中攻擊狼人。", o);
@@ -145,7 +146,7 @@ public class BattleTests
             + "call Window/PkEvent PKControl.ClosePk True\nwait 10\nquit\n");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("shiwulian/MWNSlider/MingWangText: 名望滿足 允許挑戰\\n100/100", o);
-        Assert.Contains("Window/PkEvent/nameTxts1/left: 食物鏈Lv10", o);
+        Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 食物鏈Lv10", o);
         Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+60", o);
         Assert.Contains("[screen] MainCameraUM/level: 11", o);
         // the rank-up result after the replay, and the next rank's needs
@@ -153,7 +154,7 @@ public class BattleTests
         Assert.Contains("shiwulian/currentShiwuLeve: 當前食物鏈:<color=yellow>11</color>段\\n下一段生物等級上限:24", o);
         Assert.Contains("shiwulian/MWNSlider/MingWangText: 名望不足 無法挑戰\\n100/400", o);
         // practice against the rank's guard
-        Assert.Contains("Window/PkEvent/nameTxts0/left: 食物鏈守衛", o);
+        Assert.Contains("Window/PkEvent/pkView/nameTxts0/left: 食物鏈守衛", o);
         Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(o, "huiheTxt: 第 3 回合").Count);
     }
 
@@ -179,7 +180,7 @@ public class BattleTests
         Assert.Contains("Window/PkEvent/moInfoGm/nameTxt: 狼人  <color=red>S</color>", o);
         Assert.Contains("Window/PkEvent/moInfoGm/hp: 生命:160", o);
         Assert.Contains("Window/PkEvent/moInfoGm/xixue: 吸血:10%", o);
-        Assert.Contains("[screen] Window/PkEvent/jiaSuTxt: 加速×1", o);
+        Assert.Contains("[screen] Window/PkEvent/pkView/jiaSuTxt: 加速×1", o);
         // a level already passed may be skipped: the result comes in round one
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
         Assert.DoesNotContain("huiheTxt: 第 2 回合", o);
@@ -203,14 +204,14 @@ public class BattleTests
         // a player at level 25 (overlay login) fights it: the guide button is there and opens the guides
         string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\n"
             + "call Window/Adventure Adventure.openLevel 3\nwait 10\ncall Window/Adventure LevelControl.goLevel 25\nwait 60\n"
-            + "click Window/PkEvent/gongLvBt\nwait 10\ncall " + G + " MaoXianGongLv.editGongLv\nwait 5\nquit\n", overlay: "Guide25");
+            + "click Window/PkEvent/pkView/gongLvBt\nwait 10\ncall " + G + " MaoXianGongLv.editGongLv\nwait 5\nquit\n", overlay: "Guide25");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("Option2/getMaoXianGlv", o);
         Assert.Contains(G + "/currentTxt: 先用火龍的火球打毒蛙，再集中攻擊狼人。", o);
         Assert.Contains("messageRect/txt: 通過本關卡，即可編寫該關卡攻略！", o);
         // below level 25 the fight has no guide button
-        string low = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 60\nclick Window/PkEvent/gongLvBt\nquit\n");
-        Assert.Contains("no active object at Window/PkEvent/gongLvBt", low);
+        string low = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 60\nclick Window/PkEvent/pkView/gongLvBt\nquit\n");
+        Assert.Contains("no active object at Window/PkEvent/pkView/gongLvBt", low);
         Assert.DoesNotContain("Option2/getMaoXianGlv", low);
     }
 }

@@ -114,7 +114,7 @@ public class ExploreTests
         string o = PlayerRun.Run(Layer1 + Tap(L1 + "6", 120) + Tap(L1 + "6", 30) + Next + "wait 30\n"
             + Tap(L1 + "14", 150) + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "7", 120) + "quit\n");   // the trap on 13 stops the walk
         Assert.Contains("index.php/Explore/goPkWithMon: {", o);
-        Assert.Contains("Window/PkEvent/nameTxts1/left: 怪物:毒牙狼", o);
+        Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 怪物:毒牙狼", o);
         Assert.Contains(Ui + "playerInfo/hpText: 78%", o);   // 100 - 20 (tagHp) - 2
         Assert.Contains(Ui + "playerInfo/mpText: 95%", o);
         Assert.Contains(Ui + "playerInfo/hpText: 68%", o);   // the trap
@@ -175,7 +175,7 @@ public class ExploreTests
         Assert.Contains(Dialog + "/msgText: 是否挑戰", o);   // the talk's action: EventType.BEFOREPK
         Assert.Contains(Dialog + "/parent/btnPre(Clone)/Text: 挑戰", o);
         Assert.Contains(Dialog + "/parent/btnPre(Clone)/Text: 放棄", o);
-        Assert.Contains("Window/PkEvent/nameTxts1/left: 怪物:石甲熊", o);
+        Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 怪物:石甲熊", o);
     }
 
     [Fact]
@@ -272,7 +272,8 @@ public class ExploreTests
     [Fact]
     public void F5_EndOfTheMapSubmitsTheBoxesAndShowsTheRewards()
     {
-        string o = PlayerRun.Run(ToTheEnd + "show " + Ui + "Settlement\nquit\n");
+        string o = PlayerRun.Run(ToTheEnd + "show " + Ui + "Settlement\nclick " + Ui + "Settlement/exitBtn\nwait 30\n"
+            + "click Window/ExploreChooseUI(Clone)/close\nwait 5\nshow Window/ScenceWinowMain\nquit\n");
         Assert.Contains("你已經到達地圖終點", o);
         Assert.Contains("index.php/Explore/sumbitBoxs: {", o);
         Assert.Contains(Ui + "boxAmount: 2/2", o);
@@ -282,6 +283,8 @@ public class ExploreTests
         Assert.Contains("RewardItem(Clone)/count: 2", o);   // 5 now, 3 before
         Assert.Contains("RewardItem(Clone)/wpName: 金幣袋", o);
         Assert.Contains(Ui + "Settlement/Bg/rewardFrame/jiesuan: 名望+15", o);
+        // its exit leaves the maze for the chapter panel, whose close shows the main window again
+        Assert.Contains("Window/ScenceWinowMain/itemScroll/tanSuo [button]", o.Substring(o.LastIndexOf("> show")));
     }
 
     [Fact]
