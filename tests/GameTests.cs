@@ -38,6 +38,7 @@ public class GameTests
         Assert.Contains("index.php/OtherGames/updateLoadScore", o);
         Assert.Contains("MainCameraUM/jinBi: 5150", o);
         Assert.Contains("wpGmItem(Clone)/name: 生命藥水", o);
+        Assert.Contains("wpGmItem(Clone)/nm: ×2", o);   // the bag's potion stack: 3 + 2
         Assert.DoesNotContain("Window/dialog/clearScene(Clone)", o.Substring(o.LastIndexOf("> show Window/dialog")));
         Assert.DoesNotContain("Exception", o);
     }

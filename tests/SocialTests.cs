@@ -180,7 +180,7 @@ public class SocialTests
         // the duel: gold, rewards and both names from the answer and the chosen friend
         Assert.Contains("MainCameraUM/jinBi: 5100", o);
         Assert.Contains("PkEvent/JL/expTxt: 經驗+30", o);
-        Assert.Contains("PkEvent/nameTxts1/left: 小明", o);
+        Assert.Contains("PkEvent/pkView/nameTxts1/left: 小明", o);
     }
 
     [Fact]
