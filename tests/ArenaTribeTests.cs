@@ -135,8 +135,8 @@ public class ArenaTribeTests
         string o = PlayerRun.Run(PlayerRun.Login + OpenTribe + "wait 5\n" +
             "call " + InBl + " InBuLuo.click 1\nwait 5\nshow " + InBl + "/chengyuanGm/itemParent\nclick " + InBl + "/chengyuanGm/itemParent/item(Clone)[1]\ncall " + InBl + " InBuLuo.renMing 2\nwait 5\n" +
             "click " + InBl + "/chengyuanGm/itemParent/item(Clone)[1]\ncall " + InBl + " InBuLuo.tiChuBuLuo\nwait 5\n" +
-            "call " + InBl + " InBuLuo.jianShe 1\ncall " + InBl + " InBuLuo.goJianShe longzu\nwait 5\n" +
-            "call " + InBl + " InBuLuo.click 3\nwait 3\ncall " + InBl + " InBuLuo.buyGoods 2\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 2\nwait 3\nclick " + InBl + "/jianSheGm/jianShe1\nwait 3\nclick " + InBl + "/shuLianDuGm/longzu\nwait 5\n" +
+            "call " + InBl + " InBuLuo.click 3\nwait 3\nclick " + InBl + "/shopGm/content/2\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
             "call " + InBl + " InBuLuo.click 4\nwait 5\nclick " + InBl + "/shenQingGm/addItemParent/shenQingItem(Clone)[1]\ncall " + InBl + " InBuLuo.optShenQing 1\nwait 5\n" +
             "call " + InBl + " InBuLuo.click 5\nwait 5\nshow " + InBl + "\n" +
             "call " + InBl + " InBuLuo.lqxsOk\nwait 5\n" +

@@ -284,7 +284,15 @@ public static class Program
         { "dialog/buluo", new[] { "BuLuo", "bg/notBuluo:NotBuluo", "bg/notBuluo inactive",
             "bg/notBuluo/zhongzu/jingling onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/jingling", "bg/notBuluo/zhongzu/juyan onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/juyan", "bg/notBuluo/zhongzu/longzu onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/longzu",
             "bg/notBuluo/zhongzu/putong onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/putong", "bg/notBuluo/zhongzu/shouzu onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/shouzu", "bg/notBuluo/zhongzu/wangling onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/wangling", "bg/notBuluo/zhongzu/najia onClick NotBuluo.zhongzuClick bg/notBuluo/zhongzu/najia",   // each race button hands itself to the pick
-            "bg/inbuluo:InBuLuo", "bg/inbuluo inactive", "bg/inbuluo/chengyuanGm inactive", "bg/inbuluo/jianSheGm inactive", "bg/inbuluo/shopGm inactive", "bg/inbuluo/shenQingGm inactive", "bg/inbuluo/ziyuanQiangDuo inactive",   // the tabs but the info closed
+            "bg/inbuluo:InBuLuo", "bg/inbuluo/jianSheGm/jianShe0 onClick InBuLuo.jianShe 0", "bg/inbuluo/jianSheGm/jianShe1 onClick InBuLuo.jianShe 1",   // the donation tab's two kinds, then the race picker they open
+            "bg/inbuluo/shuLianDuGm/jingling onClick InBuLuo.goJianShe jingling", "bg/inbuluo/shuLianDuGm/juyan onClick InBuLuo.goJianShe juyan", "bg/inbuluo/shuLianDuGm/longzu onClick InBuLuo.goJianShe longzu",
+            "bg/inbuluo/shuLianDuGm/putong onClick InBuLuo.goJianShe putong", "bg/inbuluo/shuLianDuGm/shouzu onClick InBuLuo.goJianShe shouzu", "bg/inbuluo/shuLianDuGm/wangling onClick InBuLuo.goJianShe wangling",
+            "bg/inbuluo/shuLianDuGm/najia onClick InBuLuo.goJianShe najia", "bg/inbuluo/shuLianDuGm inactive",
+            "bg/inbuluo/shopGm/content/0/Image/border:Image", "bg/inbuluo/shopGm/content/1/Image/border:Image", "bg/inbuluo/shopGm/content/2/Image/border:Image", "bg/inbuluo/shopGm/content/3/Image/border:Image",   // the shop's eight goods
+            "bg/inbuluo/shopGm/content/4/Image/border:Image", "bg/inbuluo/shopGm/content/5/Image/border:Image", "bg/inbuluo/shopGm/content/6/Image/border:Image", "bg/inbuluo/shopGm/content/7/Image/border:Image",
+            "bg/inbuluo/shopGm/content/0 onClick InBuLuo.buyGoods 0", "bg/inbuluo/shopGm/content/1 onClick InBuLuo.buyGoods 1", "bg/inbuluo/shopGm/content/2 onClick InBuLuo.buyGoods 2", "bg/inbuluo/shopGm/content/3 onClick InBuLuo.buyGoods 3",
+            "bg/inbuluo/shopGm/content/4 onClick InBuLuo.buyGoods 4", "bg/inbuluo/shopGm/content/5 onClick InBuLuo.buyGoods 5", "bg/inbuluo/shopGm/content/6 onClick InBuLuo.buyGoods 6", "bg/inbuluo/shopGm/content/7 onClick InBuLuo.buyGoods 7",
+            "bg/inbuluo inactive", "bg/inbuluo/chengyuanGm inactive", "bg/inbuluo/jianSheGm inactive", "bg/inbuluo/shopGm inactive", "bg/inbuluo/shenQingGm inactive", "bg/inbuluo/ziyuanQiangDuo inactive",   // the tabs but the info closed
             "bg/nociteUI/notice/InputField:InputField", "bg/nociteUI/notice/InputField inactive" } },
         { "dialog/DanTiao", new[] { "DanTiao" } },
         { "dialog/buluoboss", new[] { "TribalPeriphery" } },
@@ -433,12 +441,14 @@ public static class Program
                         string[] m = w[2].Split('.');
                         Component target = Engine.Walk(g.transform, true).SelectMany(o => o.GetComponents<Component>()).First(k => k.GetType().Name == m[0]);
                         string arg = null;   // the argument's path from the component's object (a copy's call finds the copy's)
-                        if (w.Length > 3) { arg = w[3] == "." ? "" : w[3]; for (Transform t = target.transform; t != g.transform; t = t.parent) arg = "../" + arg; }
+                        Type pt = w.Length > 3 ? target.GetType().GetMethod(m[1]).GetParameters()[0].ParameterType : null;
+                        bool byPath = pt == typeof(GameObject) || pt == typeof(Transform);   // else a value, e.g. a number or a race
+                        if (byPath) { arg = w[3] == "." ? "" : w[3]; for (Transform t = target.transform; t != g.transform; t = t.parent) arg = "../" + arg; }
                         (at.GetComponent<Button>() ?? at.gameObject.AddComponent<Button>()).onClick.AddPersistentListener(target, k =>
                         {
                             MethodInfo mi = k.GetType().GetMethod(m[1]);
                             Transform a = arg == null ? null : ((Component)k).transform.Find(arg);
-                            mi.Invoke(k, a == null ? null : new object[] { mi.GetParameters()[0].ParameterType == typeof(GameObject) ? a.gameObject : (object)a });
+                            mi.Invoke(k, pt == null ? null : new[] { !byPath ? Parse(w[3], pt) : pt == typeof(GameObject) ? a.gameObject : (object)a });
                         });
                     }
                     else at.gameObject.SetActive(w[1] == "active");
