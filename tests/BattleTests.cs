@@ -27,8 +27,8 @@ public class BattleTests
         Assert.Contains("[screen] Window/PkEvent/pkView/MC/skillsView/shanghaiTxt(Clone)/numImg(Clone): [image] shNumbers7 shNumbers0", o);
         // result: level stars summed again (3 + 2 from login, 3 for level 4), rewards, the two monsters' experience rows
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
-        Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+50", o);
-        Assert.Contains("Window/PkEvent/JL/wpTxt: 生命藥水×2", o);
+        Assert.Contains("Window/PkEvent/PkResultDialog/JL/expTxt: 經驗+50", o);
+        Assert.Contains("Window/PkEvent/PkResultDialog/JL/wpTxt: 生命藥水×2", o);
         Assert.Contains("monsterExpItem(Clone)/mName: 火龍", o);
         Assert.Contains("monsterExpItem(Clone)/lv: 9", o);
         Assert.Contains("MainCameraUM/jinBi: 5230", o);
@@ -105,7 +105,7 @@ public class BattleTests
         Assert.Contains("content/item(Clone)/moName: 水精靈\\n(評分:15)", o);
         Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 異域使者", o);
         Assert.Contains("異域挑戰者接受了你單挑的申請", o);
-        Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+40", o);
+        Assert.Contains("Window/PkEvent/PkResultDialog/JL/expTxt: 經驗+40", o);
         Assert.Contains("MainCameraUM/jinBi: 5300", o);
         Assert.Contains("[screen] Window/PkEvent/pkView/huiheTxt: 第 3 回合", o);
         // closing the won fight asks where the envoy stands now and shows the chest; the chosen chest holds item 201
@@ -147,7 +147,7 @@ public class BattleTests
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("shiWuLian/MWNSlider/MingWangText: 名望滿足 允許挑戰\\n100/100", o);
         Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 食物鏈Lv10", o);
-        Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+60", o);
+        Assert.Contains("Window/PkEvent/PkResultDialog/JL/expTxt: 經驗+60", o);
         Assert.Contains("[screen] MainCameraUM/level: 11", o);
         // the rank-up result after the replay, and the next rank's needs
         Assert.Contains("dialogisOK/titleTxt: 恭喜你，成功達到食物鏈:11 ,生物等級上限+2   生物出戰數+1,可以上陣<color=yellow>6</color>只生物拉", o);

@@ -384,7 +384,7 @@ public class MonsterTests
         string o = PlayerRun.Run(PlayerRun.Login + FightOver
             + "call " + BZD + " BuZhuo.closeClick\ncall MainCameraUM/dialogisOK DialogisOK.noClick\n"
             + "call " + BZD + " BuZhuo.buzhuo\nwait 150\n" + Ok + "wait 20\n" + Open + "quit\n", overlay: "Monsters");
-        Assert.Contains("Window/PkEvent/JL/expTxt: 經驗+50", o);
+        Assert.Contains("Window/PkEvent/PkResultDialog/JL/expTxt: 經驗+50", o);
         Assert.Contains("確定要放棄這么可愛的生物？", o);
         Assert.Contains("MainCameraUM/dialogisOK/bt2Txt: 繼續捕捉", o);
         Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 恭喜你捕抓成功", o);

@@ -163,8 +163,8 @@ public class SocialTests
             + "click Window/firents/contentParent/firendSayItem(Clone)[1]/btn\nwait 2\n"
             + "click Window/firents/firendItParent/firendItem(Clone)[0]/bt\n"
             + "type Window/firents/sendContxt 好啊，明天見\ncall Window/firents FirendsControls.sendMsg\nwait 2\n"
-            + "call Window/firents FirendsControls.sysMsgClick\nclick Window/firents/firendItParent/firendItem(Clone)[0]/bt\nshow Window/firents/contentParent\n"
-            + "call Window/firents FirendsControls.friendPk\nwait 30\nquit\n", data, "BSocial");
+            + "click Window/firents/firendItParent/sysMsg\nclick Window/firents/firendItParent/firendItem(Clone)[0]/bt\nshow Window/firents/contentParent\n"
+            + "call Window/firents FirendsControls.friendPk\nwait 420\nquit\n", data, "BSocial");
         Assert.Contains("contentParent/firendSayItem(Clone)/content: 你在競技場中排名第12，獲得獎勵", o);
         Assert.Contains("MainCameraUM/messageRect/txt: 領取成功", o);
         Assert.Contains("wuPinJLDig/wpParent/wpGmItem(Clone)/name: 生命藥水", o);
@@ -179,7 +179,7 @@ public class SocialTests
         Assert.Contains("\"id\":\"501\"", history);
         // the duel: gold, rewards and both names from the answer and the chosen friend
         Assert.Contains("MainCameraUM/jinBi: 5100", o);
-        Assert.Contains("PkEvent/JL/expTxt: 經驗+30", o);
+        Assert.Contains("PkEvent/PkResultDialog/JL/expTxt: 經驗+30", o);
         Assert.Contains("PkEvent/pkView/nameTxts1/left: 小明", o);
     }
 
@@ -206,14 +206,14 @@ public class SocialTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenFriends
             + "call MainCameraUM UIUtilManager.setActiveForAnim Window/firents/bg/selectFirendWindow True 0 True True\nwait 2\n"
-            + "call Window/firents/bg/selectFirendWindow AddFriend.addTJ 0\nwait 2\n"
-            + "click Window/firents/firendItParent/firendItem(Clone)[0]/bt\ncall Window/firents FirendsControls.attackFirend\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "BSocial");
+            + "click Window/firents/bg/selectFirendWindow/tJFriends0/Button\nwait 2\n"
+            + "click Window/firents/firendItParent/firendItem(Clone)[0]/bt\ncall Window/firents FirendsControls.attackFirend\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 420\nquit\n", overlay: "BSocial");
         Assert.Contains("selectFirendWindow/tJFriends0/nickName: 阿強", o);
         Assert.Contains("selectFirendWindow/tJFriends1/nickName: 小芳", o);
         Assert.Contains("selectFirendWindow/nickNameTxt: [input] 阿強", o);
         Assert.Contains("firendItParent/firendItem(Clone)/nickName: 阿強", o);
         Assert.Contains("MainCameraUM/jinBi: 5300", o);
-        Assert.Contains("PkEvent/JL/jinbiTxt: 金幣+300", o);
+        Assert.Contains("PkEvent/PkResultDialog/JL/jinbiTxt: 金幣+300", o);
     }
 
     [Fact]
@@ -224,7 +224,7 @@ public class SocialTests
             + "type Window/Chat/contxt 今晚一起打BOSS\ncall Window/Chat ChatGetMessage.sendMessageJH\nwait 200\n"
             + "call Window/Chat ChatGetMessage.openMonster Window/Chat\nclick Window/Chat/chatSelectMos(Clone)/moitemParent/moItem(Clone)[1]\n"
             + "call Window/Chat/chatSelectMos(Clone) ChatSelectMos.sendMsg\nwait 2\nshow Window/Chat/content\n"
-            + "call Window/Chat ChatGetMessage.leftClick Window/Chat/btns4\nwait 2\nshow Window/Chat/content\nquit\n", overlay: "BSocial");
+            + "click Window/Chat/btns4\nwait 2\nshow Window/Chat/content\nquit\n", overlay: "BSocial");
         string first = o.Substring(o.IndexOf("> show Window/Chat/content"));
         Assert.Contains("小明<color=white>[世界]</color>", first);
         Assert.Contains("chengHaoText: 谷中霸主", first);

@@ -27,12 +27,20 @@ public static class Program
             new[] { "AssetManager", "AssetManager" },
             new[] { "Window", "InitJhData" },
             new[] { "Window/ScenceWinowMain/scrollDialog", "ScrollDialog" },
+            new[] { "Window/Chat/btns0", "Button", "onClick=Window/Chat:ChatGetMessage.leftClick:Window/Chat/btns0" }, new[] { "Window/Chat/btns1", "Button", "onClick=Window/Chat:ChatGetMessage.leftClick:Window/Chat/btns1" },   // the channel tabs
+            new[] { "Window/Chat/btns2", "Button", "onClick=Window/Chat:ChatGetMessage.leftClick:Window/Chat/btns2" }, new[] { "Window/Chat/btns3", "Button", "onClick=Window/Chat:ChatGetMessage.leftClick:Window/Chat/btns3" },
+            new[] { "Window/Chat/btns4", "Button", "onClick=Window/Chat:ChatGetMessage.leftClick:Window/Chat/btns4" },
             new[] { "Window/Chat!", "ChatGetMessage", "SUI=Window/useInfo", "ChatGetMessage.chatItemMe=@dialog/Chat/chatItemMe", "ChatGetMessage.chatItemOther=@dialog/Chat/chatItemOther" },   // its row templates: assets
             new[] { "Window/firents!", "FirendsControls", "SUI=Window/useInfo", "FirendsControls.firendItem=@dialog/firents/firendItem", "FirendsControls.firendSayItem=@dialog/firents/firendSayItem",
                 "FirendsControls.meSayItem=@dialog/firents/meSayItem" },
+            new[] { "Window/firents/bg/selectFirendWindow/tJFriends0/Button", "Button", "onClick=Window/firents/bg/selectFirendWindow:AddFriend.addTJ:0" },   // each recommended friend's add button
+            new[] { "Window/firents/bg/selectFirendWindow/tJFriends1/Button", "Button", "onClick=Window/firents/bg/selectFirendWindow:AddFriend.addTJ:1" },
+            new[] { "Window/firents/bg/selectFirendWindow/tJFriends2/Button", "Button", "onClick=Window/firents/bg/selectFirendWindow:AddFriend.addTJ:2" },
+            new[] { "Window/firents/bg/selectFirendWindow/tJFriends3/Button", "Button", "onClick=Window/firents/bg/selectFirendWindow:AddFriend.addTJ:3" },
             new[] { "Window/firents/bg/selectFirendWindow!", "AddFriend" },
-            new[] { "Window/firents/firendItParent/sysMsg", "Button" },
+            new[] { "Window/firents/firendItParent/sysMsg", "Button", "onClick=Window/firents:FirendsControls.sysMsgClick" },
             new[] { "Window/dialog/userInfo!", "UserScript" },
+            new[] { "Window/PkEvent/PkResultDialog!" },   // the result, opened when the fight ends
             new[] { "Window/PkEvent", "PKControl" },
             new[] { "Window/ScenceWinowMain!", "InitScenceWindowMain" },
             new[] { "Window/PkEvent/pkView/MC", "MoveControl" },   // the fight field (MoveControl) is open in the fight's view: its coroutines play the replay
@@ -225,7 +233,7 @@ public static class Program
         { "Game/MonsterFight/enemyPre4", new[] { "MEnemyBoss" } },
         { "Game/MonsterFight/enemyPre5", new[] { "MAcceEnemy" } },
         { "dialog/jiaoPei", new[] { "JiaoPei" } },
-        { "dialog/MoGongLv", new[] { "MonGongLve" } },
+        { "dialog/MoGongLv", new[] { "MonGongLve", "MonGongLve.playersItem=@dialog/MoGongLvItem/playersItem" } },
         { "dialog/ExploreChooseUI", new[] { "ExploreChooseUI", "ExploreChooseUI.sumZhangJie=1", "exploreOption=ExploreOption", "close onClick ExploreChooseUI.Close" } },
         { "dialog/selectMo", new[] { "CoMonSelectUI", "CoMonSelectUI.seleItem=@dialog/selectMoItem/item", "selectMo/ok onClick CoMonSelectUI.okClick", "selectMo/close onClick CoMonSelectUI.noClick" } },
         { "dialog/selectMoItem/item", new[] { "PaiWeiModel", "modelButtn=head" } },   // the picker's row (an asset named item): its button is head (as NewPlayerGuide finds it)
@@ -378,6 +386,8 @@ public static class Program
         { "FightOfFaction.zfText", "fightRoom/zfText" },
         { "FightOfFaction.battleOrTR", "fightRoom/battleOrTR" },
         { "FightOfFaction.tRBtn", "fightRoom/battleOrTR/tRBtn" },
+        { "PKControl.JL", "PkResultDialog/JL" },   // the rewards and the monsters' exp sit in the result dialog
+        { "PKControl.monsterExpItemParent", "PkResultDialog/monsterExpItemParent" },
         { "PKControl.gongLvBt", "pkView/gongLvBt" },   // the fight's parts sit in its view (ClosePk hides them)
         { "PKControl.huiheTxt", "pkView/huiheTxt" },
         { "PKControl.bgView", "pkView/bgView" },
