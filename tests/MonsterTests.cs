@@ -16,6 +16,7 @@ public class MonsterTests
         string o = PlayerRun.Run(PlayerRun.Login + Open
             + "click Window/dialog/Monsters/bg/monsterSelect/monsItemParent/monsterItem(Clone)[0]\n"
             + "click Window/dialog/Monsters/bg/monsterSelect/monsItemParent/monsterItem(Clone)[1]\n"
+            + "click Window/dialog/Monsters/bg/monsterSelect/skParent/skParent_0\n"
             + MS + "xingGeConvet\n" + Ok
             + "call Window/dialog/Monsters/bg/monsterSelect/xingGeLabel MonCanXingGe.skillClick\n"
             + MS + "showHuiGenDia\n" + MS + "huigenClickAdd 0\n" + MS + "huigenClickAdd 0\n" + MS + "feiPeiClick\nwait 3\n"
@@ -25,6 +26,7 @@ public class MonsterTests
             + MS + "zhuanSheng\n" + Ok
             + MS + "xianjiMos\n" + Ok + "quit\n", overlay: "Monsters");
         Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/nameJh: 石巨人", o);
+        Assert.Contains("monsterSelect/SkillDescription/Text: <size=30><color=#FFF800FF>堅甲</color>", o);   // its skill button tapped
         Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/JiaCheng/Text: 生命值+10%", o);
         Assert.Contains("成功轉換為：【膽小】性格", o);
         Assert.Contains("Window/dialog/Monsters/bg/monsterSelect/xingGe: 膽小", o);
