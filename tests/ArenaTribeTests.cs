@@ -368,7 +368,7 @@ public class ArenaTribeTests
     [Fact]
     public void J6_TerritoryListOccupyAndReward()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenLand + "call " + Land + " LingDi.occupyLingDi 2\nwait 20\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenLand + "show " + Land + "/parentTf\nclick " + Land + "/parentTf/parentTf_1\nwait 20\n" +
             "call " + Land + " LingDi.getRewardClick\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("parentTf/parentTf_0: 小明", o);
@@ -376,13 +376,13 @@ public class ArenaTribeTests
         Assert.Contains("lingDi/infoTxt: 區域:2區\\n今日剩余占領次數：3\\n你還未占領領地", o);
         Assert.Contains("LingDi/occupyLingDi", o);
         Assert.Contains("MainCameraUM/jinBi: 5600", o);
-        Assert.Contains("parentTf/parentTf_1: 【點擊占領】", o);
+        Assert.Contains("parentTf/parentTf_1: 【點擊占領】", o.Substring(0, o.IndexOf("> click " + Land)));   // the free territory shows on the first open
     }
 
     [Fact]
     public void J6_OccupyRefusedWhenNoneLeft()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenLand + "call " + Land + " LingDi.occupyLingDi 2\nwait 5\nquit\n", overlay: "IJRefuse");
+        string o = PlayerRun.Run(PlayerRun.Login + OpenLand + "click " + Land + "/parentTf/parentTf_1\nwait 5\nquit\n", overlay: "IJRefuse");
         Assert.Contains("MainCameraUM/messageRect/txt: 今日占領次數已用完", o);
     }
 

@@ -173,6 +173,9 @@ public static class Program
             new[] { "Window/dialog/ranShaoJunTuan/itemParent/p9", "Text" },
             new[] { "Window/dialog/ranShaoJunTuan!", "RanShaoJunTuan" },   // the world boss, its ten ranking rows
             new[] { "Window/dialog/escort!", "Escort", "Escort.item=@dialog/escort/item" },   // the escort caravan template: an asset
+            new[] { "Window/dialog/lingDi/parentTf/parentTf_0", "Text", "Button", "onClick=Window/dialog/lingDi:LingDi.occupyLingDi:1" },   // the zone's three territories (the answer's index counts from 1)
+            new[] { "Window/dialog/lingDi/parentTf/parentTf_1", "Text", "Button", "onClick=Window/dialog/lingDi:LingDi.occupyLingDi:2" },
+            new[] { "Window/dialog/lingDi/parentTf/parentTf_2", "Text", "Button", "onClick=Window/dialog/lingDi:LingDi.occupyLingDi:3" },
             new[] { "Window/dialog/lingDi!", "LingDi" },
         } },
     };
