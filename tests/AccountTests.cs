@@ -96,7 +96,7 @@ public class AccountTests
         // a new player at adventure level 1: the guide presses the explore button and lifts chapter 1's begin, then a monster and the picker's ok; back from the maze, the close, then the lab
         string o = PlayerRun.Run(PlayerRun.Login + "show MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/begin\nwait 10\n"
             + "show MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/head\nwait 10\nshow MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/ok\nwait 40\n"
-            + "call ExploreScence(Clone) Explore.ExitGameBt\ncall ExploreScence(Clone)/UILayer/dialogOkLayer(Clone) EXDialogLayer.sure\nwait 60\nshow MainCameraUM/newPlayerView\n"
+            + "call ExploreScence(Clone) Explore.ExitGameBt\nclick ExploreScence(Clone)/UILayer/dialogOkLayer(Clone)/ButtonGroup/btn1\nwait 60\nshow MainCameraUM/newPlayerView\n"
             + "click MainCameraUM/newPlayerView/close\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\n"
             + "click MainCameraUM/newPlayerView/createMonster(Clone)\nwait 10\nshow MainCameraUM/newPlayerView\nquit\n", overlay: "NewPlayer");
         Assert.Contains("[screen] Window/ExploreChooseUI(Clone)/chapter/bg2/content/ExploreOption/ChapterName: 1.迷霧森林", o);

@@ -20,7 +20,7 @@ public class ExploreTests
 
     static string Tap(string tile, int frames) { return "tap " + tile + "\nwait " + frames + "\n"; }
     const string Next = "wait 30\ncall ExploreScence(Clone)/UILayer/dialogBox DialogMZGBox.nextTk\n";
-    const string Sure = "call " + Dialog + " EXDialogLayer.sure\n";
+    const string Sure = "click " + Dialog + "/ButtonGroup/btn1\n";
 
     /// <summary>Layer 1: red potions, the key, the fight with 毒牙狼, the trap, the key box; then on to layer 2.</summary>
     static readonly string Layer1 = Enter + Tap(L1 + "2", 90) + Tap(L1 + "3", 60) + Tap(L1 + "8", 150) + "wait 150\n"
@@ -133,7 +133,7 @@ public class ExploreTests
     {
         string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90) + Tap(L1 + "3", 60)
             + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n"   // the key cannot be used, so drop it
-            + "call " + Dialog + " EXDialogLayer.desCancel\n"
+            + "click " + Dialog + "/ButtonGroup/btn2\n"
             + Tap(L1 + "8", 150) + "show " + Ui + "playerInfo\nquit\n", overlay: "ExploreFightRefused");
         Assert.Contains("鑰匙是重要道具不能丟棄", o);
         Assert.Contains("今日探索戰斗次數已用完", o);
@@ -225,7 +225,7 @@ public class ExploreTests
             + "click " + Ui + "AttackfwCtrl(Clone)/upBt\nwait 2\n"   // nothing up there: the knife stays
             + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n" + Sure + "wait 2\n"
             + "click " + Ui + "AttackfwCtrl(Clone)/downBt\nwait 60\n"
-            + "call " + Ui + "UIPropCtrl/grid/slot0 PropItem.itemClick\ncall " + Dialog + " EXDialogLayer.desCancel\n" + Sure
+            + "call " + Ui + "UIPropCtrl/grid/slot0 PropItem.itemClick\nclick " + Dialog + "/ButtonGroup/btn2\n" + Sure
             + "show ExploreScence(Clone)\nquit\n");
         Assert.Contains(Dialog + "/wpName: 紅藥水", o);
         Assert.Contains(Ui + "playerInfo/hpText: 98%", o);   // 68 + 30
@@ -245,10 +245,10 @@ public class ExploreTests
     {
         string o = PlayerRun.Run(Enter + Tap(L1 + "2", 90) + Tap(L1 + "3", 60) + Tap(L1 + "8", 150) + "wait 150\n"
             + "call Window/PkEvent PKControl.ClosePk True\nwait 30\n"
-            + "call " + Dialog + " EXDialogLayer.desCancel\nwait 60\nshow ExploreScence(Clone)\nquit\n", overlay: "ExploreFightLost");
+            + "click " + Dialog + "/ButtonGroup/btn2\nwait 60\nshow ExploreScence(Clone)\nquit\n", overlay: "ExploreFightLost");
         Assert.Contains(Ui + "playerInfo/hpText: 0%", o);
         Assert.Contains(Dialog + "/exText: 探索失敗！", o);
-        Assert.Contains(Dialog + "/cancelBtnText: 讀檔重來", o);
+        Assert.Contains(Dialog + "/ButtonGroup/btn2/cancelBtnText: 讀檔重來", o);
         string after = o.Substring(o.LastIndexOf("> show"));
         Assert.Contains(Ui + "playerInfo/hpText: 100%", after);
         Assert.Contains(Ui + "playerInfo/playerPos: 位置: 0,4", after);   // back at the start, no save yet

@@ -269,7 +269,9 @@ public static class Program
         { "tile/trigger", new[] { "TriggerTile" } },
         { "tile/desStone", new[] { "DesStone" } },
         { "tile/altar", new[] { "AltarEvent" } },
-        { "dialog/dialogOkLayer", new[] { "EXDialogLayer", "bgObj/close:Button", "btnPre/Text:Text" } },
+        { "dialog/dialogOkLayer", new[] { "EXDialogLayer", "bgObj/close:Button", "ButtonGroup/btn1 onClick EXDialogLayer.sure", "ButtonGroup/btn2 onClick EXDialogLayer.desCancel",   // its yes/no buttons (the plot finds btn1)
+            "EXDialogLayer.btnPre=@dialog/dialogOkLayerItem/btnPre" } },
+        { "dialog/dialogOkLayerItem/btnPre", new[] { "Text:Text" } },   // a choice's button (the template of many choices)
         { "tile/agency", new[] { "AgencyEvent" } },
         { "tile/gambler", new[] { "MonEvent" } },
         { "tile/magicOrgan", new[] { "MagicOrganEvent", "MagicOrganEvent.magicBallPre=@tile/magicBall" } },
@@ -394,6 +396,9 @@ public static class Program
         { "FightOfFaction.zfText", "fightRoom/zfText" },
         { "FightOfFaction.battleOrTR", "fightRoom/battleOrTR" },
         { "FightOfFaction.tRBtn", "fightRoom/battleOrTR/tRBtn" },
+        { "EXDialogLayer.btGroup", "ButtonGroup" },   // the explore dialog's yes/no buttons, their labels on them
+        { "EXDialogLayer.sureBtnText", "ButtonGroup/btn1/sureBtnText" },
+        { "EXDialogLayer.cancelBtnText", "ButtonGroup/btn2/cancelBtnText" },
         { "PKControl.JL", "PkResultDialog/JL" },   // the rewards and the monsters' exp sit in the result dialog
         { "PKControl.monsterExpItemParent", "PkResultDialog/monsterExpItemParent" },
         { "PKControl.gongLvBt", "pkView/gongLvBt" },   // the fight's parts sit in its view (ClosePk hides them)
