@@ -76,7 +76,7 @@ public static class Program
             new[] { "Window/dialog/huoyue/guaJi!", "MZG_GuaJi" },
             new[] { "Window/dialog/huoyue/sl", "Slider", "Slider.maxValue=150" },   // the points bar: five chests of 30 points each
             new[] { "Window/dialog/huoyue!", "HuoYue", "firendGm=Window/firents", "daoMuGm=Window/dialog/kaoGu", "daTiGm=Window/dialog/dati", "huSongGm=Window/dialog/escort", "lingDiGm=Window/dialog/lingDi",
-                "paiWeiGm=Window/dialog/paiwei", "qianCengTaGm=Window/dialog/qianCengTa", "ranshaoGm=Window/dialog/ranShaoJunTuan", "chuangZaoGm=Window/dialog/createMoester", "MapGm=Window/maps", "huSong=Window/dialog/escort" },   // the panels its tasks' "go" opens (robbing a caravan too: the escort panel)
+                "paiWeiGm=Window/dialog/paiwei", "qianCengTaGm=Window/dialog/qianCengTa", "ranshaoGm=Window/dialog/ranShaoJunTuan", "chuangZaoGm=Window/dialog/createMoester", "MapGm=Window/maps", "huSong=Window/dialog/escort", "HuoYue.wpItem=@dialog/huoyueItem/wpItem" },   // the panels its tasks' "go" opens (robbing a caravan too: the escort panel)
             new[] { "Window/dialog/chongzhi!", "ChongZhi" },
             new[] { "Window/dialog/dati!", "DaTi" },
             new[] { "Window/dialog/kaoGu!", "KaoGu" },
@@ -559,6 +559,7 @@ public static class Program
         Engine.ArrayNames["MapControl.lands"] = Lands;
         Scenes["main"] = AdventurePanel().Concat(Scenes["main"]).ToArray();
         Engine.ArrayFields["PkPostion.pkMonsters"] = Enumerable.Range(1, 9).Select(i => i + "/btn").ToArray();
+        Engine.ArrayFields["HuoYue.baoXiangs"] = Enumerable.Range(0, 5).Select(i => "bg/heshuo/box" + i).ToArray();   // the points bar's five chests
         Engine.ArrayFields["BaoZi.baoziImgArr"] = new[] { "p1/img", "p2/img", "p3/img", "p4/img", "p5/img", "p6/img" };
         Engine.ArrayFields["MonsterSelect.huiGenTxts"] = new[] { "hgLiLiang", "hgMinJie", "ghMoLi" };
         foreach (var kv in FieldPaths) Engine.FieldPaths[kv.Key] = kv.Value;
