@@ -464,12 +464,12 @@ public static class Program
                         string[] m = w[2].Split('.');
                         Component target = Engine.Walk(g.transform, true).SelectMany(o => o.GetComponents<Component>()).First(k => k.GetType().Name == m[0]);
                         string arg = null;   // the argument's path from the component's object (a copy's call finds the copy's)
-                        Type pt = w.Length > 3 ? target.GetType().GetMethod(m[1]).GetParameters()[0].ParameterType : null;
+                        MethodInfo mi = target.GetType().GetMethod(m[1]);
+                        Type pt = w.Length > 3 ? mi.GetParameters()[0].ParameterType : null;
                         bool byPath = pt == typeof(GameObject) || pt == typeof(Transform);   // else a value, e.g. a number or a race
                         if (byPath) { arg = w[3] == "." ? "" : w[3]; for (Transform t = target.transform; t != g.transform; t = t.parent) arg = "../" + arg; }
                         (at.GetComponent<Button>() ?? at.gameObject.AddComponent<Button>()).onClick.AddPersistentListener(target, k =>
                         {
-                            MethodInfo mi = k.GetType().GetMethod(m[1]);
                             Transform a = arg == null ? null : ((Component)k).transform.Find(arg);
                             mi.Invoke(k, pt == null ? null : new[] { !byPath ? Parse(w[3], pt) : pt == typeof(GameObject) ? a.gameObject : (object)a });
                         });
@@ -601,7 +601,7 @@ public static class Program
                 if (!t.Contains('=')) { last = g.AddComponent(Type(t)); continue; }
                 if (t.Substring(0, t.IndexOf('=')).Contains('.')) { SetValue(g, t); continue; }   // "Type.field=value": an inspector value the scene holds
                 // "onClick=PATH:Type.Method[:ARG]": a handler the scene wires to the button (a persistent call: a copy keeps it), at most one argument
-                if (t.StartsWith("onClick=")) { string[] h = t.Substring(8).Split(':'), m = h[1].Split('.'); ((Button)last).onClick.AddPersistentListener(() => { Component k = Find(h[0], false).GetComponent(Type(m[0])); MethodInfo mi = k.GetType().GetMethods().First(x => x.Name == m[1] && x.GetParameters().Length == h.Length - 2); mi.Invoke(k, h.Length > 2 ? new[] { Parse(h[2], mi.GetParameters()[0].ParameterType) } : null); }); continue; }
+                if (t.StartsWith("onClick=")) { string[] h = t.Substring(8).Split(':'); ((Button)last).onClick.AddPersistentListener(() => Call(h[0], string.Join(" ", h.Skip(1)))); continue; }   // as the call command
                 // "field=PATH": an inspector reference of the component before it to another scene object
                 FieldInfo fi = last.GetType().GetField(t.Substring(0, t.IndexOf('=')));
                 GameObject to = Find(t.Substring(t.IndexOf('=') + 1), false) ?? MakePath(t.Substring(t.IndexOf('=') + 1));
