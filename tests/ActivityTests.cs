@@ -34,7 +34,7 @@ public class ActivityTests
     public void AchievementsListAndTheReachedOneIsClaimed()
     {
         const string Row = "Window/dialog/chengJiu/itemParent/item(Clone)";
-        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/chengJiu\nwait 5\n"
+        string o = PlayerRun.Run(PlayerRun.Login + "click Window/ScenceWinowMain/chengJiu\nwait 5\n"
             + "click " + Row + "[0]/bt\nwait 5\nshow Window/dialog/chengJiu\nquit\n");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("[screen] Window/dialog/chengJiu/cvalTxt: 350", o);

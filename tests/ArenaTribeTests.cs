@@ -26,7 +26,7 @@ public class ArenaTribeTests
         Assert.DoesNotContain("getPaiHangData", o);
     }
 
-    const string OpenArena = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/jingjichang\nwait 5\n";
+    const string OpenArena = "click Window/ScenceWinowMain/itemScroll/jingjichang\nwait 5\n";
     const string Defend = "Window/dialog/defendUI(Clone)";
 
     [Fact]
@@ -74,12 +74,13 @@ public class ArenaTribeTests
     [Fact]
     public void I6_TowerChampionQuickFightAndPrize()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenTower + "call " + Tower + " QianChengTa.modelClick\nwait 3\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTower + "click " + Tower + "/modelInfo/head\nwait 3\n" +
             "click " + Tower + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\nclick " + Tower + "/selectMo(Clone)/selectMo/ok\nwait 5\n" +
             "call " + Tower + " QianChengTa.pkGo True\nwait 5\ncall " + Tower + " QianChengTa.getJiangLi\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("qianCengTa/infoTxt: 當前關卡:7\\n當前獎金:1400\\n最高記錄:12", o);
         Assert.Contains("qianCengTa/shengyuTxt: 今日剩余次數:3", o);
+        Assert.Contains("qianCengTa/modelInfo/moName: 石巨人", o);
         Assert.Contains("QianCengTa/topMonsterForQianCeng", o);
         Assert.Contains("dialogisOK/titleTxt: 挑戰成功！獎金+200;生命藥水×2", o);
         Assert.Contains("MainCameraUM/jinBi: 6400", o);
@@ -91,13 +92,13 @@ public class ArenaTribeTests
         string low = PlayerRun.Run(PlayerRun.Login + OpenTower + "quit\n");
         Assert.Contains("開啟千層塔，需要食物鏈達到26段哦！", low);
         Assert.DoesNotContain("getQianChengInfo", low);
-        string o = PlayerRun.Run(PlayerRun.Login + OpenTower + "call " + Tower + " QianChengTa.modelClick\nwait 2\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenTower + "click " + Tower + "/modelInfo/head\nwait 2\n" +
             "click " + Tower + "/selectMo(Clone)/selectMo/ok\nwait 2\nquit\n", overlay: "IJ");
         Assert.Contains("您還未選擇出戰生物！", o);
         Assert.DoesNotContain("QianCengTa/topMonsterForQianCeng", o);
     }
 
-    const string OpenTribe = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/buluo\n";
+    const string OpenTribe = "click Window/ScenceWinowMain/itemScroll/buluo\n";
     const string NotBl = "Window/dialog/buluo(Clone)/bg/notBuluo";
 
     [Fact]
@@ -178,7 +179,7 @@ public class ArenaTribeTests
     [Fact]
     public void I2_RankedTierLineUpMatchAndTierReward()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenRank + "call " + Rank + " PaiWei.modelClick 2\nwait 3\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenRank + "click " + Rank + "/pa2/head\nwait 3\n" +
             "click " + Rank + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\nclick " + Rank + "/selectMo(Clone)/selectMo/ok\nwait 5\n" +
             "call " + Rank + " PaiWei.piPei\nwait 60\ncall " + Rank + " PaiWei.lingQuJLClick\nwait 5\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
@@ -186,6 +187,7 @@ public class ArenaTribeTests
         Assert.Contains("paiwei/lishiZuiGaoTxt: 歷史最高:黃金3", o);
         Assert.Contains("paiwei/shengLvTxt: 勝率:75%", o);
         Assert.Contains("JhActivitys/upPaiweMons", o);
+        Assert.Contains("paiwei/pa2/moName: 石巨人", o);
         Assert.Contains("MainCameraUM/jinBi: 5300", o);
         Assert.Contains("MainCameraUM/zuanShi: 150", o);
     }
@@ -193,7 +195,7 @@ public class ArenaTribeTests
     [Fact]
     public void I2_RankedLineUpNeedsAMonster()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenRank + "call " + Rank + " PaiWei.modelClick 1\nwait 3\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenRank + "click " + Rank + "/pa1/head\nwait 3\n" +
             "click " + Rank + "/selectMo(Clone)/selectMo/ok\nwait 2\nquit\n", overlay: "IJ");
         Assert.Contains("您還未選擇出戰生物！", o);
         Assert.DoesNotContain("JhActivitys/upPaiweMons", o);
@@ -205,12 +207,13 @@ public class ArenaTribeTests
     [Fact]
     public void I3_DuelInfoChampionAndFight()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenDuel + "call " + Duel + " DanTiao.modelClick\nwait 3\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + OpenDuel + "click " + Duel + "/modelInfo/head\nwait 3\n" +
             "click " + Duel + "/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\nclick " + Duel + "/selectMo(Clone)/selectMo/ok\nwait 5\n" +
             "call " + Duel + " DanTiao.Fight\nwait 30\nquit\n", overlay: "IJ");
         Assert.DoesNotContain("Exception", o);
         Assert.Contains("DanTiao(Clone)/shengyuTxt: 今日剩余:4(勝點:2)", o);
         Assert.Contains("DanTiao(Clone)/zhongzuTxt: 今日種族:longzu", o);
+        Assert.Contains("DanTiao(Clone)/modelInfo/moName: 石巨人", o);
         Assert.Contains("JhActivitys/topMonsterForDanTiao", o);
         Assert.Contains("JhActivitys/danTiaoPk", o);
     }

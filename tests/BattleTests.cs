@@ -4,7 +4,7 @@ using Xunit;
 public class BattleTests
 {
     /// <summary>Opens the region map and the first map's level panel, as the main window's and the map's buttons do.</summary>
-    const string OpenAdventure = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n";
+    const string OpenAdventure = "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n";
 
     static string Waits(int n) { return string.Concat(System.Linq.Enumerable.Repeat("wait 30\n", n)); }
 
@@ -27,8 +27,8 @@ public class BattleTests
         Assert.Contains("[screen] Window/PkEvent/pkView/MC/skillsView/shanghaiTxt(Clone)/numImg(Clone): [image] shNumbers7 shNumbers0", o);
         // result: level stars summed again (3 + 2 from login, 3 for level 4), rewards, the two monsters' experience rows
         Assert.Contains("[screen] Window/Adventure/TitleBg/AllStart: 8", o);
-        Assert.Contains("Window/PkEvent/PkResultDialog/JL/expTxt: 經驗+50", o);
-        Assert.Contains("Window/PkEvent/PkResultDialog/JL/wpTxt: 生命藥水×2", o);
+        Assert.Contains("Window/PkEvent/PkResultDialog/JL/exp/expTxt: 經驗+50", o);
+        Assert.Contains("Window/PkEvent/PkResultDialog/JL/wp/wpTxt: 生命藥水×2", o);
         Assert.Contains("monsterExpItem(Clone)/mName: 火龍", o);
         Assert.Contains("monsterExpItem(Clone)/lv: 9", o);
         Assert.Contains("MainCameraUM/jinBi: 5230", o);
@@ -39,7 +39,7 @@ public class BattleTests
     public void AWonFightOnTheSecondMapStarsItsLevel()
     {
         // a player at adventure level 30 (overlay login) fights level 15 of the second map
-        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\n"
             + "click Window/maps/daLaRan\nwait 10\nshow Window/Adventure\ncall Window/Adventure LevelControl.goLevel 15\n" + Waits(14)
             + "call Window/PkEvent PKControl.ClosePk True\nwait 5\nquit\n", overlay: "Adventure30");
         Assert.DoesNotContain("Exception", o);
@@ -105,7 +105,7 @@ public class BattleTests
         Assert.Contains("content/item(Clone)/moName: 水精靈\\n(評分:15)", o);
         Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 異域使者", o);
         Assert.Contains("異域挑戰者接受了你單挑的申請", o);
-        Assert.Contains("Window/PkEvent/PkResultDialog/JL/expTxt: 經驗+40", o);
+        Assert.Contains("Window/PkEvent/PkResultDialog/JL/exp/expTxt: 經驗+40", o);
         Assert.Contains("MainCameraUM/jinBi: 5300", o);
         Assert.Contains("[screen] Window/PkEvent/pkView/huiheTxt: 第 3 回合", o);
         // closing the won fight asks where the envoy stands now and shows the chest; the chosen chest holds item 201
@@ -119,7 +119,7 @@ public class BattleTests
     {
         const string G = "Window/PkEvent/pkView/maoXianGongLv(Clone)";
         // a player past level 30 (overlay login) fights level 25, whose fight offers the guides
-        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\n"
             + "call Window/Adventure Adventure.openLevel 3\nwait 10\ncall Window/Adventure LevelControl.goLevel 25\nwait 60\n"
             + "call Window/PkEvent PKControl.openGongLv\nwait 10\nclick " + G + "/parentContent/maoXianItem(Clone)[2]\nwait 5\n"
             + "call " + G + " MaoXianGongLv.doGood\nwait 5\ncall " + G + " MaoXianGongLv.editGongLv\n"
@@ -141,21 +141,23 @@ public class BattleTests
     [Fact]
     public void FoodChainRankUpFightRaisesTheRankThenPracticeFights()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenFoodChain + "click Window/dialog/shiWuLian/tiaozhan\n" + Waits(14)
+        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\n" + Waits(14) + "call Window/PkEvent PKControl.ClosePk True\nwait 5\n"   // a fight with an item first
+            + OpenFoodChain + "click Window/dialog/shiWuLian/tiaozhan\n" + Waits(14) + "show Window/PkEvent/PkResultDialog\n"
             + "call Window/PkEvent PKControl.ClosePk True\nwait 10\ncall Window/dialog/shiWuLian ShiWuLian.shiwulianStudy\n" + Waits(14)
             + "call Window/PkEvent PKControl.ClosePk True\nwait 10\nquit\n");
         Assert.DoesNotContain("Exception", o);
-        Assert.Contains("shiWuLian/MWNSlider/MingWangText: 名望滿足 允許挑戰\\n100/100", o);
+        Assert.Contains("shiWuLian/MWNSlider/MingWangText: 名望滿足 允許挑戰\\n112/100", o);
         Assert.Contains("Window/PkEvent/pkView/nameTxts1/left: 食物鏈Lv10", o);
-        Assert.Contains("Window/PkEvent/PkResultDialog/JL/expTxt: 經驗+60", o);
+        Assert.Contains("Window/PkEvent/PkResultDialog/JL/exp/expTxt: 經驗+60", o);
+        Assert.DoesNotContain("wpTxt", o.Substring(o.IndexOf("> show Window/PkEvent/PkResultDialog")));   // the earlier fight's item row stays hidden
         Assert.Contains("[screen] MainCameraUM/level: 11", o);
         // the rank-up result after the replay, and the next rank's needs
         Assert.Contains("dialogisOK/titleTxt: 恭喜你，成功達到食物鏈:11 ,生物等級上限+2   生物出戰數+1,可以上陣<color=yellow>6</color>只生物拉", o);
         Assert.Contains("shiWuLian/currentShiwuLeve: 當前食物鏈:<color=yellow>11</color>段\\n下一段生物等級上限:24", o);
-        Assert.Contains("shiWuLian/MWNSlider/MingWangText: 名望不足 無法挑戰\\n100/400", o);
+        Assert.Contains("shiWuLian/MWNSlider/MingWangText: 名望不足 無法挑戰\\n112/400", o);
         // practice against the rank's guard
         Assert.Contains("Window/PkEvent/pkView/nameTxts0/left: 食物鏈守衛", o);
-        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(o, "huiheTxt: 第 3 回合").Count);
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(o.Substring(o.IndexOf("> click Window/dialog/shiWuLian/tiaozhan")), "huiheTxt: 第 3 回合").Count);
     }
 
     [Fact]
@@ -202,7 +204,7 @@ public class BattleTests
     {
         const string G = "Window/PkEvent/pkView/maoXianGongLv(Clone)";
         // a player at level 25 (overlay login) fights it: the guide button is there and opens the guides
-        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\n"
             + "call Window/Adventure Adventure.openLevel 3\nwait 10\ncall Window/Adventure LevelControl.goLevel 25\nwait 60\n"
             + "click Window/PkEvent/pkView/gongLvBt\nwait 10\ncall " + G + " MaoXianGongLv.editGongLv\nwait 5\nquit\n", overlay: "Guide25");
         Assert.DoesNotContain("Exception", o);

@@ -6,7 +6,7 @@ using Xunit;
 public class GameTests
 {
     /// <summary>The region map and the first map's levels, whose mini-game button (gm) holds the launcher.</summary>
-    const string Launcher = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n";
+    const string Launcher = "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n";
     static readonly string[] Games = { "openShouHuGame", "openShiZheShengCun", "openFlyGame", "openYingXiongWuDi", "openTanChiShe", "openSanXiao", "openBom" };
     /// <summary>The handler the map's mini-game button (levelList i/gm) is wired to.</summary>
     static string Gm(string game) { return "call Window/Adventure/levelList" + Array.IndexOf(Games, game) + "/gm OtherGameManager." + game + "\n"; }
@@ -101,10 +101,10 @@ public class GameTests
         Assert.Contains("MainCameraUM/messageRect/txt: 回答正確", o);
         Assert.Contains("Window/dialog/dati/timu: 石巨人屬於哪個種族？", o);
         Assert.Contains("Window/dialog/dati/tiCount: 2/10", o);
-        Assert.Contains("JL(Clone)/jinbiTxt: 金幣+200", o);
-        Assert.Contains("JL(Clone)/expTxt: 生物經驗+30", o);
-        Assert.Contains("JL(Clone)/wpTxt: 生命藥水×1", o);
-        Assert.Contains("JL(Clone)/mingWangTxt: 名望+5", o);
+        Assert.Contains("JL(Clone)/jinbi/jinbiTxt: 金幣+200", o);
+        Assert.Contains("JL(Clone)/exp/expTxt: 生物經驗+30", o);
+        Assert.Contains("JL(Clone)/wp/wpTxt: 生命藥水×1", o);
+        Assert.Contains("JL(Clone)/mingWang/mingWangTxt: 名望+5", o);
         Assert.Contains("MainCameraUM/jinBi: 5200", o);
         Assert.Contains("MainCameraUM/jinBi: 5400", o);
         Assert.DoesNotContain("Exception", o);

@@ -233,7 +233,7 @@ public class ItemsShopTests
 
     // The draw panel is a prefab the main window's 提取 button instantiates under Window/dialog.
     const string X = "Window/dialog/jiYinTiQu(Clone)";
-    const string Draw = "call MainCameraUM UIUtilManager.setParent Window/dialog\ncall MainCameraUM UIUtilManager.instenceGm dialog/jiYinTiQu\nwait 30\n";
+    const string Draw = "click Window/ScenceWinowMain/itemScroll/tiqu\nwait 30\n";
 
     [Fact]
     public void D7_HandbookDetailAndReceivedItemViews()

@@ -377,7 +377,7 @@ public class MonsterTests
 
     const string BZD = "Window/PkEvent/pkView/buzhuaDG(Clone)";
     // an adventure level's fight, whose answer (PkInfo/maoxian) carries a monster to capture ("buzhuo"), plays to its end
-    static readonly string FightOver = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n"
+    static readonly string FightOver = "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n"
         + "call Window/Adventure LevelControl.goLevel 4\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 30\n", 14));
 
     [Fact]
@@ -386,7 +386,7 @@ public class MonsterTests
         string o = PlayerRun.Run(PlayerRun.Login + FightOver
             + "call " + BZD + " BuZhuo.closeClick\ncall MainCameraUM/dialogisOK DialogisOK.noClick\n"
             + "call " + BZD + " BuZhuo.buzhuo\nwait 150\n" + Ok + "wait 20\n" + Open + "quit\n", overlay: "Monsters");
-        Assert.Contains("Window/PkEvent/PkResultDialog/JL/expTxt: 經驗+50", o);
+        Assert.Contains("Window/PkEvent/PkResultDialog/JL/exp/expTxt: 經驗+50", o);
         Assert.Contains("確定要放棄這么可愛的生物？", o);
         Assert.Contains("MainCameraUM/dialogisOK/bt2Txt: 繼續捕捉", o);
         Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 恭喜你捕抓成功", o);

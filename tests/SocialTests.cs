@@ -179,7 +179,7 @@ public class SocialTests
         Assert.Contains("\"id\":\"501\"", history);
         // the duel: gold, rewards and both names from the answer and the chosen friend
         Assert.Contains("MainCameraUM/jinBi: 5100", o);
-        Assert.Contains("PkEvent/PkResultDialog/JL/expTxt: 經驗+30", o);
+        Assert.Contains("PkEvent/PkResultDialog/JL/exp/expTxt: 經驗+30", o);
         Assert.Contains("PkEvent/pkView/nameTxts1/left: 小明", o);
     }
 
@@ -213,7 +213,7 @@ public class SocialTests
         Assert.Contains("selectFirendWindow/nickNameTxt: [input] 阿強", o);
         Assert.Contains("firendItParent/firendItem(Clone)/nickName: 阿強", o);
         Assert.Contains("MainCameraUM/jinBi: 5300", o);
-        Assert.Contains("PkEvent/PkResultDialog/JL/jinbiTxt: 金幣+300", o);
+        Assert.Contains("PkEvent/PkResultDialog/JL/jinbi/jinbiTxt: 金幣+300", o);
     }
 
     [Fact]

@@ -52,6 +52,7 @@ public static class Program
             new[] { "Window/dialog/shiWuLian!", "ShiWuLian", "tiaoZhanBt=Window/dialog/shiWuLian/tiaozhan" },
             new[] { "Window/ScenceWinowMain/itemScroll/shiwulian", "Button", "onClick=MainCameraUM/showGmScritp:ShowGameObject.showGM:Window/dialog/shiWuLian" },   // the main window's food chain button
             new[] { "Window/dialog/chengJiu!", "ChengJiu" },
+            new[] { "Window/ScenceWinowMain/chengJiu", "Button", "onClick=MainCameraUM/showGmScritp:ShowGameObject.showGM:Window/dialog/chengJiu" },   // the main window's achievements button
             new[] { "Window/dialog/riChang!", "RiChang", "daoMuMask=Window/dialog/riChang/bg/content/daomu/mask", "daTiMask=Window/dialog/riChang/bg/content/dati/mask", "husonMask=Window/dialog/riChang/bg/content/husong/mask",
                 "ranShaoMask=Window/dialog/riChang/bg/content/ransaojuntuan/mask", "minGameMask=Window/dialog/riChang/bg/content/minGame/mask", "tongLingMask=Window/dialog/riChang/bg/content/tongling/mask", "paiWeiMask=Window/dialog/riChang/bg/content/paiwei/mask",
                 "pk3v3Mask=Window/dialog/riChang/bg/content/pk3v3/mask", "qianCengMask=Window/dialog/riChang/bg/content/qianCengTa/mask", "lingDiMask=Window/dialog/riChang/bg/content/lingDi/mask",
@@ -84,6 +85,7 @@ public static class Program
             new[] { "Window/dialog/TalentSystem!", "TalentSystem" },
             // A, B: start, account and player panels
             new[] { "Window/Adventure/maps", "Button", "onClick=Window/Adventure:Adventure.openMaps" },   // the level panel's back button: the region map
+            new[] { "Window/ScenceWinowMain/itemScroll/maps", "Button", "onClick=MainCameraUM/showGmScritp:ShowGameObject.showGM:Window/maps" },   // the main window's region map button
             new[] { "Window/ScenceWinowMain/itemScroll/tanSuo", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window", "onClick=MainCameraUM:UIUtilManager.instenceGm:dialog/ExploreChooseUI" },   // the explore button
             new[] { "Window/dialog/userInfo/shulianParent/jingling/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/jingling/lv", "Text" },   // the race proficiency rows
             new[] { "Window/dialog/userInfo/shulianParent/juyan/exp", "Text" }, new[] { "Window/dialog/userInfo/shulianParent/juyan/lv", "Text" },
@@ -158,8 +160,15 @@ public static class Program
             // I, J: arena, co-op and tribe panels
             new[] { "Window/dialog/tools/paihangGm!", "PaiHangBang", "PaiHangBang.leftBtItem=@dialog/paihang/leftBtItem" },   // the leaderboard (its second-row tabs are made by the code)
             new[] { "Window/dialog/tools", "OpenTools" },   // the tools bar (leaderboard, forge)
+            new[] { "Window/ScenceWinowMain/itemScroll/jingjichang", "Button", "onClick=MainCameraUM/showGmScritp:ShowGameObject.showGM:Window/dialog/jingjichang" },   // the main window's arena, draw and tribe buttons
+            new[] { "Window/ScenceWinowMain/itemScroll/tiqu", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window/dialog", "onClick=MainCameraUM:UIUtilManager.instenceGm:dialog/jiYinTiQu" },
+            new[] { "Window/ScenceWinowMain/itemScroll/buluo", "Button", "onClick=MainCameraUM:UIUtilManager.setParent:Window/dialog", "onClick=MainCameraUM:UIUtilManager.instenceGm:dialog/buluo" },
             new[] { "Window/dialog/jingjichang!", "JinJiChang" },   // the arena; then the panels the daily hub opens (named as SmallAssistant finds them)
+            new[] { "Window/dialog/qianCengTa/modelInfo/head", "Button", "onClick=Window/dialog/qianCengTa:QianChengTa.modelClick" },   // the champion slots (PaiWeiModel), a tap picks the monster
+            new[] { "Window/dialog/qianCengTa/modelInfo", "PaiWeiModel" },
             new[] { "Window/dialog/qianCengTa!", "QianChengTa" },
+            new[] { "Window/dialog/paiwei/pa1/head", "Button", "onClick=Window/dialog/paiwei:PaiWei.modelClick:1" }, new[] { "Window/dialog/paiwei/pa1", "PaiWeiModel" },
+            new[] { "Window/dialog/paiwei/pa2/head", "Button", "onClick=Window/dialog/paiwei:PaiWei.modelClick:2" }, new[] { "Window/dialog/paiwei/pa2", "PaiWeiModel" },
             new[] { "Window/dialog/paiwei!", "PaiWei" },
             new[] { "Window/dialog/ranShaoJunTuan/itemParent/p0", "Text" },
             new[] { "Window/dialog/ranShaoJunTuan/itemParent/p1", "Text" },
@@ -244,7 +253,7 @@ public static class Program
         { "dialog/MoGongLv", new[] { "MonGongLve", "MonGongLve.playersItem=@dialog/MoGongLvItem/playersItem" } },
         { "dialog/ExploreChooseUI", new[] { "ExploreChooseUI", "ExploreChooseUI.sumZhangJie=1", "exploreOption=ExploreOption", "close onClick ExploreChooseUI.Close" } },
         { "dialog/selectMo", new[] { "CoMonSelectUI", "CoMonSelectUI.seleItem=@dialog/selectMoItem/item", "selectMo/ok onClick CoMonSelectUI.okClick", "selectMo/close onClick CoMonSelectUI.noClick" } },
-        { "dialog/selectMoItem/item", new[] { "PaiWeiModel", "modelButtn=head" } },   // the picker's row (an asset named item): its button is head (as NewPlayerGuide finds it)
+        { "dialog/selectMoItem/item", new[] { "PaiWeiModel" } },   // the picker's row (an asset named item): its button is head (as NewPlayerGuide finds it)
         { "dialog/ExploreScence", new[] { "UILayer/UIPropCtrl:UIMZGPropCtrl", "UILayer/UIPropCtrl/grid/slot0:PropItem",
             "UILayer/UIPropCtrl/grid/slot1:PropItem", "UILayer/UIPropCtrl/grid/slot2:PropItem", "UILayer/UIPropCtrl/grid/slot3:PropItem", "Explore",
             "Explore.atkFwCtrlPre=@dialog/AttackfwCtrl", "Explore.gambling=@dialog/GamBling",
@@ -312,7 +321,7 @@ public static class Program
             "bg/inbuluo/shopGm/content/4 onClick InBuLuo.buyGoods 4", "bg/inbuluo/shopGm/content/5 onClick InBuLuo.buyGoods 5", "bg/inbuluo/shopGm/content/6 onClick InBuLuo.buyGoods 6", "bg/inbuluo/shopGm/content/7 onClick InBuLuo.buyGoods 7",
             "bg/inbuluo inactive", "bg/inbuluo/chengyuanGm inactive", "bg/inbuluo/jianSheGm inactive", "bg/inbuluo/shopGm inactive", "bg/inbuluo/shenQingGm inactive", "bg/inbuluo/ziyuanQiangDuo inactive",   // the tabs but the info closed
             "bg/nociteUI/notice/InputField:InputField", "bg/nociteUI/notice/InputField inactive" } },
-        { "dialog/DanTiao", new[] { "DanTiao" } },
+        { "dialog/DanTiao", new[] { "modelInfo:PaiWeiModel", "DanTiao", "modelInfo/head onClick DanTiao.modelClick" } },   // its champion slot
         { "dialog/buluoboss", new[] { "TribalPeriphery" } },
         { "dialog/banpaiFight", new[] { "FightOfFaction", "fightRoom inactive", "FightOfFaction.seletRoomTtem=@dialog/banpaiFight/seletRoomTtem" } },
         { "dialog/jiFenShop", new[] { "JiFenShop" } },
@@ -399,7 +408,9 @@ public static class Program
         { "EXDialogLayer.btGroup", "ButtonGroup" },   // the explore dialog's yes/no buttons, their labels on them
         { "EXDialogLayer.sureBtnText", "ButtonGroup/btn1/sureBtnText" },
         { "EXDialogLayer.cancelBtnText", "ButtonGroup/btn2/cancelBtnText" },
-        { "PKControl.JL", "PkResultDialog/JL" },   // the rewards and the monsters' exp sit in the result dialog
+        { "PKControl.JL", "PkResultDialog/JL" },   // the rewards and the monsters' exp sit in the result dialog, each reward in its row
+        { "JiangLi.expTxt", "exp/expTxt" }, { "JiangLi.jinbiTxt", "jinbi/jinbiTxt" }, { "JiangLi.mingWangTxt", "mingWang/mingWangTxt" }, { "JiangLi.wpTxt", "wp/wpTxt" }, { "JiangLi.wpImg", "wp/wpImg" },
+        { "PaiWeiModel.modelButtn", "head" },   // a monster slot's button (the picker's row too)
         { "PKControl.monsterExpItemParent", "PkResultDialog/monsterExpItemParent" },
         { "PKControl.gongLvBt", "pkView/gongLvBt" },   // the fight's parts sit in its view (ClosePk hides them)
         { "PKControl.huiheTxt", "pkView/huiheTxt" },
