@@ -114,7 +114,7 @@ public class AccountTests
     public void AdventureOverTalkSpeaksThenGuidesToTheMapsAndTheLab()
     {
         // the talk follows a won adventure level: the level panel is open; its back button (maps) opens the region map (Adventure.openMaps, wired in the scene)
-        string o = PlayerRun.Run(PlayerRun.Login + "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenAdventure
             + "call MainCameraUM/newPlayerGuide NewPlayerGuide.maoXianOverTalk 2\nwait 10\n"
             + "call MainCameraUM/TK Talk.nextTk\ncall MainCameraUM/TK Talk.nextTk\nshow MainCameraUM/newPlayerView\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\n"
             + "show MainCameraUM/newPlayerView\nclick MainCameraUM/newPlayerView/maps(Clone)\nwait 10\nclick MainCameraUM/newPlayerView/close\nwait 10\nshow MainCameraUM/newPlayerView\nquit\n", overlay: "NewPlayer2");

@@ -3,15 +3,12 @@ using Xunit;
 /// <summary>E: battles and adventure, from the player's start.</summary>
 public class BattleTests
 {
-    /// <summary>Opens the region map and the first map's level panel, as the main window's and the map's buttons do.</summary>
-    const string OpenAdventure = "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n";
-
     static string Waits(int n) { return string.Concat(System.Linq.Enumerable.Repeat("wait 30\n", n)); }
 
     [Fact]
     public void AdventureBattleReplaysBothRoundsToTheResult()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\n" + Waits(14)
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\n" + Waits(14)
             + "show Window/PkEvent\ncall Window/PkEvent PKControl.ClosePk True\nwait 5\nshow Window/PkEvent\nquit\n");
         Assert.DoesNotContain("Exception", o);
         // both teams of the fight record on the field, with the names and formations
@@ -39,7 +36,7 @@ public class BattleTests
     public void AWonFightOnTheSecondMapStarsItsLevel()
     {
         // a player at adventure level 30 (overlay login) fights level 15 of the second map
-        string o = PlayerRun.Run(PlayerRun.Login + "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenMaps
             + "click Window/maps/daLaRan\nwait 10\nshow Window/Adventure\ncall Window/Adventure LevelControl.goLevel 15\n" + Waits(14)
             + "call Window/PkEvent PKControl.ClosePk True\nwait 5\nquit\n", overlay: "Adventure30");
         Assert.DoesNotContain("Exception", o);
@@ -56,7 +53,7 @@ public class BattleTests
     [Fact]
     public void LevelsEarnStarsThatUnlockTheMapRewardAndTheHardDifficulty()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenAdventure
             + "click Window/Adventure/RewardBt\nwait 5\n"
             // the current level (5) opens with its guide talk, then the fight
             + "call Window/Adventure LevelControl.goLevel 5\nwait 10\ncall MainCameraUM/TK Talk.nextTk\nwait 10\ncall MainCameraUM/TK Talk.nextTk\n"
@@ -81,7 +78,7 @@ public class BattleTests
     [Fact]
     public void LockedLevelsRewardsAndDifficultyAreRefused()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 7\n"
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenAdventure + "call Window/Adventure LevelControl.goLevel 7\n"
             + "click Window/Adventure/levelDifficulty/RightBt\nclick Window/Adventure/RewardBt\nwait 5\nclick " + RewardRow + "[0]/GetBt\nquit\n");
         Assert.Contains("年輕人，您前面關卡還未通過考驗噢。", o);
         Assert.Contains("普通難度通關后才能開啟困難難度", o);
@@ -93,7 +90,7 @@ public class BattleTests
     [Fact]
     public void EnvoyBlocksTheLevelIsFoughtWithAChosenMonsterThenTheChestOpens()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 5\n"
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 5\n"
             + "click Window/Adventure/ChoiceYiYu/Bg/scrollRect/content/shiZheItem(Clone)[1]/GetBt\nwait 5\n"
             + "click Window/dialog/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\nclick Window/dialog/selectMo(Clone)/selectMo/ok\n"
             + Waits(14) + "call Window/PkEvent PKControl.ClosePk True\nwait 10\n"
@@ -119,7 +116,7 @@ public class BattleTests
     {
         const string G = "Window/PkEvent/pkView/maoXianGongLv(Clone)";
         // a player past level 30 (overlay login) fights level 25, whose fight offers the guides
-        string o = PlayerRun.Run(PlayerRun.Login + "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenMaps
             + "call Window/Adventure Adventure.openLevel 3\nwait 10\ncall Window/Adventure LevelControl.goLevel 25\nwait 60\n"
             + "call Window/PkEvent PKControl.openGongLv\nwait 10\nclick " + G + "/parentContent/maoXianItem(Clone)[2]\nwait 5\n"
             + "call " + G + " MaoXianGongLv.doGood\nwait 5\ncall " + G + " MaoXianGongLv.editGongLv\n"
@@ -141,7 +138,7 @@ public class BattleTests
     [Fact]
     public void FoodChainRankUpFightRaisesTheRankThenPracticeFights()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\n" + Waits(14) + "call Window/PkEvent PKControl.ClosePk True\nwait 5\n"   // a fight with an item first
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\n" + Waits(14) + "call Window/PkEvent PKControl.ClosePk True\nwait 5\n"   // a fight with an item first
             + OpenFoodChain + "click Window/dialog/shiWuLian/tiaozhan\n" + Waits(14) + "show Window/PkEvent/PkResultDialog\n"
             + "call Window/PkEvent PKControl.ClosePk True\nwait 10\ncall Window/dialog/shiWuLian ShiWuLian.shiwulianStudy\n" + Waits(14)
             + "call Window/PkEvent PKControl.ClosePk True\nwait 10\nquit\n");
@@ -172,7 +169,7 @@ public class BattleTests
     [Fact]
     public void DuringTheFightAMonsterIsInspectedTheSpeedSetAndTheRestSkipped()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 60\n"
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 60\n"
             + "call Window/Adventure LevelControl.goLevel 4\n"   // a second start while fighting
             + "call Window/PkEvent PKControl.canMonInfoClick 10\nwait 5\ncall Window/PkEvent PKControl.closeMosInfoGm\n"
             + "call Window/PkEvent PKControl.jiaSu\ncall Window/PkEvent PKControl.tiaoGuo\nwait 90\nquit\n");
@@ -191,7 +188,7 @@ public class BattleTests
     [Fact]
     public void AnEnvoyAlreadyBeatenIsRefused()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 5\n"
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 5\n"
             + "click Window/Adventure/ChoiceYiYu/Bg/scrollRect/content/shiZheItem(Clone)[1]/GetBt\nwait 5\n"
             + "click Window/dialog/selectMo(Clone)/selectMo/mask/content/item(Clone)[0]/head\nclick Window/dialog/selectMo(Clone)/selectMo/ok\nwait 10\nquit\n", overlay: "EnvoyGone");
         Assert.Contains("messageRect/txt: 該使者已被其他人擊敗，請另選一位", o);
@@ -204,7 +201,7 @@ public class BattleTests
     {
         const string G = "Window/PkEvent/pkView/maoXianGongLv(Clone)";
         // a player at level 25 (overlay login) fights it: the guide button is there and opens the guides
-        string o = PlayerRun.Run(PlayerRun.Login + "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\n"
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenMaps
             + "call Window/Adventure Adventure.openLevel 3\nwait 10\ncall Window/Adventure LevelControl.goLevel 25\nwait 60\n"
             + "click Window/PkEvent/pkView/gongLvBt\nwait 10\ncall " + G + " MaoXianGongLv.editGongLv\nwait 5\nquit\n", overlay: "Guide25");
         Assert.DoesNotContain("Exception", o);
@@ -212,7 +209,7 @@ public class BattleTests
         Assert.Contains(G + "/currentTxt: 先用火龍的火球打毒蛙，再集中攻擊狼人。", o);
         Assert.Contains("messageRect/txt: 通過本關卡，即可編寫該關卡攻略！", o);
         // below level 25 the fight has no guide button
-        string low = PlayerRun.Run(PlayerRun.Login + OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 60\nclick Window/PkEvent/pkView/gongLvBt\nquit\n");
+        string low = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenAdventure + "call Window/Adventure LevelControl.goLevel 4\nwait 60\nclick Window/PkEvent/pkView/gongLvBt\nquit\n");
         Assert.Contains("no active object at Window/PkEvent/pkView/gongLvBt", low);
         Assert.DoesNotContain("Option2/getMaoXianGlv", low);
     }

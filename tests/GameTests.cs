@@ -6,7 +6,7 @@ using Xunit;
 public class GameTests
 {
     /// <summary>The region map and the first map's levels, whose mini-game button (gm) holds the launcher.</summary>
-    const string Launcher = "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n";
+    const string Launcher = PlayerRun.OpenAdventure;
     static readonly string[] Games = { "openShouHuGame", "openShiZheShengCun", "openFlyGame", "openYingXiongWuDi", "openTanChiShe", "openSanXiao", "openBom" };
     /// <summary>The handler the map's mini-game button (levelList i/gm) is wired to.</summary>
     static string Gm(string game) { return "call Window/Adventure/levelList" + Array.IndexOf(Games, game) + "/gm OtherGameManager." + game + "\n"; }

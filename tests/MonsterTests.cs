@@ -377,7 +377,7 @@ public class MonsterTests
 
     const string BZD = "Window/PkEvent/pkView/buzhuaDG(Clone)";
     // an adventure level's fight, whose answer (PkInfo/maoxian) carries a monster to capture ("buzhuo"), plays to its end
-    static readonly string FightOver = "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\ncall Window/Adventure Adventure.openLevel 1\nwait 10\n"
+    static readonly string FightOver = PlayerRun.OpenAdventure
         + "call Window/Adventure LevelControl.goLevel 4\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 30\n", 14));
 
     [Fact]

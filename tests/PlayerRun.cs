@@ -30,4 +30,8 @@ public static class PlayerRun
 
     /// <summary>The lines a login from the start types: the boot, the notice closed (the server list picks a server), then account and password, then the login button.</summary>
     public const string Login = "wait 60\ncall Window/login/GG GongGao.close\nwait 10\ntype Window/login/uname tester\ntype Window/login/pwd secret\ncall Window/login Login.LoginGo\nwait 30\n";
+
+    /// <summary>The main window's map button: the region map; then the first map's level panel, as its land button opens it.</summary>
+    public const string OpenMaps = "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\n";
+    public const string OpenAdventure = OpenMaps + "call Window/Adventure Adventure.openLevel 1\nwait 10\n";
 }
