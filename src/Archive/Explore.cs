@@ -526,7 +526,7 @@ public class Explore : MonoBehaviour {
         do {
             i = UnityEngine.Random.Range(1, SumLevel + 1);
         }
-        while (currentLayer == i);
+        while (currentLayer == i && SumLevel > 1);
         InitMap(i.ToString());
     }
 
