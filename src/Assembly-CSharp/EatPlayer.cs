@@ -161,6 +161,7 @@ public class EatPlayer : MonoBehaviour
     {
         base.StartCoroutine("EnlargeSize", 1.8f);
         this.sizeEffect.SetActive(true);
+        base.CancelInvoke("RestoreSize");
         base.Invoke("RestoreSize", 3f);
     }
 
