@@ -1916,7 +1916,7 @@ public class NewPlayerGuide : MonoBehaviour
     /// </summary>
     public void KaoGuClick()
     {
-        clearClick(KaoGuClick, true);
+        clearClick(KaoGuClick, false);
         GameObject gameObject2 = GameObject.Find("Window/dialog/kaoGu/bg/close");
         Button bt = gameObject2.GetComponent<Button>();
         addEvent(bt, KaoGuCloseClick);
