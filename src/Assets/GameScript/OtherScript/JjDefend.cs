@@ -295,7 +295,7 @@ public class JjDefend : MonoBehaviour {
         }
         for (int i = 0; i < selectRoomParent.childCount; i++)
         {
-            int id = JHJsonUtils.optionInt(tempMonArrs[0], "p" + (i + 1));
+            int id = tempMonArrs.Count > 0 ? JHJsonUtils.optionInt(tempMonArrs[0], "p" + (i + 1)) : 0;
             Monsters mon = null;
             if (id > 0 && UserInfoJH.userMonsters.ContainsKey(id.ToString()))
             {
