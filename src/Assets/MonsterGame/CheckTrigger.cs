@@ -208,8 +208,8 @@ public class CheckTrigger : MonoBehaviour
                 if (!followMissle.fromPLayer)
                 {
                     canHit = false;
-                    var image = base.GetComponent<Image>();
-                    image.color = new Color(image.color.r, image.color.g, image.color.b, 0);
+                    transform.Find("Attack").gameObject.SetActive(false);
+                    Invoke("ShowFangHu", 0.8f);
 
                     followMissle.hp -= sunShiledAtk;
                     if (followMissle.hp <= 0)
