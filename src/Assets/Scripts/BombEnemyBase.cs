@@ -603,6 +603,7 @@ public class BombEnemyBase : MonoBehaviour
                 _width = _girdWidth;
                 _height = size.y * c;
             }
+            size = new Vector2(_width, _height);
         }
 
         if (isBOss)

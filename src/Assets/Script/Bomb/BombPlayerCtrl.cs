@@ -159,6 +159,7 @@ public class BombPlayerCtrl : MonoBehaviour
                 _width = _girdWidth;
                 _height = size.y * t;
             }
+            size = new Vector2(_width, _height);
         }
 
         showImg.GetComponent<RectTransform>().sizeDelta = size * 0.75f;
