@@ -36,7 +36,10 @@ public class Talk : MonoBehaviour {
         canNext = true;
         if (null == tk)
         {
-            tag();
+            if (null != tag)
+            {
+                tag();
+            }
             return;
         }
 
