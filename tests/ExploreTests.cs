@@ -160,10 +160,10 @@ public class ExploreTests
     [Fact]
     public void F3_GamblerWantsADice()
     {
-        string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "8", 150) + Sure + "quit\n");
+        string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n" + Tap(L2 + "8", 150) + Sure + Tap(L2 + "8", 60) + Sure + "quit\n");
         Assert.Contains("bgLayer/air8/gambler/Name: 賭徒", o);
         Assert.Contains(Dialog + "/exText: 要來一局嗎？", o);
-        Assert.Contains("你沒有骰子,不能進行賭博!", o);
+        Assert.Equal(2, o.Split("你沒有骰子,不能進行賭博!").Length - 1);   // refused, the gambler asks again
     }
 
     [Fact]

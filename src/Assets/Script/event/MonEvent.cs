@@ -189,6 +189,7 @@ public class MonEvent : UiImageCrl
 		PropItem wp = Explore.Instance.containWpid ("6");
 		if (wp == null) {
 			AppGlobal.UM.messageRect.showMessage ("你沒有骰子,不能進行賭博!");
+			carryout = false;
 			return;
 		}
 		//使用物品
@@ -248,16 +249,19 @@ public class MonEvent : UiImageCrl
 
 		if (www.error != null) {
 			AppGlobal.UM.messageRect.showMessage ("服務器連接失敗,請檢查網絡");
+			carryout = false;
 			return;
 		}
 
 		if (jd == null) {
 			Debug.Log ("json空的");
+			carryout = false;
 			return;
 		}
 
 		if (jd ["state"].ToString () != "1") {
 			AppGlobal.UM.messageRect.showMessage (jd ["msg"].ToString ());
+			carryout = false;
 			return;
 		}
 
