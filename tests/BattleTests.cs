@@ -33,6 +33,25 @@ public class BattleTests
     }
 
     [Fact]
+    public void AFightTheServerCallsInvalidLeavesTheNextFightFree()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenAdventure + "click Window/Adventure/levelList0/4\nwait 10\n"
+            + "click Window/Adventure/levelList0/4\nwait 10\nquit\n", overlay: "FightInvalid");
+        Assert.Contains("數據異常，戰斗失敗！", o);
+        Assert.Equal(2, o.Split("PkInfo/maoxian: ").Length - 1);
+        Assert.DoesNotContain("戰斗中，請勿多次操作", o);   // the refused fight did not leave the field taken
+    }
+
+    [Fact]
+    public void ARoundWithNothingAtItsEndPlaysOn()
+    {
+        // the record's end-of-round effects come after round 2 only
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenAdventure + "click Window/Adventure/levelList0/4\n" + Waits(14) + "quit\n", overlay: "RoundWithoutEnd");
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains("[screen] Window/PkEvent/pkView/huiheTxt: 第 3 回合", o);
+    }
+
+    [Fact]
     public void AWonFightOnTheSecondMapStarsItsLevel()
     {
         // a player at adventure level 30 (overlay login) fights level 15 of the second map

@@ -465,6 +465,7 @@ public class PKControl : MonoBehaviour
         if (notMonster == "1")
         {
             UM.messageRect.showMessage("數據異常，戰斗失敗！");
+            isPking = false;
             return;
         }
 
@@ -950,7 +951,7 @@ public class PKControl : MonoBehaviour
     {
         JsonData huiHeData = JHJsonUtils.optionJson(huiHeOverInfo, huihe + "");
         //处理会合结束要看的技能播放
-        if (huihe < pkLogo.Count || huiHeData != null)
+        if (huiHeData != null)
         {
             JsonData huiHeSkillInfo = huiHeData["huiHeSkillInfo"];
             int maxCt = 0;
