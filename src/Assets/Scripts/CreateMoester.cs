@@ -287,7 +287,7 @@ public class CreateMoester : MonoBehaviour
         }
         else
         {
-            resultTitle.text = "恭喜創造出  <color=#>" + ms.name + "</color>";
+            resultTitle.text = "恭喜創造出  " + ms.name;
             resultMons.material = null;
             resultMons.transform.GetChild(0).gameObject.SetActive(false);
         }
