@@ -890,6 +890,11 @@ public class MapInfo : MonoBehaviour
         JsonData jsonMapData = getOriginalJsonData();
         if (jsonMapData == null)
         {
+            if (File.Exists(filePath + "/map" + level + "/mapJson.json"))
+            {
+                Debug.LogError("已有mapJson文件無法解析,取消保存!");
+                return;
+            }
             jsonMapData = new JsonData();
         }
 
