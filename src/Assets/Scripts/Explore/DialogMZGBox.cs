@@ -50,6 +50,7 @@ public class DialogMZGBox : MonoBehaviour {
         this.canNext = true;
         if (tk == null)
         {
+            Explore.Instance.mapInfo.getExtouchLayer.openTouch();
             tag();
             return;
         }
@@ -174,6 +175,7 @@ public class DialogMZGBox : MonoBehaviour {
             }
 
 
+            if (this.rightTrs != null) {
             Vector2 srceenPos1 = (Vector2)Explore.Instance.mapInfo.mapsCamera.WorldToScreenPoint(this.rightTrs.transform.position);
             float posOffX1 = Config.width * 0.4f / this.screenSize.x * Screen.width;
             srceenPos1.x += posOffX1;
@@ -181,6 +183,10 @@ public class DialogMZGBox : MonoBehaviour {
             srceenPos1.y += posOffY1;
             Vector3 vt1 = Camera.main.ScreenToWorldPoint(new Vector3(srceenPos1.x, srceenPos1.y, 0f));
             this.biankuan.position = vt1;
+            } else {
+                RectTransform rect = (RectTransform)this.biankuan;
+                rect.anchoredPosition = new Vector2(0, -this.screenSize.y * 0.5f + rect.sizeDelta.y*0.6f);
+            }
         }
         else
         {//系統對話 頭像為-1
