@@ -155,6 +155,7 @@ public class Extract : MonoBehaviour {
         hutil.resultHandler += chouQuJiYin_resultHandler;
         form.AddField("type", JHCodeUtil.Encrypt(currentType, AppGlobal.MMKey));
         hutil.post(AppGlobal.SERVER_IP + ServerAction.chouQuJiYin, form);
+        ok.onClick.RemoveAllListeners();
         ok.onClick.AddListener(Close1);
         AppGlobal.UM.playAudio(audioXiaJiang, false);
     }
