@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Reflection;
 using LitJson;
+using System.Globalization;
 
 public class JHDataTools
 {
@@ -32,11 +33,11 @@ public class JHDataTools
 		        m.sFakang = int.Parse (jd ["sFakang"].ToString ());
 		        m.Skills = jd ["Skills"].ToString ();
 
-		        m.liliangAdd = float.Parse (jd ["liliangAdd"].ToString ());
-		        m.minjieAdd = float.Parse (jd ["minjieAdd"].ToString ());
+		        m.liliangAdd = float.Parse (jd ["liliangAdd"].ToString (), CultureInfo.InvariantCulture);
+		        m.minjieAdd = float.Parse (jd ["minjieAdd"].ToString (), CultureInfo.InvariantCulture);
                  
 		        m.moli = int.Parse (jd ["moli"].ToString ());
-		        m.moliAdd = float.Parse (jd ["moliAdd"].ToString ());
+		        m.moliAdd = float.Parse (jd ["moliAdd"].ToString (), CultureInfo.InvariantCulture);
 
 		        m.speed = int.Parse (jd ["speed"].ToString ());
 		        m.zhongzu = JhDataInfo.getZhongzu (jd ["zhongzu"].ToString ());
@@ -54,9 +55,9 @@ public class JHDataTools
 		        m.huiGen = int.Parse (jd ["huiGen"].ToString ());
 		        m.akJhValue = int.Parse (jd ["akJhValue"].ToString ());
 		        m.xingGeId = jd ["xingGeId"].ToString ();
-		        m.pingJia = float.Parse (jd ["pingJia"].ToString ());
-		        m.czLv = float.Parse (jd ["czLv"].ToString ());
-		        m.baojish = float.Parse (jd ["baojish"].ToString ());
+		        m.pingJia = float.Parse (jd ["pingJia"].ToString (), CultureInfo.InvariantCulture);
+		        m.czLv = float.Parse (jd ["czLv"].ToString (), CultureInfo.InvariantCulture);
+		        m.baojish = float.Parse (jd ["baojish"].ToString (), CultureInfo.InvariantCulture);
 		        m.canJPCount = 3 - JHJsonUtils.optionInt (jd, "canJPCount");
 		        m.canJY = JHJsonUtils.optionInt (jd, "canJY");
 		        m.canRest = jd ["canRest"].ToString ();
