@@ -27,6 +27,7 @@ public static class JhZip
         if (!baseFullPath.EndsWith (Path.DirectorySeparatorChar.ToString ()) && !baseFullPath.EndsWith (Path.AltDirectorySeparatorChar.ToString ())) {
             baseFullPath += Path.DirectorySeparatorChar;
         }
+        OutputMessage = baseFullPath;
 
         byte[] data = new byte[2048];
         int size = 2048;
@@ -48,9 +49,9 @@ public static class JhZip
                     }
 
                 } else if (theEntry.Name != String.Empty) {
-                    if (theEntry.Name.Contains ("//")) {
-                        string imgPath = theEntry.Name.Remove (theEntry.Name.LastIndexOf ("//") + 1);
-                        if (!Directory.Exists (imgPath) && IsInsideFolder (baseFullPath, OutputMessage + imgPath)) {
+                    if (theEntry.Name.Contains ("/")) {
+                        string imgPath = theEntry.Name.Remove (theEntry.Name.LastIndexOf ("/") + 1);
+                        if (!Directory.Exists (OutputMessage + imgPath) && IsInsideFolder (baseFullPath, OutputMessage + imgPath)) {
                             Directory.CreateDirectory (OutputMessage + imgPath);
                         }
                     }
@@ -102,7 +103,7 @@ public static class JhZip
                 FileStream streamReader = null;
 
                 try {
-                    streamReader = fileName.Open (FileMode.Open, FileAccess.ReadWrite);
+                    streamReader = fileName.Open (FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 } catch {
                     continue;
                 }
