@@ -1632,9 +1632,9 @@ public class MoveControl : MonoBehaviour {
         tOldImg.GetComponent<BuffModel>().buffs.Clear();
         Transform oldBuffTs = tOldImg.transform.Find("buffs");
         Transform newBuffTs = tNewImg.transform.Find("buffs");
-        for (int i = 0; i < oldBuffTs.childCount; i++) {
+        while (oldBuffTs.childCount > 0) {
             UnityEngine.Debug.Log("11");
-            BuffData temp= oldBuffTs.GetChild(i).GetComponent<BuffData>();
+            BuffData temp= oldBuffTs.GetChild(0).GetComponent<BuffData>();
             temp.pkPostion = newP;
             temp.transform.SetParent(newBuffTs,false);
         }
