@@ -129,7 +129,7 @@ public class ShopChuShouMon : MonoBehaviour
         }
 
         priceValueTxt.text = getPrice(mos.pingJia).ToString();
-        currentUserMosId = mos.userMoId;
+        currentUserMosId = mos.pkPostion > 0 ? null : mos.userMoId;
         nameTxt.text = mos.name;
 
         if (mos.isBY == "1")
