@@ -181,7 +181,7 @@ public class MPlayerInfo : MonoBehaviour
 
     IEnumerator goShied()
     {
-        sunShieldInstance.transform.localScale = Vector3.zero;
+        sunShieldInstance.transform.localScale = new Vector3(0f, 1f, 1f);
         sunShieldInstance.transform.DOScaleX(1f, 0.7f).SetEase(Ease.InSine);
         int shouHuTime = 8;
         MonsterGameCtrl.instance.fangHuText.gameObject.SetActive(true);
