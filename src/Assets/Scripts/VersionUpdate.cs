@@ -88,8 +88,8 @@ public class VersionUpdate : MonoBehaviour
         {
             pf = "ios";
         }
-        float bendiVer = float.Parse(Application.version);
-        WWW www = new WWW(AppGlobal.MAIN_SERVER_IP + ServerAction.getServers + "?channel=" + channel + "&pf=" + pf + "&version=" + bendiVer);
+        float bendiVer = float.Parse(Application.version, System.Globalization.CultureInfo.InvariantCulture);
+        WWW www = new WWW(AppGlobal.MAIN_SERVER_IP + ServerAction.getServers + "?channel=" + channel + "&pf=" + pf + "&version=" + bendiVer.ToString(System.Globalization.CultureInfo.InvariantCulture));
         yield return www;
         if (www.error != null)
         {
@@ -453,6 +453,10 @@ public class VersionUpdate : MonoBehaviour
     {
 
         string destFile = getZIPUPKBundlePath() + fileName;
+        if (!Path.GetFullPath(destFile).StartsWith(Path.GetFullPath(getZIPUPKBundlePath()), StringComparison.Ordinal))
+        {
+            return;
+        }
         string budleBytes = getBundleBtyesPath();
         File.WriteAllBytes(destFile, data);
         JhZip.Decompress(destFile, budleBytes);
