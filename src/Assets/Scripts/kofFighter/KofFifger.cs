@@ -267,7 +267,7 @@ public class KofFifger : MonoBehaviour {
 			}
 		}
 		for(int i=1;i<=3;i++){
-			if(kofFighers.ContainsKey(i)){
+			if(kofFighers.ContainsKey(i) && UserInfoJH.userMonsters.ContainsKey(kofFighers[i])){
 				leftImgs[i-1].overrideSprite=JhUtils.getMonseterIcon(UserInfoJH.userMonsters[kofFighers[i]].mid);
 			}else{
 				leftImgs[i-1].overrideSprite=AppGlobal.UM.defaultSkIcon;
