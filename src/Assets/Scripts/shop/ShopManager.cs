@@ -7,6 +7,7 @@ using UnityEngine.UI;
 public class ShopManager : MonoBehaviour
 {
 	private bool isZuanshi;
+	private bool openZuanshi;
 	private int currentPage;
 
 	public UIUtilManager UM;
@@ -53,7 +54,8 @@ public class ShopManager : MonoBehaviour
 	{
 		init();
 		AppGlobal.UM.playBtClickAudio("click");
-		select("daoju");
+		select(openZuanshi ? "zuanshi" : "daoju");
+		openZuanshi = false;
 	} 
     //随机旗帜动画 
     void RotateFlage(RectTransform rt,int times){ 
@@ -83,6 +85,7 @@ public class ShopManager : MonoBehaviour
 			currentShopType = "daoju";
 		}
 
+		openZuanshi = isZuanshi;
 		UM.setActiveForAnim(this.gameObject, true, 0f, false, true);
 	}
 	public void nextPage()
