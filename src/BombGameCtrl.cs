@@ -679,6 +679,7 @@ public class BombGameCtrl : MonoBehaviour {
 		foreach (BombEnemyBase eff in enemys) {
 			Destroy (eff.gameObject);
 		}
+		enemys.Clear ();
 		foreach (BombGird eff in _zhuZis) {
 			Destroy (eff.gameObject);
 		}
