@@ -346,7 +346,8 @@ public class PlotEvent : MonoBehaviour
     void UseHpMed()
     {
         clearClick(UseHpMed);
-        GameObject yesButton = Explore.Instance.getUILayer().transform.Find("dialogOkLayer(Clone)/ButtonGroup/btn1").gameObject;
+        Transform yesTf = Explore.Instance.getUILayer().transform.Find("dialogOkLayer(Clone)/ButtonGroup/btn1");
+        GameObject yesButton = yesTf != null ? yesTf.gameObject : null;
         if(yesButton != null)
         AddEvent(yesButton, FinishUsedHp);
         else
@@ -406,6 +407,8 @@ public class PlotEvent : MonoBehaviour
         }
         else
         {
+            Explore.Instance.mapInfo.getExtouchLayer.isPlot = false;
+            playerMzgMove.instance.startAllTtigger();
             EndClick();
         }
     }
