@@ -277,7 +277,7 @@ public class Maps : MonoBehaviour
             }
             else
             {
-                list.Add(new TalkContentModel() { nickName = string.Empty, content = talks[1], headId = talks[0], isLeft = talks[0] == "0" ? true : false, Dubbing = voiStrs != null ? voiStrs[i] : null });
+                list.Add(new TalkContentModel() { nickName = string.Empty, content = talks[1], headId = talks[0], isLeft = talks[0] == "0" ? true : false, Dubbing = voiStrs != null && i < voiStrs.Length ? voiStrs[i] : null });
             }
         }
         return list;
