@@ -75,6 +75,16 @@ public class SocialTests
     }
 
     [Fact]
+    public void B3_TheStoneInTheBagOpensTheRenameAndIsSpentThere()
+    {
+        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/backpacks\nwait 5\n"
+            + "click Window/dialog/backpacks/backPackParent/wupinItem(Clone)[1]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n"
+            + "type Window/dialog/gaiMing/newNickName 谷中龍王\ncall Window/dialog/gaiMing GaiMing.submit\nwait 3\nquit\n", overlay: "BSocial");
+        Assert.DoesNotContain("Shop/useWuPin", o);   // the bag does not use it up first
+        Assert.Contains("messageRect/txt: 改名成功", o);
+    }
+
+    [Fact]
     public void B3_NameWithABannedWordIsRefused()
     {
         string o = PlayerRun.Run(PlayerRun.Login + OpenPanel("Window/dialog/gaiMing")

@@ -250,6 +250,7 @@ public class Backpacks : MonoBehaviour
         {
             gameObject.SetActive(false);
             UM.setActiveForAnim(gaiMingGm, true, 0, true, true);
+            return;
         }
         if (currentWpId == "19")
         {

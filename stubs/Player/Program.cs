@@ -139,7 +139,7 @@ public static class Program
             new[] { "Window/dialog/TalentSystem/itemParent/def", "ItemModel", "ItemModel.itemFd=fangyu", "ItemModel.itemName=防禦" },
             new[] { "Window/dialog/backpacks/wupinItem!", "WuPinGmselect" },   // the bag's slot template
             new[] { "Window/dialog/backpacks/selectShuLianGm!", "SelectShuLianDu" },
-            new[] { "Window/dialog/backpacks!", "Backpacks", "monsterDG=Window/dialog/Monsters", "createMoester=Window/dialog/createMoester", "chongzhiGm=Window/dialog/chongzhi" },   // the bag
+            new[] { "Window/dialog/backpacks!", "Backpacks", "monsterDG=Window/dialog/Monsters", "createMoester=Window/dialog/createMoester", "chongzhiGm=Window/dialog/chongzhi", "gaiMingGm=Window/dialog/gaiMing" },   // the bag
             new[] { "Window/dialog/cangku/wupinItem!", "WuPinGmselect" }, new[] { "Window/dialog/cangku/ckModel!", "CkswModel" }, new[] { "Window/dialog/cangku/sDialog!", "StoreDialog" },
             new[] { "Window/dialog/cangku!", "StoreHouse" },   // the warehouse, its item and monster slot templates
             new[] { "Window/dialog/shops/shopItem!", "ShopItemData" }, new[] { "Window/dialog/shops/SMI/sksParent/sk0", "PKCanMoInfoDown" }, new[] { "Window/dialog/shops/SMI", "ShopMonsterInfo" },
