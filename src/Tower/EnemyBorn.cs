@@ -85,6 +85,7 @@ public class EnemyBorn : MonoBehaviour
     {
         CleanAddSpeed();//游戏重新开始需要清除变量
         CancelInvoke();//清空上一盘里所有出生
+        isAcceler = false;
         StopAllCoroutines();
         ObjectFirstBorn();
     }
