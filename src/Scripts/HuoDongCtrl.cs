@@ -521,7 +521,7 @@ public class HuoDongCtrl : MonoBehaviour {
 
          Transform topParent = xianShiChonZhiUI.Find("scrollRect/content");
 
-        float totalRechargeMoney = float.Parse(jd["rechargeRMB"].ToString());
+        float totalRechargeMoney = float.Parse(jd["rechargeRMB"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
         Text chongZhiText = xianShiChonZhiUI.Find("Image/chongzhiTxt").GetComponent<Text>();
         chongZhiText.text = "當前儲值:" + string.Format("{0:F0}", totalRechargeMoney) + "NT$";
 
@@ -547,7 +547,7 @@ public class HuoDongCtrl : MonoBehaviour {
             JsonData dataIt = data[i];
 
             int hdid = JHJsonUtils.optionInt(dataIt, "id");
-            float tagetRmb = float.Parse(dataIt["tagetRmb"].ToString());
+            float tagetRmb = float.Parse(dataIt["tagetRmb"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
             int jlIconId1 = 0;
             int jlNum1 = 0;
@@ -808,7 +808,7 @@ public class HuoDongCtrl : MonoBehaviour {
 
          Transform topParent = rightChargeUI.Find("scrollRect/content");
 
-        float totalRechargeMoney = float.Parse(jd["rechargeRMB"].ToString());
+        float totalRechargeMoney = float.Parse(jd["rechargeRMB"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
         Text chongZhiText = rightChargeUI.Find("Image/chongzhiTxt").GetComponent<Text>();
         chongZhiText.text = "當前儲值:" + string.Format("{0:F0}", totalRechargeMoney) + "NT$";
 
@@ -826,7 +826,7 @@ public class HuoDongCtrl : MonoBehaviour {
             JsonData dataIt = data[i];
             int isLq = JHJsonUtils.optionInt(dataIt, "isLq");
             int hdid = JHJsonUtils.optionInt(dataIt, "id");
-            float tagetRmb = float.Parse(dataIt["tagetRmb"].ToString());
+            float tagetRmb = float.Parse(dataIt["tagetRmb"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
             int jlIconId1 = 0;
             int jlNum1 = 0;
@@ -1862,7 +1862,7 @@ public class HuoDongCtrl : MonoBehaviour {
 
         JsonData data = jd["data1"];
         JsonData data2 = jd["data2"];
-        int rechageRMB = (int)float.Parse(jd["rechargeRMB"].ToString());
+        int rechageRMB = (int)float.Parse(jd["rechargeRMB"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
         List<GameObject> tempItems = new List<GameObject>();
 
@@ -2262,11 +2262,11 @@ public class HuoDongCtrl : MonoBehaviour {
 
         JsonData data = jd["data"];
 
-        st1 = float.Parse(data["start1"].ToString());
+        st1 = float.Parse(data["start1"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
         int star1hour = (int)st1;
         int star1Min = (int)((st1 - star1hour) * 60);
 
-        end1 = float.Parse(data["end1"].ToString());
+        end1 = float.Parse(data["end1"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
         int end1hour = (int)end1;
         int end1Min = (int)((end1 - end1hour) * 60);
 

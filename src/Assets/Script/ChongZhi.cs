@@ -40,7 +40,7 @@ public class ChongZhi : MonoBehaviour
     {
         //初始化年卡
         HttpUtil http = new HttpUtil();
-        float bendiVer = float.Parse(Application.version);
+        float bendiVer = float.Parse(Application.version, System.Globalization.CultureInfo.InvariantCulture);
         WWWForm wWWForm = new WWWForm();
         wWWForm.AddField("bendiVer", JHCodeUtil.Encrypt(bendiVer.ToString(), AppGlobal.MMKey));
         wWWForm.AddField("chanel", JHCodeUtil.Encrypt(JhSDKUtils.channel, AppGlobal.MMKey));
@@ -244,7 +244,7 @@ public class ChongZhi : MonoBehaviour
             ttl = "【年卡】";
         }
         JsonData orderInfo = jd["orderInfo"];
-        float rmb2 = float.Parse(orderInfo["amount"].ToString());
+        float rmb2 = float.Parse(orderInfo["amount"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
         int zuanNum = (int)(rmb2 * 10);
         if (jd["state"].ToString() == "2" || payType!=1)
         {

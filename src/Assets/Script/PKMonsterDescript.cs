@@ -74,7 +74,7 @@ public class PKMonsterDescript : MonoBehaviour {
         lingqi.text = "靈氣:" + jd["lingQi"].ToString();
         tegong.text = "特攻:" + jd["teGong"].ToString();
         baoshang.text = "暴傷:" + jd["baojish"].ToString();
-        xixue.text = "吸血:" + (float.Parse(jd["xixue"].ToString())*100)+"%";
+        xixue.text = "吸血:" + (float.Parse(jd["xixue"].ToString(), System.Globalization.CultureInfo.InvariantCulture)*100)+"%";
 
         model.overrideSprite = JhUtils.getMonseterModel(jd["mid"].ToString());
         model.SetNativeSize();
@@ -82,7 +82,7 @@ public class PKMonsterDescript : MonoBehaviour {
         zhongzu.overrideSprite = Resources.Load<Sprite>("zhongzu/"+JhDataInfo.getZhongzu(jd["zhongzu"].ToString()));
         string[] skillsVacation = jd["Skills"].ToString().Split('|');
 
-        nameTxt.text = jd["name"]+"  <color=red>"+JhDataInfo.getPingJia(float.Parse(jd["pingJia"].ToString()))+"</color>";
+        nameTxt.text = jd["name"]+"  <color=red>"+JhDataInfo.getPingJia(float.Parse(jd["pingJia"].ToString(), System.Globalization.CultureInfo.InvariantCulture))+"</color>";
 
         for (int i = 0; i < 10; i++)
         {

@@ -340,7 +340,7 @@ public class PkPostion : MonoBehaviour
                 else
                 {
                     string key = desStr.Split('|')[0];
-                    int num = (int)(float.Parse(desStr.Split('|')[1]) * 100);
+                    int num = (int)(float.Parse(desStr.Split('|')[1], System.Globalization.CultureInfo.InvariantCulture) * 100);
                     string numstr = "+" + num;
                     if (num < 0)
                     {

@@ -211,7 +211,7 @@ public class InBuLuo : MonoBehaviour
         blNameTxt.text = jd["blName"].ToString();
         int level = int.Parse(jd["lv"].ToString());
         int maxChengYuan = 40 + (level - 1) * 10;
-        float jiachengBei = float.Parse(jiacheng["vals"].ToString());
+        float jiachengBei = float.Parse(jiacheng["vals"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
         int zhiweiLevel = int.Parse(jd["zhiweiLv"].ToString());
         float allVals = level * jiachengBei;
         if (zhiweiLevel == 1 || zhiweiLevel == 2)

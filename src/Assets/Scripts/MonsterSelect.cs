@@ -952,9 +952,9 @@ public class MonsterSelect : MonoBehaviour {
             }
             AppGlobal.UM.playAudio(AppGlobal.UM.audioManager.b_CLOSE);
             JHDataTools.removeUserWuPin(jd["rWpId"].ToString(), int.Parse( jd["rWpCt"].ToString()));
-            float[] gs = { float.Parse(jd["liliangAdd"].ToString()),
-                float.Parse(jd["minjieAdd"].ToString()),
-                float.Parse(jd["moliAdd"].ToString()) };
+            float[] gs = { float.Parse(jd["liliangAdd"].ToString(), System.Globalization.CultureInfo.InvariantCulture),
+                float.Parse(jd["minjieAdd"].ToString(), System.Globalization.CultureInfo.InvariantCulture),
+                float.Parse(jd["moliAdd"].ToString(), System.Globalization.CultureInfo.InvariantCulture) };
             showSureRefresh(currentSanWeis, gs);
         }
     }

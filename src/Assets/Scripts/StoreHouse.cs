@@ -318,7 +318,7 @@ public class StoreHouse : MonoBehaviour {
 
 				backMo.modelButtn.image.overrideSprite = JhUtils.getMonseterIcon(mid);
 				backMo.model.SetActive (true);
-				backMo.moPinZhi.text=JhDataInfo.getPingJia(float.Parse(mo["pingJia"].ToString()));
+				backMo.moPinZhi.text=JhDataInfo.getPingJia(float.Parse(mo["pingJia"].ToString(), System.Globalization.CultureInfo.InvariantCulture));
 
 
 				string des = string.Empty;

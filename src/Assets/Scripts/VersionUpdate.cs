@@ -105,7 +105,7 @@ public class VersionUpdate : MonoBehaviour
             JsonData jb = JHJsonUtils.getJson(www.text);
             if (jb != null)
             {
-                float v = float.Parse(jb["version"].ToString());
+                float v = float.Parse(jb["version"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
                 AppGlobal.showAcCode = JHJsonUtils.optionInt(jb, "showAcCode");
                 print("version" + v);
                 if (bendiVer < v)
@@ -161,7 +161,7 @@ public class VersionUpdate : MonoBehaviour
     {
         bool ecx = Directory.Exists(getZIPUPKBundlePath()) && File.Exists(getZIPUPKBundlePath() + record_file);
         if (ecx &&
-            float.Parse(PlayerPrefs.GetString("isJb", "0.00")) >= float.Parse(Application.version))
+            float.Parse(PlayerPrefs.GetString("isJb", "0.00"), System.Globalization.CultureInfo.InvariantCulture) >= float.Parse(Application.version, System.Globalization.CultureInfo.InvariantCulture))
         {
             updateRes();
         }
@@ -360,7 +360,7 @@ public class VersionUpdate : MonoBehaviour
                 if (string.IsNullOrEmpty(files[i])) continue;
                 string[] keyValue = files[i].Split('|');
                 string f = keyValue[0];
-                float fs = float.Parse(keyValue[2]);
+                float fs = float.Parse(keyValue[2], System.Globalization.CultureInfo.InvariantCulture);
                 string localfile = (f.Trim());
                 string path = (getZIPUPKBundlePath() + f).Trim();
                 string destPath = Path.GetDirectoryName(path);

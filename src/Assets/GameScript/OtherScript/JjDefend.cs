@@ -319,7 +319,7 @@ public class JjDefend : MonoBehaviour {
                 else {
                     //skill="skill1|0.2" ability="ability1|0.2"
                     string pos = position.Split('|')[0];
-                    int times = (int)(float.Parse(position.Split('|')[1])*100);
+                    int times = (int)(float.Parse(position.Split('|')[1], System.Globalization.CultureInfo.InvariantCulture)*100);
                     string res = "+" + times;
                     if (times < 0)
                     {

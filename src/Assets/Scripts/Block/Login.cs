@@ -158,7 +158,7 @@ public class Login : MonoBehaviour
 		AppGlobal.UM.level.text = jd["level"].ToString();
 		AppGlobal.UM.maoxianLevel = int.Parse(jd["maoxianlevel"].ToString() );
 		AppGlobal.UM.vipLevel = int.Parse(jd["vipLevel"].ToString() );
-		AppGlobal.UM.chongzhiRMB = (int)float.Parse(jd["rechargeRMB"].ToString() );
+		AppGlobal.UM.chongzhiRMB = (int)float.Parse(jd["rechargeRMB"].ToString() , System.Globalization.CultureInfo.InvariantCulture);
 		AppGlobal.UM.vipText.text = "VIP" + AppGlobal.UM.vipLevel;
 
 		AppGlobal.UM.mingWang = jd["mingWang"].ToString();

@@ -122,7 +122,7 @@ public class JHDataTools
 			
 			
 			            float sVale = float.Parse (property.GetValue (m, null).ToString ());
-			            float valAdd = float.Parse (xingGeJo ["val" + i]);
+			            float valAdd = float.Parse (xingGeJo ["val" + i], CultureInfo.InvariantCulture);
 
 			            if (valAdd < 1) {
 				                sVale = sVale + sVale * valAdd;
@@ -241,10 +241,10 @@ public class JHDataTools
 			            type = jd ["zname"].ToString (),
 			            akJhValue = int.Parse (jd ["akJhValue"].ToString ()),
 			            teGong = int.Parse (jd ["teGong"].ToString ()),
-			            xixue = float.Parse (jd ["xixue"].ToString ()),
+			            xixue = float.Parse (jd ["xixue"].ToString (), CultureInfo.InvariantCulture),
 			            wpLevel = int.Parse (jd ["wpLevel"].ToString ()),
 			            lingQi = int.Parse (jd ["lingQi"].ToString ()),
-			            baojish = float.Parse (jd ["baojish"].ToString ())
+			            baojish = float.Parse (jd ["baojish"].ToString (), CultureInfo.InvariantCulture)
 			        };
 		    }
 

@@ -65,7 +65,7 @@ public class JHJsonUtils
             return 0;
         }
         
-        return float.Parse (sjd [key].ToString ());
+        return float.Parse (sjd [key].ToString (), System.Globalization.CultureInfo.InvariantCulture);
         
     }
 

@@ -2122,7 +2122,7 @@ public class MoveControl : MonoBehaviour {
             doSkillsStart(gjImg, gjLan, gjIsPlayer2, skills, huiheTime, gjXue);
             if (shanghaiType != 0)
             {
-                shTime = float.Parse(gjData["shTime"].ToString());
+                shTime = float.Parse(gjData["shTime"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
                 StartCoroutine(showSkNameTool(skills.Count * 0.8f + huiheTime, gjImg.position, gjData["skName"].ToString(), gjData["skId"].ToString()));
             }
         gjLan.value = int.Parse(gjData["mofa"].ToString());

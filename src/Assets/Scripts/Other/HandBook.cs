@@ -105,7 +105,7 @@ public class HandBook : MonoBehaviour
             }
             if (jd["sumPf"] != null)//更新圖鑒評分
             {
-                sumPfTxt.text = "圖鑒評分:" + float.Parse(jd["sumPf"].ToString()).ToString("f1");
+                sumPfTxt.text = "圖鑒評分:" + float.Parse(jd["sumPf"].ToString(), System.Globalization.CultureInfo.InvariantCulture).ToString("f1");
             }
             else
             {

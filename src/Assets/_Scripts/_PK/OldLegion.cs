@@ -759,7 +759,7 @@ public class OldLegion : MonoBehaviour
                 else
                 {
                     string canshu = tempIndex.Split('|')[0];
-                    int canshu2 = (int)(float.Parse(tempIndex.Split('|')[1]) * 100);
+                    int canshu2 = (int)(float.Parse(tempIndex.Split('|')[1], System.Globalization.CultureInfo.InvariantCulture) * 100);
                     string canshu3 = "+" + canshu2;
                     if (canshu2 < 0)
                     {

@@ -248,7 +248,7 @@ public class PaiHangBang : MonoBehaviour {
                 Text val3 = go.transform.Find("val3").GetComponent<Text>();
                 if (jsd[i]["val3"] != null) {
                     if ((currentType == "buluo") || currentType == "blzz" || currentType == "shouLing") {
-                        int num = (int)float.Parse(jsd[i]["val3"].ToString());
+                        int num = (int)float.Parse(jsd[i]["val3"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
                         val3.text = num.ToString();
                     } else {
                         val3.text = jsd[i]["val3"].ToString();

@@ -833,7 +833,7 @@ public class FightOfFaction : MonoBehaviour
                 else
                 {
                     string shuxing = value.Split('|')[0];
-                    int canshu = (int)(float.Parse(value.Split('|')[1]) * 100f);
+                    int canshu = (int)(float.Parse(value.Split('|')[1], System.Globalization.CultureInfo.InvariantCulture) * 100f);
                     string fuhao = "+" + canshu;
                     if (canshu < 0)
                     {

@@ -401,15 +401,15 @@ public class JiaoPei : MonoBehaviour
 			this.currentPage = 0;
 			float[] origi = new float[]
 			{
-				float.Parse(jd["ori"][0].ToString()),
-				float.Parse(jd["ori"][1].ToString()),
-				float.Parse(jd["ori"][2].ToString())
+				float.Parse(jd["ori"][0].ToString(), System.Globalization.CultureInfo.InvariantCulture),
+				float.Parse(jd["ori"][1].ToString(), System.Globalization.CultureInfo.InvariantCulture),
+				float.Parse(jd["ori"][2].ToString(), System.Globalization.CultureInfo.InvariantCulture)
 			};
 			float[] changed = new float[]
 			{
-				float.Parse(jd["change"][0].ToString()),
-				float.Parse(jd["change"][1].ToString()),
-				float.Parse(jd["change"][2].ToString())
+				float.Parse(jd["change"][0].ToString(), System.Globalization.CultureInfo.InvariantCulture),
+				float.Parse(jd["change"][1].ToString(), System.Globalization.CultureInfo.InvariantCulture),
+				float.Parse(jd["change"][2].ToString(), System.Globalization.CultureInfo.InvariantCulture)
 			};
 			string monid = JHJsonUtils.optionString(jd, "imageId");
 			string skillId = JHJsonUtils.optionString(jd, "ski");

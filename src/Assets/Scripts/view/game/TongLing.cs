@@ -630,7 +630,7 @@ public class TongLing : MonoBehaviour {
 					selectRoomParent.GetChild(i).Find("des").GetComponent<Text>().text = "(無加成)";
 				}else{
 					string zfCode = zf.Split('|')[0];
-					int value = (int)(float.Parse(zf.Split('|')[1])*100);
+					int value = (int)(float.Parse(zf.Split('|')[1], System.Globalization.CultureInfo.InvariantCulture)*100);
 					string vstr = "+"+value;
 					if(value<0){
 						vstr = "-"+Mathf.Abs(value);
