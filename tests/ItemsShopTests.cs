@@ -5,13 +5,12 @@ public class ItemsShopTests
 {
     // The panels are the scene's, closed, with their item templates: a main-window button opens them.
     const string Show = "call MainCameraUM/showGmScritp ShowGameObject.showGM ";
-    const string Bag = Show + "Window/dialog/backpacks\nwait 5\n";
     const string Slot = "Window/dialog/backpacks/backPackParent/wupinItem(Clone)";
 
     [Fact]
     public void D1_BagUsesAndSellsItems()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + Bag +
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenBag +
             "click " + Slot + "[2]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\n" +
             "type Window/dialog/backpacks/useCtNumTxt 5\ncall Window/dialog/backpacks Backpacks.dialogOkClickOk\n" +
             "type Window/dialog/backpacks/useCtNumTxt 1\ncall Window/dialog/backpacks Backpacks.dialogOkClickOk\nwait 5\nshow " + Slot + "[2]\n" +
@@ -31,7 +30,7 @@ public class ItemsShopTests
     [Fact]
     public void D1_RacePickerUsesThePotionOnTheChosenRace()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + Bag +
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenBag +
             "click " + Slot + "[3]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n" +
             "call Window/dialog/backpacks/selectShuLianGm SelectShuLianDu.click 6\nwait 5\nquit\n", overlay: "UseShuLian");
         Assert.Contains("selectShuLianGm/titleTxt: 選擇你需要增加熟練度的種族", o);
@@ -41,7 +40,7 @@ public class ItemsShopTests
     [Fact]
     public void D1_SellsAllCGradeEquipmentFromLevel30()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + Bag + "call Window/dialog/backpacks Backpacks.sellOutAllForC\n" +
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenBag + "call Window/dialog/backpacks Backpacks.sellOutAllForC\n" +
             "call MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\nquit\n", overlay: "Veteran");
         Assert.Contains("MainCameraUM/dialogisOK/titleTxt: 該功能可以一件賣出C級裝備,確定全部賣出嗎？", o);
         Assert.Contains("已賣出1件C級裝備", o);
@@ -51,7 +50,7 @@ public class ItemsShopTests
     [Fact]
     public void D1_LegendChangerPicksAMonsterThenARace()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + Bag +
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenBag +
             "click " + Slot + "[4]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n" +
             "click Window/dialog/backpacks/selectMo(Clone)/selectMo/ok\n" +
             "click Window/dialog/backpacks/selectMo(Clone)/selectMo/mask/content/item(Clone)[1]/head\n" +
@@ -69,7 +68,7 @@ public class ItemsShopTests
 
     // The re-roll panel opens from the bag's 洗練符 (item 1021), as the bag's "use" does.
     const string Wash = "Window/dialog/zhuangBeiXiLian(Clone)";
-    const string OpenWash = Bag + "click " + Slot + "[1]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n" +
+    const string OpenWash = PlayerRun.OpenBag + "click " + Slot + "[1]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n" +
         "call " + Wash + " XiLian.selectZb\nwait 2\n";
 
     [Fact]
@@ -156,7 +155,7 @@ public class ItemsShopTests
     {
         string o = PlayerRun.Run(PlayerRun.Login + Shop +
             "click " + Row + "[1]/bt\ntype Window/dialog/shops/wpCountTxt 101\ncall Window/dialog/shops ShopManager.goumai\n" +
-            "type Window/dialog/shops/wpCountTxt 3\ncall Window/dialog/shops ShopManager.goumai\nwait 5\n" + Bag + "show " + Slot + "[2]\n" +
+            "type Window/dialog/shops/wpCountTxt 3\ncall Window/dialog/shops ShopManager.goumai\nwait 5\n" + PlayerRun.OpenBag + "show " + Slot + "[2]\n" +
             "call Window/dialog/shops ShopManager.monsterItemClick\nwait 5\nclick " + Row + "[0]/bt\nwait 10\n" +
             "call Window/dialog/shops ShopManager.goumaiMon\ncall MainCameraUM/dialogisOK DialogisOK.okClick\nwait 5\n" +
             "call Window/dialog/shops ShopManager.lingQuPaiMaiMonsters\nwait 5\nquit\n");
@@ -214,7 +213,7 @@ public class ItemsShopTests
             "call " + Z + " ZhuZao.addWuPin 0\n" + Pick(0) + Pick(1) + "call " + Z + " ZhuZao.enterClick\ncall " + Z + " ZhuZao.goHeCheng\n" +
             "call " + Z + " ZhuZao.addWuPin 2\n" + Pick(0) + Pick(1) + Pick(2) + "call " + Z + " ZhuZao.enterClick\ncall " + Z + " ZhuZao.goHeCheng\nwait 80\n" +
             "click " + Z + "/Synthesis/fuseBt\ncall " + Z + " ZhuZao.addWuPin 0\n" + Pick(2) + Pick(0) + Pick(1) +
-            "call " + Z + " ZhuZao.enterClick\ncall " + Z + " ZhuZao.goHeCheng\nwait 80\n" + Bag + "quit\n", overlay: "Veteran");
+            "call " + Z + " ZhuZao.enterClick\ncall " + Z + " ZhuZao.goHeCheng\nwait 80\n" + PlayerRun.OpenBag + "quit\n", overlay: "Veteran");
         Assert.DoesNotContain("開啟鑄造功能", o);
         Assert.Contains(Z + "/nameTxt: 木盾", o);
         Assert.Contains(Z + "/needGodTxt: 需要:500金幣", o);              // grade C

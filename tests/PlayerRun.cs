@@ -34,4 +34,7 @@ public static class PlayerRun
     /// <summary>The main window's map button: the region map; then the first map's level panel, as its land button opens it.</summary>
     public const string OpenMaps = "click Window/ScenceWinowMain/itemScroll/maps\nwait 10\n";
     public const string OpenAdventure = OpenMaps + "call Window/Adventure Adventure.openLevel 1\nwait 10\n";
+
+    /// <summary>The bag, the scene's closed panel, as a main-window button opens it.</summary>
+    public const string OpenBag = "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/backpacks\nwait 5\n";
 }

@@ -77,7 +77,7 @@ public class SocialTests
     [Fact]
     public void B3_TheStoneInTheBagOpensTheRenameAndIsSpentThere()
     {
-        string o = PlayerRun.Run(PlayerRun.Login + "call MainCameraUM/showGmScritp ShowGameObject.showGM Window/dialog/backpacks\nwait 5\n"
+        string o = PlayerRun.Run(PlayerRun.Login + PlayerRun.OpenBag
             + "click Window/dialog/backpacks/backPackParent/wupinItem(Clone)[1]\ncall Window/dialog/backpacks Backpacks.dialogOkClick\nwait 5\n"
             + "type Window/dialog/gaiMing/newNickName 谷中龍王\ncall Window/dialog/gaiMing GaiMing.submit\nwait 3\nquit\n", overlay: "BSocial");
         Assert.DoesNotContain("Shop/useWuPin", o);   // the bag does not use it up first
