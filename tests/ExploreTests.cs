@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xunit;
 
 /// <summary>F. Explore (the maze), from the player's start: the shipped map 1 (layer 1: 5x5, layer 2: 3x4; positions show column, row from the bottom).</summary>
@@ -144,17 +146,21 @@ public class ExploreTests
     [Fact]
     public void F3_NpcGivesATaskTheKnifeKillCountsAndTheNpcRewards()
     {
+        string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
         string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n"
             + Tap(L2 + "3", 120) + Next + "wait 30\n"
             + Tap(L2 + "1", 90) + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n" + Sure + "wait 2\n"
             + "click " + Ui + "AttackfwCtrl(Clone)/downBt\nwait 60\n"
-            + Tap(L2 + "3", 120) + Next + Next + "wait 30\nquit\n");
+            + Tap(L2 + "3", 120) + Next + Next + "wait 30\n"
+            + "call ExploreScence(Clone) Explore.ExitGameBt\n" + Sure + "wait 60\nquit\n", data);
         Assert.Contains("map1_2/bgLayer/air3/npc/Name: 老獵人", o);
         Assert.Contains(Ui + "dialogBox/showTextUP: 森林裡的石甲熊很兇，幫我打倒牠吧", o);
         Assert.Contains("增加進度", o);   // 石甲熊 carried the task
         Assert.Contains(Ui + "dialogBox/showTextUP: 謝謝你，這瓶藍藥水送給你", o);
         Assert.Contains(Ui + "dialogBox/showTextUP: 不客氣", o);
         Assert.Contains("你獲得了道具<color=#FBFF00FF>藍藥水</color>", o);
+        string save = File.ReadAllText(Directory.GetFiles(data, "map.json", SearchOption.AllDirectories)[0]);
+        Assert.Contains("\"tasks\":[]", save);   // the rewarded task is done with, not saved as still open
     }
 
     [Fact]

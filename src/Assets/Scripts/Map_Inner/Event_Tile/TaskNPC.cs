@@ -184,12 +184,12 @@ public class TaskNPC : UiImageCrl
                 if (index >= model.count)
                 {
                     //做完了
+                    Explore.Instance.removeTask(GiveTaskId);
                     if (!isRepeat)
                     {
                         GiveTaskId = "0";
                     }
                     Maps.instance.startTalk(model.content3, playerMzgMove.instance.transform, transform, FinishTask, true, this);
-                    Explore.Instance.removeTask(GiveTaskId);
                 }
                 else
                 {
