@@ -355,6 +355,7 @@ public class GameControl : MonoBehaviour
         {
             checkHaveStep();
         }
+        CancelInvoke("CountTime");
         InvokeRepeating("CountTime", 1f, 1f);
     }
     /// <summary>
