@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -132,7 +131,7 @@ public class AccountTests
     [Fact]
     public void SettingsKeepTheTogglesRedeemAGiftCodeAndLogOut()
     {
-        string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+        string data = PlayerRun.NewDataDir();
         string o = PlayerRun.Run(PlayerRun.Login + OpenSettings
             + "call MainCameraUM/JS JhSetting.toggleAudio\ncall MainCameraUM/JS JhSetting.BGMSetting\ncall MainCameraUM/JS JhSetting.VoiceSetting\n"
             + "type MainCameraUM/JS/cdInputTxt A\ncall MainCameraUM/JS JhSetting.exchangeCdKey\n"

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using Xunit;
 
@@ -146,7 +145,7 @@ public class ExploreTests
     [Fact]
     public void F3_NpcGivesATaskTheKnifeKillCountsAndTheNpcRewards()
     {
-        string data = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+        string data = PlayerRun.NewDataDir();
         string o = PlayerRun.Run(Layer1 + Tap(L1 + "14", 60) + Sure + "wait 90\n"
             + Tap(L2 + "3", 120) + Next + "wait 30\n"
             + Tap(L2 + "1", 90) + "call " + Ui + "UIPropCtrl/grid/slot1 PropItem.itemClick\n" + Sure + "wait 2\n"

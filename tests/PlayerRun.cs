@@ -8,7 +8,7 @@ public static class PlayerRun
     /// <summary>overlay: a folder under tests/data whose answer files the game server stand-in uses before its own.</summary>
     public static string Run(string commands, string dataDir = null, string overlay = null)
     {
-        dataDir ??= Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+        dataDir ??= NewDataDir();
         var psi = new ProcessStartInfo("dotnet", "exec \"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
         {
             RedirectStandardInput = true,
@@ -27,6 +27,9 @@ public static class PlayerRun
         if (!p.WaitForExit(120_000)) { p.Kill(true); throw new TimeoutException(output.Result); }
         return output.Result + err.Result;
     }
+
+    /// <summary>A fresh data folder, for a test that reads what the run saved.</summary>
+    public static string NewDataDir() { return Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N")); }
 
     /// <summary>The lines a login from the start types: the boot, the notice closed (the server list picks a server), then account and password, then the login button.</summary>
     public const string Login = "wait 60\ncall Window/login/GG GongGao.close\nwait 10\ntype Window/login/uname tester\ntype Window/login/pwd secret\ncall Window/login Login.LoginGo\nwait 30\n";

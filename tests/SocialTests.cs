@@ -42,7 +42,7 @@ public class SocialTests
     [Fact]
     public void B2_PickedHeadIsSubmittedAndBecomesMine()
     {
-        string data = Path.Combine(Path.GetTempPath(), "player-" + System.Guid.NewGuid().ToString("N"));
+        string data = PlayerRun.NewDataDir();
         string o = PlayerRun.Run(PlayerRun.Login + OpenPanel("Window/dialog/changeHead")
             + "call Window/dialog/changeHead ChangeHead.submit\n"
             + "click Window/dialog/changeHead/headList/headItem(Clone)[1]\ncall Window/dialog/changeHead ChangeHead.submit\nwait 3\n"
@@ -136,7 +136,7 @@ public class SocialTests
     [Fact]
     public void B6_ProfileFromAChatHeadAndBlockingHidesThePlayer()
     {
-        string data = Path.Combine(Path.GetTempPath(), "player-" + System.Guid.NewGuid().ToString("N"));
+        string data = PlayerRun.NewDataDir();
         string o = PlayerRun.Run(PlayerRun.Login + OpenChat
             + "click Window/Chat/content/chatItemOther(Clone)[2]/head\nwait 2\n"
             + "call Window/useInfo SeeUserInfo.pingBi\ncall MainCameraUM/dialogisOK DialogisOK.okClick\n"
@@ -168,7 +168,7 @@ public class SocialTests
     [Fact]
     public void B7_FriendsPrivateChatHistorySystemGiftAndDuel()
     {
-        string data = Path.Combine(Path.GetTempPath(), "player-" + System.Guid.NewGuid().ToString("N"));
+        string data = PlayerRun.NewDataDir();
         string o = PlayerRun.Run(PlayerRun.Login + OpenFriends
             + "click Window/firents/contentParent/firendSayItem(Clone)[1]/btn\nwait 2\n"
             + "click Window/firents/firendItParent/firendItem(Clone)[0]/bt\n"
